@@ -1,0 +1,557 @@
+//
+// UnigUI
+//
+using UnityEngine;
+using System.Security.Cryptography;
+
+public partial class Master : MonoBehaviour
+{
+	public virtual void drawIIco(float x, float y, int t)
+	{
+		Color cns = new Color();
+		cns = setCol(1f, 1f, 1f, 1f);
+		
+		drawTex(16, x, y, 12, 347, 1, 28, 28);
+		setCol(1f, 1f, 1f, 1f);
+		drawTex(16, x, y, 12, 318, 1, 28, 28);
+		
+		setCol(cns);
+	}
+
+	public virtual void drawAIco(float x, float y, int t)
+	{
+		Color cns = new Color();
+		int clr0 = -1;
+		// The order is not the same as t: t=5 uses colour 6 and t=6 uses colour 5; other values
+		// draw the plain icon.
+		if (t == 0) clr0 = 0;
+		if (t == 1) clr0 = 1;
+		if (t == 2) clr0 = 2;
+		if (t == 3) clr0 = 3;
+		if (t == 4) clr0 = 4;
+		if (t == 5) clr0 = 6;
+		if (t == 6) clr0 = 5;
+		
+		if (clr0 >= 0) {
+			cns = setCol(m_stat_col[clr0]);
+			drawTex(16, x, y, 12, 353, 30, 34, 34);
+			setCol(m_stat_col[clr0]);
+			drawTex(16, x, y, 12, 318, 30, 34, 34);
+		} else {
+			cns = setCol(1f, 1f, 1f, 1f);
+			drawTex(16, x, y, 12, 415, 1, 26, 26);
+			setCol(1f, 1f, 1f, 1f);
+			drawTex(16, x, y, 12, 388, 1, 26, 26);
+		}
+		
+		setCol(cns);
+	}
+
+	public virtual void drawOption(int c)
+	{
+		int cnt1 = 0;
+		int cnt2 = 0;
+		int i = 0;
+		int j = 0;
+		float y = 0;
+		float t = 0;
+		Color cns = new Color();
+
+		setTxtSize(TXT_SIZE*3/4);
+		drawStr(m_stOptTxt3[m_nCursor[c].etc], 200, 60, 8);
+
+		setBtn(49, 180, 60, 360, 80, 8);
+
+		cns = setCol(new Color(1f, 1f, 1f, 0.129f));
+		fRect(350, 100, 700, 36);
+		fRect(150, 136, 900, 494);
+		fTri(350, 136, 36, 3);
+		setCol(cns);
+
+		setTxtSize(TXT_SIZE*5/8);
+
+		drawStr(Lang!=0?rstr_ja.__rstr__[150]:rstr_en.__rstr__[150], 162, 118, 8);
+
+		setTxtSize(TXT_SIZE);
+
+		// カーソル
+		y = 200 + (m_nCursor[c].y-m_nCursor[c].x) * 90;
+		drawMat(180, y, 370, 40, new Color(1f, 1f, 1f, 0.6f-(Time.time%1.0f)*0.5f));
+
+		drawCur(570, y, 2, true);
+		drawCur(1010, y, 3, true);
+
+		setTxtSize(TXT_SIZE*4/5);
+
+		// 項目[0,5)
+		for (i = 0; i < 5; i++) {
+			// my bounds the visible rows; with fewer than 5 items the loop stops early.
+			if (i >= m_nCursor[c].my) break;
+			j = i + m_nCursor[c].x;
+			y = 200 + (float)(i*90);
+			drawStr(m_stOptTxt0[j], 200, y, 8, 350);
+			switch (j) {
+			case 0:
+			case 1:
+			case 2:
+				// Volume values are scaled by 3 onto the 300-wide slider; a value of 100 puts the
+				// knob at 640+300.
+				t = ((j==0) ? m_nOpt.bgm : ((j==1) ? m_nOpt.se : m_nOpt.vce)) * 3;
+				fRect(640, y-2, 300, 4, new Color(1f, 1f, 1f, 0.75f));
+				drawTex(16, 640+t, y, 12, 353, 30, 34, 34);
+				// Each slider takes 8 button ids: 10 for left, 11 for right and 12 to 17 for the
+				// six steps of the bar, so bgm, se and vce use 10, 18 and 26.
+				cnt1 = ((j==0) ? 0 : ((j==1) ? 1 : 2)) * 8;
+				setBtn(10+cnt1, 640, y, 70, 90, 9);
+				setBtn(11+cnt1, 940, y, 70, 90, 8);
+				// Six hit areas placed 50 units apart cover the slider so a tap jumps to that
+				// step.
+				for (cnt2 = 0; cnt2 < 6; cnt2++) setBtn(12+cnt2+cnt1, 640+cnt2*300/6, y, TSQR_MAX, 90, 8);
+				break;
+			case 3:				// Chr:Str
+				drawStr(m_stOptTxt1[(!m_nOpt.str) ? 4 : 5], 790, y, 12);
+				setBtn(34, 640, y, 70, 90, 9);
+				setBtn(35, 940, y, 70, 90, 8);
+				setBtn(36, 790, y, 300, 90, 12);
+				break;
+			case 4:				// Opr:Pad
+				drawStr(m_stOptTxt1[(!m_nOpt.pad) ? 2 : 3], 790, y, 12);
+				setBtn(37, 640, y, 70, 90, 9);
+				setBtn(38, 940, y, 70, 90, 8);
+				setBtn(39, 790, y, 300, 90, 12);
+				break;
+			case 5:				// Anl:Anal0
+				drawStr(m_stOptTxt1[(!m_nOpt.anal0) ? 6 : 7], 790, y, 12);
+				setBtn(40, 640, y, 70, 90, 9);
+				setBtn(41, 940, y, 70, 90, 8);
+				setBtn(42, 790, y, 300, 90, 12);
+				break;
+			case 6:				// Gui:Gai
+				drawStr(m_stOptTxt1[(!m_nOpt.gai) ? 2 : 3], 790, y, 12);
+				setBtn(43, 640, y, 70, 90, 9);
+				setBtn(44, 940, y, 70, 90, 8);
+				setBtn(45, 790, y, 300, 90, 12);
+				break;
+			}
+			// The row-wide button is set after the item buttons, with the row index i as its id.
+			setBtn(i, 180, y, 850, 90, 8);
+		}
+		setTxtSize(TXT_SIZE);
+		drawVScrBar(1025, 150, 450, c, 5);
+
+		// Maps the cursor row to a help text; rows 3 to 6 pick one of two texts by the toggle
+		// state, so the text follows the current setting.
+		if (m_nCursor[c].y == 0) i = 0;
+		if (m_nCursor[c].y == 1) i = 1;
+		if (m_nCursor[c].y == 2) i = 2;
+		if (m_nCursor[c].y == 3) i = (!m_nOpt.str) ? 3 : 4;
+		if (m_nCursor[c].y == 4) i = (!m_nOpt.pad) ? 6 : 5;
+		if (m_nCursor[c].y == 5) i = (!m_nOpt.anal0) ? 10 : 9;
+		if (m_nCursor[c].y == 6) i = (!m_nOpt.gai) ? 8 : 7;
+		drawTex(16, 172, 695, 8, 1, 41, 67, 19);
+		if (m_nCursor[c].my > 0) {
+			setTxtSize(TXT_SIZE * 11/18);
+			drawStr(m_stOptTxt2[i], 259, 695, 8);
+			setTxtSize(TXT_SIZE);
+		}
+
+		ComR(Cesc);
+	}
+
+	public virtual string getVer()
+	{
+		var cPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        if (cPlayer != null) {
+	    	var unity            = cPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+    	    var context          = unity.Call<AndroidJavaObject>("getApplicationContext");
+        	var pacMgr           = context.Call<AndroidJavaObject>("getPackageManager");
+	        var packageName      = context.Call<string>("getPackageName");
+    	    var GET_ACTIVITIES   = pacMgr.GetStatic<int>("GET_ACTIVITIES");
+        	var pacInfo          = pacMgr.Call<AndroidJavaObject>("getPackageInfo", packageName, GET_ACTIVITIES);
+	        // The "a" suffix is added only when Bil.isClack() returns true.
+	        return "Ver." + pacInfo.Get<string>("versionName") + (Bil.isClack() ? "a" : string.Empty);
+	    } else {
+	    	return "[ERROR]";
+	    }
+	}
+	public virtual string getDate()
+	{
+		// The build stamp is kept in the "Mmm dd yyyy" layout, with a space before a one-digit
+		// day; the substring offsets below rely on that exact layout.
+		string str = @"Jun 30 2015";
+		string hms = @"16:39:32";
+		string rtn = string.Empty;
+		
+		// Example: "Jun 30 2015" with "16:39:32" gives "2015/06/30 16:39".
+		rtn += str.Substring(7, 4) + "/";
+		if (str.Substring(0, 3) == "Jan") rtn += "01";
+		else if (str.Substring(0, 3) == "Feb") rtn += "02";
+		else if (str.Substring(0, 3) == "Mar") rtn += "03";
+		else if (str.Substring(0, 3) == "Apr") rtn += "04";
+		else if (str.Substring(0, 3) == "May") rtn += "05";
+		else if (str.Substring(0, 3) == "Jun") rtn += "06";
+		else if (str.Substring(0, 3) == "Jul") rtn += "07";
+		else if (str.Substring(0, 3) == "Aug") rtn += "08";
+		else if (str.Substring(0, 3) == "Sep") rtn += "09";
+		else if (str.Substring(0, 3) == "Oct") rtn += "10";
+		else if (str.Substring(0, 3) == "Nov") rtn += "11";
+		else rtn += "12";
+		rtn += "/";
+		// A space at index 4 marks a one-digit day, which is padded to two digits.
+		if (str[4] == ' ') rtn += "0" + str.Substring(5, 1);
+		else rtn += str.Substring(4, 2);
+		rtn += " " + hms.Substring(0, 5);
+		
+		return rtn;
+	}
+
+	public virtual Rect adjRect(Rect r0)
+	{
+		// Converts from the 720-high layout space to screen pixels: scale by SCR_SCL/720, then
+		// shift by the screen offset. Rect is a struct, so r0 itself is unchanged.
+		Rect r = r0;
+		r.x = r.x*SCR_SCL/720f + OFFSET_X;
+		r.y = r.y*SCR_SCL/720f + OFFSET_Y;
+		r.width = r.width*SCR_SCL/720f;
+		r.height = r.height*SCR_SCL/720f;
+		return r;
+	}
+
+	// Common
+	public virtual void drawSel(string str, int n, string a0, string a1)
+	{
+		drawSel(str, n, a0, a1, string.Empty, string.Empty);
+	}
+	
+	public virtual void drawSel(string str, int n, string a0, string a1, string a2)
+	{
+		drawSel(str, n, a0, a1, a2, string.Empty);
+	}
+
+	public virtual void drawSel(string str, int n, string a0, string a1, string a2, string a3)
+	{
+		drawSel(str, n, a0, a1, a2, a3, string.Empty);
+	}
+
+	public virtual void drawSel(string str, int n, string a0, string a1, string a2, string a3, string a4)
+	{
+		int i = 0;
+		float x = 256f;
+		float w = 0f;
+		float l = 0f;
+
+		// The option count is the number of leading non-empty answers, from 2 to 5; an empty a2
+		// gives two options whatever a3 and a4 hold.
+		int c = 5;
+		if (a2 == string.Empty) c = 2;
+		else if (a3 == string.Empty) c = 3;
+		else if (a4 == string.Empty) c = 4;
+		string[] a = {a0, a1, a2, a3, a4};
+		setTxtSize(TXT_SIZE*5/6);
+		
+		
+		// Info
+		w = 602;
+		// The text width is measured in screen pixels and converted back into layout units.
+		l = getStrSize(str).x*720f/SCR_SCL;
+		// When the text overflows the 602-unit bar, the text is moved left so its centre is at
+		// most 600 and the bar is stretched to fit.
+		if (x+l+36 > w) {
+			if (x+l*0.5f > 600f) x = -l*0.5f + 600f;
+			w = x + l + 36f;
+		}
+		// The bar starts at the left screen edge, beyond the layout origin by OFFSET_X, so it
+		// reaches the edge.
+		drawMat(-OFFSET_X*720f/SCR_SCL, 165f, w-(-OFFSET_X*720f/SCR_SCL), 36f, new Color(0.78f, 0.78f, 0.78f, 0.72f));
+		drawStr(str, x, 165f, 8, new Color(1f, 1f, 1f), new Color(0f, 0f, 0f, 0.5f));
+		setTxtSize(TXT_SIZE);
+		for (i = 0; i < c; i++) {
+			// Options are laid out two per row: the x alternates by index parity and the y steps
+			// down every two options.
+			w = 467+(i&1)*266;
+			l = 291+(i>>1)*130;
+			// The selected option n uses the first texture cell and the others the neighbouring
+			// cell 263 units to the right.
+			drawTex(16, w, l, 12, 1+263*((n==i)?0:1), 200, 262, 126);
+			setBtn(i, w, l, 262, 126, 12);
+			drawStr(a[i], w, l, 12, new Color(1f, 1f, 1f), new Color(0f, 0f, 0f, 0.5f), 220);
+		}
+		setTxtSize(TXT_SIZE);
+	}
+
+
+	public virtual void drawYN(string str, int n)
+	{
+		drawYN(str, n, (Lang!=0) ? rstr_ja.__rstr__[152] : rstr_en.__rstr__[152], (Lang!=0) ? rstr_ja.__rstr__[151] : rstr_en.__rstr__[151]);
+	}
+
+	public virtual void drawYN(string str, int n, string yes, string no)
+	{
+		fRect(new Color(0f,0f,0f,0.5f));
+
+		fRect(301, 370, 612, 7, new Color(0.886f, 0.886f, 0.886f, 0.8f));
+		fRect(906, 187, 7, 183, new Color(0.886f, 0.886f, 0.886f, 0.8f));
+		
+		fRect(294, 180, 612, 190, new Color(0.212f, 0.361f, 0.478f));
+		drawFade(906, 180, 190, 0, new Color(0.294f, 0.435f, 0.545f, 1f));
+		
+		setTxtSize(TXT_SIZE*3/3);
+		// The wrap width for English text is 540; Japanese text uses 0.
+		float ofs = (Lang!=0) ? 0f : 540f;
+		
+		// Up to three lines use the normal size; four lines use 0.9 size with a 40-unit line gap;
+		// longer text also starts further left with a wider wrap width.
+		if (getStrExLine(str, ofs) <= 3)
+			drawStrEx(str, 339f, 215f, new Color(1f, 1f, 1f), new Color(0f, 0f, 0f), ofs);
+		else {
+			setTxtSize(TXT_SIZE*0.9f);
+			if (getStrExLine(str, ofs) <= 4)
+				drawStrEx(str, 339f, 200f, new Color(1f, 1f, 1f), new Color(0f, 0f, 0f), ofs, 40f);
+			else
+				drawStrEx(str, 319f, 200f, new Color(1f, 1f, 1f), new Color(0f, 0f, 0f), (Lang!=0) ? 0f : 580f, 40f);
+		}
+
+		drawTex(16, 400f, 460f, 12, 1+263*((n==0)?0:1), 200, 262, 126);
+		setBtn(0, 400f, 460f, 262, 126, 12);
+		drawTex(16, 800f, 460f, 12, 1+263*((n==1)?0:1), 200, 262, 126);
+		setBtn(1, 800f, 460f, 262, 126, 12);
+		setTxtSize(TXT_SIZE*3/3);
+		drawStr(yes, 400f, 460f, 12, new Color(1f, 1f, 1f), new Color(0f, 0f, 0f), 240f);
+		drawStr(no, 800f, 460f, 12, new Color(1f, 1f, 1f), new Color(0f, 0f, 0f), 240f);
+		setTxtSize(TXT_SIZE);
+	}
+
+	public virtual void drawCmnt(string str, float x, float y)
+	{
+		drawCmnt(str, x, y, true);
+	}
+	
+	public virtual void drawCmnt(string str, float x, float y, bool a)
+	{
+		setTxtSize(TXT_SIZE);
+		fRect(x+7-306, y+95, 612, 7, new Color(0.886f, 0.886f, 0.886f, 0.8f));
+		fRect(x+306, y-95+7, 7, 183, new Color(0.886f, 0.886f, 0.886f, 0.8f));
+		
+		fRect(x-306, y-95, 612, 190, new Color(0.212f, 0.361f, 0.478f));
+		drawFade(x+306, y-95, 190, 0, new Color(0.294f, 0.435f, 0.545f, 1f));
+		drawStr(str, x, y, 12, new Color(1f, 1f, 1f), new Color(0f, 0f, 0f), 600f);
+		setTxtSize(TXT_SIZE);
+		if (a) drawCur(x+276, y+108, 1, true);
+		
+	}
+	
+	public virtual void drawSave(int c, bool a, bool s)
+	{
+		int i = 0;
+		int j = 0;
+		float l = 0;
+		SHPara hdr = null;
+		Color cns = new Color();
+
+		// The title image is picked by s: row 9 when s is true, row 10 otherwise; its width comes
+		// from m_l_itm_len.
+		drawTex(23, 572, 43, 8, 5, 1+((s==false) ? 10 : 9)*40, m_l_itm_len[(s==false)?10:9], 39);
+		
+		for (i = 0; i < 4; i++) {
+			hdr = m_nSHdr[i];
+			l = i*137;
+			fRect(206, 104+l, 786, 125, new Color(1f, 1f, 1f, 0.129f));
+			drawFade(992, 104+l, 125, 0, new Color(1f, 1f, 1f, 0.129f));
+			if (c == i) {
+				cns = setCol(new Color(1f, 1f, 1f));
+				fRect(199, 99+l, 801, 3);
+				fRect(199, 232+l, 801, 3);
+				fRect(199, 99+l, 3, 136);
+				fRect(997, 99+l, 3, 136);
+				setCol(cns);
+				// The selected slot pulses only while a is true; otherwise the highlight stays at
+				// a fixed alpha of 0.25.
+				cns = new Color(1f, 1f, 1f, ((a) ? 0.6f-(Time.time%1.0f)*0.5f : 0.25f));
+				fRect(208, 106+l, 168, 122, cns);
+				drawMat(376, 128+l, 446, 29, cns);
+			}
+			fRect(210, 108+l, 164, 118, new Color(0f, 0f, 0f, 1f));
+			setTxtSize(TXT_SIZE*2/3);
+			// Slot index 3 is the auto-save slot; 0 to 2 show DATA1 to DATA3.
+			drawStr((i>=3)?"AUTO":"DATA"+(i+1), 393, 128+l, 8);
+			if (hdr != null) {
+				// Map index: a negative value and a value of 256 or more each show a fixed string;
+				// other values name an m_nWMP entry.
+				if (hdr.m < 0) drawStr(Lang!=0?rstr_ja.__rstr__[153]:rstr_en.__rstr__[153], 498, 128+l, 8, 188);
+				else if (hdr.m < 256) drawStr(m_nWMP[hdr.m].nm, 498, 128+l, 8, 188);
+				else drawStr(Lang!=0?rstr_ja.__rstr__[154]:rstr_en.__rstr__[154], 498, 128+l, 8, 188);
+				// t is shown as hours:minutes with the minutes padded to two digits, so 125 gives
+				// "2:05".
+				j = hdr.t%60;
+				drawStr((hdr.t/60)+":"+((j<10) ? "0" : string.Empty)+j, 783, 128+l, 9, 97);
+				drawTex(23, 989, 119+l, 1, 206, 296+hdr.h*18, 145, 17);
+				setTxtSize(TXT_SIZE*4/9);
+				// Party slots with a negative f are empty and are skipped.
+				for (j = 0; j < 4; j++) if (hdr.f[j] >= 0) {
+					drawTex(23, 212+j*40, 117+l, 0, 140+hdr.f[j]*41, 567, 40, 100);
+					drawStr(hdr.n[j], 456+(j&1)*243, 175+(j>>1)*36+l, 8, 115);
+					drawStr("／ Lv", 572+(j&1)*243, 175+(j>>1)*36+l, 8);
+					drawStr(hdr.l[j]+string.Empty, 643+(j&1)*243, 175+(j>>1)*36+l, 9);
+				}
+				if (hdr.c) drawTex(23, 929, 153+l, 12, 207, 668, 100, 30);
+			} else drawTex(23, 292, 167+l, 12, 318, 268, 110, 17);
+			// Slots become buttons only when a is true.
+			if (a) setBtn(i, 206, 104+l, 786, 125, 0);
+		}
+		setTxtSize(TXT_SIZE);
+	}
+
+	// JemAbl
+	public virtual void drawJemAbl(int n, int p)
+	{
+		int i = 0;
+		int j = 0;
+		int k = 0;
+		float t = 0;
+
+		if (p >= 0) {
+			fRect(722, 505, 333, 3, new Color(0f, 0f, 0f, 0.5f));
+			fRect(720, 503, 333, 3, new Color(0.753f, 0.878f, 1f));
+			drawTex(23, 728, 488, 8, 342, 186, 92, 25);
+			if (n < 0) return;
+			n = m_nItem[n].jem;
+			if (n < 0) return;
+			setTxtSize(TXT_SIZE*5/9);
+			for (i = 0; i < 3; i++) {
+				if (m_nJem[n].tp[i] < 0) continue;
+				k = -1;
+				t = 540 +i*41;
+				// Picks one ability of this type: the one with the highest threshold p that the
+				// gem value v still reaches; if none is reached, the one with the lowest p.
+				// Example: thresholds 10 and 20 with v=15 pick 10; with v=5 the lowest, 10, is
+				// kept.
+				for (j = 0; j < 200; j++) if (m_nAbl[j] != null && m_nAbl[j].tp == m_nJem[n].tp[i]) {
+					if (k >= 0) if (m_nAbl[j].p < m_nAbl[k].p) {
+						if (m_nJem[n].v[i] >= m_nAbl[k].p) continue;
+					} else if (m_nJem[n].v[i] < m_nAbl[j].p) continue;
+					k = j;
+				}
+				if (k < 0) continue;
+				drawAIco(744, t, m_nJem[n].tp[i]);
+				drawStr(m_nAbl[k].nm, 767, t, 8, 207);
+				drawStr(m_nJem[n].v[i]+string.Empty, 993, t, 9);
+				j = getCAblP(p, m_nAbl[k].tp);
+				k = getMAblP(m_nAbl[k].tp);
+				// Cyan when the current points j do not exceed the maximum k, yellow when they do;
+				// the colour is reset to white after the three parts are drawn.
+				setCol((j <= k) ? new Color(0f, 0.988f, 1f) : new Color(1f, 0.988f, 0f));
+				setTxtSize(TXT_SIZE*5/12);
+				drawStr("(", 995, t, 8);
+				drawStr(j+"/", 1033, t, 9);
+				drawStr(k+")", 1063, t, 9);
+				setTxtSize(TXT_SIZE*5/9);
+				setCol(new Color(1f, 1f, 1f));
+			}
+			setTxtSize(TXT_SIZE);
+		} else {
+			fRect(722, 430, 333, 3, new Color(0f, 0f, 0f, 0.5f));
+			fRect(720, 428, 333, 3, new Color(0.753f, 0.878f, 1f));
+			drawTex(23, 728, 413, 8, 342, 186, 92, 25);
+			if (n < 0) return;
+			n = m_nItem[n].jem;
+			if (n < 0) return;
+			setTxtSize(TXT_SIZE*5/9);
+			for (i = 0; i < 3; i++) {
+				if (m_nJem[n].tp[i] < 0) continue;
+				k = -1;
+				t = 465+i*66;
+				// Same selection as the equipped branch: the highest reached threshold, otherwise
+				// the lowest threshold of the type.
+				for (j = 0; j < 200; j++) if (m_nAbl[j] != null && m_nAbl[j].tp == m_nJem[n].tp[i]) {
+					if (k >= 0) if (m_nAbl[j].p < m_nAbl[k].p) {
+						if (m_nJem[n].v[i] >= m_nAbl[k].p) continue;
+					} else if (m_nJem[n].v[i] < m_nAbl[j].p) continue;
+					k = j;
+				}
+				if (k < 0) continue;
+				drawAIco(744, t, m_nJem[n].tp[i]);
+				drawStr(m_nAbl[k].nm, 767, t, 8, 207);
+				drawStr(m_nJem[n].v[i]+string.Empty, 993, t, 9);
+				setTxtSize(TXT_SIZE/2);
+				drawStr("("+((Lang!=0) ? rstr_ja.__rstr__[155] : rstr_en.__rstr__[155]), 860, t+29, 8);
+				drawStr(getMAblP(m_nAbl[k].tp)+")", 1046, t+29, 9);
+				setTxtSize(TXT_SIZE*5/9);
+			}
+			setTxtSize(TXT_SIZE);
+		}
+	}
+
+
+	public virtual void drawFade(float x, float y, float w, int d, Color c)
+	{
+		drawFade(x, y, w, d, c, 508);
+	}
+	
+	public virtual void drawFade(float x, float y, float w, int d, Color c, int l)
+	{
+		Color cns = setCol(c);
+		float i = 0;
+		float n = 0;
+		// The strip width is capped at 580.
+		if (l > 580) l = 580;
+	    while(true) {
+	    	n = 125;
+    		// The fade is drawn in chunks of at most 125 along w; the last chunk is cut short so
+    		// the total is exactly w. Example: w=190 draws 125 and then 65.
+    		if (i+n > w) n = w-i;
+			if (d == 0) drawTex(16, x, y+i, 1, 1, 74, l, n);
+			else drawTex(16, x+i, y, 2, 1, 74, l, n, 7);
+			i += n;
+	    	// The check comes after drawing, so a w of 0 or less still draws one chunk.
+	    	if (i >= w) break;
+	    }
+	    setCol(cns);
+	}
+	
+	public virtual void drawMat(float x, float y, float l, float h, Color c)
+	{
+		fRect(x, y-h/2f, l, h, c);
+		fTri(x+l, y-h/2f, h, c);
+	}
+	
+	public virtual void drawSklIco(int s, float x, float y, bool a)
+	{
+		drawSklIco(s, x, y, a, true);
+	}
+	
+	public virtual void drawSklIco(int s, float x, float y, bool a, bool f)
+	{
+		Color cns = new Color();
+
+		// Nothing is drawn for an empty skill slot or a negative icon index.
+		if (m_nSkl[s] == null) return;
+		if (m_nSkl[s].ico < 0) return;
+		cns = setCol(1f, 1f, 1f, (!f) ? 0.5f : 1f);
+		if (a) {
+			drawTex(22, x, y, 12, 308, 12, 102, 102);
+			setCol(0.18f, 0.435f, 0.486f, (!f) ? 0.5f : 1f);
+		} else {
+			drawTex(22, x, y, 12, 413, 12, 102, 102);
+			setCol(0.22f, 0.22f, 0.22f, (!f) ? 0.5f : 1f);
+		}
+		// The icon sheet has 5 icons per row on a 103-unit grid; for example ico 7 is at column 2,
+		// row 1.
+		drawTex(22, x, y, 12, 1+(m_nSkl[s].ico%5)*103, 115+(m_nSkl[s].ico/5)*103, 102, 102);
+		setCol(cns);
+	}
+
+	public virtual void drawCStat(int s, bool a)
+	{
+		drawCStat(s, a, 0);		
+	}
+
+	public virtual void drawCStat(int s, bool a, int s0)
+	{
+		drawCStat(s, a, s0, true);
+	}
+
+	public virtual void drawCStat(int s, bool a, bool a0)
+	{
+		drawCStat(s, a, 0, a0);
+	}
+}

@@ -1,0 +1,493 @@
+using UnityEngine;
+
+public partial class Master:MonoBehaviour {
+	public virtual int fxbILoad(byte[] d, int idx, int[] r) {
+		int	v = 0;
+		int	l = 0;
+		byte	c = 0;
+		
+		for (;;) {
+			c = d[idx + (l++)];
+			
+			if ((c & 0x80) == 0) {			// 最終バイトか？
+				v <<= 6;
+				v |= (c & 0x3f);
+				if ((c & 0x40) != 0) v ^= (-1);		// 符号処理
+				break;			// ループ脱出
+			}
+			v <<= 7;
+			v |= (c & 0x7f);
+			if (l >= 5) break;
+		}
+		if (r != null) r[0] = v;
+		return l;
+	}
+	public virtual int readTblLen(byte[] d, int idx) {return readTblLen(d, idx, 2);}
+	public virtual int readTblLen(byte[] d, int idx, int l) {
+		int	v = 0;
+		int	i = 0;
+		
+		v = 0;
+		for (i = 0; i < l; i ++) v = (v << 8) | (d[idx + i] & 0xff);
+		return v;
+	}
+	public virtual int readTblList(byte[] d, int idx, int def) {
+		int		v = readTblLen(d, idx);
+		return (v == 0x8000) ? def : v;
+	}
+	public virtual void PayProc() {
+		int	i;
+		int	a;
+		int	n;
+		PPara	p = null;
+		
+		if ((m_nEvent & ~0xf0000000) != 0x00080101) TsqrProc();					// タッチ入力チェック
+		if ((m_nEvent & ~0x000000ff & ~0xf0000000) == 0x00080000) {
+			if (!m_nOpt.pays) {
+				if ((kes & 0x10) != 0 || cBtn0(0))					// 何か押したら処理開始
+				{
+					playSE(0);
+					m_nOpt.pays = true;
+					m_nOpt.Save();
+				}
+			}
+			else {
+				if ((kes & 0x10020) != 0)
+				{
+					playSE(1);
+					m_nEvent = 0x10040000;
+					setWML(5, false);
+					resetRLF(23);
+					setRLF(21);
+					setRLF(6);
+					for (a = 0; a < 3 * 10; a ++) setRLF(169 + a);
+					setRLF(17);
+					setRLF(18);
+					readRLF();
+				}
+				else if ((kes & 0x10) != 0 || cBtn4(m_nCursor[0].y))				// 何か押したら処理開始
+				{
+					playSE(0);
+					m_nCursor[5].etc = m_nEvent = 0x10080100;
+					m_nCursor[0].etc = 0x00030800;
+					m_nCursor[1].x =   m_nOpt.file;
+					m_nCursor[1].mx =   4;
+					m_nCursor[1].etc =   2;
+					m_nCursor[3].etc = m_nCursor[0].y;
+				}
+				else if ((ker & 0x3) != 0)
+				{
+					playSE(2);
+					m_nCursor[0].y = (m_nCursor[0].y + ((ker & 0x2) == 0 ? m_nCursor[0].my - 1 : 1)) % m_nCursor[0].my;
+				}else			// メインメニュー
+				{
+					for (i = 0; i < m_nCursor[0].my; i ++)
+					{
+						if (i != m_nCursor[0].y && cBtn2(i))
+						{
+							playSE(2);
+							m_nCursor[0].y = i;
+							break;
+						}
+					}
+				}
+			}
+		}else if ((m_nEvent & ~0x000000ff & ~0xf0000000) == 0x00080100) {	// ショップメニュー
+			if ((m_nEvent & ~0xf0000000) == 0x00080100) {
+				if ((kes & 0x10) != 0 || cBtn0(0))					// 何か押したら処理開始
+				{
+					playSE(0);
+					m_nEvent = 0x00080101;
+				}
+			}
+			else if ((m_nEvent & ~0xf0000000) == 0x00080101) {
+				a = 0;	
+				if (m_nCursor[0].etc == 0x00030800 && (kes & 0x10020) != 0) {
+					playSE(1);
+					if (m_nCursor[3].etc < 4)
+						m_nEvent = 0x10080000;
+					else {
+						m_nEvent = 0x10080400;
+						m_nCursor[4].my = 1;
+						m_nCursor[4].etc = (wws_present == 0) ? 0 : 1;
+					}
+
+					a = 1;
+				}
+					
+				if (m_nCursor[0].etc == 0x00030802) {
+					if (kes != 0 || cBtn0(0))
+					{
+						if (m_nCursor[3].etc == 0)
+						{
+							playSE(0);
+							m_nCursor[3].y = m_nCursor[3].x = 0;
+							for (m_nCursor[3].my = 0; m_nCursor[3].my < TSQR_MAX; m_nCursor[3].my ++)
+								if (m_nPay[m_nCursor[3].my] == null || m_nPay[m_nCursor[3].my].tp < 0)	break;
+							m_nCursor[3].mx = m_nCursor[3].my - 4 + 1;
+							if (m_nCursor[3].mx < 1) m_nCursor[3].mx = 1;
+
+							m_nCursor[4].y = 0;
+							m_nEvent = 0x00080200;
+						}
+						else if (m_nCursor[3].etc == 1)
+						{
+							playSE(0);
+							m_nEvent = 0x00080300;
+							m_nCursor[4].x = 0;
+							m_nCursor[4].mx = 4;
+							Bil.getItem();				// 商品データ取得
+							m_nEffTime = 30000 / 1000;
+						}
+						else if (m_nCursor[3].etc == 2)
+						{
+							playSE(0);
+							m_nEvent = 0x00080302;
+							m_nCursor[4].x = -1;
+							m_nAdjustTime = 0;
+						}
+						else if (m_nCursor[3].etc == 3)
+						{
+							playSE(0);
+							m_nEvent = 0x10080400;
+							m_nCursor[4].my = 0;
+							m_nCursor[4].etc = (wws_present == 0) ? 0 : 1;
+						}else {
+							ga_Send(ga_id[6]);						// ショップメニュー観戦（レビュー）
+
+							jumpReview();
+							m_nEvent = 0x00080102;
+						}
+						
+						a = 1;
+					}
+				}
+				if (a == 0) {
+					m_nEvent = m_nCursor[0].etc;		// 再開
+					MenuProc();
+					m_nCursor[0].etc = m_nEvent;
+					m_nEvent = 0x00080101;				// メインパートに戻る
+				}
+			}
+		}
+		else if ((m_nEvent & ~0xf0000000) == 0x00080200) {
+			if ((kes & 0x10020) != 0) {
+				playSE(1);
+				
+				if (m_nCursor[4].y == 0)  m_nEvent = 0x10080000;
+				else {					
+					m_nEvent = 0x00080203;
+					m_nCursor[4].x = 0;
+					m_nCursor[4].y = 0;
+				}
+			}
+			else if ((kes & 0x10) != 0 || cBtn4(m_nCursor[3].y - m_nCursor[3].x))	// 何か押したら処理開始
+			{
+				p = m_nPay[m_nCursor[3].y];
+				if (p.ul >= 0 && (wws_merchandise & (1 << (p.ul & 0x1f))) != 0){
+					m_nCursor[4].mx = 3;
+					
+					m_nEvent = 0x00080202;
+				}
+				else if (iCurrent_Point < p.p)
+				{
+					m_nCursor[4].mx = 1;
+					
+					m_nEvent = 0x00080202;
+				}
+				else if (p.item >= 0)
+				{
+					n = m_nItemHave[p.item];
+					for (a = 0; a < 6; a ++)
+					{
+						if (m_nChara[a] == null) continue;
+						for (i = 0; i < 10; i ++)
+						{
+							if (m_nChara[a].wslot[i] == p.item) n ++;
+						}
+						if (m_nChara[a].acc0 == p.item) n ++;
+						if (m_nChara[a].acc1 == p.item) n ++;
+					}
+					if (n + p.num > p.max)
+					{
+						m_nCursor[4].mx = 2;
+						
+						m_nEvent = 0x00080202;
+					}
+				}else if (p.mny > 0) {
+					if (m_nMoney > (999999 - p.mny)){
+						m_nCursor[4].mx = 4;
+						m_nEvent = 0x00080202;
+					}
+				}
+				
+				if (m_nEvent != 0x00080202)
+				{
+					playSE(0);
+					m_nCursor[4].x = 0;
+					m_nEvent = 0x00080201;
+					
+				}
+				else playSE(1);
+			}
+			else if ((ker & 0xf) != 0)
+			{
+				playSE(2);
+				ListCursorProc(3, 4);
+			}else ListTouchProc(3, 4, 194);
+		}else if ((m_nEvent & ~0xf0000000) == 0x00080201) {	// 決済確認
+			if ((kes & 0x10030) != 0 || cBtn4(m_nCursor[4].x))		// 何か押したら処理開始					
+			{
+				if ((kes & 0x10020) != 0) playSE(1);
+				else playSE(0);
+				if ((kes & 0x10020) != 0 || m_nCursor[4].x == 0)
+				{
+					m_nEvent = 0x00080200;
+				}
+				else
+				{
+					p = m_nPay[m_nCursor[3].y];
+					iCurrent_Point -= p.p;
+					
+					if (p.ul >= 0) wws_merchandise |= (1 << (p.ul & 0x1f));
+					else if (p.item >= 0) m_nItemHave[p.item] += p.num;
+					else if (p.mny > 0) m_nMoney += p.mny;
+					
+					chkTitGet(19);							// アイテム購入で獲得称号の判定
+					
+					// アイテム購入したID
+					if (p.id >= 0) ga_Send(ga_id[0] + ga_id[39 + p.id]);
+					
+					
+					m_nCursor[4].mx = 0;
+					m_nCursor[4].y = 1;
+					m_nEvent = 0x00080202;
+				}
+			}
+			else if ((ker & 0xc) != 0 || cBtn2(m_nCursor[4].x ^ 1))	// タッチ時
+			{
+				playSE(2);
+				m_nCursor[4].x = m_nCursor[4].x ^ 1;
+			}
+		}
+		else if ((m_nEvent & ~0xf0000000) == 0x00080202)
+		{
+			if ((kes & 0x10) != 0 || cBtn0(0))		// 何か押したら処理開始
+			{
+				playSE(0);
+				m_nEvent = 0x00080200;
+			}
+		}
+		else if ((m_nEvent & ~0xf0000000) == 0x00080203) {
+			if (m_nCursor[4].y == 0) {
+				if ((kes & 0x10) != 0 || cBtn4(m_nCursor[4].x))		// 何か押したら処理開始
+				{
+					playSE(0);
+					if (m_nCursor[4].x == 0)
+					{
+						m_nEvent = 0x00080204;
+						m_nAdjustTime = 0;
+					}
+					else m_nCursor[4].y = 1;
+				}
+				else if ((ker & 0xc) != 0 || cBtn2(m_nCursor[4].x ^ 1))	// タッチ時
+				{
+					playSE(2);
+					m_nCursor[4].x =  m_nCursor[4].x ^ 1;
+				}
+			}else if(m_nCursor[4].y == 1){
+				setULMap();								//			開放アイテムの記録
+				datSave(m_nOpt.file);					//データセーブ
+				datSave(3);
+				save_CP();
+				saveRecPRIRITEC("PRIRITEC_ME", wws_merchandise);		//商品をセーブ
+				m_nCursor[4].y = 2;
+				
+			}else if(m_nCursor[4].y == 2) {
+				
+				if ((kes & 0x10) != 0 || cBtn0(0))		// 何か押したら処理開始
+				{
+					playSE(0);
+					m_nEvent = 0x10080000;						//　戻る
+				}
+			}
+				
+		}else if ((m_nEvent & ~0xf0000000) == 0x00080204) {
+			m_nAdjustTime ++;
+			if (m_nAdjustTime >= 12) {
+				load_CP();
+				wws_merchandise = loadRecPRIRITEC("PRIRITEC_ME");	// 購入済商品ロード
+				datLoad(m_nOpt.file);
+				resetRLF();
+				if ((m_nCursor[5].etc & ~0x0000ffff & ~0xf0000000) == 0x00020000) {
+					m_nAdjustTime = 0;
+					m_nEvent = 0x20020000;
+					setRLF(24);
+				}else if ((m_nCursor[5].etc & ~0x0000ffff & ~0xf0000000) == 0x00040000) {
+					m_nEvent = 0x10040000;
+					setWML(5, true);
+					setRLF(21);
+					setRLF(6);
+					for (a = 0; a < 3 * 10; a ++) setRLF(169 + a);
+					setRLF(17);
+					setRLF(18);
+				}else if ((m_nCursor[5].etc & ~0x0000ffff & ~0xf0000000) == 0x00050000) {
+					m_nEvent = 0x10050000;
+					setRLF(29);
+				}
+				if (m_byMsgBack >= 0) setRLF(39 + m_byMsgBack);
+				readRLF();
+				PViewPar = 0;
+				
+				cmr.camera.enabled = true;
+				if (plr_v != null) plr_v.camera.enabled =true;
+				
+				
+				beginScrE(3);
+				
+				readScrE();
+			}
+		}
+		else if ((m_nEvent & ~0xf0000000) == 0x00080300) {			// 決済中演出パート
+			if (Bil.stat == 0) {
+				m_nEffTime = (float)(m_nEffTime - m_deltaTime);
+				if (m_nEffTime <= 0) Bil.stat = -1;				// 時間切れ
+			}
+			if (Bil.stat > 0)		// 決済成功
+			{
+				m_nEvent = 0x00080301;
+			}
+			else if (Bil.stat < 0)	// 決済失敗
+			{
+				m_nEvent = 0x00080302;
+				Bil.err = "SUSPENSION";
+				m_nCursor[4].my = Bil.stat;	//		エラー発生
+				if (m_nCursor[4].my < 0) m_nCursor[4].my = 0x100 | Bil.getPayErr();
+				m_nAdjustTime = 0x13;
+			}
+		}else if ((m_nEvent & ~0xf0000000) == 0x00080301) {
+			if ((kes & 0x10020) != 0) {			// バック
+				playSE(1);
+				m_nEvent = 0x10080000;
+			}
+			else if((kes & 0x10) != 0 || cBtn4(m_nCursor[4].x)) {
+				if (PayPointList[(m_nCursor[4].x)] <= (13000 - iCurrent_Point)) {
+					playSE(0);
+					m_nEvent = 0x00080302;						// マーケット起動
+					m_nAdjustTime = 0;
+				}
+				else playSE(1);
+			}else if((ker & 0x3) != 0)		// タッチ時
+			{
+				playSE(2);
+				m_nCursor[4].x = (m_nCursor[4].x + ((ker & 0x2) == 0 ? m_nCursor[4].mx - 1 : 1)) % m_nCursor[4].mx;
+			}
+			else if (cBtn4(49)) Bil.show_acst();
+			else
+			{
+				for (i = 0; i < m_nCursor[4].mx; i ++)
+				{
+					if (i != m_nCursor[4].x && cBtn2(i))
+					{
+						playSE(2);
+						m_nCursor[4].x = i;
+					}
+				}
+			}
+		}
+		else if ((m_nEvent & ~0xf0000000) == 0x00080302) {
+			m_nAdjustTime ++;
+			if (m_nAdjustTime == 1)
+			{
+				Bil.purchase(m_nCursor[4].x);
+				m_nEffTime = 300000 / 1000;
+				m_nCursor[4].y = 0;
+			}
+			else if (Bil.stat == 0)
+			{
+				m_nEffTime = (float)(m_nEffTime - m_deltaTime);
+				if (m_nEffTime <= 0)
+				{
+					Bil.stat = -1;				// 時間切れ
+					Bil.err = "TIMEOUT";
+				}
+			}
+			
+			if (m_nAdjustTime == 0x02 * 4 + 0x02)		// 購入結果
+			{
+				if (Bil.stat == 0)
+				{
+					m_nCursor[4].y ++;
+					m_nAdjustTime -= 4;
+					return;
+				}
+				m_nCursor[4].my = 0;
+				m_nCursor[4].y = Bil.pay;
+				Bil.pay = 0;
+				if (m_nCursor[4].y >= 0)					// 決済成功なら
+				{
+					if (int.MaxValue - iCurrent_Point < m_nCursor[4].y) iCurrent_Point = int.MaxValue;
+					else iCurrent_Point += m_nCursor[4].y;
+					save_CP();
+				}
+				m_nCursor[4].my = Bil.stat;
+				if (m_nCursor[4].my < 0) m_nCursor[4].my = 0x100 | Bil.getPayErr();	//エラー発生
+			}
+			
+			if (m_nAdjustTime == 0x02 * 4 + 0x02 + 0x0a)
+			{
+				m_nAdjustTime --;
+				if ((kes & 0x10) != 0 || cBtn0(0))					// 何か押したら処理開始
+				{
+					playSE(0);
+					m_nAdjustTime ++;
+				}
+			}
+			if (m_nAdjustTime >= 30)				// 終了
+			{
+				m_nEvent = 0x10080000;
+			}
+			
+		}else if ((m_nEvent & ~0x000000ff & ~0xf0000000) == 0x00080400)
+		{
+			if ((kes & 0x10) != 0 || cBtn4(0))
+			{
+				if (m_nCursor[4].my == 0)
+				{
+					ga_Send(ga_id[5]);
+					jumpReview();
+					m_nEvent ++;
+				}
+				else
+				{
+					playSE(0);
+					m_nEvent = 0x00080101;
+					m_nCursor[5].etc = 0x10050000;
+					m_nCursor[0].etc = 0x00030800;
+					m_nCursor[1].x = m_nOpt.file;
+					m_nCursor[1].mx = 4;
+					m_nCursor[1].etc = 2;
+					m_nCursor[3].etc = 4;
+				}
+			}
+			else if ((kes & 0x10020) != 0 || (m_nEvent & 0xff) != 0)
+			{
+				if ((kes & 0x10020) != 0) playSE(1);
+				m_nEvent = 0x10080000;
+			}
+		}
+	}
+	public virtual void jumpReview() {
+#if UNITY_ANDROID
+		AndroidJavaClass  jc = null;
+		jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		if (jc != null) {
+			AndroidJavaObject  currentActivity      = jc.GetStatic<AndroidJavaObject>("currentActivity");
+			AndroidJavaObject  currentApplication   = currentActivity.Call<AndroidJavaObject>("getApplicationContext");
+			string            applicationName       = currentApplication.Call<string>("getPackageName");
+			Bil.jumpWeb("market://details?id=" + applicationName);
+			if (wws_present == 0) saveRecPRIRITEC("PRIRITEC_PR", wws_present += 1);	
+		}
+		#endif
+	}										// promotion rev click
+}
