@@ -922,4 +922,12 @@ public partial class Master : MonoBehaviour
         m_nCursor[c].mx = 0;
         return (setBtlTgt((int) n, (int) c, (int) 1));
     }
+
+	public virtual void ActRate() { throw new System.NotImplementedException("#6"); }
+	public virtual bool chkAct(int n) { throw new System.NotImplementedException("#6"); }
+	public virtual bool chkCmdable(int n) { throw new System.NotImplementedException("#6"); }
+	public virtual void Ene_CmdProc() { throw new System.NotImplementedException("#6"); }
+	public virtual bool setBtlTgt(int n, int c, int f) { throw new System.NotImplementedException("#6"); }
+	public virtual void setBtlTgtProc() { throw new System.NotImplementedException("#6"); }
+	public virtual bool tchBtlTgt(int c) { throw new System.NotImplementedException("#6"); }
 }

@@ -255,4 +255,8 @@ public partial class Master : MonoBehaviour {
 		m_nCounter.Set(7,st);
 		m_fVain=2.0f;
 	}
+
+	public virtual void setCParaEq(int n) { throw new System.NotImplementedException("#3"); }
+	public virtual void BtlInit(int i, int j, int k, int l) { throw new System.NotImplementedException("#6"); }
+	public virtual void BtlInit() { throw new System.NotImplementedException("#6"); }
 }

@@ -575,4 +575,6 @@ public partial class Master : MonoBehaviour
             }
         }
     }
+
+	public virtual void drawResult(int t) { throw new System.NotImplementedException("#6"); }
 }

@@ -554,4 +554,19 @@ public partial class Master : MonoBehaviour
 	{
 		drawCStat(s, a, 0, a0);
 	}
+
+	public static System.IO.BinaryReader getFileR(string nm) { throw new System.NotImplementedException("#4"); }
+	public static System.IO.BinaryWriter getFileW(string nm) { throw new System.NotImplementedException("#4"); }
+	public virtual int loadRecPRIRITEC(string key) { throw new System.NotImplementedException("#4"); }
+	public virtual void saveRecPRIRITEC(string key, int v) { throw new System.NotImplementedException("#4"); }
+	public virtual void load_CP() { throw new System.NotImplementedException("#4"); }
+	public virtual void save_CP() { throw new System.NotImplementedException("#4"); }
+	public virtual void datLoadHdr() { throw new System.NotImplementedException("#4"); }
+	public virtual void OptionProc(int c) { throw new System.NotImplementedException("#4"); }
+	public virtual void CmntProc() { throw new System.NotImplementedException("#4"); }
+	public virtual void dCmnt() { throw new System.NotImplementedException("#4"); }
+	public virtual void TsqrProc() { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTsqr() { throw new System.NotImplementedException("#4"); }
+	public virtual void datSave(int n) { throw new System.NotImplementedException("#7"); }
+	public virtual void datLoad(int n) { throw new System.NotImplementedException("#7"); }
 }

@@ -395,4 +395,9 @@ public partial class Master : MonoBehaviour {
 	        du.ComR(Cesc);
 	    }
 	}
+
+	public virtual void ListCursorProc(int c, int n) { throw new System.NotImplementedException("#4"); }
+	public virtual void ListTouchProc(int c, int n, int h) { throw new System.NotImplementedException("#4"); }
+	public virtual void TownProc() { throw new System.NotImplementedException("#8"); }
+	public virtual void drawTown() { throw new System.NotImplementedException("#8"); }
 }

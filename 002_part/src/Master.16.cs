@@ -3,46 +3,8 @@ using UnityEngine;
 using System;
 using UnityScript.Lang;
 
-[System.Serializable]
-[RequireComponent(typeof(bil))]
-[RequireComponent(typeof(plr))]
-[RequireComponent(typeof(toStr))]
-[RequireComponent(typeof(ab))]
-[RequireComponent(typeof(rstr_ja))]
-[RequireComponent(typeof(rstr_en))]
 public partial class Master : MonoBehaviour
 {
-	private uint key = 0;
-	private uint ker = 0;
-	private uint kes = 0;
-	public int m_nEvent = 0;
-	private string[] m_stNameList = null;
-	private double m_deltaTime = 0;
-	public int Lang = 0;
-	[System.NonSerializedAttribute]
-	public static COpt m_nOpt = null;
-	public CCur[] m_nCursor = null;
-	private IntA[] m_nOrbPres = null;
-	private float PViewPar = 0;
-	private OPara[] m_nObj = null;
-	public int m_nNowObjectNo = 0;
-	private string[] m_stMsg = null;
-	private int m_byScriptStatus = 0;
-	private int m_nScriptPos = 0;
-	private int[] m_nScriptParam = null;
-	private int m_nStringPos = 0;
-	private bool m_bMsgDraw = false;
-	private int m_nAdjustTime = 0;
-	private int m_byMsgBack = 0;
-	private WipePara m_nWipeParam = null;
-	public float m_fMsgT = 0.0f;
-	[System.NonSerializedAttribute]
-	public static IPara[] m_nItem = null;
-	[System.NonSerializedAttribute]
-	public static int[] m_nItemHave = null;
-	[System.NonSerializedAttribute]
-	public static IntA m_nCounter = null;
-	private string[] ga_id = null;
 	public virtual void ScriptProc()
 	{
 		int n = 0;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class Master {
     /* 毎フレーム時の画面描画 */
-    public override void drawScript() {
+    public virtual void drawScript() {
         int a = 0, i = 0, ii = 0;
         float f2 = 0;
         Color col = new Color();
@@ -318,11 +318,11 @@ public partial class Master {
         }
     }
 
-    public override void drawMsg(string str) {
+    public virtual void drawMsg(string str) {
         this.drawMsg(str, 0);
     }
 
-    public override void drawMsg(string str, int pos) {
+    public virtual void drawMsg(string str, int pos) {
         float fb = this.setTxtSize(TXT_SIZE * 0.95f);
         // A width of 0 is passed for Lang != 0 and a width of 856 otherwise.
         float f = (this.Lang != 0) ? 0 : 856;
@@ -332,7 +332,7 @@ public partial class Master {
         this.setTxtSize(fb);
     }
 
-    public override void drawMsgWindow(int f) {
+    public virtual void drawMsgWindow(int f) {
         Color col = new Color();
         if (f == 2) {
             // setCol returns the previous colour, which is restored at the end so callers keep
@@ -354,4 +354,7 @@ public partial class Master {
         }
         this.setCol(col);
     }
+
+	public virtual void setFaceImg() { throw new System.NotImplementedException("#5"); }
+	public virtual void drawFaceImg(int win, bool active) { throw new System.NotImplementedException("#5"); }
 }

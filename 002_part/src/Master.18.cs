@@ -490,4 +490,8 @@ public partial class Master:MonoBehaviour {
 		}
 		#endif
 	}										// promotion rev click
+
+	public virtual void loadTable() { throw new System.NotImplementedException("#3"); }
+	public virtual void loadScrData() { throw new System.NotImplementedException("#3"); }
+	public virtual void drawPay() { throw new System.NotImplementedException("#9"); }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 [System.Serializable]
 [RequireComponent(typeof(bil))]
-[RequireComponent(typeof(plr))]
+[RequireComponent(typeof(PlayerController))]
 [RequireComponent(typeof(toStr))]
 [RequireComponent(typeof(ab))]
 [RequireComponent(typeof(rstr_ja))]
@@ -56,7 +56,7 @@ public partial class Master : MonoBehaviour
 
 	public	bool b_shield;
 	public	bil	Bil;
-	public	plr	Plr;
+	public	PlayerController	Plr;
 
     	
 	//	Others

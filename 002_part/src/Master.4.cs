@@ -4,8 +4,6 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 
-using Rt;
-using Mb;
 
 public partial class Master:MonoBehaviour
 {
@@ -284,7 +282,7 @@ public partial class Master:MonoBehaviour
 //エンディング初回表示変数追加
 				load_CP();
 
-				pellerix_merchandise = loadRecPRIRITEC("PRIRITEC_ME");
+				wws_merchandise = loadRecPRIRITEC("PRIRITEC_ME");
 
 				chkTit		= false;
 				// 2 leaves bits 16 to 27 at zero, so the next frame goes to TitProc.
@@ -437,7 +435,7 @@ public partial class Master:MonoBehaviour
 					{
 						// An object with e equal to 255 has no event and cannot be examined; type
 						// 2 objects are the falling floors handled below.
-						if ((m_nObj[i] != null) && (m_nObj[i].o != null) && (Plr.chkClsn(m_nObj[i].o)) && (m_nObj[i].e != (int)255))
+						if ((m_nObj[i] != null) && (m_nObj[i].o != null) && (Plr.IsContactObject(m_nObj[i].o)) && (m_nObj[i].e != (int)255))
 						{
 							if (m_nObj[i].t == 2)
 							{
@@ -449,7 +447,7 @@ public partial class Master:MonoBehaviour
 							// break.
 							if (((int)kes & 0x0010) > 0 || chkTchHit(i))
 							{
-								Plr.look(m_nObj[i].o.transform);
+								Plr.LookAt(m_nObj[i].o.transform);
 								m_nNowObjectNo	= i;
 								beginScrE(m_nObj[i].e);
 								readScrE();
@@ -477,7 +475,7 @@ public partial class Master:MonoBehaviour
 				{
 					for (i = 2; i < 100; i++)
 					{
-						if ((m_nObj[i] != null) && (m_nObj[i].o != null) && (Plr.chkTrgr(m_nObj[i].o)))
+						if ((m_nObj[i] != null) && (m_nObj[i].o != null) && (Plr.IsTriggerObject(m_nObj[i].o)))
 						{
 							if (m_nObj[i].t == 1)
 							{

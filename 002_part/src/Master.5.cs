@@ -21,9 +21,9 @@ public partial class Master : MonoBehaviour{
 			// after they load, so each run of the loader adds exactly one.
 			starting=loadRecPRIRITEC("ST_TIMES");
 			load_CP();
-			pellerix_merchandise=loadRecPRIRITEC("PRIRITEC_ME");
-			pellerix_present=loadRecPRIRITEC("PRIRITEC_PR");
-			pellerix_present_fb=loadRecPRIRITEC("PRIRITEC_FB");
+			wws_merchandise=loadRecPRIRITEC("PRIRITEC_ME");
+			wws_present=loadRecPRIRITEC("PRIRITEC_PR");
+			wws_present_fb=loadRecPRIRITEC("PRIRITEC_FB");
 			saveRecPRIRITEC("ST_TIMES",++starting);
 			
 			datLoadHdr();
@@ -475,4 +475,19 @@ public partial class Master : MonoBehaviour{
 	public virtual void resetRLF(int n){bResLoadFlg[n>>3]=(byte)((int)((int)bResLoadFlg[n>>3] & ~(1<<(n&7))));}
 	public virtual void setRLF(int n){bResLoadFlg[n>>3]=(byte)((int)((int)bResLoadFlg[n>>3] | 1<<(n&7)));}
 	public virtual bool getRLF(int n){return !((bResLoadFlg[n>>3]&1<<(n&7))==0);}
+
+	public virtual void setBtn() { throw new System.NotImplementedException("#4"); }
+	public virtual void setBtn(int n) { throw new System.NotImplementedException("#4"); }
+	public virtual float setBtn(int n, float x, float y, float r) { throw new System.NotImplementedException("#4"); }
+	public virtual bool setBtn(int n, float x, float y, float w, float h) { throw new System.NotImplementedException("#4"); }
+	public virtual bool setBtn(int n, float x, float y, float w, float h, int ach) { throw new System.NotImplementedException("#4"); }
+	public virtual bool cBtn0(int n) { throw new System.NotImplementedException("#4"); }
+	public virtual bool cBtn0(int n, bool f) { throw new System.NotImplementedException("#4"); }
+	public virtual bool cBtn1(int n) { throw new System.NotImplementedException("#4"); }
+	public virtual bool cBtn2(int n) { throw new System.NotImplementedException("#4"); }
+	public virtual bool cBtn4(int n) { throw new System.NotImplementedException("#4"); }
+	public virtual bool chkVDown() { throw new System.NotImplementedException("#4"); }
+	public virtual void VDownload() { throw new System.NotImplementedException("#4"); }
+	public virtual void VDownDel() { throw new System.NotImplementedException("#4"); }
+	public virtual void playVDown() { throw new System.NotImplementedException("#4"); }
 }

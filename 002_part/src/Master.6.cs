@@ -91,7 +91,7 @@ public partial class Master : MonoBehaviour
         a=Mathf.Atan2(v.x,v.y)*180.0f/Mathf.PI+k;
       }
     }
-    if(f!=0)Plr.mv(a);
+    if(f!=0)Plr.MoveAlongYaw(a);
   }
 	// カメラ姿勢制御
   public virtual void cmrProc(){
@@ -664,4 +664,27 @@ public partial class Master : MonoBehaviour
   public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w,float dh,int p){drawStrEx(str,x,y,col,bcol,w,dh,0,65535,p);}
   public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w,float dh, int s, int l){drawStrEx(str,x,y,col,bcol,w,dh,s,l,0);}
 
+	public virtual void fRect(Color c) { throw new System.NotImplementedException("#4"); }
+	public virtual void fRect(float x, float y, float w, float h) { throw new System.NotImplementedException("#4"); }
+	public virtual void fRect(float x, float y, float w, float h, Color c) { throw new System.NotImplementedException("#4"); }
+	public virtual void fTri(float x, float y, float s, int ach) { throw new System.NotImplementedException("#4"); }
+	public virtual void fTri(float x, float y, float s, Color c) { throw new System.NotImplementedException("#4"); }
+	public virtual void fTri(Rect r, Color c, int ach) { throw new System.NotImplementedException("#4"); }
+	public virtual void fTri(Rect r, int ach) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTex(int n) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTex(int n, float x, float y, int ach) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTex(int n, float x, float y, int ach, int flip) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTex(int n, float x, float y, float w, float h, int ach) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTex(int n, float x, float y, float w, float h, int ach, int flip) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTex(int n, float x, float y, int ach, float sx, float sy, float sw, float sh) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTex(int n, float x, float y, int ach, float sx, float sy, float sw, float sh, int flip) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTex(int n, float x, float y, float w, float h, int ach, float sx, float sy, float sw, float sh) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTexEx(int n, float x, float y, Vector2 scale, float angle) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawTexEx(int n, float x, float y, float w, float h, float sx, float sy, float sw, float sh, Vector2 scale, float angle) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawCur(float x, float y, int dir, bool anim) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawVScrBar(float x, float y, float h, int c, int rows) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawStrEx(string str, float x, float y, Color col, Color bcol, float w, float dh, int s, int l, int p) { throw new System.NotImplementedException("#4"); }
+	public virtual int getStrExLine(string str, float w) { throw new System.NotImplementedException("#4"); }
+	public virtual void cntChar(string str) { throw new System.NotImplementedException("#4"); }
+	public virtual void drawMM() { throw new System.NotImplementedException("#5"); }
 }

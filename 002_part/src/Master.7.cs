@@ -155,7 +155,7 @@ public partial class Master : MonoBehaviour
 						// 198912 is the menu state the load screen runs under. Group 512 switches
 						// m_nEvent to this value around every MenuProc and drawMenu call.
 						this.m_nCursor[0].etc = 198912;
-						this.m_nCursor[1].x = this.m_nOpt.file;
+						this.m_nCursor[1].x = m_nOpt.file;
 						this.m_nCursor[1].mx = 4;
 						this.m_nCursor[1].etc = 1;
 						setRLF(23);
@@ -203,11 +203,11 @@ public partial class Master : MonoBehaviour
 			else if (cBtn0(10))
 			{
 				// サインイン
-				if (ga_sign == this.m_nOpt.ga)
+				if (ga_sign == m_nOpt.ga)
 				{
-					this.m_nOpt.ga0 = this.m_nOpt.ga0 ^ flip;
+					m_nOpt.ga0 = m_nOpt.ga0 ^ flip;
 					adj_ga();
-					this.m_nOpt.Save();
+					m_nOpt.Save();
 				}
 			}
 			else if (cBtn0(11))
@@ -426,7 +426,7 @@ public partial class Master : MonoBehaviour
 				playSE(1);
 				this.m_nEvent = 268435712;
 				adj_ga();
-				this.m_nOpt.Save();
+				m_nOpt.Save();
 				resetRLF(23);
 				setRLF(27);
 				readRLF();
@@ -490,11 +490,11 @@ public partial class Master : MonoBehaviour
 			}
 			if (idx > 6 && fb_th_stat >= 0)
 			{
-				// The bonus is granted once, only when the page opened and pellerix_present_fb is
+				// The bonus is granted once, only when the page opened and wws_present_fb is
 				// still 0, and the count is saved at once.
-				if (this.fb_th_stat == 0 && pellerix_present_fb == 0)
+				if (this.fb_th_stat == 0 && wws_present_fb == 0)
 				{
-					saveRecPRIRITEC("PRIRITEC_FB", pellerix_present_fb += 1);
+					saveRecPRIRITEC("PRIRITEC_FB", wws_present_fb += 1);
 				}
 				setRLF(27);
 				setRLF( Lang != 0 ? 28 : 38);
@@ -573,10 +573,10 @@ public partial class Master : MonoBehaviour
 	/// </summary>
 	public virtual void adj_ga()
 	{
-		if (this.m_nOpt.ga != this.m_nOpt.ga0)
+		if (m_nOpt.ga != m_nOpt.ga0)
 		{
-			this.m_nOpt.ga = this.m_nOpt.ga0;
-			if (this.m_nOpt.ga)
+			m_nOpt.ga = m_nOpt.ga0;
+			if (m_nOpt.ga)
 			{
 				Bil.Achievements_in();
 			}
@@ -585,10 +585,10 @@ public partial class Master : MonoBehaviour
 				Bil.Achievements_out();
 			}
 		};
-		if (this.m_nOpt.anal != this.m_nOpt.anal0)
+		if (m_nOpt.anal != m_nOpt.anal0)
 		{
-			this.m_nOpt.anal = this.m_nOpt.anal0;
-			Bil.ga_ad(this.m_nOpt.anal);
+			m_nOpt.anal = m_nOpt.anal0;
+			Bil.ga_ad(m_nOpt.anal);
 		};
 	}
 
@@ -596,14 +596,14 @@ public partial class Master : MonoBehaviour
 	{
 		System.Int32 idx = (System.Int32)0;
 
-		if (this.m_nOpt.ga)
+		if (m_nOpt.ga)
 		{
 			idx = 0;
 			while (idx < Master.TSQR_MAX)
 			{
-				if (this.m_nTit[idx] != null && this.m_nTitGet[idx])
+				if (m_nTit[idx] != null && m_nTitGet[idx])
 				{
-					Bil.Achievements_unlock(this.m_nTit[idx].id);
+					Bil.Achievements_unlock(m_nTit[idx].id);
 				};
 				idx++;
 			}
@@ -612,7 +612,7 @@ public partial class Master : MonoBehaviour
 
 	public virtual void adj_ga_us()
 	{
-		this.m_nOpt.ga = this.m_nOpt.ga0 = false;
+		m_nOpt.ga = m_nOpt.ga0 = false;
 	}
 
 	public virtual void drawTit()
@@ -1129,4 +1129,11 @@ public partial class Master : MonoBehaviour
 			}
 		}
 	}
+
+	public virtual void ga_Send(string ev) { throw new System.NotImplementedException("#4"); }
+	public virtual void loadTitGet() { throw new System.NotImplementedException("#4"); }
+	public virtual void chkTitGet(int n) { throw new System.NotImplementedException("#7"); }
+	public virtual void chkTitGet(int n, int v) { throw new System.NotImplementedException("#7"); }
+	public virtual void MenuProc() { throw new System.NotImplementedException("#7"); }
+	public virtual void drawMenu() { throw new System.NotImplementedException("#7"); }
 }

@@ -793,4 +793,9 @@ public partial class Master : MonoBehaviour
             num = num + 1;
         }
     }
+
+	public virtual void vcBtl(int n, int v) { throw new System.NotImplementedException("#6"); }
+	public virtual void vcExe(BCmd c) { throw new System.NotImplementedException("#6"); }
+	public virtual int getCAblP(int c, int tp) { throw new System.NotImplementedException("#6"); }
+	public virtual int getMAblP(int tp) { throw new System.NotImplementedException("#6"); }
 }

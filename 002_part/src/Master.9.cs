@@ -870,4 +870,7 @@ public partial class Master
 		m_nBtlMny += ePara.mny;
 		bPara.drop = -1;
 	}
+
+	public virtual void setND(int n, int t, int k) { throw new System.NotImplementedException("#6"); }
+	public virtual float getDelay(int n, float w) { throw new System.NotImplementedException("#6"); }
 }

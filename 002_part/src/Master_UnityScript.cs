@@ -76,7 +76,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                 else if (u == 3)
                 {
                     if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null) && m_nObj[i].o != null)
-                        Plr.look(m_nObj[i].o.transform);
+                        Plr.LookAt(m_nObj[i].o.transform);
                 }
                 else if (u == 4)
                 {
@@ -1212,4 +1212,16 @@ public partial class Master : UnityEngine.MonoBehaviour
             readRLF();
         m_nScriptPos = _pos;
     }
+
+	public virtual void beginScrE(int n) { throw new System.NotImplementedException("#5"); }
+	public virtual void beginScrM(int n) { throw new System.NotImplementedException("#5"); }
+	public virtual void readScrM() { throw new System.NotImplementedException("#5"); }
+	public virtual int CommonScrProc(byte ops, ByteA scr, int pos) { throw new System.NotImplementedException("#5"); }
+	public virtual bool chkMap() { throw new System.NotImplementedException("#5"); }
+	public virtual void deleteMap() { throw new System.NotImplementedException("#5"); }
+	public virtual void setULMap() { throw new System.NotImplementedException("#5"); }
+	public virtual int getInParam(int tp, int sub, int idx) { throw new System.NotImplementedException("#5"); }
+	public virtual string getMsgBuf(int no) { throw new System.NotImplementedException("#5"); }
+	public virtual void setStrBuf(string s, int c) { throw new System.NotImplementedException("#5"); }
+	public virtual string fStr(string s) { throw new System.NotImplementedException("#5"); }
 }

@@ -8,4 +8,6 @@ public partial class ab : MonoBehaviour {
     /// </summary>
     public ab() {
     }
+
+    public static object[][] cb { get { throw new System.NotImplementedException("#4"); } }
 }
