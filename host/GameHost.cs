@@ -1,0 +1,196 @@
+// The start: does Unity's part for the game and no more. It builds the scene the code expects (Master's
+// object and its components with the inspector values Unity would set, the main camera, the player PLR with
+// its view camera), runs Awake and Start, then frames: input, FixedUpdate, Update, coroutines, OnGUI and the
+// deferred destroys (Engine.Frame). What the screen shows is read back from the recorded GUI draws.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+
+public class GameHost
+{
+	public const float FrameTime = 0.02f;
+
+	public Master master;
+	public GameObject masterObject;
+	public GameObject player;
+
+	// The save password Unity's inspector holds (m_stPass_st): from the environment, else the host's default.
+	public static string SavePass => Environment.GetEnvironmentVariable("GAME_SAVE_PASS") ?? "wws-host";
+
+	public GameHost()
+	{
+		Engine.Reset();
+		Resources.PrefabFactory = AttachPrefabScripts;
+
+		GameObject cmr = new GameObject("Main Camera");
+		cmr.tag = "MainCamera";
+		cmr.AddComponent<Camera>();
+		cmr.transform.position = new Vector3(0, 6, -8);
+		cmr.transform.rotation = Quaternion.Euler(new Vector3(30, 0, 0));
+
+		player = new GameObject("PLR");
+		player.AddComponent<Rigidbody>();
+		player.AddComponent<BoxCollider>();
+		PlayerController pc = Icons(player.AddComponent<PlayerController>());
+		Child(player, "PLR_view").AddComponent<Camera>();
+
+		masterObject = new GameObject("Master");
+		// AddComponent adds the components of Master's RequireComponent list too; the player the code moves is
+		// the one on PLR, and the one here stays inactive.
+		master = masterObject.AddComponent<Master>();
+		master.Bil = masterObject.GetComponent<bil>();
+		Icons(masterObject.GetComponent<PlayerController>());
+
+		// Inspector values.
+		master.cmr = cmr;
+		master.Plr = pc;
+		master.m_stPass_st = SavePass;
+		master.m_SE = new AudioClip[32];
+		for (int i = 0; i < master.m_SE.Length; i++) master.m_SE[i] = new AudioClip { name = "se" + i, length = 0.5f };
+		for (int i = 0; i < master.m_nCursor.Length; i++) master.m_nCursor[i] = new CCur();
+		for (int i = 0; i < master.f_tex.Length; i++) master.f_tex[i] = new Texture2D(1024, 1024) { name = "font" + i };
+
+		Engine.RunStart();
+	}
+
+	static PlayerController Icons(PlayerController pc)
+	{
+		pc.ico = Child(pc.gameObject, "ico");
+		pc.ico.AddComponent<SpriteRenderer>();
+		pc.AlertIcon = Child(pc.gameObject, "AlertIcon");
+		pc.AlertIcon.AddComponent<SpriteRenderer>();
+		pc.FrameSprites = new Sprite[24];
+		for (int i = 0; i < 24; i++) pc.FrameSprites[i] = new Sprite { name = "plr" + i };
+		return pc;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.parent = parent.transform;
+		g.transform.localPosition = Vector3.zero;
+		return g;
+	}
+
+	// The prefab scripts the code messages, on the placeholders whose names say so.
+	static bool AttachPrefabScripts(string path, GameObject prefab)
+	{
+		string nm = path.Substring(path.LastIndexOf('/') + 1);
+		if (nm.StartsWith("tobira_"))
+		{
+			tobira t = prefab.AddComponent<tobira>();
+			t.dr = Child(prefab, "dr");
+			t.dl = Child(prefab, "dl");
+		}
+		else if (nm == "kousi") prefab.AddComponent<kousi>();
+		else if (nm == "warp") prefab.AddComponent<warp>();
+		else if (nm.StartsWith("block_") || nm == "lay") prefab.AddComponent<FallingBody>();
+		return true;
+	}
+
+	public int Mode => master.m_nEvent;
+
+	public void Frame() => Engine.Frame(FrameTime);
+
+	public void Wait(int n)
+	{
+		for (int i = 0; i < n && !Application.quitRequested; i++) Frame();
+	}
+
+	// Holds a key for n frames, then releases it for one.
+	public void Hold(string key, int n)
+	{
+		SetKey(key, true);
+		Wait(n);
+		SetKey(key, false);
+		Wait(1);
+	}
+
+	public void Press(string key) => Hold(key, 1);
+
+	// A tap at (x, y) in the game's 1200x720 layout: touched for two frames, then released for two.
+	public void Tap(float x, float y)
+	{
+		Input.SetTouches(new Vector2(x * Screen.height / 720f + (Screen.width - Screen.height * 5 / 3f) / 2, Screen.height - y * Screen.height / 720f));
+		Wait(2);
+		Input.SetTouches();
+		Wait(2);
+	}
+
+	public static readonly string[] Keys = { "up", "down", "left", "right", "ok", "back", "menu", "escape", "lshift", "rshift" };
+
+	public static void SetKey(string key, bool held)
+	{
+		switch (key)
+		{
+			case "up": Input.SetAxis("Vertical", held ? 1 : 0); break;
+			case "down": Input.SetAxis("Vertical", held ? -1 : 0); break;
+			case "left": Input.SetAxis("Horizontal", held ? -1 : 0); break;
+			case "right": Input.SetAxis("Horizontal", held ? 1 : 0); break;
+			case "ok": Input.SetButton("Fire1", held); break;
+			case "back": case "rshift": Input.SetKey(KeyCode.RightShift, held); break;
+			case "lshift": Input.SetKey(KeyCode.LeftShift, held); break;
+			case "menu": Input.SetKey(KeyCode.Menu, held); break;
+			case "escape": Input.SetKey(KeyCode.Escape, held); break;
+			default: throw new ArgumentException("unknown key " + key);
+		}
+	}
+
+	// The images drawn in the last frame, by resource name, in order.
+	public List<string> Images()
+	{
+		List<string> list = new List<string>();
+		foreach (GUIDraw d in GUI.draws)
+		{
+			if (d.texture is null || IsFont(d.texture)) continue;
+			if (!list.Contains(d.texture.name)) list.Add(d.texture.name);
+		}
+		return list;
+	}
+
+	bool IsFont(Texture t) => Array.IndexOf(master.f_tex, t) >= 0;
+
+	// The text of the last frame, read back from the glyph draws through the glyph table, a line a run of
+	// glyphs on one baseline; a shadow copy drawn just before its string is dropped.
+	public List<string> Text()
+	{
+		Dictionary<string, char> glyphs = new Dictionary<string, char>();
+		object[][] cb;
+		try { cb = ab.cb; } catch (Exception) { cb = new object[0][]; }
+		foreach (object[] g in cb) glyphs[GlyphKey(Convert.ToInt32(g[1]), Convert.ToSingle(g[6]), 1 - Convert.ToSingle(g[9]))] = ((string)g[0])[0];
+		List<(float x, float y, float h, StringBuilder s)> runs = new List<(float, float, float, StringBuilder)>();
+		float lastX = float.MaxValue, lastY = float.MinValue;
+		foreach (GUIDraw d in GUI.draws)
+		{
+			if (d.texture is null || !IsFont(d.texture)) continue;
+			int flg = Array.IndexOf(master.f_tex, d.texture);
+			if (!glyphs.TryGetValue(GlyphKey(flg, d.texCoords.x, d.texCoords.y), out char c)) c = '?';
+			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - 1 || d.rect.x > lastX + d.rect.height * 2)
+				runs.Add((d.rect.x, d.rect.y, d.rect.height, new StringBuilder()));
+			runs[runs.Count - 1].s.Append(c);
+			lastX = d.rect.x + d.rect.width;
+			lastY = d.rect.y;
+		}
+		List<string> lines = new List<string>();
+		for (int i = 0; i < runs.Count; i++)
+		{
+			if (i + 1 < runs.Count && runs[i].s.ToString() == runs[i + 1].s.ToString() && Math.Abs(runs[i].y - runs[i + 1].y) <= runs[i].h * 0.2f) continue;
+			lines.Add(runs[i].s.ToString());
+		}
+		return lines;
+	}
+
+	static string GlyphKey(int flg, float u, float v) => flg + ":" + Math.Round(u, 4).ToString(CultureInfo.InvariantCulture) + ":" + Math.Round(v, 4).ToString(CultureInfo.InvariantCulture);
+
+	public string Show()
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.Append("mode ").Append(Mode.ToString("X8")).Append('\n');
+		List<string> img = Images();
+		if (img.Count > 0) sb.Append("images ").Append(string.Join(", ", img)).Append('\n');
+		foreach (string l in Text()) sb.Append("  ").Append(l).Append('\n');
+		return sb.ToString();
+	}
+}
