@@ -249,7 +249,7 @@ namespace UnityEngine
 				if (Object.IsNull(co.owner) || co.owner.go == null || co.owner.go.destroyed) { co.done = true; continue; }
 				if (co.lastFrame >= Time.frameCount) continue;
 				if (co.waitFor != null && !co.waitFor.done) continue;
-				if (Time.time < co.resumeTime) continue;
+				if (Time.time + 1e-4f < co.resumeTime) continue;
 				Advance(co);
 			}
 			coroutines.RemoveAll(c => c.done);
@@ -361,7 +361,12 @@ namespace UnityEngine
 			List<GameObject> made = new List<GameObject>();
 			GameObject root = CloneTree(original, null, map, made);
 			root.name = original.name + "(Clone)";
-			root.tag = original.tag;
+			if (original.transform.parentT != null)
+			{
+				root.transform.position = original.transform.position;
+				root.transform.rotation = original.transform.rotation;
+				root.transform.localScale = original.transform.lossyScale;
+			}
 			foreach (Object o in map.Values)
 				if (o is Component c && !(c is Transform)) Remap(c, map);
 			foreach (GameObject g in made)

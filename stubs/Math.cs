@@ -146,7 +146,7 @@ namespace UnityEngine
 			double d = rad * 180.0 / Math.PI % 360.0;
 			if (d < 0) d += 360.0;
 			float f = (float)d;
-			return f >= 360f ? 0f : f;
+			return f >= 360f || f == 0f ? 0f : f;
 		}
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis)

@@ -283,11 +283,11 @@ namespace UnityEngine
 		static void SendCollision(string message, Contact c, bool withContacts)
 		{
 			Collision toA = new Collision { gameObject = c.b.gameObject, collider = c.b, relativeVelocity = c.relVel };
-			Collision toB = new Collision { gameObject = c.a.gameObject, collider = c.a, relativeVelocity = -c.relVel };
+			Collision toB = new Collision { gameObject = c.a.gameObject, collider = c.a, relativeVelocity = Vector3.zero - c.relVel };
 			if (withContacts)
 			{
 				toA.contacts = new[] { new ContactPoint { point = c.point, normal = c.normal, thisCollider = c.a, otherCollider = c.b } };
-				toB.contacts = new[] { new ContactPoint { point = c.point, normal = -c.normal, thisCollider = c.b, otherCollider = c.a } };
+				toB.contacts = new[] { new ContactPoint { point = c.point, normal = Vector3.zero - c.normal, thisCollider = c.b, otherCollider = c.a } };
 			}
 			Deliver(c.a, message, toA);
 			Deliver(c.b, message, toB);

@@ -122,7 +122,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// bgm00: an AudioSource. map/...: a floor object with child "hit" carrying a large BoxCollider whose top is y=0.
+		// bgm00: an AudioSource. map/...: a floor object with child "hit" carrying a large, deep BoxCollider whose top is y=0.
 		// obj/...: a unit BoxCollider; warp/kousi also an Animator; tobira_N/tobita0 also children "dr" and "dl".
 		// efect/... and others: empty.
 		static GameObject MakePrefab(string path)
@@ -135,8 +135,8 @@ namespace UnityEngine
 				GameObject hit = new GameObject("hit");
 				hit.transform.parent = go.transform;
 				BoxCollider bc = hit.AddComponent<BoxCollider>();
-				bc.center = new Vector3(0, -0.5f, 0);
-				bc.size = new Vector3(1000, 1, 1000);
+				bc.center = new Vector3(0, -50f, 0);
+				bc.size = new Vector3(1000, 100, 1000);
 			}
 			else if (path.StartsWith("obj/"))
 			{
