@@ -923,11 +923,196 @@ public partial class Master : MonoBehaviour
         return (setBtlTgt((int) n, (int) c, (int) 1));
     }
 
-	public virtual void ActRate() { throw new System.NotImplementedException("#6"); }
-	public virtual bool chkAct(int n) { throw new System.NotImplementedException("#6"); }
-	public virtual bool chkCmdable(int n) { throw new System.NotImplementedException("#6"); }
-	public virtual void Ene_CmdProc() { throw new System.NotImplementedException("#6"); }
-	public virtual bool setBtlTgt(int n, int c, int f) { throw new System.NotImplementedException("#6"); }
-	public virtual void setBtlTgtProc() { throw new System.NotImplementedException("#6"); }
-	public virtual bool tchBtlTgt(int c) { throw new System.NotImplementedException("#6"); }
+    /// <summary>
+    /// The next to act is the living unit on the timeline with the least delay. delay is the time
+    /// left before a unit's turn, so the time that passes is taken off every unit on the timeline.
+    /// </summary>
+    public virtual void ActRate()
+    {
+        int i = 0, n = -1;
+        for (i = 0; i < 10; ++i) {
+            if ((m_nBtl[i] != null && m_nBtl[i].hp > 0 && m_nBtl[i].file >= 0 && (n < 0 || m_nBtl[i].delay < m_nBtl[n].delay))) {
+                n = i;
+            }
+        }
+        float d = m_nBtl[n].delay;
+        for (i = 0; i < 10; ++i) {
+            if ((m_nBtl[i] != null && m_nBtl[i].hp > 0 && m_nBtl[i].file >= 0)) {
+                m_nBtl[i].delay -= d;
+            }
+        }
+        m_nCursor[0].x = n;
+    }
+    /// <summary>
+    /// Starts unit n's turn: its buffs count down one turn. A unit that cannot act loses the turn
+    /// (an empty command) and waits one turn; one that can gets the attack's wait as the preview.
+    /// </summary>
+    public virtual bool chkAct(int n)
+    {
+        m_nBtl[n].BufTurnProc();
+        if (chkCmdable(n)) {
+            setND(n, 1, -1);
+            return (true);
+        }
+        bcmd.init();
+        bcmd.user = n;
+        m_nBtl[n].next = getDelay(n, 1);
+        return (false);
+    }
+    /// <summary>
+    /// Alive, and neither asleep (buff 1) nor paralysed (buff 2).
+    /// </summary>
+    public virtual bool chkCmdable(int n)
+    {
+        return (m_nBtl[n] != null && m_nBtl[n].hp > 0 && m_nBtl[n].getBuft(1) == 0 && m_nBtl[n].getBuft(2) == 0);
+    }
+    /// <summary>
+    /// An enemy's command. The rules of its AI (m_nEneAi[ai].s) are tried in order; a rule whose
+    /// trigger holds (trg 0 always, 1 HP below para0 %, 2 turn % para0 == para1, 3 value v ==
+    /// para0, 4 flag (para0, para1)) fires with chance par %, once a battle if once, and shows
+    /// enemy line cmnt (cmnt_i: until a key). act 0 sets value act0 to act1 and goes on; any other
+    /// act is the command type (1 attack, 2 skill act0, 5 guard, 6 flee). Without one, the command
+    /// is drawn by the weights atk_p / skl_p / def_p, and the skill by skl_r.
+    /// </summary>
+    public virtual void Ene_CmdProc()
+    {
+        int n = m_nCursor[0].x;
+        BPara bp = m_nBtl[n];
+        EneAL al = bp.ai;
+        EneAI.EneAi r = null;
+        int i = 0, t = 0, k = -1, w = 0;
+        ++al.tn;
+        for (i = 0; i < 8 && t == 0 && al.ai >= 0 && m_nEneAi[al.ai] != null; ++i) {
+            r = m_nEneAi[al.ai].s[i];
+            if ((r.trg < 0 || (r.once && al.getFlg(i, 1)) || rnd(99) >= r.par)) {
+                continue;
+            }
+            if (!(r.trg == 0 || (r.trg == 1 && !bp.getHpPar(r.para0)) || (r.trg == 2 && r.para0 > 0 && al.tn % r.para0 == r.para1)
+                  || (r.trg == 3 && al.v == r.para0) || (r.trg == 4 && al.getFlg(r.para0, r.para1)))) {
+                continue;
+            }
+            if (r.once) {
+                al.setFlg(i, 1, true);
+            }
+            if (r.cmnt >= 0) {
+                m_stNameList[0] = bp.nm;
+                setStrBuf(fStr(m_stEneMsg[r.cmnt]), r.cmnt_i ? -1 : 30);
+            }
+            if (r.act == 0) {
+                al.setVal(r.act0, r.act1);
+            } else {
+                t = r.act;
+                k = r.act0;
+            }
+        }
+        if ((t == 0)) {
+            w = rnd(al.atk_p + al.skl_p + al.def_p - 1);
+            t = w < al.atk_p ? 1 : (w < al.atk_p + al.skl_p ? 2 : 5);
+            for (w = i = 0; i < 8; ++i) {
+                if (al.skl[i] >= 0) {
+                    w += al.skl_r[i];
+                }
+            }
+            for (w = rnd(w - 1), i = 0; t == 2 && i < 8; ++i) {
+                if (al.skl[i] >= 0 && (w -= al.skl_r[i]) < 0) {
+                    k = al.skl[i];
+                    break;
+                }
+            }
+        }
+        if ((t == 2 && k < 0) || t == 1) {
+            t = 1;
+            k = bp.skl_atk;
+        } else if ((t != 2)) {
+            for (k = 0; m_nSkl[k] == null || m_nSkl[k].type != t - 2; ++k) {
+            }
+        }
+        m_nCursor[2].y = m_nSkl[k].rng;
+        setBtlTgt(n, 2, 1);
+        // A single target is picked at random among the valid ones; a guard stays on the user.
+        if (((m_nCursor[2].y & 0x1C) == 0 && t != 5 && m_nCursor[2].my != 0)) {
+            do {
+                i = rnd(9);
+            } while ((m_nCursor[2].my & (1 << i)) == 0);
+            m_nCursor[2].x = i;
+            m_nCursor[2].mx = 1 << i;
+        }
+        bcmd.init();
+        bcmd.user= (int)n;
+        bcmd.type= (int)t;
+        bcmd.kind= (int)k;
+        bcmd.tgt= (int)m_nCursor[2].x;
+        bcmd.etc= (int)m_nCursor[2].mx;
+        bcmd.setskl( (SPara) m_nSkl[ k ] );
+        setND(n, t, k);
+        m_nEvent = (0x00010501);
+        BtlCnt = (0);
+    }
+    /// <summary>
+    /// Targets of user n for the range in m_nCursor[c].y: rng&0xE0 64 the user's side, otherwise
+    /// the other side; units on the timeline (file &gt;= 0), alive, or fallen only when rng&3 is 1
+    /// (revival). my gets every valid one as a bit mask, mx the focused one (x), or all of them
+    /// for an area range (rng&0x1C). f 1 focuses the user when valid, else the first; f 0 keeps a
+    /// focus that is still valid. Returns whether any target exists.
+    /// </summary>
+    public virtual bool setBtlTgt(int n, int c, int f)
+    {
+        int i = 0, v = 0, r = m_nCursor[c].y;
+        for (i = 0; i < 10; ++i) {
+            if ((m_nBtl[i] != null && (m_nBtl[i].en == m_nBtl[n].en) == ((r & 0xE0) == 64) && m_nBtl[i].file >= 0 && (m_nBtl[i].hp > 0) != ((r & 3) == 1))) {
+                v |= 1 << i;
+            }
+        }
+        i = m_nCursor[c].x;
+        if ((f == 1 || i < 0 || (v & (1 << i)) == 0)) {
+            for (m_nCursor[c].x = -1, i = 9; i >= 0; --i) {
+                if (((v & (1 << i)) != 0 && m_nCursor[c].x != n)) {
+                    m_nCursor[c].x = i;
+                }
+            }
+        }
+        m_nCursor[c].my = v;
+        m_nCursor[c].mx = (r & 0x1C) != 0 ? v : (m_nCursor[c].x < 0 ? 0 : 1 << m_nCursor[c].x);
+        return (v != 0);
+    }
+    /// <summary>
+    /// Moves the target focus of the acting unit: left/right to the valid target with the next
+    /// lower/higher file (screen order, wrapping), or a touch on a valid target's button (id file).
+    /// </summary>
+    public virtual void setBtlTgtProc()
+    {
+        int i = 0, j = 0, x = m_nCursor[2].x, n = -1;
+        if (((ker & 0x0000000C) != 0U)) {
+            for (j = 1; j < 10 && n < 0; ++j) {
+                for (i = 0; i < 10; ++i) {
+                    if (((m_nCursor[2].my & (1 << i)) != 0 && m_nBtl[i].file == (m_nBtl[x].file + (((ker & 0x00000008) != 0) ? j : 10 - j)) % 10)) {
+                        n = i;
+                    }
+                }
+            }
+        } else {
+            for (i = 0; i < 10; ++i) {
+                if ((i != x && (m_nCursor[2].my & (1 << i)) != 0 && cBtn2(m_nBtl[i].file))) {
+                    n = i;
+                }
+            }
+        }
+        if ((n >= 0 && n != x)) {
+            playSE(2);
+            m_nCursor[2].x = n;
+            setBtlTgt(m_nCursor[0].x, 2, 0);
+        }
+    }
+    /// <summary>
+    /// A tap released on a marked target confirms it.
+    /// </summary>
+    public virtual bool tchBtlTgt(int c)
+    {
+        for (int i = 0; i < 10; ++i) {
+            if (((m_nCursor[c].mx & (1 << i)) != 0 && cBtn4(m_nBtl[i].file))) {
+                return (true);
+            }
+        }
+        return (false);
+    }
 }

@@ -257,6 +257,114 @@ public partial class Master : MonoBehaviour {
 	}
 
 	public virtual void setCParaEq(int n) { throw new System.NotImplementedException("#3"); }
-	public virtual void BtlInit(int i, int j, int k, int l) { throw new System.NotImplementedException("#6"); }
-	public virtual void BtlInit() { throw new System.NotImplementedException("#6"); }
+	// 戦闘開始 (script opcodes A8-AF): i encounter group (m_nEneTblE), j background (bmapEx),
+	// k BGM (bgmEx, negative: the default battle BGM), l BtlType. The battle is built next frame.
+	public virtual void BtlInit(int i, int j, int k, int l) {
+		m_nBtlNo=i;
+		m_nBtlMapNo=j;
+		m_nBtlSound=k<0?11:k;
+		BtlType=l;
+		// The stopped script waits in status 2 and goes on once the field is back.
+		m_byScriptStatus=2;
+		m_nAdjustTime=1;
+		m_nEvent=0x10010100;
+		BtlCnt=0;
+	}
+
+	// 戦闘構築: puts the field aside (BtlEnd restores it), then the party and the enemy group.
+	public virtual void BtlInit() {
+		BPara a=null;
+		CPara b=null;
+		EPara e=null;
+		IntA g=m_nEneTblE[m_nBtlNo];
+		int c,d,h,i,j,k,l;
+		// ﾌｨｰﾙﾄﾞ停止 (the deferred path did this on its first step)
+		if(!m_nML_f) {
+			for(c=2;c<100;c++) if(m_nObj[c]!=null) if(m_nObj[c].o!=null) m_nObj[c].o.SendMessage("setAct",false,SendMessageOptions.DontRequireReceiver);
+			if(m_nObj[1]!=null && m_nObj[1].o!=null) {
+				Destroy(m_nObj[1].o);
+				m_nObj[1].o=null;
+			}
+			PPosBUp=Plr.transform.position;
+			PPosBUr=Plr.transform.rotation;
+		}
+		StartCoroutine (Plr.setAct(false));
+		PViewPar_=PViewPar;
+		PViewPar=1;
+		cmr.camera.enabled=false;
+		FogCBU=RenderSettings.fogColor;
+		FogEBU=RenderSettings.fogEndDistance;
+		B_Bg=(GameObject)Instantiate(Resources.Load("bmap/bmap" + bmapEx[m_nBtlMapNo],typeof(GameObject)));
+		B_Bg.transform.position=PPosBUp;
+		B_Bg.transform.rotation=PPosBUr;
+		// 味方: the first three are the front row, the rest wait in the back row
+		for(c=d=0;c<6;c++) if(m_nFile[c]>=0) {
+			b=m_nChara[m_nFile[c]];
+			a=m_nBtl[d]=new BPara();
+			a.kind=m_nFile[c];
+			a.nm=b.nm;
+			a.lv=b.getLv();
+			a.mhp=b.mhp;a.hp=b.hp;a.mmp=b.mmp;a.mp=b.mp;
+			a.atk=b.atk;a.mag=b.mag;a.spd=b.spd;a.cri=b.cri;a.hit=b.hit;a.avd=b.avd;
+			b.r.CopyTo(a.r,0);b.rl.CopyTo(a.rl,0);a.rpo=b.rpo;
+			a.skl_atk=b.skl_atk;
+			a.file=d<3?d:-1;
+			// ｱﾋﾞﾘﾃｨ: of each type the one with the highest threshold the jewels' points reach,
+			// then those of the weapon and the accessories
+			for(i=j=0;i<64;i++) if((k=getCAblP(a.kind,i))>0) {
+				for(l=0,h=-1;l<200;l++) if(m_nAbl[l]!=null && m_nAbl[l].tp==i && m_nAbl[l].p<=k && (h<0 || m_nAbl[l].p>m_nAbl[h].p)) h=l;
+				if(h>=0) a.abl[j++]=h;
+			}
+			if(b.getWEQ()>=0 && m_nEq[b.getWEQ()].abl>=0) a.abl[j++]=m_nEq[b.getWEQ()].abl;
+			if(b.acc0>=0 && m_nItem[b.acc0].eq>=0 && m_nEq[m_nItem[b.acc0].eq].abl>=0) a.abl[j++]=m_nEq[m_nItem[b.acc0].eq].abl;
+			if(b.acc1>=0 && m_nItem[b.acc1].eq>=0 && m_nEq[m_nItem[b.acc1].eq].abl>=0) a.abl[j++]=m_nEq[m_nItem[b.acc1].eq].abl;
+			if(a.chkAbl(29)) a.setBuf(20,1,1,0);
+			if(a.chkAbl(42)) a.setBuf(21,a.getAblA(42),1,0);
+			d++;
+		}
+		// 敵: the group's enemy ids up to the first negative one, as many as there are free slots
+		for(k=0;k<g.d.Length && g.d[k]>=0 && d+k<10;k++) {}
+		for(c=0;c<k;c++) {
+			e=m_nEne[g.d[c]];
+			a=m_nBtl[d++]=new BPara();
+			a.en=1;
+			a.kind=g.d[c];
+			a.nm=e.nm;
+			a.lv=e.lv;
+			a.mhp=a.hp=e.mhp;a.mmp=a.mp=e.mmp;
+			a.atk=e.atk;a.mag=e.mag;a.spd=e.spd;a.cri=e.cri;a.hit=e.hit;a.avd=e.avd;
+			e.r.CopyTo(a.r,0);e.rl.CopyTo(a.rl,0);a.rpo=e.rpo;
+			a.skl_atk=e.skl_atk;
+			a.ai=new EneAL(e);
+			// 0: loot not yet given, nothing stolen yet
+			a.drop=a.steal=0;
+			a.file=c;
+			// 敵ﾓﾃﾞﾙ (EPara.type picks it): in a row 7 ahead of the player, facing it
+			a.s=a.go=(GameObject)Instantiate(Resources.Load("ene/" + eneEx[e.type],typeof(GameObject)));
+			a.go.transform.position=PPosBUp+PPosBUr*new Vector3((c-(k-1)*0.5f)*2.5f,0,7);
+			a.go.transform.rotation=PPosBUr*Quaternion.Euler(0,180,0);
+		}
+		for(c=d;c<10;c++) m_nBtl[c]=null;
+		// Everyone starts one turn away, so the fastest acts first.
+		for(c=0;c<d;c++) m_nBtl[c].delay=getDelay(c,1);
+		for(c=0;c<4;c++) {
+			m_nBtlDrop[c*2]=-1;
+			m_nBtlDrop[c*2+1]=0;
+		}
+		for(c=0;c<10;c++) m_nBtlTgt[c]=-1;
+		m_nBtlExp=m_nBtlMny=0;
+		bcmd.init();
+		bcmd_.init();
+		BNumInit();
+		delEff();
+		m_nMsgCnt=0;
+		m_bAuto=false;
+		m_nEffTime=m_nVibTime=0;
+		resetRLF(24);
+		setRLF(4);
+		readRLF();
+		playBGM(m_nBtlSound);
+		m_nEvent=0x10010200;
+		BtlCnt=0;
+	}
 }

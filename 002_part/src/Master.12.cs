@@ -576,5 +576,38 @@ public partial class Master : MonoBehaviour
         }
     }
 
-	public virtual void drawResult(int t) { throw new System.NotImplementedException("#6"); }
+    /// <summary>
+    /// The victory panel, t counting from 0 while LvUpProc runs its 55 steps: the battle's
+    /// experience, money and items, the points for the win count once the last step is done, and
+    /// for each member (at the place LvUpProc gave it) the name, the level and experience bar as
+    /// they count up, and the experience gained.
+    /// </summary>
+    public virtual void drawResult(int t)
+    {
+        int i = 0;
+        float w = 0F;
+        RBuf rb = null;
+        Color col = new Color(1F, 1F, 1F);
+        Color bcol = new Color(0F, 0F, 0F);
+        fRect(new Color(0F, 0F, 0F, 0.5F));
+        setTxtSize(TXT_SIZE * 4 / 5);
+        drawStr("EXP " + m_nBtlExp, 600F, 60F, 12, col, bcol);
+        drawStr(m_nBtlMny + " G", 600F, 105F, 12, col, bcol);
+        for (; 4 > i && 0 <= m_nBtlDrop[i * 2]; i++)
+            drawStr(m_nItem[m_nBtlDrop[i * 2]].nm + " x" + m_nBtlDrop[i * 2 + 1], 600F, 150 + i * 40, 12, col, bcol);
+        if (55 <= t && 0 < m_nCursor[0].etc) drawStr("+" + m_nCursor[0].etc + PAY_STR, 600F, 310F, 12, col, bcol);
+        for (i = 0; 10 > i; i++) {
+            if (RuntimeServices.EqualityOperator((object)m_nBtl[i], (object)null) || 0 != m_nBtl[i].en) continue;
+            rb = ResBuf[m_nBtl[i].kind];
+            drawStr(m_nBtl[i].nm, rb.p.x, rb.p.y, 12, col, bcol);
+            drawStr("Lv" + rb.lv, rb.p.x, rb.p.y + 40, 12, col, bcol);
+            // The share of the way to the next level; level 200 shows full.
+            w = (200 > rb.lv) ? 1F * (rb.exp - CPara.LvExp(rb.lv)) / (CPara.LvExp(rb.lv + 1) - CPara.LvExp(rb.lv)) : 1F;
+            fRect(rb.p.x - 100, rb.p.y + 66, 200F, 8F, new Color(0.2F, 0.2F, 0.2F));
+            fRect(rb.p.x - 100, rb.p.y + 66, 200 * w, 8F, new Color(0.4F, 0.9F, 1F));
+            // Fallen members gain nothing.
+            if (0 < m_nBtl[i].hp) drawStr("+" + rb.add + " EXP", rb.p.x, rb.p.y + 100, 12, col, bcol);
+        }
+        setTxtSize(TXT_SIZE);
+    }
 }

@@ -794,8 +794,74 @@ public partial class Master : MonoBehaviour
         }
     }
 
-	public virtual void vcBtl(int n, int v) { throw new System.NotImplementedException("#6"); }
-	public virtual void vcExe(BCmd c) { throw new System.NotImplementedException("#6"); }
-	public virtual int getCAblP(int c, int tp) { throw new System.NotImplementedException("#6"); }
-	public virtual int getMAblP(int tp) { throw new System.NotImplementedException("#6"); }
+    /// <summary>
+    /// Plays clip v of the speaking party member's 14-clip bank (2-4 attack, 6-8 hit, 9 down, 10
+    /// support, 11 thanks, 12-13 victory). Enemies have no voice.
+    /// </summary>
+    public virtual void vcBtl(int n, int v)
+    {
+        if (m_nBtl[n] != null && m_nBtl[n].en == 0)
+            playV(m_nBtl[n].kind * 14 + v);
+    }
+
+    /// <summary>
+    /// The EXE line of a party user from its 8-clip bank (from index 154): clip 0 alone, clip 1+k
+    /// with the partner of character k (the first one set in c.exe).
+    /// </summary>
+    public virtual void vcExe(BCmd c)
+    {
+        int num = 0;
+        int num2 = 9;
+        while (num2 >= 0)
+        {
+            if ((c.exe & (1 << num2)) != 0)
+                num = m_nBtl[num2].kind + 1;
+            num2 = num2 - 1;
+        }
+
+        if (m_nBtl[c.user].en == 0)
+            playV(154 + m_nBtl[c.user].kind * 8 + num);
+    }
+
+    /// <summary>
+    /// Ability points of type tp that character c's slotted jewels give together.
+    /// </summary>
+    public virtual int getCAblP(int c, int tp)
+    {
+        CPara cPara = m_nChara[c];
+        int num = 0;
+        int num2 = 0;
+        int num3 = 0;
+        while (num < cPara.wsln)
+        {
+            if (cPara.wslot[num] >= 0 && m_nItem[cPara.wslot[num]].jem >= 0)
+            {
+                JPara jPara = m_nJem[m_nItem[cPara.wslot[num]].jem];
+                for (num2 = 0; num2 < 3; num2++)
+                    if (jPara.tp[num2] == tp)
+                        num3 += jPara.v[num2];
+            }
+
+            num = num + 1;
+        }
+
+        return num3;
+    }
+
+    /// <summary>
+    /// The highest threshold p among the abilities of type tp: points above it are wasted.
+    /// </summary>
+    public virtual int getMAblP(int tp)
+    {
+        int num = 0;
+        int num2 = 0;
+        while (num < 200)
+        {
+            if (m_nAbl[num] != null && m_nAbl[num].tp == tp && m_nAbl[num].p > num2)
+                num2 = m_nAbl[num].p;
+            num = num + 1;
+        }
+
+        return num2;
+    }
 }

@@ -871,6 +871,44 @@ public partial class Master
 		bPara.drop = -1;
 	}
 
-	public virtual void setND(int n, int t, int k) { throw new System.NotImplementedException("#6"); }
-	public virtual float getDelay(int n, float w) { throw new System.NotImplementedException("#6"); }
+	// Method signature: void setND(int n, int t, int k)
+	// Sets the wait unit n will take after the command of type t (as bcmd.type) with skill or item
+	// k: the skill's delay in thousandths of a turn. Type 0 previews nothing.
+	public virtual void setND(int n, int t, int k)
+	{
+		int num = -1;
+		if (t == 1)
+		{
+			num = m_nBtl[n].skl_atk;
+		}
+		else if (t == 2)
+		{
+			num = k;
+		}
+		else if (t == 3 && k >= 0 && m_nItem[k] != null)
+		{
+			num = m_nItem[k].skl;
+		}
+		else if (t == 5 || t == 6)
+		{
+			// Guard and escape use the first skill of type 3 and 4.
+			for (num = 0; num < 400 && (m_nSkl[num] == null || m_nSkl[num].type != t - 2); num++)
+			{
+			}
+		}
+		if (num < 0 || num >= 400 || m_nSkl[num] == null)
+		{
+			m_nBtl[n].next = 0;
+			return;
+		}
+		// Ability 40 scales the attack's wait by its percentage.
+		m_nBtl[n].next = getDelay(n, m_nSkl[num].delay / 1000f * ((t != 1) ? 100 : m_nBtl[n].getAblM(40)) / 100f);
+	}
+
+	// Method signature: float getDelay(int n, float w)
+	// w turns of unit n: one turn is 1000 / (1 + speed), so twice the speed acts twice as often.
+	public virtual float getDelay(int n, float w)
+	{
+		return w * 1000f / (1 + m_nBtl[n].getSpd());
+	}
 }
