@@ -555,18 +555,185 @@ public partial class Master : MonoBehaviour
 		drawCStat(s, a, 0, a0);
 	}
 
-	public static System.IO.BinaryReader getFileR(string nm) { throw new System.NotImplementedException("#4"); }
-	public static System.IO.BinaryWriter getFileW(string nm) { throw new System.NotImplementedException("#4"); }
-	public virtual int loadRecPRIRITEC(string key) { throw new System.NotImplementedException("#4"); }
-	public virtual void saveRecPRIRITEC(string key, int v) { throw new System.NotImplementedException("#4"); }
-	public virtual void load_CP() { throw new System.NotImplementedException("#4"); }
-	public virtual void save_CP() { throw new System.NotImplementedException("#4"); }
-	public virtual void datLoadHdr() { throw new System.NotImplementedException("#4"); }
-	public virtual void OptionProc(int c) { throw new System.NotImplementedException("#4"); }
-	public virtual void CmntProc() { throw new System.NotImplementedException("#4"); }
-	public virtual void dCmnt() { throw new System.NotImplementedException("#4"); }
-	public virtual void TsqrProc() { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTsqr() { throw new System.NotImplementedException("#4"); }
+	// Files under persistentDataPath are AES-encrypted with a key and IV drawn from the save pass
+	// (m_st_SavePass) and the file name.
+	private static Aes saveAes(string nm)
+	{
+		Aes a = Aes.Create();
+		a.Key = SHA256.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(m_st_SavePass));
+		a.IV = MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(m_st_SavePass + nm));
+		return a;
+	}
+
+	// Reads the whole file into memory; a missing or unreadable file reads as empty.
+	public static System.IO.BinaryReader getFileR(string nm)
+	{
+		System.IO.MemoryStream ms = new System.IO.MemoryStream();
+		try {
+			using (CryptoStream cs = new CryptoStream(System.IO.File.OpenRead(Application.persistentDataPath + "/" + nm), saveAes(nm).CreateDecryptor(), CryptoStreamMode.Read)) cs.CopyTo(ms);
+		} catch (System.Exception) {
+			ms = new System.IO.MemoryStream();
+		}
+		ms.Position = 0;
+		return new System.IO.BinaryReader(ms);
+	}
+
+	// The file is complete once the writer is closed.
+	public static System.IO.BinaryWriter getFileW(string nm)
+	{
+		return new System.IO.BinaryWriter(new CryptoStream(System.IO.File.Create(Application.persistentDataPath + "/" + nm), saveAes(nm).CreateEncryptor(), CryptoStreamMode.Write));
+	}
+
+	// Named int records, each in its own file <key>.dat; 0 when absent.
+	public virtual int loadRecPRIRITEC(string key)
+	{
+		System.IO.BinaryReader fi = getFileR(key + ".dat");
+		return (fi.BaseStream.Length >= 4) ? fi.ReadInt32() : 0;
+	}
+
+	public virtual void saveRecPRIRITEC(string key, int v)
+	{
+		System.IO.BinaryWriter fo = getFileW(key + ".dat");
+		fo.Write(v);
+		fo.Close();
+	}
+
+	// The points balance is one for the whole game, not per save slot.
+	public virtual void load_CP()
+	{
+		iCurrent_Point = loadRecPRIRITEC("CP");
+	}
+
+	public virtual void save_CP()
+	{
+		saveRecPRIRITEC("CP", iCurrent_Point);
+	}
+
+	// Each slot file save0.dat .. save3.dat (3 is AUTO) starts with its header: m, t, h (int32), then
+	// for each of the four members f (int32), n (string), l (int32), then c (bool). An empty file is
+	// an empty slot.
+	public virtual void datLoadHdr()
+	{
+		int i = 0;
+		int j = 0;
+		System.IO.BinaryReader fi = null;
+		SHPara hdr = null;
+
+		for (i = 0; i < 4; i++) {
+			fi = getFileR("save" + i + ".dat");
+			m_nSHdr[i] = null;
+			if (fi.BaseStream.Length <= 0) continue;
+			hdr = new SHPara();
+			hdr.m = fi.ReadInt32();
+			hdr.t = fi.ReadInt32();
+			hdr.h = fi.ReadInt32();
+			for (j = 0; j < 4; j++) {
+				hdr.f[j] = fi.ReadInt32();
+				hdr.n[j] = fi.ReadString();
+				hdr.l[j] = fi.ReadInt32();
+			}
+			hdr.c = fi.ReadBoolean();
+			m_nSHdr[i] = hdr;
+		}
+	}
+
+	// The rows drawOption draws: three volumes in steps of 20 (0..100), then four switches. Keys move
+	// the cursor row and change its value; buttons 10+8k/11+8k step volume k down/up and 12+8k..17+8k
+	// set it to a step, 34+3j..36+3j flip switch j, 49 shows the build date in place of the version.
+	// The caller saves on leaving.
+	public virtual void OptionProc(int c)
+	{
+		int i = 0;
+		int j = 0;
+		int d = 0;
+		int v = 0;
+
+		if ((ker & 3) != 0) {
+			playSE(2);
+			ListCursorProc(c, 5);
+			return;
+		}
+		ListTouchProc(c, 5, 450);
+		if (cBtn4(49)) {
+			playSE(2);
+			m_nCursor[c].etc ^= 1;
+		}
+		for (i = 0; i < 7; i++) {
+			v = (i == 0) ? m_nOpt.bgm : ((i == 1) ? m_nOpt.se : m_nOpt.vce);
+			d = 0;
+			if (i == m_nCursor[c].y && (ker & 0xc) != 0) d = ((ker & 4) != 0) ? -20 : 20;
+			if (i < 3) {
+				if (cBtn1(10+i*8)) d = -20;
+				if (cBtn1(11+i*8)) d = 20;
+				for (j = 0; j < 6; j++) if (cBtn4(12+j+i*8)) d = j*20 - v;
+			} else if (cBtn4(25+i*3) || cBtn4(26+i*3) || cBtn4(27+i*3)) d = 1;
+			if (d == 0) continue;
+			playSE(2);
+			if (i < 3) {
+				v = (v+d < 0) ? 0 : ((v+d > 100) ? 100 : v+d);
+				if (i == 0) m_nOpt.bgm = v;
+				else if (i == 1) m_nOpt.se = v;
+				else m_nOpt.vce = v;
+				setVol((float)v, i);
+			}
+			if (i == 3) {
+				m_nOpt.str = !m_nOpt.str;
+				ga_Send(ga_id[3] + ga_id[m_nOpt.str ? 31 : 32]);
+			}
+			if (i == 4) {
+				m_nOpt.pad = !m_nOpt.pad;
+				ga_Send(ga_id[4] + ga_id[m_nOpt.pad ? 33 : 34]);
+			}
+			if (i == 5) m_nOpt.anal0 = !m_nOpt.anal0;
+			if (i == 6) m_nOpt.gai = !m_nOpt.gai;
+		}
+	}
+
+	// Developer comments: m_nCmnt is a queue shown one at a time, each for three seconds (m_nCmntc
+	// counts its frames).
+	public virtual void CmntProc()
+	{
+		if (m_nCmnt[0] == null) return;
+		if (++m_nCmntc < 150) return;
+		System.Array.Copy(m_nCmnt, 1, m_nCmnt, 0, m_nCmnt.Length-1);
+		m_nCmnt[m_nCmnt.Length-1] = null;
+		m_nCmntc = 0;
+	}
+
+	public virtual void dCmnt()
+	{
+		if (m_nCmnt[0] != null) drawCmnt(m_nCmnt[0], 600, 360, false);
+	}
+
+	// The menu background's squares drift and turn; one that leaves the screen comes back elsewhere.
+	public virtual void TsqrProc()
+	{
+		int i = 0;
+		TSqr q = null;
+
+		for (i = 0; i < TSQR_MAX; i++) {
+			q = m_nTsqr[i];
+			if (q == null || q.p.x < -100 || q.p.x > 1300 || q.p.y < -100 || q.p.y > 820) {
+				q = m_nTsqr[i] = new TSqr();
+				q.p = new Vector2(rnd(1200f), rnd(720f));
+				q.v = new Vector2(rnd(-1f, 1f), rnd(-1f, 1f));
+				q.r = rnd(360f);
+				q.s = rnd(-2f, 2f);
+				q.w = rnd(16f, 96f);
+			}
+			q.p += q.v;
+			q.r += q.s;
+		}
+	}
+
+	public virtual void drawTsqr()
+	{
+		int i = 0;
+		Color cns = setCol(new Color(1f, 1f, 1f, 0.08f));
+
+		for (i = 0; i < TSQR_MAX; i++) if (m_nTsqr[i] != null) drawTexEx(3, m_nTsqr[i].p.x, m_nTsqr[i].p.y, m_nTsqr[i].w, m_nTsqr[i].w, 71, 71, 2, 2, new Vector2(1f, 1f), m_nTsqr[i].r);
+		setCol(cns);
+	}
 	public virtual void datSave(int n) { throw new System.NotImplementedException("#7"); }
 	public virtual void datLoad(int n) { throw new System.NotImplementedException("#7"); }
 }

@@ -396,8 +396,45 @@ public partial class Master : MonoBehaviour {
 	    }
 	}
 
-	public virtual void ListCursorProc(int c, int n) { throw new System.NotImplementedException("#4"); }
-	public virtual void ListTouchProc(int c, int n, int h) { throw new System.NotImplementedException("#4"); }
+	// A list of m_nCursor[c].my rows shown n at a time from row x, the chosen one y. Up and down
+	// (ker 1/2) step y round the ends; left and right (4/8) move it a page, stopping at the ends.
+	// The window follows y.
+	public virtual void ListCursorProc(int c, int n) {
+		CCur	k=m_nCursor[c];
+		if(k.my<=0)
+			return;
+		if((ker&0x1)!=0)
+			k.y=(k.y+k.my-1)%k.my;
+		else if((ker&0x2)!=0)
+			k.y=(k.y+1)%k.my;
+		else if((ker&0x4)!=0)
+			k.y=System.Math.Max(k.y-n, 0);
+		else if((ker&0x8)!=0)
+			k.y=System.Math.Min(k.y+n, k.my-1);
+		if(k.y<k.x)
+			k.x=k.y;
+		if(k.y>=k.x+n)
+			k.x=k.y-n+1;
+	}
+	// Touch on a list drawn as buttons 0..n-1 (the visible rows): a touched row becomes y, and a drag
+	// scrolls the window a row per h/n layout units (h is the height of its scroll bar); y stays
+	// inside the window. Confirming is the caller's (cBtn4 of the row).
+	public virtual void ListTouchProc(int c, int n, int h) {
+		CCur	k=m_nCursor[c];
+		int		i;
+		for(i=0;i<n&&k.x+i<k.my;++i)
+			if(k.x+i!=k.y&&cBtn2(i)) {
+				playSE(2);
+				k.y=k.x+i;
+				break;
+			}
+		i=(int)(getMv(false).y*720/SCR_SCL*n/h);
+		if(tch.z<0||i==0)
+			return;
+		k.x=System.Math.Max(0, System.Math.Min(k.x+i, k.mx-1));
+		k.y=System.Math.Max(k.x, System.Math.Min(k.y, k.x+n-1));
+		resetTch();
+	}
 	public virtual void TownProc() { throw new System.NotImplementedException("#8"); }
 	public virtual void drawTown() { throw new System.NotImplementedException("#8"); }
 }

@@ -476,18 +476,78 @@ public partial class Master : MonoBehaviour{
 	public virtual void setRLF(int n){bResLoadFlg[n>>3]=(byte)((int)((int)bResLoadFlg[n>>3] | 1<<(n&7)));}
 	public virtual bool getRLF(int n){return !((bResLoadFlg[n>>3]&1<<(n&7))==0);}
 
-	public virtual void setBtn() { throw new System.NotImplementedException("#4"); }
-	public virtual void setBtn(int n) { throw new System.NotImplementedException("#4"); }
-	public virtual float setBtn(int n, float x, float y, float r) { throw new System.NotImplementedException("#4"); }
-	public virtual bool setBtn(int n, float x, float y, float w, float h) { throw new System.NotImplementedException("#4"); }
-	public virtual bool setBtn(int n, float x, float y, float w, float h, int ach) { throw new System.NotImplementedException("#4"); }
-	public virtual bool cBtn0(int n) { throw new System.NotImplementedException("#4"); }
-	public virtual bool cBtn0(int n, bool f) { throw new System.NotImplementedException("#4"); }
-	public virtual bool cBtn1(int n) { throw new System.NotImplementedException("#4"); }
-	public virtual bool cBtn2(int n) { throw new System.NotImplementedException("#4"); }
-	public virtual bool cBtn4(int n) { throw new System.NotImplementedException("#4"); }
-	public virtual bool chkVDown() { throw new System.NotImplementedException("#4"); }
-	public virtual void VDownload() { throw new System.NotImplementedException("#4"); }
-	public virtual void VDownDel() { throw new System.NotImplementedException("#4"); }
-	public virtual void playVDown() { throw new System.NotImplementedException("#4"); }
+	/// <summary>
+	/// Buttons live for one drawn frame: setBtn marks bts[n] while the touch is inside, and getKey turns
+	/// that into btn (frames held), btr (released on the button) and btst/btno (touch began on it). A
+	/// negative n only tests the hit; n&gt;=0 registers nothing while tch_vain marks the touch as used.
+	/// With no rectangle the whole screen is the button, and setBtn() is button 0.
+	/// </summary>
+	public virtual void setBtn(){setBtn(0);}
+	public virtual void setBtn(int n){if(tch.z>=0&&!tch_vain)bts[n]=1;}
+	/// <summary>
+	/// A round button centred on (x,y); returns the touch angle in degrees (0 up, clockwise) or -1.
+	/// </summary>
+	public virtual float setBtn(int n,float x,float y,float r){ Vector3 v=GUIsys(tch);float a;
+		if(tch.z<0)return -1;
+		v.x=(v.x-OFFSET_X)*720/SCR_SCL-x;v.y=(v.y-OFFSET_Y)*720/SCR_SCL-y;
+		if(v.x*v.x+v.y*v.y>r*r)return -1;
+		if(n>=0){if(tch_vain)return -1;bts[n]=1;}
+		a=Mathf.Atan2(v.x,-v.y)*180/Mathf.PI;return a<0?a+360:a;
+	}
+	/// <summary>
+	/// Without an anchor the box is centred on (x,y), like the command wheel it frames.
+	/// </summary>
+	public virtual bool setBtn(int n,float x,float y,float w,float h){return setBtn(n,x,y,w,h,12);}
+	/// <summary>
+	/// The anchor bits are drawTex's: 4 centres x, else 1 puts x on the right edge; 8 centres y, else
+	/// 2 puts y on the bottom edge. Returns true while the touch is on the button.
+	/// </summary>
+	public virtual bool setBtn(int n,float x,float y,float w,float h,int ach){ Vector3 v=GUIsys(tch);
+		if(tch.z<0)return false;
+		if((ach&4)!=0)x-=w/2;else if((ach&1)!=0)x-=w;
+		if((ach&8)!=0)y-=h/2;else if((ach&2)!=0)y-=h;
+		v.x=(v.x-OFFSET_X)*720/SCR_SCL;v.y=(v.y-OFFSET_Y)*720/SCR_SCL;
+		if(v.x<x||v.x>=x+w||v.y<y||v.y>=y+h)return false;
+		if(n>=0){if(tch_vain)return false;bts[n]=1;}
+		return true;
+	}
+	/// <summary>
+	/// The first frame of a press; with f the touch must also have begun on the button.
+	/// </summary>
+	public virtual bool cBtn0(int n){return cBtn0(n,true);}
+	public virtual bool cBtn0(int n,bool f){return n>=0&&n<TSQR_MAX&&btn[n]==1&&(!f||btno.fGet(n));}
+	/// <summary>
+	/// Repeats like ker: the first frame, then every frame once held past 10.
+	/// </summary>
+	public virtual bool cBtn1(int n){return n>=0&&n<TSQR_MAX&&(btn[n]==1||btn[n]>10);}
+	public virtual bool cBtn2(int n){return n>=0&&n<TSQR_MAX&&btn[n]>0;}
+	/// <summary>
+	/// A tap: released on the same button it began on.
+	/// </summary>
+	public virtual bool cBtn4(int n){return n>=0&&n<TSQR_MAX&&btr[n]>0;}
+
+	/// <summary>
+	/// The opening movie lives in persistent data under m_stVDown_nm; it is copied there from the
+	/// bundled resource of the same name. No download is needed when the movie is there or when no
+	/// such resource ships. An empty file is a broken one (bits 0x0c), which routes to the delete prompt.
+	/// </summary>
+	public virtual bool chkVDown(){ string f=Application.persistentDataPath+"/"+m_stVDown_nm;
+		m_bVDown=System.IO.File.Exists(f)&&new System.IO.FileInfo(f).Length>0;
+		if(System.IO.File.Exists(f)&&!m_bVDown)m_nVDownSt|=0x0c;
+		return m_bVDown||(m_nVDownSt&0x0c)!=0||getResBytes(m_stVDown_nm)==null;
+	}
+	/// <summary>
+	/// Copies in the background in 64 KB steps; m_fVDownProg follows, and m_bVDownN drops when done.
+	/// </summary>
+	public virtual void VDownload(){ string f=Application.persistentDataPath+"/"+m_stVDown_nm;byte[] b=getResBytes(m_stVDown_nm);
+		m_bVDownN=true;m_bVDown=false;m_fVDownProg=0;m_stVDownErr="";
+		System.Threading.Tasks.Task.Run(()=>{
+			try{using(System.IO.FileStream o=System.IO.File.Create(f))for(int i=0;i<b.Length;i+=65536){o.Write(b,i,Math.Min(65536,b.Length-i));m_fVDownProg=(i+65536f)/b.Length;}
+				m_fVDownProg=1;m_bVDown=true;}
+			catch(Exception e){m_stVDownErr=e.Message;try{System.IO.File.Delete(f);}catch(Exception){}}
+			m_bVDownN=false;
+		});
+	}
+	public virtual void VDownDel(){try{System.IO.File.Delete(Application.persistentDataPath+"/"+m_stVDown_nm);}catch(Exception e){m_stVDownErr=e.Message;}m_nVDownSt&=~0x0c;m_bVDown=false;}
+	public virtual void playVDown(){Handheld.PlayFullScreenMovie("file://"+Application.persistentDataPath+"/"+m_stVDown_nm,Color.black,FullScreenMovieControlMode.CancelOnInput);}
 }

@@ -664,27 +664,116 @@ public partial class Master : MonoBehaviour
   public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w,float dh,int p){drawStrEx(str,x,y,col,bcol,w,dh,0,65535,p);}
   public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w,float dh, int s, int l){drawStrEx(str,x,y,col,bcol,w,dh,s,l,0);}
 
-	public virtual void fRect(Color c) { throw new System.NotImplementedException("#4"); }
-	public virtual void fRect(float x, float y, float w, float h) { throw new System.NotImplementedException("#4"); }
-	public virtual void fRect(float x, float y, float w, float h, Color c) { throw new System.NotImplementedException("#4"); }
-	public virtual void fTri(float x, float y, float s, int ach) { throw new System.NotImplementedException("#4"); }
-	public virtual void fTri(float x, float y, float s, Color c) { throw new System.NotImplementedException("#4"); }
-	public virtual void fTri(Rect r, Color c, int ach) { throw new System.NotImplementedException("#4"); }
-	public virtual void fTri(Rect r, int ach) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTex(int n) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTex(int n, float x, float y, int ach) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTex(int n, float x, float y, int ach, int flip) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTex(int n, float x, float y, float w, float h, int ach) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTex(int n, float x, float y, float w, float h, int ach, int flip) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTex(int n, float x, float y, int ach, float sx, float sy, float sw, float sh) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTex(int n, float x, float y, int ach, float sx, float sy, float sw, float sh, int flip) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTex(int n, float x, float y, float w, float h, int ach, float sx, float sy, float sw, float sh) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTexEx(int n, float x, float y, Vector2 scale, float angle) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawTexEx(int n, float x, float y, float w, float h, float sx, float sy, float sw, float sh, Vector2 scale, float angle) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawCur(float x, float y, int dir, bool anim) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawVScrBar(float x, float y, float h, int c, int rows) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawStrEx(string str, float x, float y, Color col, Color bcol, float w, float dh, int s, int l, int p) { throw new System.NotImplementedException("#4"); }
-	public virtual int getStrExLine(string str, float w) { throw new System.NotImplementedException("#4"); }
-	public virtual void cntChar(string str) { throw new System.NotImplementedException("#4"); }
+  // 塗り潰し: the whole screen, letterbox included
+  public virtual void fRect(Color c){fRect(-OFFSET_X*720/SCR_SCL,-OFFSET_Y*720/SCR_SCL,Screen.width*720f/SCR_SCL,Screen.height*720f/SCR_SCL,c);}
+  // A layout rect in GUI.color, from the white texels (71,71,2,2) of img/blt.
+  public virtual void fRect(float x,float y,float w,float h){drawTex(3,x,y,w,h,0,71,71,2,2);}
+  public virtual void fRect(float x,float y,float w,float h,Color c){Color o=setCol(c);fRect(x,y,w,h);setCol(o);}
+  // A right triangle filling half of the w*h box, its right angle at (x,y); the box reaches left of x
+  // with ach&1 and above y with ach&2. Drawn as one-pixel strips.
+  public virtual void fTri(float x,float y,float s,int ach){fTri(new Rect(x,y,s,s),ach);}
+  public virtual void fTri(float x,float y,float s,Color c){fTri(new Rect(x,y,s,s),c,0);}
+  public virtual void fTri(Rect r,Color c,int ach){Color o=setCol(c);fTri(r,ach);setCol(o);}
+  public virtual void fTri(Rect r,int ach){
+    float d=720f/SCR_SCL,t,l;
+    for(t=0;t<r.height;t+=d){
+      l=r.width*(1-(t+d/2)/r.height);
+      fRect((ach&1)!=0?r.x-l:r.x,(ach&2)!=0?r.y-t-d:r.y+t,l,d);
+    }
+  }
+  // テクスチャ描画: sizes default to the texture's texels times ImgData.ex; the anchor bits are drawStr's
+  // (4 centre x, else 1 right edge; 8 centre y, else 2 bottom edge); flip is a FlipVec mode about the
+  // centre of the drawn rect. A slot that is not loaded draws nothing.
+  public virtual void drawTex(int n){drawTex(n,600,360,12);}
+  public virtual void drawTex(int n,float x,float y,int ach){drawTex(n,x,y,ach,0);}
+  public virtual void drawTex(int n,float x,float y,int ach,int flip){if(tex[n]!=null)drawTex(n,x,y,tex[n].width*imgEx[n].ex,tex[n].height*imgEx[n].ex,ach,flip);}
+  public virtual void drawTex(int n,float x,float y,float w,float h,int ach){drawTex(n,x,y,w,h,ach,0);}
+  public virtual void drawTex(int n,float x,float y,float w,float h,int ach,int flip){if(tex[n]!=null)drawTex(n,x,y,w,h,ach,0,0,tex[n].width,tex[n].height,flip);}
+  public virtual void drawTex(int n,float x,float y,int ach,float sx,float sy,float sw,float sh){drawTex(n,x,y,ach,sx,sy,sw,sh,0);}
+  public virtual void drawTex(int n,float x,float y,int ach,float sx,float sy,float sw,float sh,int flip){if(tex[n]!=null)drawTex(n,x,y,sw*imgEx[n].ex,sh*imgEx[n].ex,ach,sx,sy,sw,sh,flip);}
+  public virtual void drawTex(int n,float x,float y,float w,float h,int ach,float sx,float sy,float sw,float sh){drawTex(n,x,y,w,h,ach,sx,sy,sw,sh,0);}
+  public virtual void drawTex(int n,float x,float y,float w,float h,int ach,float sx,float sy,float sw,float sh,int flip){
+    Texture t=tex[n];
+    if(t==null)return;
+    if((ach&4)!=0)x-=w/2;else if((ach&1)!=0)x-=w;
+    if((ach&8)!=0)y-=h/2;else if((ach&2)!=0)y-=h;
+    Rect r=adjRect(new Rect(x,y,w,h));
+    Matrix4x4 m=GUI.matrix;
+    if(flip!=0)GUI.matrix=m*pivot(r.x+r.width/2,r.y+r.height/2,FlipVec[flip*4],FlipVec[flip*4+1],FlipVec[flip*4+2],FlipVec[flip*4+3]);
+    // Texel rects have a top-left origin; UVs a bottom-left one.
+    GUI.DrawTextureWithTexCoords(r,t,new Rect(sx/t.width,1-(sy+sh)/t.height,sw/t.width,sh/t.height));
+    GUI.matrix=m;
+  }
+  // The GUI matrix that maps the x axis to (a,b) and the y axis to (c,d) about the screen point (x,y).
+  public virtual Matrix4x4 pivot(float x,float y,float a,float b,float c,float d){
+    Matrix4x4 f=Matrix4x4.identity;
+    f.m00=a;f.m10=b;f.m01=c;f.m11=d;
+    f.m03=x-a*x-c*y;f.m13=y-b*x-d*y;
+    return f;
+  }
+  // Centred on (x,y), scaled and turned angle degrees clockwise about (x,y).
+  public virtual void drawTexEx(int n,float x,float y,Vector2 scale,float angle){if(tex[n]!=null)drawTexEx(n,x,y,tex[n].width*imgEx[n].ex,tex[n].height*imgEx[n].ex,0,0,tex[n].width,tex[n].height,scale,angle);}
+  public virtual void drawTexEx(int n,float x,float y,float w,float h,float sx,float sy,float sw,float sh,Vector2 scale,float angle){
+    Matrix4x4 m=GUI.matrix;
+    float a=angle*Mathf.PI/180;
+    GUI.matrix=m*pivot(x*SCR_SCL/720f+OFFSET_X,y*SCR_SCL/720f+OFFSET_Y,Mathf.Cos(a),Mathf.Sin(a),-Mathf.Sin(a),Mathf.Cos(a));
+    drawTex(n,x,y,w*scale.x,h*scale.y,12,sx,sy,sw,sh);
+    GUI.matrix=m;
+  }
+  // The img/cursor arrow (natively pointing down) with its tip at (x,y): dir 0 up, 1 down, 2 left,
+  // 3 right; anim bounces it back from the tip.
+  public virtual void drawCur(float x,float y,int dir,bool anim){
+    float b=anim?Time.time%0.5f*12:0;
+    if(dir==0)drawTex(5,x,y+b,25,20,4,2);
+    else if(dir==1)drawTex(5,x,y-b,25,20,6,0);
+    else if(dir==2)drawTex(5,x+10+b,y,25,20,12,4);
+    else drawTex(5,x-10-b,y,25,20,12,5);
+  }
+  // The scroll bar of list cursor c (x first row, my rows, mx scroll positions) spanning (y,h).
+  public virtual void drawVScrBar(float x,float y,float h,int c,int rows){
+    CCur k=m_nCursor[c];
+    float t;
+    if(k.mx<=1)return;
+    t=h*rows/k.my;
+    fRect(x-2,y,4,h,new Color(1,1,1,0.25f));
+    fRect(x-4,y+(h-t)*k.x/(k.mx-1),8,t,new Color(1,1,1,0.8f));
+  }
+  // 複数行: lines break at '\n' and the scripts' "#n", and with w>0 after the last space (or the last
+  // glyph) that fits w layout units. Lines s to s+l-1 are drawn dh apart from (x,y); p>0 shows only
+  // the first p glyphs (breaks not counted), as cntChar counts them.
+  public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w,float dh,int s,int l,int p){
+    string[] a=getStrExLines(str,w);
+    int i,c=0;
+    for(i=0;i<a.Length&&i<s+l;i++){
+      if(p>0&&c+a[i].Length>p)a[i]=a[i].Substring(0,p-c);
+      c+=a[i].Length;
+      if(i>=s)drawStr(a[i],x,y+(i-s)*dh,0,col,bcol);
+      if(p>0&&c>=p)break;
+    }
+  }
+  public virtual int getStrExLine(string str,float w){return getStrExLines(str,w).Length;}
+  public virtual string[] getStrExLines(string str,float w){
+    System.Collections.Generic.List<string> r=new System.Collections.Generic.List<string>();
+    float lim=w*SCR_SCL/720,v;
+    int i,st,sp;
+    foreach(string t in str.Replace("#n","\n").Split('\n')){
+      v=0;st=0;sp=-1;
+      for(i=0;i<t.Length;i++){
+        v+=((float)getAb(t[i])[4]-3)*ab_fontSize/f_sz0;
+        if(t[i]==' ')sp=i;
+        if(w>0&&v>lim&&i>st){
+          if(sp>st)i=sp+1;
+          r.Add(t.Substring(st,i-st));
+          st=i--;v=0;sp=-1;
+        }
+      }
+      r.Add(t.Substring(st));
+    }
+    return r.ToArray();
+  }
+  // One more glyph of the message each frame; the reveal ends when every glyph shows.
+  public virtual void cntChar(string str){
+    if(++m_nStringPos>=str.Replace("#n","").Replace("\n","").Length){m_nStringPos=0;m_bMsgDraw=false;}
+  }
 	public virtual void drawMM() { throw new System.NotImplementedException("#5"); }
 }

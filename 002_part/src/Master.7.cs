@@ -1130,8 +1130,31 @@ public partial class Master : MonoBehaviour
 		}
 	}
 
-	public virtual void ga_Send(string ev) { throw new System.NotImplementedException("#4"); }
-	public virtual void loadTitGet() { throw new System.NotImplementedException("#4"); }
+	/// <summary>
+	/// Sends an analytics event only when the player agreed to it.
+	/// </summary>
+	public virtual void ga_Send(string ev)
+	{
+		if (m_nOpt.anal)
+		{
+			Binding.ga_send(ev);
+		}
+	}
+
+	/// <summary>
+	/// savet.dat holds one bool per title in m_nTitGet's order; a missing file means none earned.
+	/// </summary>
+	public virtual void loadTitGet()
+	{
+		System.IO.BinaryReader fi = getFileR("savet.dat");
+		System.Int32 idx = (System.Int32)0;
+
+		while (idx < m_nTitGet.Length)
+		{
+			m_nTitGet[idx] = idx < fi.BaseStream.Length && fi.ReadBoolean();
+			idx++;
+		}
+	}
 	public virtual void chkTitGet(int n) { throw new System.NotImplementedException("#7"); }
 	public virtual void chkTitGet(int n, int v) { throw new System.NotImplementedException("#7"); }
 	public virtual void MenuProc() { throw new System.NotImplementedException("#7"); }
