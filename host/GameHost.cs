@@ -153,7 +153,8 @@ public class GameHost
 	bool IsFont(Texture t) => Array.IndexOf(master.f_tex, t) >= 0;
 
 	// The text of the last frame, read back from the glyph draws through the glyph table, a line a run of
-	// glyphs on one baseline; a shadow copy drawn just before its string is dropped.
+	// glyphs on one baseline (drawAb overlaps neighbours a little); a shadow copy drawn just before its string is
+	// dropped.
 	public List<string> Text()
 	{
 		Dictionary<string, char> glyphs = new Dictionary<string, char>();
@@ -167,7 +168,7 @@ public class GameHost
 			if (d.texture is null || !IsFont(d.texture)) continue;
 			int flg = Array.IndexOf(master.f_tex, d.texture);
 			if (!glyphs.TryGetValue(GlyphKey(flg, d.texCoords.x, d.texCoords.y), out char c)) c = '?';
-			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - 1 || d.rect.x > lastX + d.rect.height * 2)
+			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height * 2)
 				runs.Add((d.rect.x, d.rect.y, d.rect.height, new StringBuilder()));
 			runs[runs.Count - 1].s.Append(c);
 			lastX = d.rect.x + d.rect.width;
