@@ -28,7 +28,7 @@ public class rstr_en : MonoBehaviour
 		/* 17*/ "The enemy is waiting for a chance.",
 		/* 18*/ "The opening movie has not been downloaded yet.",
 		/* 19*/ "Download it now to watch it before the game starts.",
-		/* 20*/ "It needs about 50 MB of free space on this device.",
+		/* 20*/ "It needs some free space on this device.",
 		/* 21*/ "The download may take a few minutes.",
 		/* 22*/ "Please do not close the app while it runs.",
 		/* 23*/ "A Wi-Fi connection is recommended.",
