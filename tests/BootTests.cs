@@ -75,7 +75,7 @@ public class BootTests
 	}
 
 	[Fact]
-	public void EscapeOnTheWorldMapAndYesReturnsToTheTitle()
+	public void EscapeInTheFieldAndYesReturnsToTheTitle()
 	{
 		FreshData();
 		GameHost h = new GameHost();
