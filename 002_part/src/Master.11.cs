@@ -256,7 +256,42 @@ public partial class Master : MonoBehaviour {
 		m_fVain=2.0f;
 	}
 
-	public virtual void setCParaEq(int n) { throw new System.NotImplementedException("#3"); }
+	// Derived stats: base = st_par + st_rate*(lv-1) (cri/avd 5, hit 0), then the *_a boosts, the weapon
+	// and the two accessories (EQPara), and per ability type 0..6 the highest m_nAbl threshold p reached by the
+	// jewel points (plus the p of an equipment abl) adds its v[0]. hp/mp are only clamped.
+	public virtual void setCParaEq(int n) {
+		CPara c=m_nChara[n];
+		EQPara e;
+		int[] s=new int[8];
+		int[] q=new int[48];
+		int[] ix={0,1,2,3,4,7,5};
+		int i,j,k;
+		for(i=0;i<5;i++) s[i]=CPara.st_par[i]+CPara.st_rate[i]*(c.getLv()-1);
+		s[5]=s[7]=5;
+		c.mhp_b=s[0];c.mmp_b=s[1];c.atk_b=s[2];c.mag_b=s[3];c.spd_b=s[4];c.cri_b=s[5];c.hit_b=s[6];c.avd_b=s[7];
+		s[0]+=c.mhp_a;s[1]+=c.mmp_a;s[2]+=c.atk_a;s[3]+=c.mag_a;s[4]+=c.spd_a;
+		for(i=0;i<16;i++) c.r[i]=(i==5)?-100:100;
+		for(i=0;i<7;i++) c.rl[i]=5;
+		c.rpo=8;
+		for(i=0;i<3;i++) {
+			j=(i==0)?c.getWEQ():(i==1)?c.acc0:c.acc1;
+			if(i>0&&j>=0) j=m_nItem[j].eq;
+			if(j<0) continue;
+			e=m_nEq[j];
+			s[0]+=e.mhp;s[1]+=e.mmp;s[2]+=e.atk;s[3]+=e.mag;s[4]+=e.spd;s[5]+=e.cri;s[6]+=e.hit;s[7]+=e.avd;
+			for(k=0;k<16;k++) c.r[k]+=e.r[k];
+			if(e.abl>=0) q[m_nAbl[e.abl].tp]+=m_nAbl[e.abl].p;
+		}
+		for(i=0;i<c.wsln;i++) if(c.wslot[i]>=0&&(j=m_nItem[c.wslot[i]].jem)>=0)
+			for(k=0;k<3;k++) if(m_nJem[j].tp[k]>=0) q[m_nJem[j].tp[k]]+=m_nJem[j].v[k];
+		for(i=0;i<7;i++) {
+			for(k=-1,j=0;j<200;j++) if(m_nAbl[j]!=null&&m_nAbl[j].tp==i&&m_nAbl[j].p<=q[i]&&(k<0||m_nAbl[j].p>m_nAbl[k].p)) k=j;
+			if(k>=0&&q[i]>0) s[ix[i]]+=m_nAbl[k].v[0];
+		}
+		c.mhp=s[0];c.mmp=s[1];c.atk=s[2];c.mag=s[3];c.spd=s[4];c.cri=s[5];c.hit=s[6];c.avd=s[7];
+		if(c.hp>c.mhp) c.hp=c.mhp;
+		if(c.mp>c.mmp) c.mp=c.mmp;
+	}
 	public virtual void BtlInit(int i, int j, int k, int l) { throw new System.NotImplementedException("#6"); }
 	public virtual void BtlInit() { throw new System.NotImplementedException("#6"); }
 }

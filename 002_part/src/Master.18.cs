@@ -491,7 +491,81 @@ public partial class Master:MonoBehaviour {
 		#endif
 	}										// promotion rev click
 
-	public virtual void loadTable() { throw new System.NotImplementedException("#3"); }
-	public virtual void loadScrData() { throw new System.NotImplementedException("#3"); }
+	// Resources/tbl_en|tbl_ja: the tables below in this order (format in Resources/README.md).
+	public virtual void loadTable() {
+		byte[]	d = getResBytes((Lang == 0) ? "tbl_en" : "tbl_ja");
+		int	p = 0;
+		object[]	t = {m_nCharaIni, m_nChara, m_nItem, m_nEq, m_nJem, m_nAbl, m_nTit, m_nWMP, m_nSkl, m_nEne, m_nEneAi, m_nEneTblE, m_nEneTblR, m_nShopTbl,
+			m_nTrg, m_nPay, m_nPayUL, m_nOrbPres, m_nTrialPres, m_nSub, m_nStory, m_nEx, m_stNameList, m_stHelpIdx, m_stHelpIdt, m_stHelp, m_nHelpIdt};
+		
+		foreach (System.Array a in t) rdTbl(d, ref p, a);
+	}
+	// u16 count, then per entry u16 length and the value; an empty entry, and those past the count, stay as they are.
+	public virtual void rdTbl(byte[] d, ref int p, System.Array a) {
+		int	n = readTblLen(d, p);
+		int	i, e;
+		
+		for (i = 0, p += 2; i < n; i ++, p = e) {
+			e = p + 2 + readTblLen(d, p);
+			p += 2;
+			if (e > p) a.SetValue(rdTblV(d, ref p, a.GetType().GetElementType(), a.GetValue(i), e), i);
+		}
+	}
+	// IntA: u16 values to the end (0x8000 = -1). Object: its public fields in declaration order until e; the rest
+	// keep their defaults. Number/bool: varint. String: varint length + UTF-8. Array: varint count + elements.
+	public virtual object rdTblV(byte[] d, ref int p, System.Type t, object o, int e) {
+		int[]	r = new int[1];
+		int	i;
+		
+		if (t == typeof(IntA)) {
+			IntA	a = new IntA((e - p) / 2);
+			for (i = 0; p < e; i ++, p += 2) a.Set(i, readTblList(d, p, -1));
+			return a;
+		}
+		if (!t.IsPrimitive && !t.IsArray && t != typeof(string)) {
+			if (o == null) o = System.Activator.CreateInstance(t);
+			foreach (System.Reflection.FieldInfo f in t.GetFields())
+				if (!f.IsStatic && p < e) f.SetValue(o, rdTblV(d, ref p, f.FieldType, f.GetValue(o), e));
+			return o;
+		}
+		p += fxbILoad(d, p, r);
+		if (t == typeof(string)) {
+			o = System.Text.Encoding.UTF8.GetString(d, p, r[0]);
+			p += r[0];
+			return o;
+		}
+		if (t.IsArray) {
+			System.Array	a = (o as System.Array) ?? System.Array.CreateInstance(t.GetElementType(), r[0]);
+			for (i = 0; i < r[0]; i ++) a.SetValue(rdTblV(d, ref p, t.GetElementType(), a.GetValue(i), e), i);
+			return a;
+		}
+		return System.Convert.ChangeType(r[0], t);
+	}
+	// Resources/map and evt_en|evt_ja: u16 N, N x u24 entry offsets, u24 L, L code bytes, then (event file) u16 M and
+	// M messages for "\N" text: u16 number, u16 length, UTF-8.
+	public virtual void loadScrData() {
+		byte[]	d = null;
+		int	i, k, n, l, p = 0;
+		
+		for (k = 0; k < 2; k ++) {
+			d = getResBytes((k == 0) ? "map" : (Lang == 0) ? "evt_en" : "evt_ja");
+			n = readTblLen(d, 0);
+			m_nScriptEntry[k] = new IntA(n);
+			for (i = 0; i < n; i ++) m_nScriptEntry[k].Set(i, readTblLen(d, 2 + i * 3, 3));
+			p = 2 + n * 3;
+			l = readTblLen(d, p, 3);
+			m_byScriptData[k] = new ByteA(l);
+			System.Array.Copy(d, p + 3, m_byScriptData[k].d, 0, l);
+			p += 3 + l;
+		}
+		MsgBufMax = readTblLen(d, p);
+		MsgBufIdx = new int[MsgBufMax];
+		MsgBuf = new string[MsgBufMax];
+		for (i = 0, p += 2; i < MsgBufMax; i ++, p += 4 + l) {
+			MsgBufIdx[i] = readTblLen(d, p);
+			l = readTblLen(d, p + 2);
+			MsgBuf[i] = System.Text.Encoding.UTF8.GetString(d, p + 4, l);
+		}
+	}
 	public virtual void drawPay() { throw new System.NotImplementedException("#9"); }
 }
