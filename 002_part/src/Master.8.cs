@@ -824,7 +824,8 @@ public partial class Master : MonoBehaviour
     }
 
     /// <summary>
-    /// Ability points of type tp that character c's slotted jewels give together.
+    /// Ability points of type tp character c holds: its slotted jewels' values, plus the threshold
+    /// of an ability its weapon or accessories carry.
     /// </summary>
     public virtual int getCAblP(int c, int tp)
     {
@@ -843,6 +844,15 @@ public partial class Master : MonoBehaviour
             }
 
             num = num + 1;
+        }
+
+        for (num = 0; num < 3; num++)
+        {
+            num2 = num == 0 ? cPara.getWEQ() : (num == 1 ? cPara.acc0 : cPara.acc1);
+            if (num > 0 && num2 >= 0)
+                num2 = m_nItem[num2].eq;
+            if (num2 >= 0 && m_nEq[num2].abl >= 0 && m_nAbl[m_nEq[num2].abl].tp == tp)
+                num3 += m_nAbl[m_nEq[num2].abl].p;
         }
 
         return num3;
