@@ -1106,7 +1106,7 @@ public partial class Master : MonoBehaviour
 					}
 				}
 			}
-			else if (cBtn2(this.m_nCursor[1].x ^ 1))
+			else if ((int)(ker&12) != (int)(0) || cBtn2(this.m_nCursor[1].x ^ 1))
 			{
 				playSE(2);
 				this.m_nCursor[1].x = this.m_nCursor[1].x ^ 1;
