@@ -1008,7 +1008,7 @@ public partial class Master : MonoBehaviour
         if ((t == 0)) {
             w = rnd(al.atk_p + al.skl_p + al.def_p - 1);
             t = w < al.atk_p ? 1 : (w < al.atk_p + al.skl_p ? 2 : 5);
-            for (w = i = 0; i < 8; ++i) {
+            for (w = i = 0; t == 2 && i < 8; ++i) {
                 if (al.skl[i] >= 0) {
                     w += al.skl_r[i];
                 }
@@ -1049,11 +1049,11 @@ public partial class Master : MonoBehaviour
         BtlCnt = (0);
     }
     /// <summary>
-    /// Targets of user n for the range in m_nCursor[c].y: rng&0xE0 64 the user's side, otherwise
-    /// the other side; units on the timeline (file &gt;= 0), alive, or fallen only when rng&3 is 1
-    /// (revival). my gets every valid one as a bit mask, mx the focused one (x), or all of them
-    /// for an area range (rng&0x1C). f 1 focuses the user when valid, else the first; f 0 keeps a
-    /// focus that is still valid. Returns whether any target exists.
+    /// Targets of user n for the range in m_nCursor[c].y: rng&amp;0xE0 64 the user's side,
+    /// otherwise the other side; units on the timeline (file &gt;= 0), alive, or fallen only when
+    /// rng&amp;3 is 1 (revival). my gets every valid one as a bit mask, mx the focused one (x), or
+    /// all of them for an area range (rng&amp;0x1C). f 1 focuses the user when valid, else the
+    /// first; f 0 keeps a focus that is still valid. Returns whether any target exists.
     /// </summary>
     public virtual bool setBtlTgt(int n, int c, int f)
     {
