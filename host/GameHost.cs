@@ -31,9 +31,14 @@ public class GameHost
 		cmr.transform.rotation = Quaternion.Euler(new Vector3(30, 0, 0));
 
 		player = new GameObject("PLR");
-		player.AddComponent<Rigidbody>();
+		// PlayerController pulls the body down itself and adds its walk as a velocity change each frame: no engine
+		// gravity, and a drag that holds the walk near 5 units a second.
+		Rigidbody body = player.AddComponent<Rigidbody>();
+		body.useGravity = false;
+		body.drag = 1600;
 		player.AddComponent<BoxCollider>();
 		PlayerController pc = Icons(player.AddComponent<PlayerController>());
+		pc.act = true;
 		Child(player, "PLR_view").AddComponent<Camera>();
 
 		masterObject = new GameObject("Master");
@@ -74,19 +79,34 @@ public class GameHost
 		return g;
 	}
 
-	// The prefab scripts the code messages, on the placeholders whose names say so.
+	// The prefab scripts the code messages, on the placeholders whose names say so (tobira_2 is the swinging door).
 	static bool AttachPrefabScripts(string path, GameObject prefab)
 	{
 		string nm = path.Substring(path.LastIndexOf('/') + 1);
-		if (nm.StartsWith("tobira_"))
+		if (nm == "tobira_2")
+		{
+			tobita0 t = prefab.AddComponent<tobita0>();
+			t.dr = prefab.transform.Find("dr").gameObject;
+			t.dl = prefab.transform.Find("dl").gameObject;
+		}
+		else if (nm.StartsWith("tobira_"))
 		{
 			tobira t = prefab.AddComponent<tobira>();
-			t.dr = Child(prefab, "dr");
-			t.dl = Child(prefab, "dl");
+			t.dr = prefab.transform.Find("dr").gameObject;
+			t.dl = prefab.transform.Find("dl").gameObject;
 		}
 		else if (nm == "kousi") prefab.AddComponent<kousi>();
 		else if (nm == "warp") prefab.AddComponent<warp>();
-		else if (nm.StartsWith("block_") || nm == "lay") prefab.AddComponent<FallingBody>();
+		else if (nm.StartsWith("block_") || nm == "lay")
+		{
+			Rigidbody rb = prefab.AddComponent<Rigidbody>();
+			rb.useGravity = false;
+			rb.drag = 10;
+			rb.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
+			prefab.AddComponent<FallingBody>().act = true;
+		}
+		// The invisible VOID volumes and the warp are stepped on: triggers.
+		if (nm == "VOID" || nm == "warp") prefab.GetComponent<BoxCollider>().isTrigger = true;
 		return true;
 	}
 

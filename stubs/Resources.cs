@@ -122,7 +122,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		// bgm00: an AudioSource. map/...: a floor object with child "hit" carrying a large, deep BoxCollider whose top is y=0.
+		// bgm00: an AudioSource. map/...: a floor object with child "hit" carrying a large, deep BoxCollider whose top is y=0,
+		// and a disabled 25.6x10x25.6 map box on the root.
 		// obj/...: a unit BoxCollider; warp/kousi also an Animator; tobira_N/tobita0 also children "dr" and "dl".
 		// efect/... and others: empty.
 		static GameObject MakePrefab(string path)
@@ -137,6 +138,10 @@ namespace UnityEngine
 				BoxCollider bc = hit.AddComponent<BoxCollider>();
 				bc.center = new Vector3(0, -50f, 0);
 				bc.size = new Vector3(1000, 100, 1000);
+				// The map box the code keeps as m_nMapBc (mini-map bounds): the area objects can be placed in, no collisions.
+				BoxCollider box = go.AddComponent<BoxCollider>();
+				box.size = new Vector3(25.6f, 10, 25.6f);
+				box.enabled = false;
 			}
 			else if (path.StartsWith("obj/"))
 			{

@@ -62,6 +62,11 @@ public partial class Master {
                     // The continue cursor appears only after the message has finished drawing.
                     this.drawCur(1000, 700, 1, true);
                 }
+            } else {
+                // The entries of a 4x/5x input list, in m_stMsg[0..mx-1]; button i is entry i.
+                string[] str = new string[] { "", "", "", "", "" };
+                for (i = 0; i < m_nCursor[1].mx && i < 5; i++) { str[i] = m_stMsg[i]; }
+                this.drawSel("", m_nCursor[1].x, str[0], str[1], str[2], str[3], str[4]);
             }
         } else if (a == 5) {
             if (m_nCursor[5].etc == 0) {
@@ -355,6 +360,37 @@ public partial class Master {
         this.setCol(col);
     }
 
-	public virtual void setFaceImg() { throw new System.NotImplementedException("#5"); }
-	public virtual void drawFaceImg(int win, bool active) { throw new System.NotImplementedException("#5"); }
+    // Loads the face layers of the two current speakers and releases the other faces.
+    public virtual void setFaceImg() {
+        int i = 0;
+        for (i = 44; i < 169; i++) { this.resetRLF(i); }
+        foreach (int n in this.getFaceImg(0)) { this.setRLF(n); }
+        foreach (int n in this.getFaceImg(1)) { this.setRLF(n); }
+    }
+
+    // The inactive window's face is dimmed; window 1 (right) is mirrored.
+    public virtual void drawFaceImg(int win, bool active) {
+        Color col = this.setCol(active ? new Color(1, 1, 1) : new Color(0.5f, 0.5f, 0.5f));
+        foreach (int n in this.getFaceImg(win)) {
+            if (win == 0) { this.drawTex(n, 200, 529, 6); } else { this.drawTex(n, 1000, 529, 6, 1); }
+        }
+        this.setCol(col);
+    }
+
+    // The imgEx slots of the face of window w, bottom layer first: base, eyes (counter 11/14),
+    // mouth (12/15) and emote (13/16: 1 ase, 2 ikari, 3 tere). Speakers 1..6 (the characters) have
+    // the full sets f/00..04, 06; 7..10 the sets f/08, 05, 09, 07; 11..22 the townsfolk faces.
+    public virtual int[] getFaceImg(int w) {
+        int c = m_byMsgCharaNo[w], b = -1, n = 0;
+        if (c >= 1 && c <= 6) { b = 44 + (c - 1) * 15; n = 7; }
+        else if (c >= 7 && c <= 10) { b = new int[] { 134, 139, 144, 145 }[c - 7]; n = new int[] { 2, 2, 0, 4 }[c - 7]; }
+        else if (c >= 11 && c <= 22) { b = 154 + c - 11; }
+        if (b < 0) { return new int[0]; }
+        int e = m_nCounter.Get(11 + w * 3), m = m_nCounter.Get(12 + w * 3), k = m_nCounter.Get(13 + w * 3);
+        System.Collections.Generic.List<int> l = new System.Collections.Generic.List<int>();
+        l.Add(b);
+        if (n > 0) { l.Add(b + 1 + ((e < n) ? e : 0)); l.Add(b + 1 + n + ((m < n) ? m : 0)); }
+        if (k >= 1 && k <= 3) { l.Add(165 + k); }
+        return l.ToArray();
+    }
 }

@@ -686,5 +686,19 @@ public partial class Master : MonoBehaviour
 	public virtual void drawStrEx(string str, float x, float y, Color col, Color bcol, float w, float dh, int s, int l, int p) { throw new System.NotImplementedException("#4"); }
 	public virtual int getStrExLine(string str, float w) { throw new System.NotImplementedException("#4"); }
 	public virtual void cntChar(string str) { throw new System.NotImplementedException("#4"); }
-	public virtual void drawMM() { throw new System.NotImplementedException("#5"); }
+  // Mini-map: the map box (m_nMapBc) seen from above, x to the right and z up, in mmCol with the
+  // objects as dots and the player as a white dot, at the top left under the MENU label.
+  public virtual void drawMM(){
+    if(m_nMapBc==null)return;
+    Vector3 z=m_nMapBc.size;
+    Vector3 o=m_nMapBc.transform.position+m_nMapBc.center-z/2;
+    float s=200/((z.x>z.z)?z.x:z.z);
+    Vector3 v;
+    fRect(40,100,z.x*s,z.z*s,mmCol);
+    for(int i=0;i<100;i++)if(i!=1&&m_nObj[i]!=null&&m_nObj[i].o!=null){
+      v=(m_nObj[i].o.transform.position-o)*s;
+      fRect(40+v.x-4,100+z.z*s-v.z-4,8,8,(i==0)?new Color(1,1,1):new Color(mmCol.r,mmCol.g,mmCol.b,1));
+    }
+  }
+
 }

@@ -80,10 +80,10 @@ public partial class Master : UnityEngine.MonoBehaviour
                 }
                 else if (u == 4)
                 {
+                    j = _scr.Get(_pos++);
+                    l = _scr.Get(_pos++);
                     if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null))
                     {
-                        j = _scr.Get(_pos++);
-                        l = _scr.Get(_pos++);
                         // A selector of 100 or more marks the value byte as signed. For example, j
                         // = 101 with l = 0xFE writes -2 into field m, while j = 1 with the same
                         // byte writes 254.
@@ -701,9 +701,8 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 j = 0;
                                 for (int digit = 1; digit < m_stMsg[i].Length; digit++)
                                 {
-                                    // The character codes are used as digits, so this needs every
-                                    // character after the backslash to be 0..9.
-                                    j = j * 10 + m_stMsg[i][digit].GetHashCode() - "0"[0].GetHashCode();
+                                    // Every character after the backslash must be a digit 0..9.
+                                    j = j * 10 + m_stMsg[i][digit] - '0';
                                 }
                                 m_stMsg[i] = fStr(getMsgBuf(j));
                             }
@@ -1049,9 +1048,9 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 }
                                 else if (m_nCursor[5].etc == 4)
                                 {
-                                    i = _scr.Get(_pos++);
-                                    // Get returns a byte, so i is never negative here and counter
-                                    // 6 is never used.
+                                    // A negative operand (0x80..0xFF) starts on the difficulty
+                                    // kept in counter 6.
+                                    i = (_scr.Get(_pos++) + 128 & 0xff) - 128;
                                     if (i >= 0)
                                         m_nCursor[5].x = i;
                                     else
@@ -1213,15 +1212,258 @@ public partial class Master : UnityEngine.MonoBehaviour
         m_nScriptPos = _pos;
     }
 
-	public virtual void beginScrE(int n) { throw new System.NotImplementedException("#5"); }
-	public virtual void beginScrM(int n) { throw new System.NotImplementedException("#5"); }
-	public virtual void readScrM() { throw new System.NotImplementedException("#5"); }
-	public virtual int CommonScrProc(byte ops, ByteA scr, int pos) { throw new System.NotImplementedException("#5"); }
-	public virtual bool chkMap() { throw new System.NotImplementedException("#5"); }
-	public virtual void deleteMap() { throw new System.NotImplementedException("#5"); }
-	public virtual void setULMap() { throw new System.NotImplementedException("#5"); }
-	public virtual int getInParam(int tp, int sub, int idx) { throw new System.NotImplementedException("#5"); }
-	public virtual string getMsgBuf(int no) { throw new System.NotImplementedException("#5"); }
-	public virtual void setStrBuf(string s, int c) { throw new System.NotImplementedException("#5"); }
-	public virtual string fStr(string s) { throw new System.NotImplementedException("#5"); }
+    /// <summary>
+    /// Prepares event script n: its offset in blob E comes from entry E. The caller runs it with
+    /// readScrE.
+    /// </summary>
+    public virtual void beginScrE(int n)
+    {
+        m_byScriptType = 1;
+        m_nScriptNo = n;
+        m_nScriptPos = m_nScriptEntry[1].Get(n);
+        m_byScriptStatus = 1;
+    }
+
+    /// <summary>
+    /// Prepares map script n for readScrM (or for a deferred load after chkMap) and records it in
+    /// counter 1 as the current map.
+    /// </summary>
+    public virtual void beginScrM(int n)
+    {
+        m_nScriptPos_m = m_nScriptEntry[0].Get(n);
+        m_nCounter.Set(1, n);
+    }
+
+    /// <summary>
+    /// Runs the map script prepared by beginScrM: a 2-byte mapEx index, then 35 (spawn), 34 (set a
+    /// field), A0 (BGM) and the CommonScrProc commands up to FF. The map prefab goes in slot 1 and
+    /// the objects in 2..99; switches come back from flags 450+n and opened treasures from flags
+    /// 150+f. The player is not moved.
+    /// </summary>
+    public virtual void readScrM()
+    {
+        ByteA _scr = m_byScriptData[0];
+        int _pos = m_nScriptPos_m;
+        int i = _scr.Get(_pos, 2);
+        int j = 0;
+        int k = 0;
+        byte _ops;
+        string st;
+        _pos += 2;
+        for (j = 2; j < 100; j++)
+            if (m_nObj[j] != null)
+            {
+                if (m_nObj[j].o != null)
+                    UnityEngine.Object.Destroy(m_nObj[j].o);
+                m_nObj[j] = null;
+            }
+        if (i != m_nMapNo)
+            deleteMap();
+        if (m_nObj[1] == null)
+            m_nObj[1] = new OPara();
+        if (m_nObj[1].o == null)
+            m_nObj[1].o = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("map/map" + mapEx[i]));
+        m_nMapNo = i;
+        m_nMapBc = m_nObj[1].o.GetComponent(typeof(UnityEngine.BoxCollider)) as UnityEngine.BoxCollider;
+        while ((_ops = _scr.Get(_pos++)) != 0xff)
+        {
+            if (_ops == 0x35)
+            {
+                // The same operands as readScrE's 0x35: slot, type, p, then position (y, x, z) in
+                // signed tenths and rotation (y, x, z) in signed 5-degree steps.
+                i = _scr.Get(_pos++);
+                j = _scr.Get(_pos++);
+                k = _scr.Get(_pos++);
+                st = objEx[j];
+                if (st.EndsWith("_"))
+                    st += k;
+                m_nObj[i] = new OPara((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(st)));
+                m_nObj[i].t = j;
+                m_nObj[i].p = k;
+                m_nObj[i].o.transform.localPosition = new UnityEngine.Vector3(((sbyte)_scr.Get(_pos + 1)) / 10f, ((sbyte)_scr.Get(_pos)) / 10f, ((sbyte)_scr.Get(_pos + 2)) / 10f);
+                m_nObj[i].o.transform.eulerAngles = new UnityEngine.Vector3(((sbyte)_scr.Get(_pos + 4)) * 5f, ((sbyte)_scr.Get(_pos + 3)) * 5f, ((sbyte)_scr.Get(_pos + 5)) * 5f);
+                _pos += 6;
+            }
+            else if (_ops == 0x34)
+            {
+                i = _scr.Get(_pos++);
+                j = _scr.Get(_pos++);
+                k = _scr.Get(_pos++);
+                if (j >= 100)
+                {
+                    k = (sbyte)k;
+                    j -= 100;
+                }
+                if (m_nObj[i] != null)
+                {
+                    if (j == 0)
+                        m_nObj[i].p = k;
+                    if (j == 1)
+                        m_nObj[i].m = k;
+                    if (j == 2)
+                        m_nObj[i].n = k;
+                    if (j == 3)
+                        m_nObj[i].e = k;
+                }
+            }
+            else if (_ops == 0xa0)
+            {
+                i = (sbyte)_scr.Get(_pos++);
+                if (i == 101)
+                    m_nFieldSoundID = nowBgm;
+                else
+                    playBGM((i == 100) ? m_nFieldSoundID : i);
+            }
+            else
+                _pos = CommonScrProc(_ops, _scr, _pos);
+        }
+        for (i = 2; i < 100; i++)
+            if (m_nObj[i] != null)
+            {
+                // Treasures (type 10) keep their n into m_nTrg; every other object keeps its
+                // switch in flag 450+n.
+                if (m_nObj[i].t == 10)
+                {
+                    if (m_byFlags.fGet(150 + m_nTrg[m_nObj[i].n].f))
+                    {
+                        m_nObj[i].e = 0xff;
+                        m_nObj[i].o.SendMessage("setSwitch", 1, UnityEngine.SendMessageOptions.DontRequireReceiver);
+                    }
+                }
+                else if (m_byFlags.fGet(450 + m_nObj[i].n))
+                    m_nObj[i].o.SendMessage("setSwitch", 2, UnityEngine.SendMessageOptions.DontRequireReceiver);
+            }
+    }
+
+    /// <summary>
+    /// The commands readScrE hands on (and readScrM's others); pos is just after the opcode and the
+    /// position after the command is returned. w = 2-byte signed, a24 = 3-byte absolute offset in
+    /// scr, c = counter, f = flag as w: 01 a24 goto; 02/03/04 c w a24 goto if counter c ==, <, > w;
+    /// 05 c w set; 06 c w add; 07 c d copy counter d; 08/09 f set/clear; 0A/0B f a24 goto if the
+    /// flag is set/clear; 0C s town shop with list s; 0D town smithy. Any other byte does nothing.
+    /// </summary>
+    public virtual int CommonScrProc(byte ops, ByteA scr, int pos)
+    {
+        int c = scr.Get(pos);
+        int w = scr.Get(pos + 1, 2);
+        switch (ops)
+        {
+            case 0x01:
+                return scr.Get(pos, 3);
+            case 0x02:
+                return (m_nCounter.Get(c) == w) ? scr.Get(pos + 3, 3) : pos + 6;
+            case 0x03:
+                return (m_nCounter.Get(c) < w) ? scr.Get(pos + 3, 3) : pos + 6;
+            case 0x04:
+                return (m_nCounter.Get(c) > w) ? scr.Get(pos + 3, 3) : pos + 6;
+            case 0x05:
+                m_nCounter.Set(c, w);
+                return pos + 3;
+            case 0x06:
+                m_nCounter.Set(c, m_nCounter.Get(c) + w);
+                return pos + 3;
+            case 0x07:
+                m_nCounter.Set(c, m_nCounter.Get(scr.Get(pos + 1)));
+                return pos + 2;
+            case 0x08:
+            case 0x09:
+                m_byFlags.fSet(scr.Get(pos, 2), ops == 0x08);
+                return pos + 2;
+            case 0x0a:
+            case 0x0b:
+                return (m_byFlags.fGet(scr.Get(pos, 2)) == (ops == 0x0a)) ? scr.Get(pos + 2, 3) : pos + 5;
+            case 0x0c:
+                m_nEvent = (1 << 28) + (0x005 << 16) + (0x01 << 8) + c;
+                return pos + 1;
+            case 0x0d:
+                m_nEvent = (1 << 28) + (0x005 << 16) + (0x02 << 8);
+                break;
+        }
+        return pos;
+    }
+
+    /// <summary>
+    /// True when the map prepared by beginScrM needs another prefab than the one in slot 1.
+    /// </summary>
+    public virtual bool chkMap()
+    {
+        return m_nObj[1] == null || m_nObj[1].o == null || m_byScriptData[0].Get(m_nScriptPos_m, 2) != m_nMapNo;
+    }
+
+    public virtual void deleteMap()
+    {
+        if (m_nObj[1] != null && m_nObj[1].o != null)
+        {
+            UnityEngine.Object.Destroy(m_nObj[1].o);
+            m_nObj[1].o = null;
+        }
+        m_nMapBc = null;
+        m_nMapNo = -1;
+        unLoad();
+    }
+
+    /// <summary>
+    /// Bought unlock b (bit b of wws_merchandise) sets every flag listed in m_nPayUL[b].
+    /// </summary>
+    public virtual void setULMap()
+    {
+        int i;
+        int j;
+        for (i = 0; i < m_nPayUL.Length; i++)
+            if ((wws_merchandise & (1 << i)) != 0)
+                for (j = 0; j < m_nPayUL[i].d.Length; j++)
+                    m_byFlags.fSet(m_nPayUL[i].d[j], true);
+    }
+
+    /// <summary>
+    /// tp 2: the held count of the first item whose tab is idx. tp 1: the state code of slot idx
+    /// of set sub (sub 0: slots 0..5, sub 1: slots 0..2), kept as flag byte 200 + sub*6 + idx
+    /// (flags 1600 + 8*(sub*6 + idx) and up), so scripts set it with the flag commands.
+    /// </summary>
+    public virtual int getInParam(int tp, int sub, int idx)
+    {
+        int i;
+        if (tp == 2)
+        {
+            for (i = 0; i < 200; i++)
+                if (m_nItem[i] != null && m_nItem[i].tab == idx)
+                    return m_nItemHave[i];
+            return 0;
+        }
+        return m_byFlags.Get(200 + sub * 6 + idx);
+    }
+
+    /// <summary>
+    /// Message no of the message buffer, or an empty string.
+    /// </summary>
+    public virtual string getMsgBuf(int no)
+    {
+        int i;
+        for (i = 0; i < MsgBufMax; i++)
+            if (MsgBufIdx[i] == no)
+                return MsgBuf[i];
+        return string.Empty;
+    }
+
+    /// <summary>
+    /// The battle message line, shown for c frames; c below 0 waits for a press instead.
+    /// </summary>
+    public virtual void setStrBuf(string s, int c)
+    {
+        m_stStrBuf = s;
+        m_nMsgCnt = (c < 0) ? 0x10000 : c;
+    }
+
+    /// <summary>
+    /// Fills a template: "#0".."#9" become m_stNameList[0..9] and "#c" counter 0 ("#n" stays a
+    /// line break).
+    /// </summary>
+    public virtual string fStr(string s)
+    {
+        int i;
+        s = s.Replace("#c", m_nCounter.Get(0) + string.Empty);
+        for (i = 0; i < 10; i++)
+            s = s.Replace("#" + i, m_stNameList[i]);
+        return s;
+    }
 }
