@@ -69,4 +69,29 @@ public class ScriptFieldTests
 		Assert.Equal(5, Status(m));
 		Assert.Equal(2, m.m_nCursor[5].x);
 	}
+
+	[Fact]
+	public void TextStreamRunsNamesCountersBreaksAndMessageNumbers()
+	{
+		GameHost h = new GameHost();
+		Master m = h.master;
+		Master.m_nCounter.zero();
+		Master.m_nCounter.Set(0, 7);
+		Master.m_nOpt = new COpt();
+		string[] names = (string[])F(m, "m_stNameList");
+		names[1] = "Ann";
+		typeof(Master).GetField("MsgBufMax", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, 1);
+		typeof(Master).GetField("MsgBufIdx", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, new[] { 42 });
+		typeof(Master).GetField("MsgBuf", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, new[] { "Hi #1 #c" });
+		Load(m, 1, Asm(0xFF, "S1:", 0xE0, 0xEC, 1, 0xE8, 14, 3, 0x48, 0x65, 0x79, 0xC0, 0xE0, 1, 0x81, 0, 0, 0, 0xD0, 0x92, 0, 0xF0,
+			0xE8, 4, 3, 0x5C, 0x34, 0x32, 0xF0, 0xFF));
+		m.beginScrE(1);
+		m.readScrE();
+		string[] msg = (string[])F(m, "m_stMsg");
+		Assert.Equal(3, Status(m));
+		Assert.Equal("Hey#nAnn7", msg[0]);
+		Assert.Equal(1, ((int[])F(m, "m_byMsgCharaNo"))[0]);
+		m.readScrE();
+		Assert.Equal("Hi Ann 7", msg[0]);
+	}
 }
