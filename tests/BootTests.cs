@@ -74,7 +74,7 @@ public class BootTests
 		Assert.True(Master.m_nOpt.str);
 	}
 
-	[Fact(Skip = "needs issue 5's field (drawMM, deleteMap); passes with it")]
+	[Fact]
 	public void EscapeInTheFieldAndYesReturnsToTheTitle()
 	{
 		FreshData();

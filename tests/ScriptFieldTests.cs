@@ -1,6 +1,7 @@
 // Event scripts, map scripts, the field and the world map (issue 5).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,68 @@ public class ScriptFieldTests
 	}
 
 	static int Status(Master m) => (int)F(m, "m_byScriptStatus");
+	static int St(GameHost h) => h.Mode & 0x0fffffff;
+	static OPara Obj(GameHost h, int i) => ((OPara[])F(h.master, "m_nObj"))[i];
+	static Vector3 Pos(GameHost h) => h.master.Plr.transform.position;
+
+	// A fresh start through the consent, notice and title screens to NEW GAME.
+	static GameHost NewGame()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "field-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
+		GameHost h = new GameHost();
+		for (int i = 0; i < 400 && St(h) != 0x100; i++)
+		{
+			if (St(h) == 0x70400) h.Tap(900, 642);
+			else if (St(h) == 0x70600 || (St(h) & 0xfff00) == 0x600 || St(h) == 2) h.Press("ok");
+			else h.Frame();
+		}
+		h.Press("ok");
+		return h;
+	}
+
+	// Runs the script on, answering every message, list and prompt with ok, until the field is free.
+	static GameHost Play(GameHost h)
+	{
+		for (int i = 0; i < 3000 && !(St(h) == 0x20000 && Status(h.master) == 0); i++)
+			if (Status(h.master) >= 3) h.Press("ok");
+			else h.Frame();
+		Assert.Equal(0, Status(h.master));
+		return h;
+	}
+
+	// Puts the player at (x, z) on the floor and lets the physics report what it touches.
+	static void Put(GameHost h, float x, float z)
+	{
+		h.master.Plr.transform.position = new Vector3(x, 0.5f, z);
+		h.Wait(3);
+	}
+
+	static string FirstLine(Master m) => ((string[])F(m, "m_stMsg"))[0].Split("#n")[0];
+
+	[Fact]
+	public void NewGameShowsTheOpeningMessagesAndChoiceThenTheField()
+	{
+		GameHost h = NewGame();
+		for (int i = 0; i < 200 && Status(h.master) != 3; i++) h.Frame();
+		h.Wait(100);
+		Assert.Contains(((string[])F(h.master, "m_stNameList"))[1], h.Text());
+		Assert.Contains(FirstLine(h.master), h.Text());
+		Assert.Contains("img/f/00", h.Images());
+		for (int i = 0; i < 20 && Status(h.master) != 4; i++) h.Press("ok");
+		string[] msg = (string[])F(h.master, "m_stMsg");
+		Assert.Contains(msg[0], h.Text());
+		Assert.Contains(msg[1], h.Text());
+		h.Press("right");
+		h.Press("ok");
+		h.Wait(100);
+		Assert.Equal("Wait, something fell. A key?", FirstLine(h.master));
+		Play(h);
+		Assert.Equal(0x20000, St(h));
+		Assert.NotNull(Obj(h, 1).o);
+		Assert.Equal(1, Master.m_nItemHave[50]);
+		Assert.True(Master.m_byFlags.fGet(102));
+	}
 
 	[Fact]
 	public void OpcodeFamiliesJumpBranchCountAndFlag()
@@ -93,5 +156,135 @@ public class ScriptFieldTests
 		Assert.Equal(1, ((int[])F(m, "m_byMsgCharaNo"))[0]);
 		m.readScrE();
 		Assert.Equal("Hi Ann 7", msg[0]);
+	}
+
+	[Fact]
+	public void WalkingByKeysAndTouchMovesThePlayerAndTheCameraFollowsAndTurns()
+	{
+		GameHost h = Play(NewGame());
+		Vector3 p = Pos(h), c = h.master.cmr.transform.position;
+		h.Hold("up", 30);
+		h.Wait(30);
+		Assert.True((Pos(h) - p).magnitude > 1, "walked " + (Pos(h) - p));
+		Assert.Equal(0.5f, Pos(h).y, 1);
+		Assert.Equal((Pos(h) - p).magnitude, (h.master.cmr.transform.position - c).magnitude, 1);
+		p = Pos(h);
+		Input.SetTouches(new Vector2(Screen.width / 2f, Screen.height - 10));
+		h.Wait(30);
+		Input.SetTouches();
+		h.Wait(2);
+		Assert.True((Pos(h) - p).magnitude > 1, "walked " + (Pos(h) - p));
+
+		// The look-around mode: the view turns 45 degrees a press and the player view is switched.
+		float y = h.master.cmr.transform.eulerAngles.y;
+		bool pv = Master.m_nOpt.pv;
+		h.Press("rshift");
+		Assert.Equal(0x20100, St(h));
+		h.Press("left");
+		h.Wait(40);
+		Assert.Equal((y + 45) % 360, h.master.cmr.transform.eulerAngles.y, 1);
+		h.Press("ok");
+		Assert.NotEqual(pv, Master.m_nOpt.pv);
+		h.Press("rshift");
+		Assert.Equal(0x20000, St(h));
+	}
+
+	[Fact]
+	public void ExaminingAnObjectShowsItsMessage()
+	{
+		GameHost h = Play(NewGame());
+		Put(h, 2.5f, 3);
+		Assert.True(h.master.Plr.IsContactObject(Obj(h, 2).o));
+		h.Press("ok");
+		h.Wait(60);
+		Assert.Equal(3, Status(h.master));
+		Assert.Contains(FirstLine(h.master), h.Text());
+		Play(h);
+		h.Wait(10);
+		Vector3 s = h.master.cmr.GetComponent<Camera>().WorldToScreenPoint(Obj(h, 2).o.transform.position);
+		Input.SetTouches(new Vector2(s.x, s.y));
+		h.Wait(2);
+		Input.SetTouches();
+		h.Wait(2);
+		Assert.Equal(3, Status(h.master));
+	}
+
+	[Fact]
+	public void ATriggerRunsOnceAndAWarpLoadsTheOtherMap()
+	{
+		GameHost h = Play(NewGame());
+		Put(h, -2.5f, 3.5f);
+		Assert.Equal(3, Status(h.master));
+		Assert.Equal("A cold wind blows from the north...", FirstLine(h.master));
+		Play(h);
+		h.Wait(10);
+		Assert.Equal(0, Status(h.master));
+
+		Put(h, 0, 10);
+		Play(h);
+		Assert.Equal(1, Master.m_nCounter.Get(1));
+		Assert.Equal(Obj(h, 2).o.transform.position, Pos(h));
+		Assert.Equal("crystal_0(Clone)", Obj(h, 4).o.name);
+	}
+
+	[Fact]
+	public void ADoorAndAChestKeepTheirStateAfterTheMapReloads()
+	{
+		GameHost h = Play(NewGame());
+		Put(h, 1.5f, 6);
+		h.Press("ok");
+		Play(h);
+		Assert.True(Master.m_byFlags.fGet(451));
+		h.Wait(60);
+		Assert.Equal(1.1f, Obj(h, 4).o.GetComponent<tobira>().m);
+		Put(h, -1.5f, 6);
+		h.Press("ok");
+		Play(h);
+		Assert.Equal(0xff, Obj(h, 6).e);
+
+		h.master.beginScrM(0);
+		h.master.readScrM();
+		h.Wait(1);
+		Assert.Equal(1.1f, Obj(h, 4).o.GetComponent<tobira>().m);
+		Assert.Equal(0xff, Obj(h, 6).e);
+	}
+
+	[Fact]
+	public void TheWorldMapMovesBetweenPointsAndEntersOne()
+	{
+		GameHost h = Play(NewGame());
+		Put(h, -4, 2);
+		h.Press("ok");
+		h.Wait(5);
+		h.Press("right");
+		h.Press("ok");
+		h.Wait(5);
+		Assert.Equal(0x40000, St(h));
+		Assert.Contains(((WMPoint[])F(h.master, "m_nWMP"))[0].nm, h.Text());
+		h.Press("down");
+		h.Press("down");
+		h.Press("ok");
+		Assert.Equal(0x40100, St(h));
+		h.Press("right");
+		h.Press("ok");
+		Play(h);
+		Assert.Equal(2, Master.m_nCounter.Get(5));
+		Assert.Equal(1, Master.m_nCounter.Get(1));
+		Assert.NotNull(Obj(h, 1).o);
+	}
+
+	[Fact]
+	public void ALooseBlockFromAMapScriptFallsOntoTheFloor()
+	{
+		GameHost h = Play(NewGame());
+		Load(h.master, 0, Asm("S0:", "w", 0, 0x35, 2, 15, 0, 30, 20, 0, 0, 0, 0, 0xFF));
+		h.master.beginScrM(0);
+		h.master.readScrM();
+		GameObject b = Obj(h, 2).o;
+		Assert.Equal(new Vector3(2, 3, 0), b.transform.position);
+		h.Wait(100);
+		Assert.Equal(0.5f, b.transform.position.y, 1);
+		Assert.Equal(2, b.transform.position.x, 1);
+		Assert.False(b.GetComponent<FallingBody>().fall);
 	}
 }
