@@ -155,7 +155,10 @@ public class GameHost
 	// The text of the last frame, read back from the glyph draws through the glyph table, a line a run of
 	// glyphs on one baseline (drawAb overlaps neighbours a little); a shadow copy drawn just before its string is
 	// dropped.
-	public List<string> Text()
+	public List<string> Text() => TextAt().ConvertAll(t => t.text);
+
+	// The same lines with where each starts, in the 1200x720 layout (what a tap needs).
+	public List<(string text, float x, float y)> TextAt()
 	{
 		Dictionary<string, char> glyphs = new Dictionary<string, char>();
 		object[][] cb;
@@ -174,11 +177,12 @@ public class GameHost
 			lastX = d.rect.x + d.rect.width;
 			lastY = d.rect.y;
 		}
-		List<string> lines = new List<string>();
+		List<(string, float, float)> lines = new List<(string, float, float)>();
+		float scale = 720f / UnityEngine.Screen.height, offset = (UnityEngine.Screen.width - UnityEngine.Screen.height * 5 / 3f) / 2;
 		for (int i = 0; i < runs.Count; i++)
 		{
 			if (i + 1 < runs.Count && runs[i].s.ToString() == runs[i + 1].s.ToString() && Math.Abs(runs[i].y - runs[i + 1].y) <= runs[i].h * 0.2f) continue;
-			lines.Add(runs[i].s.ToString());
+			lines.Add((runs[i].s.ToString(), (runs[i].x - offset) * scale, (runs[i].y + runs[i].h / 2) * scale));
 		}
 		return lines;
 	}
@@ -191,7 +195,8 @@ public class GameHost
 		sb.Append("mode ").Append(Mode.ToString("X8")).Append('\n');
 		List<string> img = Images();
 		if (img.Count > 0) sb.Append("images ").Append(string.Join(", ", img)).Append('\n');
-		foreach (string l in Text()) sb.Append("  ").Append(l).Append('\n');
+		foreach ((string text, float x, float y) l in TextAt())
+			sb.Append("  ").Append(l.text).Append("  @").Append(Math.Round(l.x)).Append(',').Append(Math.Round(l.y)).Append('\n');
 		return sb.ToString();
 	}
 }
