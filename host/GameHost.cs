@@ -36,7 +36,7 @@ public class GameHost
 		Rigidbody body = player.AddComponent<Rigidbody>();
 		body.useGravity = false;
 		body.drag = 1600;
-		player.AddComponent<BoxCollider>();
+		player.AddComponent<CapsuleCollider>().height = 1;
 		PlayerController pc = Icons(player.AddComponent<PlayerController>());
 		pc.act = true;
 		Child(player, "PLR_view").AddComponent<Camera>();
@@ -215,6 +215,11 @@ public class GameHost
 		sb.Append("mode ").Append(Mode.ToString("X8")).Append('\n');
 		List<string> img = Images();
 		if (img.Count > 0) sb.Append("images ").Append(string.Join(", ", img)).Append('\n');
+		// The field's 3D view is not drawn: where the player stands and faces, and the alert icon shown over the
+		// player when something can be examined, stand in for it.
+		if ((Mode & 0x0fff0000) == 0x20000)
+			sb.Append("player ").Append(player.transform.position.ToString()).Append(" facing ").Append(Math.Round(player.transform.eulerAngles.y))
+				.Append(master.Plr.AlertIcon.GetComponent<SpriteRenderer>().enabled ? " (!)" : "").Append('\n');
 		foreach ((string text, float x, float y) l in TextAt())
 			sb.Append("  ").Append(l.text).Append("  @").Append(Math.Round(l.x)).Append(',').Append(Math.Round(l.y)).Append('\n');
 		return sb.ToString();

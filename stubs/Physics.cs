@@ -142,6 +142,21 @@ namespace UnityEngine
 		}
 	}
 
+	// An upright capsule: its box does not turn with the body's yaw (the player's collider in the host's scene).
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float height { get; set; } = 2f;
+
+		internal override bool WorldBox(out Vector3 c, out Vector3 half)
+		{
+			c = transform.position + center;
+			half = new Vector3(radius, height / 2, radius);
+			return true;
+		}
+	}
+
 	public struct ContactPoint
 	{
 		public Vector3 point { get; internal set; }
