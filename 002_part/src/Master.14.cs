@@ -567,6 +567,100 @@ public partial class Master : MonoBehaviour
 	public virtual void dCmnt() { throw new System.NotImplementedException("#4"); }
 	public virtual void TsqrProc() { throw new System.NotImplementedException("#4"); }
 	public virtual void drawTsqr() { throw new System.NotImplementedException("#4"); }
-	public virtual void datSave(int n) { throw new System.NotImplementedException("#7"); }
-	public virtual void datLoad(int n) { throw new System.NotImplementedException("#7"); }
+	/// <summary>
+	/// Slot n (0-2, 3 = AUTO) goes to save{n}.dat: first the header that datLoadHdr reads (place,
+	/// minutes, difficulty, four party members as id, name and level, cleared), then the game.
+	/// </summary>
+	public virtual void datSave(int n)
+	{
+		int i;
+		int e = m_nCursor[5].etc;
+		SHPara h = new SHPara();
+		System.IO.BinaryWriter fo;
+
+		// Only the field, the world map and the town can be resumed. The chapter save leaves mode 6
+		// here and the shop mode 8, which a load would never leave; those resume on the field when a
+		// map script is current, else on the world map.
+		if ((e & 0x0fff0000) != 0x20000 && (e & 0x0fff0000) != 0x40000 && (e & 0x0fff0000) != 0x50000)
+			e = (m_nCounter.Get(1) >= 0) ? 0x20020000 : 0x10040000;
+		h.m = m_nCounter.Get(5);
+		h.t = (int)(m_dTime / 60);
+		h.h = m_nCounter.Get(6);
+		for (i = 0; i < 4; i++) if (m_nFile[i] >= 0) {
+			h.f[i] = m_nFile[i];
+			h.n[i] = m_nChara[m_nFile[i]].nm;
+			h.l[i] = m_nChara[m_nFile[i]].getLv();
+		}
+		m_nSHdr[n] = h;
+		fo = getFileW("save" + n + ".dat");
+		fo.Write(h.m);
+		fo.Write(h.t);
+		fo.Write(h.h);
+		for (i = 0; i < 4; i++) {
+			fo.Write(h.f[i]);
+			fo.Write(h.n[i]);
+			fo.Write(h.l[i]);
+		}
+		fo.Write(h.c);
+		m_byFlags.Save(fo);
+		m_nCounter.Save(fo);
+		fo.Write(m_dTime);
+		fo.Write(m_nMoney);
+		fo.Write(m_nSp);
+		fo.Write(cry0);
+		fo.Write(m_byMsgBack);
+		fo.Write(m_nFieldSoundID);
+		fo.Write(e);
+		fo.Write(Plr.transform.position.x);
+		fo.Write(Plr.transform.position.y);
+		fo.Write(Plr.transform.position.z);
+		fo.Write(Plr.transform.rotation.x);
+		fo.Write(Plr.transform.rotation.y);
+		fo.Write(Plr.transform.rotation.z);
+		fo.Write(Plr.transform.rotation.w);
+		for (i = 0; i < 6; i++) fo.Write(m_nFile[i]);
+		for (i = 0; i < 200; i++) fo.Write(m_nItemHave[i]);
+		for (i = 0; i < 6; i++) m_nChara[i].Save(fo);
+		fo.Close();
+	}
+
+	/// <summary>
+	/// Reads slot n back; the resume state goes to m_nCursor[5].etc and the caller sets m_nEvent.
+	/// The stats that are not saved are worked out again.
+	/// </summary>
+	public virtual void datLoad(int n)
+	{
+		int i;
+		System.IO.BinaryReader fi = getFileR("save" + n + ".dat");
+
+		if (fi.BaseStream.Length > 0) {
+			// The header is datLoadHdr's.
+			for (i = 0; i < 3; i++) fi.ReadInt32();
+			for (i = 0; i < 4; i++) {
+				fi.ReadInt32();
+				fi.ReadString();
+				fi.ReadInt32();
+			}
+			fi.ReadBoolean();
+			m_byFlags.Load(fi);
+			m_nCounter.Load(fi);
+			m_dTime = fi.ReadDouble();
+			m_nMoney = fi.ReadInt32();
+			m_nSp = fi.ReadInt32();
+			cry0 = fi.ReadSingle();
+			m_byMsgBack = fi.ReadInt32();
+			m_nFieldSoundID = fi.ReadInt32();
+			m_nCursor[5].etc = fi.ReadInt32();
+			Plr.transform.position = new Vector3(fi.ReadSingle(), fi.ReadSingle(), fi.ReadSingle());
+			Plr.transform.rotation = new Quaternion(fi.ReadSingle(), fi.ReadSingle(), fi.ReadSingle(), fi.ReadSingle());
+			for (i = 0; i < 6; i++) m_nFile[i] = fi.ReadInt32();
+			for (i = 0; i < 200; i++) m_nItemHave[i] = fi.ReadInt32();
+			for (i = 0; i < 6; i++) m_nChara[i].Load(fi);
+		}
+		fi.Close();
+		for (i = 0; i < 6; i++) {
+			setCParaEq(i);
+			m_stNameList[1 + i] = m_nChara[i].nm;
+		}
+	}
 }

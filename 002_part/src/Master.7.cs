@@ -1132,8 +1132,533 @@ public partial class Master : MonoBehaviour
 
 	public virtual void ga_Send(string ev) { throw new System.NotImplementedException("#4"); }
 	public virtual void loadTitGet() { throw new System.NotImplementedException("#4"); }
-	public virtual void chkTitGet(int n) { throw new System.NotImplementedException("#7"); }
-	public virtual void chkTitGet(int n, int v) { throw new System.NotImplementedException("#7"); }
-	public virtual void MenuProc() { throw new System.NotImplementedException("#7"); }
-	public virtual void drawMenu() { throw new System.NotImplementedException("#7"); }
+	/// <summary>
+	/// A title is earned once, when the value it counts reaches v[0]. p names that value: 0 wins,
+	/// 1 escapes, 2 the highest level in the party, 3 money, 4 the highest skill proficiency; any
+	/// other p counts only the value a caller passes.
+	/// </summary>
+	public virtual void chkTitGet(int n)
+	{
+		int i;
+		int v = 0;
+
+		if (m_nTit[n] == null) return;
+		if (m_nTit[n].p == 0) v = m_nCounter.Get(19);
+		if (m_nTit[n].p == 1) v = m_nCounter.Get(20);
+		if (m_nTit[n].p == 3) v = m_nMoney;
+		for (i = 0; i < 30; i++)
+		{
+			if (m_nTit[n].p == 2 && i < 6 && m_nFile[i] >= 0 && m_nChara[m_nFile[i]].getLv() > v) v = m_nChara[m_nFile[i]].getLv();
+			if (m_nTit[n].p == 4 && m_nChara[i / 5].sklp[i % 5] > v) v = m_nChara[i / 5].sklp[i % 5];
+		}
+		chkTitGet(n, v);
+	}
+
+	public virtual void chkTitGet(int n, int v)
+	{
+		int i;
+		System.IO.BinaryWriter fo;
+
+		if (m_nTit[n] == null || m_nTitGet[n] || v < m_nTit[n].v[0]) return;
+		m_nTitGet[n] = true;
+		// The earned titles are kept apart from the save slots, so they last across games.
+		fo = getFileW("savet.dat");
+		for (i = 0; i < m_nTitGet.Length; i++) fo.Write(m_nTitGet[i]);
+		fo.Close();
+		if (m_nOpt.ga) Bil.Achievements_unlock(m_nTit[n].id);
+	}
+
+	/// <summary>
+	/// The menu of mode 3. The screen is m_nEvent bits 8-15: 1 main, 2 items, 3 equipment, 4 skills,
+	/// 5 status, 6 titles, 7 options, 8 save, 9 load; bits 0-7 are its step. m_nCursor[2] and [3]
+	/// hold the lists, [4] the party member, and save and load touch only [1]. m_nCursor[1].etc
+	/// tells who opened save or load: 0 this menu, 1 the title or the chapter save, 2 the shop;
+	/// with 1 or 2 the caller handles cancel on the slot list.
+	/// </summary>
+	public virtual void MenuProc()
+	{
+		int i;
+		int j;
+		int k;
+		int n;
+		int r;
+		int e;
+		bool f = false;
+		CPara c = null;
+		SPara s;
+
+		TsqrProc();
+		n = m_nEvent & 0x0fffffff;
+		// The party member: up and down while picking who takes an item, left, right or the arrows
+		// on the other screens.
+		if (n == 0x30202 || n == 0x30301 || n == 0x30400 || n == 0x30500)
+		{
+			k = 0;
+			if (n == 0x30202 && (ker & 0x3) != 0) k = ((ker & 0x2) != 0) ? 1 : -1;
+			if (n != 0x30202 && ((ker & 0xc) != 0 || cBtn0(20) || cBtn0(21))) k = ((ker & 0x8) != 0 || cBtn0(21)) ? 1 : -1;
+			for (i = 0; n == 0x30202 && i < 4 && k == 0; i++)
+				if (m_nCursor[4].x + i < m_nCursor[4].my && m_nCursor[4].x + i != m_nCursor[4].y && cBtn2(i)) k = m_nCursor[4].x + i - m_nCursor[4].y;
+			if (cBtn0(8) && m_nCursor[4].x > 0) m_nCursor[4].x--;
+			if (cBtn0(9) && m_nCursor[4].x < m_nCursor[4].mx - 1) m_nCursor[4].x++;
+			if (k != 0)
+			{
+				playSE(2);
+				m_nCursor[4].y = (m_nCursor[4].y + k + m_nCursor[4].my) % m_nCursor[4].my;
+				if (m_nCursor[4].y < m_nCursor[4].x) m_nCursor[4].x = m_nCursor[4].y;
+				if (m_nCursor[4].y > m_nCursor[4].x + 3) m_nCursor[4].x = m_nCursor[4].y - 3;
+				if (n == 0x30301) m_nEvent = 0x30300;
+				if (n == 0x30400) m_nCursor[2].y = 0;
+				return;
+			}
+		}
+		if (n >= 0x30202 && n < 0x30600) c = m_nChara[m_nFile[m_nCursor[4].y]];
+		if (n == 0x30100)
+		{
+			if ((kes & 0x10020) != 0)
+			{
+				// Closing goes back to the scene the menu was opened from.
+				playSE(1);
+				m_nEvent = m_nCursor[5].etc;
+				resetRLF(23);
+				resetRLF(25);
+				if ((m_nEvent & 0x0fff0000) == 0x20000)
+				{
+					setRLF(24);
+					cmr.camera.enabled = true;
+					if (plr_v != null) plr_v.camera.enabled = true;
+				}
+				else if ((m_nEvent & 0x0fff0000) == 0x40000)
+				{
+					// The world map's list was dropped when the menu opened.
+					setWML(5, false);
+					setRLF(21);
+					setRLF(6);
+					for (i = 0; i < 30; i++) setRLF(169 + i);
+				}
+				else
+				{
+					setRLF(29);
+					if (m_byMsgBack >= 0) setRLF(39 + m_byMsgBack);
+				}
+				readRLF();
+			}
+			else if ((kes & 0x10) != 0 || cBtn4(10 + m_nCursor[0].x))
+			{
+				// Entries 0-3 open screens 2-5, entry 4 the options and entry 5 the save.
+				playSE(0);
+				m_nEvent = 0x30200 + (m_nCursor[0].x + ((m_nCursor[0].x >= 4) ? 1 : 0)) * 0x100;
+				m_nCursor[4].y = m_nCursor[4].x = 0;
+				m_nCursor[2].y = m_nCursor[2].x = 0;
+				m_nCursor[2].my = 5;
+				m_nCursor[2].mx = 1;
+				if (m_nCursor[0].x == 4)
+				{
+					m_nCursor[1].y = m_nCursor[1].x = m_nCursor[1].etc = 0;
+					m_nCursor[1].my = 5;
+					m_nCursor[1].mx = 1;
+				}
+				if (m_nCursor[0].x == 5)
+				{
+					m_nCursor[1].x = m_nOpt.file;
+					m_nCursor[1].mx = 4;
+					m_nCursor[1].etc = 0;
+				}
+			}
+			else if ((ker & 0x3) != 0)
+			{
+				playSE(2);
+				m_nCursor[0].x = (m_nCursor[0].x + ((ker & 0x2) == 0 ? 5 : 1)) % 6;
+			}
+			else for (i = 0; i < 6; i++) if (i != m_nCursor[0].x && cBtn2(10 + i))
+			{
+				playSE(2);
+				m_nCursor[0].x = i;
+				break;
+			}
+		}
+		else if (n == 0x30200 || n == 0x30600 || n == 0x30300)
+		{
+			// Builds the list: the items held, the titles earned or not hidden, or the member's
+			// weapon, jewel slots and two accessories.
+			m_nBuf = new int[200];
+			for (i = k = 0; i < 200 && n != 0x30300; i++)
+				if ((n == 0x30200) ? (m_nItem[i] != null && m_nItemHave[i] > 0) : (i < 50 && m_nTit[i] != null && (m_nTitGet[i] || !m_nTit[i].h)))
+					m_nBuf[k++] = i;
+			if (n == 0x30300) k = 3 + c.wsln;
+			j = (n == 0x30300) ? 4 : 6;
+			m_nCursor[2].my = k;
+			m_nCursor[2].mx = (k > j) ? k - j + 1 : 1;
+			if (m_nCursor[2].y >= k) m_nCursor[2].y = (k > 0) ? k - 1 : 0;
+			if (m_nCursor[2].x > m_nCursor[2].y) m_nCursor[2].x = m_nCursor[2].y;
+			if (m_nCursor[2].x > m_nCursor[2].mx - 1) m_nCursor[2].x = m_nCursor[2].mx - 1;
+			m_nEvent = n + 1;
+		}
+		else if (n == 0x30201 || n == 0x30301 || n == 0x30302 || n == 0x30400 || n == 0x30601)
+		{
+			j = (n == 0x30302) ? 3 : 2;
+			k = (n == 0x30201 || n == 0x30601) ? 6 : ((n == 0x30400) ? 5 : 4);
+			if ((kes & 0x10020) != 0)
+			{
+				playSE(1);
+				m_nEvent = (n == 0x30302) ? 0x30301 : ((n == 0x30601) ? 0x30500 : 0x30100);
+			}
+			else if ((kes & 0x10) != 0 || cBtn4(m_nCursor[j].y - m_nCursor[j].x))
+			{
+				r = m_nCursor[2].y;
+				if (n == 0x30201 && m_nCursor[2].my > 0 && (m_nItem[m_nBuf[r]].us & 1) != 0 && m_nItem[m_nBuf[r]].skl >= 0)
+				{
+					playSE(0);
+					m_nEvent = 0x30202;
+				}
+				else if (n == 0x30301)
+				{
+					// What the slot takes: a style of the weapon, or nothing (-1) and the jewels
+					// or the accessories held.
+					m_nBuf = new int[201];
+					k = 0;
+					for (i = 0; i < 4 && r == 0; i++) if (c.getWN(c.wlv, i) != string.Empty) m_nBuf[k++] = i;
+					if (r > 0) m_nBuf[k++] = -1;
+					for (i = 0; i < 200 && r > 0; i++)
+						if (m_nItem[i] != null && m_nItemHave[i] > 0 && ((r <= c.wsln) ? m_nItem[i].jem : m_nItem[i].eq) >= 0) m_nBuf[k++] = i;
+					m_nCursor[3].y = m_nCursor[3].x = 0;
+					m_nCursor[3].my = k;
+					m_nCursor[3].mx = (k > 4) ? k - 4 + 1 : 1;
+					playSE((k > 0) ? 0 : 1);
+					if (k > 0) m_nEvent = 0x30302;
+				}
+				else if (n == 0x30302)
+				{
+					// The item taken off goes back to the bag and the one put on leaves it.
+					playSE(0);
+					i = m_nBuf[m_nCursor[3].y];
+					if (r == 0) c.cst = i;
+					else
+					{
+						k = (r <= c.wsln) ? c.wslot[r - 1] : ((r == c.wsln + 1) ? c.acc0 : c.acc1);
+						if (k >= 0) m_nItemHave[k]++;
+						if (i >= 0) m_nItemHave[i]--;
+						if (r <= c.wsln) c.wslot[r - 1] = i;
+						else if (r == c.wsln + 1) c.acc0 = i;
+						else c.acc1 = i;
+					}
+					setCParaEq(m_nFile[m_nCursor[4].y]);
+					m_nEvent = 0x30301;
+				}
+				else if (n == 0x30201) playSE(1);
+			}
+			else if ((ker & 0x3) != 0)
+			{
+				playSE(2);
+				ListCursorProc(j, k);
+			}
+			else ListTouchProc(j, k, k * ((n == 0x30400) ? 100 : 80));
+		}
+		else if (n == 0x30202)
+		{
+			if ((kes & 0x10020) != 0)
+			{
+				playSE(1);
+				m_nEvent = 0x30201;
+			}
+			else if ((kes & 0x10) != 0 || cBtn4(m_nCursor[4].y - m_nCursor[4].x))
+			{
+				// The item's skill acts as in battle: the base value times (power plus each
+				// element by the member's resistance) / 100 is taken off; the heal element's
+				// resistance of -100 turns it into a gain. A use that changes nothing is refused.
+				i = m_nBuf[m_nCursor[2].y];
+				s = m_nSkl[m_nItem[i].skl];
+				j = c.hp;
+				k = c.mp;
+				if (s.etc == 1)
+				{
+					c.hp = c.mhp;
+					c.mp = c.mmp;
+				}
+				else
+				{
+					r = s.pow;
+					for (e = 0; e < 6; e++) r += s.elm[e] * c.r[e] / 100;
+					r = new int[] {c.atk, c.mag, c.mhp, c.mmp, 100}[s.@base] * r / 100;
+					if (s.to == 0) c.hp = System.Math.Max(0, System.Math.Min(c.mhp, c.hp - r));
+					if (s.to == 1) c.mp = System.Math.Max(0, System.Math.Min(c.mmp, c.mp - r));
+				}
+				if (c.hp == j && c.mp == k) playSE(1);
+				else
+				{
+					playSE(0);
+					if (--m_nItemHave[i] <= 0) m_nEvent = 0x30200;
+				}
+			}
+		}
+		else if (n == 0x30500)
+		{
+			if ((kes & 0x10020) != 0)
+			{
+				playSE(1);
+				m_nEvent = 0x30100;
+			}
+			else if ((kes & 0x40) != 0)
+			{
+				playSE(0);
+				m_nCursor[2].y = m_nCursor[2].x = 0;
+				m_nEvent = 0x30600;
+			}
+		}
+		else if (n == 0x30700)
+		{
+			if ((kes & 0x10020) != 0)
+			{
+				playSE(1);
+				adj_ga();
+				m_nOpt.Save();
+				m_nEvent = 0x30100;
+			}
+			else OptionProc(1);
+		}
+		else if ((n & 0xff) == 0)
+		{
+			// Save (0x30800) or load (0x30900): pick a slot. AUTO can't be written, an empty slot
+			// can't be read, and a used slot asks first.
+			if ((kes & 0x10020) != 0 && m_nCursor[1].etc == 0)
+			{
+				playSE(1);
+				m_nEvent = 0x30100;
+			}
+			else if ((kes & 0x10) != 0 || cBtn4(m_nCursor[1].x))
+			{
+				if ((n == 0x30800) ? m_nCursor[1].x == 3 : m_nSHdr[m_nCursor[1].x] == null) playSE(1);
+				else if (m_nSHdr[m_nCursor[1].x] == null) f = true;
+				else
+				{
+					playSE(0);
+					m_nCursor[1].y = 0;
+					m_nEvent = n + 1;
+				}
+			}
+			else if ((ker & 0x3) != 0)
+			{
+				playSE(2);
+				m_nCursor[1].x = (m_nCursor[1].x + ((ker & 0x2) == 0 ? 3 : 1)) % 4;
+			}
+			else for (i = 0; i < 4; i++) if (i != m_nCursor[1].x && cBtn2(i))
+			{
+				playSE(2);
+				m_nCursor[1].x = i;
+				break;
+			}
+		}
+		else if ((n & 0xff) == 1)
+		{
+			// Yes is 1.
+			if ((kes & 0x10020) != 0 || (((kes & 0x10) != 0 || cBtn4(m_nCursor[1].y)) && m_nCursor[1].y == 0))
+			{
+				playSE(1);
+				m_nEvent = n - 1;
+			}
+			else if ((kes & 0x10) != 0 || cBtn4(m_nCursor[1].y))
+			{
+				if (n == 0x30801) f = true;
+				else
+				{
+					playSE(0);
+					m_nAdjustTime = 0;
+					m_nEvent = 0x30902;
+				}
+			}
+			else if ((ker & 0xc) != 0 || cBtn2(m_nCursor[1].y ^ 1))
+			{
+				playSE(2);
+				m_nCursor[1].y ^= 1;
+			}
+		}
+		else if (n == 0x30802)
+		{
+			if (kes != 0 || cBtn0(0))
+			{
+				// The chapter save can't leave mode 6 through m_nEvent, so it lets the script go on.
+				playSE(0);
+				m_nEvent = (m_nCursor[1].etc == 0) ? 0x30100 : 0x30800;
+				if (m_nCursor[1].etc == 1)
+				{
+					m_byScriptStatus = 2;
+					m_nAdjustTime = 1;
+				}
+			}
+		}
+		else if (++m_nAdjustTime > 12)
+		{
+			// The load runs the frame after the fade, once "now loading..." is drawn, and resumes
+			// the saved scene as the title's Continue does.
+			load_CP();
+			wws_merchandise = loadRecPRIRITEC("PRIRITEC_ME");
+			datLoad(m_nCursor[1].x);
+			resetRLF();
+			if ((m_nCursor[5].etc & 0x0fff0000) == 0x20000)
+			{
+				m_nAdjustTime = 0;
+				m_nEvent = 0x20020000;
+				setRLF(24);
+			}
+			else if ((m_nCursor[5].etc & 0x0fff0000) == 0x40000)
+			{
+				m_nEvent = 0x10040000;
+				setWML(5, true);
+				setRLF(21);
+				setRLF(6);
+				for (i = 0; i < 30; i++) setRLF(169 + i);
+				setRLF(17);
+				setRLF(18);
+			}
+			else
+			{
+				m_nEvent = 0x10050000;
+				setRLF(29);
+			}
+			if (m_byMsgBack >= 0) setRLF(39 + m_byMsgBack);
+			readRLF();
+			PViewPar = 0;
+			cmr.camera.enabled = true;
+			if (plr_v != null) plr_v.camera.enabled = true;
+			beginScrE(3);
+			readScrE();
+		}
+		if (f)
+		{
+			playSE(0);
+			datSave(m_nCursor[1].x);
+			m_nOpt.file = m_nCursor[1].x;
+			m_nOpt.Save();
+			m_nEvent = 0x30802;
+		}
+	}
+
+	public virtual void drawMenu()
+	{
+		int i;
+		int j;
+		int k;
+		int e;
+		int h;
+		int it;
+		int sel = -1;
+		int n;
+		float y;
+		string nm;
+		string num;
+		string str = null;
+		CPara c = null;
+
+		n = m_nEvent & 0x0fffffff;
+		drawTex(30, 600, 0, Screen.width * 720.0f / SCR_SCL, (float)720, 4);
+		drawTsqr();
+		fRect(-(OFFSET_X)*720/SCR_SCL, 669, Screen.width*720.0f/SCR_SCL, 51, new Color(0, 0, 0));
+		if (n >= 0x30800)
+		{
+			// Save and load, for this menu and for the title, the chapter save and the shop.
+			drawSave(m_nCursor[1].x, (n & 0xff) == 0, n < 0x30900);
+			if ((n & 0xff) == 1) drawYN(Lang != 0 ? rstr_ja.__rstr__[(n < 0x30900) ? 102 : 104] : rstr_en.__rstr__[(n < 0x30900) ? 102 : 104], m_nCursor[1].y);
+			if ((n & 0xff) < 2) ComR(Cesc);
+			if (n == 0x30802)
+			{
+				drawCmnt(Lang != 0 ? rstr_ja.__rstr__[103] : rstr_en.__rstr__[103], 600, 360);
+				setBtn();
+			}
+			if (n == 0x30902) fRect(new Color(0, 0, 0, m_nAdjustTime / 12f));
+			return;
+		}
+		if (n >= 0x30700)
+		{
+			drawOption(1);
+			return;
+		}
+		// The party on the left. The member a screen shows is lit; while it is picked to take an
+		// item it pulses and the others stay bright.
+		if (n >= 0x30202 && n < 0x30600) c = m_nChara[m_nFile[m_nCursor[4].y]];
+		drawCStat((c != null) ? 1 << m_nCursor[4].y : 0, n == 0x30202, (c != null && n != 0x30202) ? 0 : 0x3f, n == 0x30202);
+		ComR(Cesc);
+		if (n == 0x30100)
+		{
+			drawMenuList(m_nCursor[0].x, 6, 0, 0, true);
+			drawMT();
+			return;
+		}
+		// The panel on the right with the screen's title, as drawMenuList draws it.
+		k = ((n >> 8) & 0xff) - 1;
+		fRect(720+33, 88+6, -OFFSET_X*720/SCR_SCL+Screen.width*720/SCR_SCL-753, 549, new Color(1, 1, 1, 0.129f));
+		drawMat(720+33, 112, m_l_tit_len[k]+36, 36, new Color(1, 1, 1, 0.5f));
+		drawTex(23, 720+39, 112, 8, 96, 322+k*26, m_l_tit_len[k], 25);
+		if (c != null && n != 0x30202)
+		{
+			drawCur(1060, 112, 2, true);
+			setBtn(20, 1060, 112, 70, 70, 12);
+			drawCur(1150, 112, 3, true);
+			setBtn(21, 1150, 112, 70, 70, 12);
+		}
+		if (n == 0x30500)
+		{
+			for (i = 0; i < 7; i++)
+			{
+				drawAIco(800, 180 + i * 62, i);
+				drawStr(c.getPara(i) + string.Empty, 1000, 180 + i * 62, 9);
+			}
+			str = c.getWN();
+			ComL(Ctit);
+		}
+		else if ((n & 0xff) != 0 || n == 0x30400)
+		{
+			// The list rows: an icon, the name and a number.
+			j = (n == 0x30302) ? 3 : 2;
+			e = (n == 0x30400) ? 5 : ((n >= 0x30300 && n < 0x30400) ? 4 : 6);
+			h = (n == 0x30400) ? 100 : 80;
+			drawMat(753, 150 + h / 2 + (m_nCursor[j].y - m_nCursor[j].x) * h, 400, h - 16, new Color(1, 1, 1, 0.6f - Time.time % 1 * 0.5f));
+			setTxtSize(TXT_SIZE * 5 / 6);
+			for (i = 0; i < e && m_nCursor[j].x + i < m_nCursor[j].my; i++)
+			{
+				k = m_nCursor[j].x + i;
+				y = 150 + h / 2 + i * h;
+				it = -1;
+				nm = "-";
+				num = string.Empty;
+				if (n == 0x30201 || n == 0x30202) it = m_nBuf[k];
+				if (n == 0x30601)
+				{
+					nm = m_nTit[m_nBuf[k]].nm;
+					if (k == m_nCursor[j].y) str = m_nTit[m_nBuf[k]].exp;
+				}
+				if (n == 0x30301 && k == 0) nm = c.getWN();
+				if (n == 0x30301 && k > 0) it = (k <= c.wsln) ? c.wslot[k - 1] : ((k == c.wsln + 1) ? c.acc0 : c.acc1);
+				if (n == 0x30302 && m_nCursor[2].y == 0) nm = c.getWN(c.wlv, m_nBuf[k]);
+				if (n == 0x30302 && m_nCursor[2].y > 0) it = m_nBuf[k];
+				if (n == 0x30400 && c.skl[k] >= 0 && m_nSkl[c.skl[k]] != null)
+				{
+					drawSklIco(c.skl[k], 805, y, k == m_nCursor[j].y);
+					nm = m_nSkl[c.skl[k]].nm;
+					num = c.sklp[k] + string.Empty;
+					if (k == m_nCursor[j].y) str = m_nSkl[c.skl[k]].exp;
+				}
+				if (it >= 0)
+				{
+					drawIIco(785, y, m_nItem[it].ico);
+					nm = m_nItem[it].nm;
+					if (n != 0x30301) num = m_nItemHave[it] + string.Empty;
+					if (k == m_nCursor[j].y) str = m_nItem[it].exp;
+				}
+				if (k == m_nCursor[j].y) sel = it;
+				drawStr(nm, (n == 0x30400) ? 865 : 810, y, 8, (n == 0x30601 && !m_nTitGet[m_nBuf[k]]) ? new Color(0.5f, 0.5f, 0.5f) : new Color(1, 1, 1), new Color(0, 0, 0), 280);
+				drawStr(num, 1140, y, 9);
+				if (n != 0x30202) setBtn(i, 753, y, 400, h, 8);
+			}
+			setTxtSize(TXT_SIZE);
+			drawVScrBar(1165, 150, e * h, j, e);
+			// The jewel's abilities, with the member's points against the most any ability needs.
+			if (n == 0x30301 || n == 0x30302) drawJemAbl(sel, m_nFile[m_nCursor[4].y]);
+		}
+		if (str != null)
+		{
+			drawTex(16, 172, 695, 8, 1, 41, 67, 19);
+			setTxtSize(TXT_SIZE * 11 / 18);
+			drawStr(str, 259, 695, 8, 763);
+			setTxtSize(TXT_SIZE);
+		}
+	}
 }
