@@ -1156,23 +1156,21 @@ public partial class Master : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// A title is earned once, when the value it counts reaches v[0]. p names that value: 0 wins,
-	/// 1 escapes, 2 the highest level in the party, 3 money, 4 the highest skill proficiency; any
-	/// other p counts only the value a caller passes.
+	/// A title is earned once, when the value its callers count reaches the title's p: wins for
+	/// titles 0-2, 34 and 35, escapes for 3 and 4, skill proficiency for 7, the party's best level
+	/// for 8-11 and 42, money for 19; the others count the value passed with them.
 	/// </summary>
 	public virtual void chkTitGet(int n)
 	{
 		int i;
-		int v = 0;
+		int v = m_nCounter.Get(19);
 
-		if (m_nTit[n] == null) return;
-		if (m_nTit[n].p == 0) v = m_nCounter.Get(19);
-		if (m_nTit[n].p == 1) v = m_nCounter.Get(20);
-		if (m_nTit[n].p == 3) v = m_nMoney;
-		for (i = 0; i < 30; i++)
+		if (n == 3 || n == 4) v = m_nCounter.Get(20);
+		if (n == 19) v = m_nMoney;
+		if (n == 7 || (n >= 8 && n <= 11) || n == 42) for (v = i = 0; i < 30; i++)
 		{
-			if (m_nTit[n].p == 2 && i < 6 && m_nFile[i] >= 0 && m_nChara[m_nFile[i]].getLv() > v) v = m_nChara[m_nFile[i]].getLv();
-			if (m_nTit[n].p == 4 && m_nChara[i / 5].sklp[i % 5] > v) v = m_nChara[i / 5].sklp[i % 5];
+			if (n != 7 && i < 6 && m_nFile[i] >= 0 && m_nChara[m_nFile[i]].getLv() > v) v = m_nChara[m_nFile[i]].getLv();
+			if (n == 7 && m_nChara[i / 5].sklp[i % 5] > v) v = m_nChara[i / 5].sklp[i % 5];
 		}
 		chkTitGet(n, v);
 	}
@@ -1182,7 +1180,7 @@ public partial class Master : MonoBehaviour
 		int i;
 		System.IO.BinaryWriter fo;
 
-		if (m_nTit[n] == null || m_nTitGet[n] || v < m_nTit[n].v[0]) return;
+		if (m_nTit[n] == null || m_nTitGet[n] || v < m_nTit[n].p) return;
 		m_nTitGet[n] = true;
 		// The earned titles are kept apart from the save slots, so they last across games.
 		fo = getFileW("savet.dat");

@@ -1,0 +1,303 @@
+// The menu, save and load, titles and the chapter save (issue 7).
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class MenuSaveTests
+{
+	static FieldInfo Fld(string n) => typeof(Master).GetField(n, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+	static object F(GameHost h, string n) => Fld(n).GetValue(h.master);
+	static void Set(GameHost h, string n, object v) => Fld(n).SetValue(h.master, v);
+	static int St(GameHost h) => h.Mode & 0x0fffffff;
+	static CPara Chara(GameHost h, int i) => ((CPara[])F(h, "m_nChara"))[i];
+	static CCur Cur(GameHost h, int i) => h.master.m_nCursor[i];
+
+	// Starts the program with a fresh data folder (or the same one, for a restart) up to the title menu.
+	static GameHost Title(bool fresh)
+	{
+		if (fresh) Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
+		GameHost h = new GameHost();
+		for (int i = 0; i < 400 && St(h) != 0x100; i++)
+		{
+			if (St(h) == 0x70400) h.Tap(900, 642);
+			else if (St(h) == 0x70600 || (St(h) & 0xfff00) == 0x600 || St(h) == 2) h.Press("ok");
+			else h.Frame();
+		}
+		return h;
+	}
+
+	// Runs the script on with ok until the field is free.
+	static GameHost Play(GameHost h)
+	{
+		for (int i = 0; i < 3000 && !(St(h) == 0x20000 && (int)F(h, "m_byScriptStatus") == 0); i++)
+			if ((int)F(h, "m_byScriptStatus") >= 3) h.Press("ok");
+			else h.Frame();
+		Assert.Equal(0x20000, St(h));
+		return h;
+	}
+
+	static GameHost NewGame()
+	{
+		GameHost h = Title(true);
+		h.Press("ok");
+		return Play(h);
+	}
+
+	// The menu key, then entry n of the main menu.
+	static void Open(GameHost h, int n)
+	{
+		h.Press("menu");
+		h.Wait(5);
+		Assert.Equal(0x30100, St(h));
+		for (int i = 0; i < n; i++) h.Press("down");
+		h.Press("ok");
+		h.Wait(2);
+	}
+
+	[Fact]
+	public void APotionUsedFromTheMenuHealsAndTheCountFalls()
+	{
+		GameHost h = NewGame();
+		CPara c = Chara(h, 0);
+		c.hp = 1;
+		int n = Master.m_nItemHave[0];
+		Open(h, 0);
+		Assert.Contains(Master.m_nItem[0].nm, h.Text());
+		h.Press("ok");
+		h.Press("ok");
+		Assert.Equal(n - 1, Master.m_nItemHave[0]);
+		Assert.Equal(Math.Min(101, c.mhp), c.hp);
+		c.hp = c.mhp;
+		c.mp = c.mmp;
+		h.Press("ok");
+		Assert.Equal(n - 1, Master.m_nItemHave[0]);
+		h.Press("back");
+		h.Press("back");
+		h.Press("back");
+		Assert.Equal(0x20000, St(h));
+	}
+
+	[Fact]
+	public void AJewelOrAccessoryPutOnChangesTheStats()
+	{
+		GameHost h = NewGame();
+		CPara c = Chara(h, 0);
+		Master.m_nItemHave[20] = 1;
+		int atk = c.atk, mhp = c.mhp;
+		Open(h, 1);
+		for (int i = 0; i <= c.wsln; i++) h.Press("down");
+		Assert.Contains("-", h.Text());
+		h.Press("ok");
+		Assert.Contains(Master.m_nItem[20].nm, h.Text());
+		h.Press("down");
+		h.Press("ok");
+		Assert.Equal(20, c.acc0);
+		Assert.Equal(0, Master.m_nItemHave[20]);
+		Assert.True(c.atk != atk || c.mhp != mhp);
+		h.Press("ok");
+		h.Press("ok");
+		Assert.Equal(-1, c.acc0);
+		Assert.Equal(1, Master.m_nItemHave[20]);
+		Assert.Equal(atk, c.atk);
+	}
+
+	[Fact]
+	public void ASaveFromTheMenuLoadsBackAfterARestart()
+	{
+		GameHost h = NewGame();
+		Assert.NotNull(((SHPara[])F(h, "m_nSHdr"))[3]);
+		Set(h, "m_nMoney", 1234);
+		h.master.Plr.transform.position = new Vector3(3, 0.5f, 4);
+		int map = Master.m_nCounter.Get(1);
+		Open(h, 5);
+		Assert.Equal(0x30800, St(h));
+		h.Press("ok");
+		Assert.Contains(rstr_en.__rstr__[103], h.Text());
+		h.Press("ok");
+		Assert.Equal(0x30100, St(h));
+
+		h = Title(false);
+		Assert.Contains(Chara(h, 0).nm, ((SHPara[])F(h, "m_nSHdr"))[0].n);
+		h.Press("down");
+		h.Press("ok");
+		Assert.Equal(0x30900, Cur(h, 0).etc);
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		h.Wait(20);
+		Play(h);
+		Assert.Equal(1234, (int)F(h, "m_nMoney"));
+		Assert.Equal(map, Master.m_nCounter.Get(1));
+		Assert.Equal(new Vector3(3, 0.5f, 4), h.master.Plr.transform.position);
+		Assert.Equal(new[] { 0, 2, -1 }, ((int[])F(h, "m_nFile"))[0..3]);
+	}
+
+	[Fact]
+	public void ATitleIsEarnedOnceAndKeptForTheNextGame()
+	{
+		GameHost h = NewGame();
+		bool[] got = (bool[])F(h, "m_nTitGet");
+		h.master.chkTitGet(5, 299);
+		Assert.False(got[5]);
+		Set(h, "m_nMoney", 1000);
+		h.master.chkTitGet(19);
+		Assert.True(got[19]);
+		got[19] = false;
+		h.master.chkTitGet(19);
+		Assert.False(got[19]);
+
+		h = Title(false);
+		Assert.True(((bool[])F(h, "m_nTitGet"))[19]);
+		h.Press("ok");
+		Play(h);
+		Open(h, 3);
+		h.Press("lshift");
+		h.Wait(2);
+		Assert.Contains(((TPara[])F(h, "m_nTit"))[19].nm, h.Text());
+	}
+
+	[Fact]
+	public void TheChapterSaveWritesASlotAndCanReturnToTheTitle()
+	{
+		GameHost h = NewGame();
+		h.master.beginScrE(17);
+		h.master.readScrE();
+		for (int i = 0; i < 300 && !(St(h) == 0x60000 && (int)F(h, "m_byScriptStatus") == 0); i++)
+			if ((int)F(h, "m_byScriptStatus") >= 3) h.Press("ok");
+			else h.Frame();
+		Assert.Equal(0x30800, Cur(h, 0).etc);
+		Assert.NotNull(((SHPara[])F(h, "m_nSHdr"))[3]);
+		h.Press("down");
+		h.Press("ok");
+		Assert.Contains(rstr_en.__rstr__[103], h.Text());
+		h.Press("ok");
+		h.Wait(5);
+		Assert.NotNull(((SHPara[])F(h, "m_nSHdr"))[1]);
+		Assert.Equal(0x60000, St(h));
+		h.Press("back");
+		Assert.Contains(rstr_en.__rstr__[49], h.Text());
+		h.Press("right");
+		h.Press("ok");
+		Assert.Equal(0x100, St(h));
+		h.Press("down");
+		Assert.Equal(1, Cur(h, 0).x);
+		h.Press("ok");
+		h.Wait(20);
+		Assert.Equal(0x20000, h.Mode & 0x0fff0000);
+	}
+
+	[Fact]
+	public void ASaveRoundTripRestoresEveryField()
+	{
+		GameHost h = Title(true);
+		Master m = h.master;
+		Master.m_byFlags.fSet(123, true);
+		Master.m_nCounter.Set(1, 2);
+		Master.m_nCounter.Set(19, 7);
+		Master.m_nItemHave[30] = 9;
+		Set(h, "m_dTime", 3725.5);
+		Set(h, "m_nMoney", 4321);
+		Set(h, "m_nSp", 55);
+		Set(h, "cry0", 90f);
+		Set(h, "m_byMsgBack", 2);
+		Set(h, "m_nFieldSoundID", 6);
+		int[] file = { 1, 0, 2, -1, -1, -1 };
+		file.CopyTo((int[])F(h, "m_nFile"), 0);
+		Chara(h, 1).exp = 500;
+		Chara(h, 1).wslot[0] = 34;
+		Chara(h, 1).acc1 = 21;
+		Chara(h, 1).skl[4] = 9;
+		Chara(h, 1).sklp[4] = 12;
+		m.m_nCursor[5].etc = 0x10050000;
+		m.Plr.transform.position = new Vector3(1, 2, 3);
+		m.datSave(2);
+		SHPara hd = ((SHPara[])F(h, "m_nSHdr"))[2];
+		Assert.Equal((62, 2, Chara(h, 1).getLv(), -1), (hd.t, hd.f[2], hd.l[0], hd.f[3]));
+
+		h = Title(false);
+		m = h.master;
+		Assert.Equal(62, ((SHPara[])F(h, "m_nSHdr"))[2].t);
+		Master.m_byFlags.zero();
+		Master.m_nCounter.zero();
+		Master.m_nItemHave[30] = 0;
+		Chara(h, 1).mhp = 0;
+		Chara(h, 1).nm = "x";
+		m.datLoad(2);
+		Assert.True(Master.m_byFlags.fGet(123));
+		Assert.Equal((2, 7, 9), (Master.m_nCounter.Get(1), Master.m_nCounter.Get(19), Master.m_nItemHave[30]));
+		Assert.Equal((3725.5, 4321, 55, 90f, 2, 6), ((double)F(h, "m_dTime"), (int)F(h, "m_nMoney"), (int)F(h, "m_nSp"), (float)F(h, "cry0"), (int)F(h, "m_byMsgBack"), (int)F(h, "m_nFieldSoundID")));
+		Assert.Equal(file, (int[])F(h, "m_nFile"));
+		CPara c = Chara(h, 1);
+		Assert.Equal((500, 34, 21, 9, 12), (c.exp, c.wslot[0], c.acc1, c.skl[4], c.sklp[4]));
+		Assert.True(c.mhp > 0);
+		Assert.Equal(c.nm, ((string[])F(h, "m_stNameList"))[2]);
+		Assert.Equal(0x10050000, m.m_nCursor[5].etc);
+		Assert.Equal(new Vector3(1, 2, 3), m.Plr.transform.position);
+	}
+
+	[Fact]
+	public void OnlyTheFieldWorldMapOrTownIsStoredToResume()
+	{
+		GameHost h = Title(true);
+		Master m = h.master;
+		foreach ((int etc, int map, int want) in new[] { (0x20060000, 3, 0x20020000), (0x20060000, -1, 0x10040000), (0x10080100, -1, 0x10040000), (0x10050000, -1, 0x10050000), (0x20020000, 3, 0x20020000) })
+		{
+			Master.m_nCounter.Set(1, map);
+			m.m_nCursor[5].etc = etc;
+			m.datSave(0);
+			m.datLoad(0);
+			Assert.Equal(want, m.m_nCursor[5].etc);
+		}
+	}
+
+	[Fact]
+	public void AnEmptySlotShowsEmptyAndCannotBeLoaded()
+	{
+		GameHost h = Title(true);
+		Assert.Null(((SHPara[])F(h, "m_nSHdr"))[0]);
+		new[] { 0, 2, -1, -1, -1, -1 }.CopyTo((int[])F(h, "m_nFile"), 0);
+		h.master.datSave(3);
+		h = Title(false);
+		SHPara[] hdr = (SHPara[])F(h, "m_nSHdr");
+		Assert.Null(hdr[0]);
+		h.Press("down");
+		h.Press("ok");
+		Assert.Equal(0x30900, Cur(h, 0).etc);
+		Assert.Single(h.Text().FindAll(t => t == hdr[3].n[0]));
+		h.Press("ok");
+		Assert.Equal(0x30900, Cur(h, 0).etc);
+		h.Press("up");
+		h.Press("ok");
+		Assert.Equal(0x30901, Cur(h, 0).etc);
+	}
+
+	[Fact]
+	public void TheItemListStaysInBoundsWhenItScrollsAndShrinks()
+	{
+		GameHost h = NewGame();
+		IPara keep = Master.m_nItem[199];
+		try
+		{
+			Master.m_nItem[199] = new IPara { nm = "Tonic", us = 1, skl = 2 };
+			Array.Clear(Master.m_nItemHave, 0, 200);
+			foreach (int i in new[] { 0, 1, 11, 20, 21, 30, 34, 199 }) Master.m_nItemHave[i] = 1;
+			Chara(h, 0).hp = 1;
+			Open(h, 0);
+			CCur c = Cur(h, 2);
+			Assert.Equal((8, 3), (c.my, c.mx));
+			for (int i = 0; i < 9; i++) h.Press("down");
+			Assert.True(c.y >= c.x && c.y < c.x + 6 && c.x < c.mx);
+			for (int i = 0; i < 10 && c.y != 7; i++) h.Press("down");
+			h.Press("ok");
+			h.Press("ok");
+			h.Wait(2);
+			Assert.Equal((7, 2, 6), (c.my, c.mx, c.y));
+			Assert.True(c.x <= 1 && c.y < c.x + 6);
+			Assert.DoesNotContain("Tonic", h.Text());
+		}
+		finally { Master.m_nItem[199] = keep; }
+	}
+}
