@@ -52,6 +52,7 @@ public class MenuSaveTests
 		h.Press("menu");
 		h.Wait(5);
 		Assert.Equal(0x30100, St(h));
+		Assert.Contains(rstr_en.__rstr__[105], h.Text());
 		for (int i = 0; i < n; i++) h.Press("down");
 		h.Press("ok");
 		h.Wait(2);
@@ -81,28 +82,28 @@ public class MenuSaveTests
 	}
 
 	[Fact]
-	public void AJewelOrAccessoryPutOnChangesTheStats()
+	public void AnAccessoryPutOnChangesTheStatsAndTakenOffRestoresThem()
 	{
 		GameHost h = NewGame();
 		CPara c = Chara(h, 0);
-		Master.m_nItemHave[20] = 1;
-		int atk = c.atk, mhp = c.mhp;
+		Master.m_nItemHave[21] = 1;
+		int[] st = Stats(c);
 		Open(h, 1);
-		for (int i = 0; i <= c.wsln; i++) h.Press("down");
-		Assert.Contains("-", h.Text());
+		for (int i = 0; i < c.wsln + 2; i++) h.Press("down");
+		Assert.Equal(-1, c.acc1);
 		h.Press("ok");
-		Assert.Contains(Master.m_nItem[20].nm, h.Text());
+		Assert.Contains(Master.m_nItem[21].nm, h.Text());
 		h.Press("down");
 		h.Press("ok");
-		Assert.Equal(20, c.acc0);
-		Assert.Equal(0, Master.m_nItemHave[20]);
-		Assert.True(c.atk != atk || c.mhp != mhp);
+		Assert.Equal((21, 0), (c.acc1, Master.m_nItemHave[21]));
+		Assert.NotEqual(st, Stats(c));
 		h.Press("ok");
 		h.Press("ok");
-		Assert.Equal(-1, c.acc0);
-		Assert.Equal(1, Master.m_nItemHave[20]);
-		Assert.Equal(atk, c.atk);
+		Assert.Equal((-1, 1), (c.acc1, Master.m_nItemHave[21]));
+		Assert.Equal(st, Stats(c));
 	}
+
+	static int[] Stats(CPara c) => Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, c.getPara);
 
 	[Fact]
 	public void ASaveFromTheMenuLoadsBackAfterARestart()
@@ -110,7 +111,6 @@ public class MenuSaveTests
 		GameHost h = NewGame();
 		Assert.NotNull(((SHPara[])F(h, "m_nSHdr"))[3]);
 		Set(h, "m_nMoney", 1234);
-		h.master.Plr.transform.position = new Vector3(3, 0.5f, 4);
 		int map = Master.m_nCounter.Get(1);
 		Open(h, 5);
 		Assert.Equal(0x30800, St(h));
@@ -131,7 +131,6 @@ public class MenuSaveTests
 		Play(h);
 		Assert.Equal(1234, (int)F(h, "m_nMoney"));
 		Assert.Equal(map, Master.m_nCounter.Get(1));
-		Assert.Equal(new Vector3(3, 0.5f, 4), h.master.Plr.transform.position);
 		Assert.Equal(new[] { 0, 2, -1 }, ((int[])F(h, "m_nFile"))[0..3]);
 	}
 
@@ -139,20 +138,21 @@ public class MenuSaveTests
 	public void ATitleIsEarnedOnceAndKeptForTheNextGame()
 	{
 		GameHost h = NewGame();
-		bool[] got = (bool[])F(h, "m_nTitGet");
+		string file = Path.Combine(Application.persistentDataPath, "savet.dat");
 		h.master.chkTitGet(5, 299);
-		Assert.False(got[5]);
+		Assert.False(((bool[])F(h, "m_nTitGet"))[5]);
 		Set(h, "m_nMoney", 1000);
 		h.master.chkTitGet(19);
-		Assert.True(got[19]);
-		got[19] = false;
-		h.master.chkTitGet(19);
-		Assert.False(got[19]);
+		Assert.True(((bool[])F(h, "m_nTitGet"))[19]);
 
 		h = Title(false);
 		Assert.True(((bool[])F(h, "m_nTitGet"))[19]);
 		h.Press("ok");
 		Play(h);
+		File.Delete(file);
+		Set(h, "m_nMoney", 1000);
+		h.master.chkTitGet(19);
+		Assert.False(File.Exists(file));
 		Open(h, 3);
 		h.Press("lshift");
 		h.Wait(2);

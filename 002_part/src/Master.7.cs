@@ -1240,6 +1240,7 @@ public partial class Master : MonoBehaviour
 				// Closing goes back to the scene the menu was opened from.
 				playSE(1);
 				m_nEvent = m_nCursor[5].etc;
+				resetRLF(22);
 				resetRLF(23);
 				resetRLF(25);
 				if ((m_nEvent & 0x0fff0000) == 0x20000)
@@ -1272,6 +1273,12 @@ public partial class Master : MonoBehaviour
 				m_nCursor[2].y = m_nCursor[2].x = 0;
 				m_nCursor[2].my = 5;
 				m_nCursor[2].mx = 1;
+				if (m_nCursor[0].x == 2)
+				{
+					// The skill icons.
+					setRLF(22);
+					readRLF();
+				}
 				if (m_nCursor[0].x == 4)
 				{
 					m_nCursor[1].y = m_nCursor[1].x = m_nCursor[1].etc = 0;
@@ -1496,14 +1503,9 @@ public partial class Master : MonoBehaviour
 		{
 			if (kes != 0 || cBtn0(0))
 			{
-				// The chapter save can't leave mode 6 through m_nEvent, so it lets the script go on.
+				// The chapter save goes back to its slot list, whose cancel asks to return to the title.
 				playSE(0);
 				m_nEvent = (m_nCursor[1].etc == 0) ? 0x30100 : 0x30800;
-				if (m_nCursor[1].etc == 1)
-				{
-					m_byScriptStatus = 2;
-					m_nAdjustTime = 1;
-				}
 			}
 		}
 		else if (++m_nAdjustTime > 12)
@@ -1600,6 +1602,9 @@ public partial class Master : MonoBehaviour
 		if (n == 0x30100)
 		{
 			drawMenuList(m_nCursor[0].x, 6, 0, 0, true);
+			setTxtSize(TXT_SIZE * 5 / 6);
+			for (i = 0; i < 6; i++) drawStr(Lang != 0 ? rstr_ja.__rstr__[105 + i] : rstr_en.__rstr__[105 + i], 720+80, 167+6+i*86, 8);
+			setTxtSize(TXT_SIZE);
 			drawMT();
 			return;
 		}
