@@ -1477,7 +1477,7 @@ public partial class Master : MonoBehaviour
 		}
 		else if ((n & 0xff) == 1)
 		{
-			// Yes is 1.
+			// The right button, 1, is yes.
 			if ((kes & 0x10020) != 0 || (((kes & 0x10) != 0 || cBtn4(m_nCursor[1].y)) && m_nCursor[1].y == 0))
 			{
 				playSE(1);
