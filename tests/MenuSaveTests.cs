@@ -58,7 +58,7 @@ public class MenuSaveTests
 		h.Wait(2);
 	}
 
-	[Fact(Skip = "needs issue 5's field; passes with it")]
+	[Fact]
 	public void APotionUsedFromTheMenuHealsAndTheCountFalls()
 	{
 		GameHost h = NewGame();
@@ -105,7 +105,7 @@ public class MenuSaveTests
 
 	static int[] Stats(CPara c) => Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, c.getPara);
 
-	[Fact(Skip = "needs issue 5's field; passes with it")]
+	[Fact]
 	public void ASaveFromTheMenuLoadsBackAfterARestart()
 	{
 		GameHost h = NewGame();
@@ -159,7 +159,7 @@ public class MenuSaveTests
 		Assert.Contains(((TPara[])F(h, "m_nTit"))[19].nm, h.Text());
 	}
 
-	[Fact(Skip = "needs issue 5's field; passes with it")]
+	[Fact]
 	public void TheChapterSaveWritesASlotAndCanReturnToTheTitle()
 	{
 		GameHost h = NewGame();
@@ -274,7 +274,7 @@ public class MenuSaveTests
 		Assert.Equal(0x30901, Cur(h, 0).etc);
 	}
 
-	[Fact(Skip = "needs issue 5's field; passes with it")]
+	[Fact]
 	public void TheItemListStaysInBoundsWhenItScrollsAndShrinks()
 	{
 		GameHost h = NewGame();
