@@ -31,9 +31,14 @@ public class GameHost
 		cmr.transform.rotation = Quaternion.Euler(new Vector3(30, 0, 0));
 
 		player = new GameObject("PLR");
-		player.AddComponent<Rigidbody>();
-		player.AddComponent<BoxCollider>();
+		// PlayerController pulls the body down itself and adds its walk as a velocity change each frame: no engine
+		// gravity, and a drag that holds the walk near 5 units a second.
+		Rigidbody body = player.AddComponent<Rigidbody>();
+		body.useGravity = false;
+		body.drag = 1600;
+		player.AddComponent<CapsuleCollider>().height = 1;
 		PlayerController pc = Icons(player.AddComponent<PlayerController>());
+		pc.act = true;
 		Child(player, "PLR_view").AddComponent<Camera>();
 
 		masterObject = new GameObject("Master");
@@ -74,19 +79,34 @@ public class GameHost
 		return g;
 	}
 
-	// The prefab scripts the code messages, on the placeholders whose names say so.
+	// The prefab scripts the code messages, on the placeholders whose names say so (tobira_2 is the swinging door).
 	static bool AttachPrefabScripts(string path, GameObject prefab)
 	{
 		string nm = path.Substring(path.LastIndexOf('/') + 1);
-		if (nm.StartsWith("tobira_"))
+		if (nm == "tobira_2")
+		{
+			tobita0 t = prefab.AddComponent<tobita0>();
+			t.dr = prefab.transform.Find("dr").gameObject;
+			t.dl = prefab.transform.Find("dl").gameObject;
+		}
+		else if (nm.StartsWith("tobira_"))
 		{
 			tobira t = prefab.AddComponent<tobira>();
-			t.dr = Child(prefab, "dr");
-			t.dl = Child(prefab, "dl");
+			t.dr = prefab.transform.Find("dr").gameObject;
+			t.dl = prefab.transform.Find("dl").gameObject;
 		}
 		else if (nm == "kousi") prefab.AddComponent<kousi>();
 		else if (nm == "warp") prefab.AddComponent<warp>();
-		else if (nm.StartsWith("block_") || nm == "lay") prefab.AddComponent<FallingBody>();
+		else if (nm.StartsWith("block_") || nm == "lay")
+		{
+			Rigidbody rb = prefab.AddComponent<Rigidbody>();
+			rb.useGravity = false;
+			rb.drag = 10;
+			rb.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
+			prefab.AddComponent<FallingBody>().act = true;
+		}
+		// The invisible VOID volumes and the warp are stepped on: triggers.
+		if (nm == "VOID" || nm == "warp") prefab.GetComponent<BoxCollider>().isTrigger = true;
 		return true;
 	}
 
@@ -155,7 +175,10 @@ public class GameHost
 	// The text of the last frame, read back from the glyph draws through the glyph table, a line a run of
 	// glyphs on one baseline (drawAb overlaps neighbours a little); a shadow copy drawn just before its string is
 	// dropped.
-	public List<string> Text()
+	public List<string> Text() => TextAt().ConvertAll(t => t.text);
+
+	// The same lines with where each starts, in the 1200x720 layout (what a tap needs).
+	public List<(string text, float x, float y)> TextAt()
 	{
 		Dictionary<string, char> glyphs = new Dictionary<string, char>();
 		object[][] cb;
@@ -168,17 +191,18 @@ public class GameHost
 			if (d.texture is null || !IsFont(d.texture)) continue;
 			int flg = Array.IndexOf(master.f_tex, d.texture);
 			if (!glyphs.TryGetValue(GlyphKey(flg, d.texCoords.x, d.texCoords.y), out char c)) c = '?';
-			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height * 2)
+			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height)
 				runs.Add((d.rect.x, d.rect.y, d.rect.height, new StringBuilder()));
 			runs[runs.Count - 1].s.Append(c);
 			lastX = d.rect.x + d.rect.width;
 			lastY = d.rect.y;
 		}
-		List<string> lines = new List<string>();
+		List<(string, float, float)> lines = new List<(string, float, float)>();
+		float scale = 720f / UnityEngine.Screen.height, offset = (UnityEngine.Screen.width - UnityEngine.Screen.height * 5 / 3f) / 2;
 		for (int i = 0; i < runs.Count; i++)
 		{
 			if (i + 1 < runs.Count && runs[i].s.ToString() == runs[i + 1].s.ToString() && Math.Abs(runs[i].y - runs[i + 1].y) <= runs[i].h * 0.2f) continue;
-			lines.Add(runs[i].s.ToString());
+			lines.Add((runs[i].s.ToString(), (runs[i].x - offset) * scale, (runs[i].y + runs[i].h / 2) * scale));
 		}
 		return lines;
 	}
@@ -191,7 +215,13 @@ public class GameHost
 		sb.Append("mode ").Append(Mode.ToString("X8")).Append('\n');
 		List<string> img = Images();
 		if (img.Count > 0) sb.Append("images ").Append(string.Join(", ", img)).Append('\n');
-		foreach (string l in Text()) sb.Append("  ").Append(l).Append('\n');
+		// The field's 3D view is not drawn: where the player stands and faces, and the alert icon shown over the
+		// player when something can be examined, stand in for it.
+		if ((Mode & 0x0fff0000) == 0x20000)
+			sb.Append("player ").Append(player.transform.position.ToString()).Append(" facing ").Append(Math.Round(player.transform.eulerAngles.y))
+				.Append(master.Plr.AlertIcon.GetComponent<SpriteRenderer>().enabled ? " (!)" : "").Append('\n');
+		foreach ((string text, float x, float y) l in TextAt())
+			sb.Append("  ").Append(l.text).Append("  @").Append(Math.Round(l.x)).Append(',').Append(Math.Round(l.y)).Append('\n');
 		return sb.ToString();
 	}
 }
