@@ -81,7 +81,7 @@ public class MenuSaveTests
 		Assert.Equal(0x20000, St(h));
 	}
 
-	[Fact(Skip = "needs issue 5's field and issue 6's getCAblP; passes with them")]
+	[Fact]
 	public void AnAccessoryPutOnChangesTheStatsAndTakenOffRestoresThem()
 	{
 		GameHost h = NewGame();
