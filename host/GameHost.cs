@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -174,7 +175,8 @@ public class GameHost
 
 	// The text of the last frame, read back from the glyph draws through the glyph table, a line a run of
 	// glyphs on one baseline (drawAb overlaps neighbours a little); a shadow copy drawn just before its string is
-	// dropped.
+	// dropped. The sprite cells SpriteText knows read as text too: a label is a line of its own, the digits of a
+	// number (drawn right to left) one line.
 	public List<string> Text() => TextAt().ConvertAll(t => t.text);
 
 	// The same lines with where each starts, in the 1200x720 layout (what a tap needs).
@@ -184,27 +186,54 @@ public class GameHost
 		object[][] cb;
 		try { cb = ab.cb; } catch (Exception) { cb = new object[0][]; }
 		foreach (object[] g in cb) glyphs[GlyphKey(Convert.ToInt32(g[1]), Convert.ToSingle(g[6]), 1 - Convert.ToSingle(g[9]))] = ((string)g[0])[0];
-		List<(float x, float y, float h, StringBuilder s)> runs = new List<(float, float, float, StringBuilder)>();
+		List<(int at, float x, float y, float h, StringBuilder s)> runs = new List<(int, float, float, float, StringBuilder)>();
+		List<(int at, Rect r, string s)> words = new List<(int, Rect, string)>(), digits = new List<(int, Rect, string)>();
 		float lastX = float.MaxValue, lastY = float.MinValue;
-		foreach (GUIDraw d in GUI.draws)
+		for (int i = 0; i < GUI.draws.Count; i++)
 		{
-			if (d.texture is null || !IsFont(d.texture)) continue;
+			GUIDraw d = GUI.draws[i];
+			if (d.texture is null) continue;
+			if (!IsFont(d.texture))
+			{
+				string w = SpriteText.Of(d);
+				if (w is null || IsShadow(d, i)) continue;
+				(SpriteText.InNumber(w) ? digits : words).Add((i, d.rect, w));
+				continue;
+			}
 			int flg = Array.IndexOf(master.f_tex, d.texture);
 			if (!glyphs.TryGetValue(GlyphKey(flg, d.texCoords.x, d.texCoords.y), out char c)) c = '?';
 			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height)
-				runs.Add((d.rect.x, d.rect.y, d.rect.height, new StringBuilder()));
+				runs.Add((i, d.rect.x, d.rect.y, d.rect.height, new StringBuilder()));
 			runs[runs.Count - 1].s.Append(c);
 			lastX = d.rect.x + d.rect.width;
 			lastY = d.rect.y;
 		}
-		List<(string, float, float)> lines = new List<(string, float, float)>();
-		float scale = 720f / UnityEngine.Screen.height, offset = (UnityEngine.Screen.width - UnityEngine.Screen.height * 5 / 3f) / 2;
+		List<(int at, Rect r, string s)> lines = new List<(int, Rect, string)>();
 		for (int i = 0; i < runs.Count; i++)
 		{
 			if (i + 1 < runs.Count && runs[i].s.ToString() == runs[i + 1].s.ToString() && Math.Abs(runs[i].y - runs[i + 1].y) <= runs[i].h * 0.2f) continue;
-			lines.Add((runs[i].s.ToString(), (runs[i].x - offset) * scale, (runs[i].y + runs[i].h / 2) * scale));
+			lines.Add((runs[i].at, new Rect(runs[i].x, runs[i].y, 0, runs[i].h), runs[i].s.ToString()));
 		}
-		return lines;
+		lines.AddRange(words);
+		// Digits side by side on one line make one number, whatever order they were drawn in.
+		int first = lines.Count;
+		foreach ((int at, Rect r, string s) g in digits.OrderBy(g => g.r.x))
+		{
+			int k = lines.FindIndex(first, n => Math.Abs(n.r.y + n.r.height / 2 - g.r.y - g.r.height / 2) <= g.r.height / 2 && Math.Abs(n.r.x + n.r.width - g.r.x) <= g.r.height / 2);
+			if (k < 0) lines.Add(g);
+			else lines[k] = (Math.Min(lines[k].at, g.at), new Rect(lines[k].r.x, lines[k].r.y, g.r.x + g.r.width - lines[k].r.x, lines[k].r.height), lines[k].s + g.s);
+		}
+		float scale = 720f / UnityEngine.Screen.height, offset = (UnityEngine.Screen.width - UnityEngine.Screen.height * 5 / 3f) / 2;
+		return lines.OrderBy(l => l.at).Select(l => (l.s, (l.r.x - offset) * scale, (l.r.y + l.r.height / 2) * scale)).ToList();
+	}
+
+	// A shadow is the same sprite cell drawn just before, a little down and right.
+	static bool IsShadow(GUIDraw d, int i)
+	{
+		if (i + 1 >= GUI.draws.Count) return false;
+		GUIDraw n = GUI.draws[i + 1];
+		return n.texture == d.texture && n.texCoords.x == d.texCoords.x && n.texCoords.y == d.texCoords.y
+			&& Math.Abs(n.rect.x - d.rect.x) < d.rect.height * 0.1f && Math.Abs(n.rect.y - d.rect.y) < d.rect.height * 0.1f;
 	}
 
 	static string GlyphKey(int flg, float u, float v) => flg + ":" + Math.Round(u, 4).ToString(CultureInfo.InvariantCulture) + ":" + Math.Round(v, 4).ToString(CultureInfo.InvariantCulture);

@@ -1,0 +1,65 @@
+// What the sprite cells of the game's image atlases say, for the host's text read-back: the art is blank, so the
+// numbers and labels the game draws from these cells are read from where it takes them (texture, texel x, y and
+// height; widths vary with stretching). Digits and the signs that go with them join into numbers; any other cell
+// is a word of its own. Only cells a player needs to read are here.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class SpriteText
+{
+	static readonly Dictionary<(string, int, int, int), string> cells = new Dictionary<(string, int, int, int), string>();
+
+	static void Add(string tex, int sx, int sy, int sh, string text) => cells[(tex, sx, sy, sh)] = text;
+
+	static SpriteText()
+	{
+		// The digit strips hold 1..9 then 0 (drawBtlNum: battle, and the menu's; drawMNum: money and time).
+		for (int d = 0; d < 10; d++)
+		{
+			Add("img/battle", 1 + (d + 9) % 10 * 33, 98, 56, d.ToString());
+			Add("img/menu", 117 + (d + 9) % 10 * 33, 1, 56, d.ToString());
+			Add("img/common", 83 + (d + 9) % 10 * 20, 1, 19, d.ToString());
+		}
+		Add("img/battle", 331, 98, 56, "%"); // after a rate (skill level cost, EXE power)
+		Add("img/common", 102, 21, 19, ":"); // between hours and minutes
+		// The battle commands in PC_CmdProc's order (drawBtlCmdMain).
+		string[] cmd = { "ATTACK", "ITEM", "GUARD", "CHANGE", "SKILL", "EXE", "ESCAPE" };
+		for (int i = 0; i < cmd.Length; i++) Add("img/battle", 1, 176 + i * 36, 35, cmd[i]);
+		// The battle pop-ups of drawBNum (setBNum with t -1): no effect, critical hit, skill points gained, level
+		// up, instant death.
+		Add("img/battle", 150, 376, 35, "MISS");
+		Add("img/battle", 150, 340, 35, "CRITICAL");
+		Add("img/battle", 973, 1, 30, "SKILL UP");
+		Add("img/battle", 973, 32, 30, "LEVEL UP");
+		Add("img/battle", 150, 302, 35, "DEATH");
+		// Menu screen titles (drawMenuList's t; drawMenu's ((mode >> 8) & 0xff) - 1), the save and load headers
+		// (rows 9 and 10 of the label sheet), the level label of the party cards, money and time (drawMT).
+		string[] tit = { "MENU", "ITEMS", "EQUIPMENT", "SKILLS", "STATUS", "TITLES" };
+		for (int i = 0; i < tit.Length; i++) Add("img/menu", 96, 322 + i * 26, 25, tit[i]);
+		Add("img/menu", 5, 361, 39, "SAVE");
+		Add("img/menu", 5, 401, 39, "LOAD");
+		Add("img/menu", 311, 368, 30, "Lv");
+		Add("img/common", 1, 1, 19, "MONEY");
+		Add("img/common", 1, 21, 19, "TIME");
+		// A save slot (drawSave): its difficulty (counter 6), cleared, empty.
+		string[] dif = { "Easy", "Normal", "Hard", "Chaotic" };
+		for (int i = 0; i < dif.Length; i++) Add("img/menu", 206, 296 + i * 18, 17, dif[i]);
+		Add("img/menu", 207, 668, 30, "CLEAR");
+		Add("img/menu", 318, 268, 17, "NO DATA");
+	}
+
+	// The text of a draw's cell, or null: texel x = u * width, y = (1 - v - h) * height (drawTex's UVs inverted).
+	public static string Of(GUIDraw d)
+	{
+		Texture t = d.texture;
+		Rect uv = d.texCoords;
+		cells.TryGetValue((t.name, R(uv.x * t.width), R((1 - uv.y - uv.height) * t.height), R(uv.height * t.height)), out string s);
+		return s;
+	}
+
+	static int R(float v) => (int)Math.Round(v);
+
+	// Digits and their signs join into numbers.
+	public static bool InNumber(string s) => s.Length == 1;
+}
