@@ -398,6 +398,274 @@ public partial class Master : MonoBehaviour {
 
 	public virtual void ListCursorProc(int c, int n) { throw new System.NotImplementedException("#4"); }
 	public virtual void ListTouchProc(int c, int n, int h) { throw new System.NotImplementedException("#4"); }
-	public virtual void TownProc() { throw new System.NotImplementedException("#8"); }
-	public virtual void drawTown() { throw new System.NotImplementedException("#8"); }
+	public virtual void TownProc() {
+		int		i;
+		int		n=0;
+		CPara	c=null;
+		WUPara	w=null;
+
+		if((m_nEvent&0x10000000)!=0&&(m_nEvent&0x0fffff00)!=0x00050000) {
+			// The shop (0x0501ss) and the smithy (0x0502xx) are opened by a script: ss, the shop list,
+			// moves to m_nCursor[2].etc and the low byte becomes the step.
+			m_nCursor[2].etc=m_nEvent&0xff;
+			m_nCursor[1].x=0;
+			m_nEvent&=0x0fffff00;
+			for(i=0;i<6&&m_nFile[i]>=0;++i) ;
+			m_nCursor[4].x=m_nCursor[4].y=m_nCursor[4].etc=0;
+			m_nCursor[4].my=i;
+			m_nCursor[4].mx=System.Math.Max(1, i-4+1);
+			setRLF(38+(m_nEvent>>8&0xff));
+			setRLF(23);
+			setRLF(25);
+			readRLF();
+			return;
+		}
+		if(m_nEvent>>8==0x0501&&m_nEvent!=0x00050100)
+			n=m_nBuf[m_nCursor[2].y];
+		else if(m_nEvent>>8==0x0502) {
+			n=m_nFile[m_nCursor[4].y];
+			c=m_nChara[n];
+			w=(m_nCursor[1].x==0)?c.wu_lv[c.wlv-1]:c.wu_sl[c.wsln-1];
+		}
+		if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00050000) {
+			if(m_byScriptStatus!=0&&m_byScriptStatus!=1)
+				ScriptProc();
+			else if((kes&0x00020040)!=0) {
+				playSE(0);
+				m_nEvent=0x10030100;
+				m_nCursor[0].x=0;
+				m_nCursor[0].mx=6;
+				for(i=0;i<6&&m_nFile[i]>=0;++i) ;
+				m_nCursor[4].x=m_nCursor[4].y=m_nCursor[4].etc=0;
+				m_nCursor[4].my=i;
+				m_nCursor[4].mx=System.Math.Max(1, i-4+1);
+				m_nCursor[5].etc=0x10050000;
+				setRLF(23);
+				setRLF(25);
+				readRLF();
+			} else if(m_byScriptStatus==1) {
+				// The list a script filled (FD 03) waits here; the choice goes back in counter 0.
+				if(cBtn1(10))
+					ker|=0x01;
+				if(cBtn1(11))
+					ker|=0x02;
+				if((kes&0x00000010)!=0||cBtn4(m_nCursor[5].y-m_nCursor[5].x)) {
+					playSE(0);
+					m_nCounter.Set(0, m_nCursor[5].y);
+					readScrE();
+				} else if((ker&0xf)!=0) {
+					playSE(2);
+					ListCursorProc(5, 5);
+				} else
+					ListTouchProc(5, 5, 472);
+			}
+		} else if((m_nEvent&0xff)==0) {
+			if((kes&0x00010020)!=0) {
+				// Leaving returns to the town and its script.
+				playSE(1);
+				resetRLF(39);
+				resetRLF(40);
+				resetRLF(23);
+				resetRLF(25);
+				if(m_byMsgBack>=0)
+					setRLF(39+m_byMsgBack);
+				readRLF();
+				m_nEvent=0x10050000;
+			} else if(m_nEvent==0x00050100&&((kes&0x00000010)!=0||cBtn4(m_nCursor[1].x))) {
+				// Buy from the shop list (ends at -1) or sell what is held and has a price.
+				m_nBuf=new int[200];
+				m_nCursor[2].x=m_nCursor[2].y=m_nCursor[2].my=0;
+				for(i=0;i<200;++i)
+					if(m_nCursor[1].x==0) {
+						if(i>=m_nShopTbl[m_nCursor[2].etc].d.Length||m_nShopTbl[m_nCursor[2].etc].d[i]<0)
+							break;
+						m_nBuf[m_nCursor[2].my++]=m_nShopTbl[m_nCursor[2].etc].d[i];
+					} else if(m_nItemHave[i]>0&&m_nItem[i].sell>0)
+						m_nBuf[m_nCursor[2].my++]=i;
+				m_nCursor[2].mx=System.Math.Max(1, m_nCursor[2].my-5+1);
+				if(m_nCursor[2].my>0) {
+					playSE(0);
+					m_nEvent++;
+				} else
+					playSE(1);
+			} else if(m_nEvent==0x00050200&&((kes&0x00000010)!=0||cBtn4(m_nCursor[4].y-m_nCursor[4].x))) {
+				playSE(0);
+				m_nCursor[1].x=0;
+				m_nEvent++;
+			} else if(m_nEvent==0x00050100&&((ker&0xc)!=0||cBtn2(m_nCursor[1].x^1))) {
+				playSE(2);
+				m_nCursor[1].x^=1;
+			} else if(m_nEvent==0x00050200&&(ker&0xf)!=0) {
+				playSE(2);
+				ListCursorProc(4, 4);
+			} else if(m_nEvent==0x00050200)
+				ListTouchProc(4, 4, 624);
+		} else if((m_nEvent&0xff)==1) {
+			if((kes&0x00010020)!=0) {
+				playSE(1);
+				m_nEvent--;
+			} else if(((kes&0x00000010)!=0||cBtn4(m_nEvent==0x00050101?m_nCursor[2].y-m_nCursor[2].x:m_nCursor[1].x))) {
+				// The rules: 1 not enough money, 2 already 99 held, 3 the last level, 4 not enough
+				// material. A weapon level or slot count is raised at the cost in its own entry.
+				m_nCursor[1].mx=0;
+				if(m_nEvent==0x00050101) {
+					if(m_nCursor[1].x==0&&m_nMoney<m_nItem[n].buy)
+						m_nCursor[1].mx=1;
+					else if(m_nCursor[1].x==0&&m_nItemHave[n]>=99)
+						m_nCursor[1].mx=2;
+				} else if(w.mny<=0||(m_nCursor[1].x==0?c.wlv:c.wsln)>=10)
+					m_nCursor[1].mx=3;
+				else if(m_nMoney<w.mny)
+					m_nCursor[1].mx=1;
+				else
+					for(i=0;i<5;++i)
+						if(w.item[i]>=0&&m_nItemHave[w.item[i]]<w.item_n[i])
+							m_nCursor[1].mx=4;
+				if(m_nCursor[1].mx!=0) {
+					playSE(1);
+					m_nEvent+=2;
+				} else {
+					playSE(0);
+					m_nCursor[1].y=0;
+					m_nEvent++;
+				}
+			} else if(m_nEvent==0x00050201&&((ker&0xc)!=0||cBtn2(m_nCursor[1].x^1))) {
+				playSE(2);
+				m_nCursor[1].x^=1;
+			} else if(m_nEvent==0x00050101&&(ker&0xf)!=0) {
+				playSE(2);
+				ListCursorProc(2, 5);
+			} else if(m_nEvent==0x00050101)
+				ListTouchProc(2, 5, 472);
+		} else if((m_nEvent&0xff)==2) {
+			if((kes&0x00010030)!=0||cBtn4(m_nCursor[1].y)) {
+				if((kes&0x00010020)!=0)
+					playSE(1);
+				else
+					playSE(0);
+				m_nEvent--;
+				if((kes&0x00010020)==0&&m_nCursor[1].y==1) {
+					if(m_nEvent!=0x00050101) {
+						m_nMoney-=w.mny;
+						for(i=0;i<5;++i)
+							if(w.item[i]>=0)
+								m_nItemHave[w.item[i]]-=w.item_n[i];
+						if(m_nCursor[1].x==0)
+							c.wlv++;
+						else
+							c.wsln++;
+						setCParaEq(n);
+					} else if(m_nCursor[1].x==0) {
+						m_nMoney-=m_nItem[n].buy;
+						m_nItemHave[n]++;
+					} else {
+						// Money stops at 999999, as the scripts' rewards do.
+						m_nMoney=(m_nMoney>999999-m_nItem[n].sell)?999999:m_nMoney+m_nItem[n].sell;
+						if(--m_nItemHave[n]<=0)
+							m_nEvent--;
+					}
+					chkTitGet(19);
+				}
+			} else if((ker&0xc)!=0||cBtn2(m_nCursor[1].y^1)) {
+				playSE(2);
+				m_nCursor[1].y^=1;
+			}
+		} else if((kes&0x00000010)!=0||cBtn0(0)) {
+			playSE(0);
+			m_nEvent-=2;
+		}
+	}
+	public virtual void drawTown() {
+		int		i;
+		int		n;
+		float	z;
+		bool	a;
+		CPara	c;
+		WUPara	w;
+
+		if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00050000) {
+			if(m_byScriptStatus!=0&&m_byScriptStatus!=1) {
+				drawScript();
+				return;
+			}
+			fRect(new Color(0, 0, 0));
+			if(m_byMsgBack>=0)
+				drawTex(39+m_byMsgBack, 600, 0, 4);
+			if(m_byScriptStatus==1) {
+				for(i=0;i<5&&m_nCursor[5].x+i<m_nCursor[5].my;++i) {
+					z=172+i*100;
+					fRect(300, z-36, 600, 72, new Color(1, 1, 1, (m_nCursor[5].y-m_nCursor[5].x==i)?0.6f-Time.time%1.0f*0.5f:0.3f));
+					drawStr(m_stMsg[m_nCursor[5].x+i], 600, z, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f), 550);
+					setBtn(i, 600, z, 600, 86, 12);
+				}
+				drawVScrBar(925, 136, 472, 5, 5);
+				z=(Time.time%0.75f)*20.0f;
+				if(m_nCursor[5].x>0) {
+					drawTex(17, 600, 40+z, 4, 5);
+					setBtn(10, 600, 40, 86, 57, 4);
+				}
+				if(m_nCursor[5].x<m_nCursor[5].mx-1) {
+					drawTex(17, 600, 669-z, 6, 4);
+					setBtn(11, 600, 669, 86, 57, 6);
+				}
+			}
+			ComL(Cmnu);
+			return;
+		}
+		fRect(new Color(0, 0, 0));
+		drawTex(38+(m_nEvent>>8&0xff), 600, 0, 4);
+		fRect(-OFFSET_X*720/SCR_SCL, 669, Screen.width*720/SCR_SCL, 51, new Color(0, 0, 0));
+		drawMT(1);
+		if(m_nEvent>>8==0x0501) {
+			if(m_nEvent==0x00050100) {
+				drawSel(rs(159), m_nCursor[1].x, rs(160), rs(161));
+				ComR(Cesc);
+				return;
+			}
+			drawMat(-OFFSET_X*720/SCR_SCL, 50, 392- -OFFSET_X*720/SCR_SCL, 72, new Color(1, 1, 1, 129.0f/1000));
+			drawStr(rs(160+m_nCursor[1].x), 136, 50, 8, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+			for(i=0;i<5&&m_nCursor[2].x+i<m_nCursor[2].my;++i) {
+				z=172+i*100;
+				n=m_nBuf[m_nCursor[2].x+i];
+				fRect(300, z-36, 600, 72, new Color(1, 1, 1, (m_nCursor[2].y-m_nCursor[2].x==i)?0.6f-Time.time%1.0f*0.5f:0.3f));
+				drawIIco(340, z, m_nItem[n].ico);
+				drawStr(m_nItem[n].nm, 370, z, 8, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f), 330);
+				drawMNum(m_nCursor[1].x==0?m_nItem[n].buy:m_nItem[n].sell, 780, z, 9);
+				drawStr("×"+m_nItemHave[n], 890, z, 9, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+				setBtn(i, 600, z, 600, 86, 12);
+			}
+			drawVScrBar(925, 136, 472, 2, 5);
+			n=m_nBuf[m_nCursor[2].y];
+			setTxtSize(TXT_SIZE*11/18);
+			drawStr(m_nItem[n].exp, 1160, 695, 9, 400);
+			setTxtSize(TXT_SIZE);
+			if(m_nEvent==0x00050102)
+				drawYN(m_nItem[n].nm+"#n"+(m_nCursor[1].x==0?m_nItem[n].buy:m_nItem[n].sell)+" GOLD#n"+rs(162), m_nCursor[1].y);
+		} else {
+			n=m_nFile[m_nCursor[4].y];
+			c=m_nChara[n];
+			if(m_nEvent==0x00050200) {
+				drawCStat(1<<m_nCursor[4].y, true, -1, true);
+				drawStr(c.getWN(), 940, 300, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f), 400);
+				drawStr("Lv "+c.wlv+"   SLOT "+c.wsln, 940, 360, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+				ComR(Cesc);
+				return;
+			}
+			drawSel(c.nm+"  "+c.getWN()+"  Lv "+c.wlv+"  SLOT "+c.wsln, m_nCursor[1].x, rs(168), rs(169));
+			w=(m_nCursor[1].x==0)?c.wu_lv[c.wlv-1]:c.wu_sl[c.wsln-1];
+			a=w.mny<=0||(m_nCursor[1].x==0?c.wlv:c.wsln)>=10;
+			drawStr(a?rs(166):w.mny+" GOLD", 600, 500, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+			for(i=0;i<5&&!a;++i)
+				if(w.item[i]>=0)
+					drawStr(m_nItem[w.item[i]].nm+" ×"+w.item_n[i]+" ("+m_nItemHave[w.item[i]]+")", 600, 540+i*30, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+			if(m_nEvent==0x00050202)
+				drawYN(rs(168+m_nCursor[1].x)+"#n"+rs(162), m_nCursor[1].y);
+		}
+		if((m_nEvent&0xff)==1)
+			ComR(Cesc);
+		else if((m_nEvent&0xff)==3) {
+			drawCmnt(rs(163+m_nCursor[1].mx), 600, 360);
+			setBtn();
+		}
+	}
 }

@@ -493,5 +493,97 @@ public partial class Master:MonoBehaviour {
 
 	public virtual void loadTable() { throw new System.NotImplementedException("#3"); }
 	public virtual void loadScrData() { throw new System.NotImplementedException("#3"); }
-	public virtual void drawPay() { throw new System.NotImplementedException("#9"); }
+	public virtual string rs(int n) {
+		return (Lang != 0) ? rstr_ja.__rstr__[n] : rstr_en.__rstr__[n];
+	}
+	public virtual void drawPay() {
+		int	i;
+		int	e = m_nEvent & 0x0fffffff;
+		PPara	p = null;
+		
+		if (e == 0x00080101) {							// セーブ画面
+			m_nEvent = m_nCursor[0].etc;
+			drawMenu();
+			m_nEvent = e;
+			return;
+		}
+		drawTex(30, 600, 0, Screen.width * 720 / SCR_SCL, 720, 4);
+		drawTsqr();
+		fRect(-OFFSET_X * 720 / SCR_SCL, 669, Screen.width * 720 / SCR_SCL, 51, new Color(0, 0, 0));
+		if ((e & ~0xff) == 0x00080000) {
+			if (!m_nOpt.pays) {							// 初回の案内
+				drawCmnt(rs(173), 600, 360);
+				setBtn();
+				return;
+			}
+			drawSel(iCurrent_Point + PAY_STR, m_nCursor[0].y, rs(174), rs(175), rs(176), rs(177));
+			ComR(Cesc);
+		}
+		else if (e == 0x00080100) {
+			drawCmnt(rs(178), 600, 360);
+			setBtn();
+		}
+		else if ((e & ~0xff) == 0x00080200) {			// 交換リスト
+			drawMat(-OFFSET_X * 720 / SCR_SCL, 50, 392 - -OFFSET_X * 720 / SCR_SCL, 72, new Color(1, 1, 1, 129.0f / 1000));
+			drawStr(rs(174), 136, 34, 8, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+			drawStr(iCurrent_Point + PAY_STR, 367, 66, 9, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+			for (i = 0; i < 4 && m_nCursor[3].x + i < m_nCursor[3].my; i ++) {
+				p = m_nPay[m_nCursor[3].x + i];
+				fRect(300, 150 + i * 48.5f, 600, 46, new Color(1, 1, 1, (m_nCursor[3].y - m_nCursor[3].x == i) ? 0.6f - Time.time % 1.0f * 0.5f : 0.3f));
+				drawStr(p.nm, 320, 173 + i * 48.5f, 8, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f), 400);
+				drawStr(p.p + PAY_STR, 880, 173 + i * 48.5f, 9, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+				setBtn(i, 300, 150 + i * 48.5f, 600, 46, 0);
+			}
+			drawVScrBar(925, 150, 194, 3, 4);
+			setTxtSize(TXT_SIZE * 11 / 18);
+			drawStr(m_nPay[m_nCursor[3].y].exp, 172, 695, 8, 856);
+			setTxtSize(TXT_SIZE);
+			p = m_nPay[m_nCursor[3].y];
+			if (e == 0x00080201) drawYN(p.nm + "#n" + p.p + PAY_STR + "#n" + rs(179), m_nCursor[4].x);
+			else if (e == 0x00080202) {
+				drawCmnt(rs(180 + m_nCursor[4].mx), 600, 360);
+				setBtn();
+			}
+			else if (e == 0x00080203) {
+				if (m_nCursor[4].y == 0) drawYN(rs(185), m_nCursor[4].x);
+				else if (m_nCursor[4].y == 2) {
+					drawCmnt(rs(186), 600, 360);
+					setBtn();
+				}
+			}
+			else if (e == 0x00080204) fRect(new Color(0, 0, 0, m_nAdjustTime / 12.0f));
+			else ComR(Cesc);
+		}
+		else if (e == 0x00080300) {						// 接続中
+			drawCmnt(rs(187), 600, 360, false);
+			drawTexEx(3, 600, 480, 40, 40, 71, 71, 2, 2, new Vector2(1, 1), Time.time * 360);
+		}
+		else if (e == 0x00080301) {						// ポイント購入
+			drawSel(rs(188) + "  " + iCurrent_Point + PAY_STR, m_nCursor[4].x, PayPointList[0] + PAY_STR + "  " + PayPointDol[0], PayPointList[1] + PAY_STR + "  " + PayPointDol[1], PayPointList[2] + PAY_STR + "  " + PayPointDol[2], PayPointList[3] + PAY_STR + "  " + PayPointDol[3]);
+			for (i = 0; i < 4; i ++)
+				if (PayPointList[i] > 13000 - iCurrent_Point) fRect(467 + (i & 1) * 266 - 131, 291 + (i >> 1) * 130 - 63, 262, 126, new Color(0, 0, 0, 0.5f));
+			drawStr(rs(189), 600, 600, 12, new Color(0.6f, 0.8f, 1), new Color(0, 0, 0, 0.5f));
+			setBtn(49, 600, 600, 400, 50, 12);
+			ComR(Cesc);
+		}
+		else if (e == 0x00080302) {						// 購入結果
+			if (m_nAdjustTime < 10) {
+				drawCmnt(rs((m_nCursor[4].x < 0) ? 191 : 190), 600, 360, false);
+				drawTexEx(3, 600, 480, 40, 40, 71, 71, 2, 2, new Vector2(1, 1), Time.time * 360);
+			}
+			else {
+				if ((m_nCursor[4].my & 0x100) != 0) drawCmnt(rs(193) + " " + (m_nCursor[4].my & 0xff) + "  " + Bil.err, 600, 360, m_nAdjustTime < 20);
+				else drawCmnt(rs(192) + "  +" + m_nCursor[4].y + PAY_STR, 600, 360, m_nAdjustTime < 20);
+				if (m_nAdjustTime < 20) setBtn();
+				else fRect(new Color(0, 0, 0, (m_nAdjustTime - 20) / 10.0f));
+			}
+		}
+		else if ((e & ~0xff) == 0x00080400) {			// レビュー特典
+			drawCmnt(rs(194 + m_nCursor[4].etc), 600, 300, false);
+			drawTex(16, 600, 520, 12, 1, 200, 262, 126);
+			setBtn(0, 600, 520, 262, 126, 12);
+			drawStr(rs(196), 600, 520, 12, new Color(1, 1, 1), new Color(0, 0, 0), 240);
+			ComR(Cesc);
+		}
+	}
 }
