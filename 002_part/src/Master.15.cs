@@ -460,9 +460,12 @@ public partial class Master : MonoBehaviour {
 		if(m_nEvent>>8==0x0501&&m_nEvent!=0x00050100)
 			n=m_nBuf[m_nCursor[2].y];
 		else if(m_nEvent>>8==0x0502) {
+			// The entry of the level or slot count to reach holds its price; past the last one lv is 0.
 			n=m_nFile[m_nCursor[4].y];
 			c=m_nChara[n];
-			w=(m_nCursor[1].x==0)?c.wu_lv[c.wlv-1]:c.wu_sl[c.wsln-1];
+			i=(m_nCursor[1].x==0)?c.wlv:c.wsln;
+			if(i<10)
+				w=(m_nCursor[1].x==0)?c.wu_lv[i]:c.wu_sl[i];
 		}
 		if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00050000) {
 			if(m_byScriptStatus!=0&&m_byScriptStatus!=1)
@@ -543,15 +546,17 @@ public partial class Master : MonoBehaviour {
 				m_nEvent--;
 			} else if(((kes&0x00000010)!=0||cBtn4(m_nEvent==0x00050101?m_nCursor[2].y-m_nCursor[2].x:m_nCursor[1].x))) {
 				// The rules: 1 not enough money, 2 already 99 held, 3 the last level, 4 not enough
-				// material. A weapon level or slot count is raised at the cost in its own entry.
+				// material, 5 a slot needs a higher weapon level.
 				m_nCursor[1].mx=0;
 				if(m_nEvent==0x00050101) {
 					if(m_nCursor[1].x==0&&m_nMoney<m_nItem[n].buy)
 						m_nCursor[1].mx=1;
 					else if(m_nCursor[1].x==0&&m_nItemHave[n]>=99)
 						m_nCursor[1].mx=2;
-				} else if(w.mny<=0||(m_nCursor[1].x==0?c.wlv:c.wsln)>=10)
+				} else if(w==null||w.lv<=0)
 					m_nCursor[1].mx=3;
+				else if(m_nCursor[1].x!=0&&c.wlv<w.lv)
+					m_nCursor[1].mx=5;
 				else if(m_nMoney<w.mny)
 					m_nCursor[1].mx=1;
 				else
@@ -684,19 +689,20 @@ public partial class Master : MonoBehaviour {
 			if(m_nEvent==0x00050200) {
 				drawCStat(1<<m_nCursor[4].y, true, -1, true);
 				drawStr(c.getWN(), 940, 300, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f), 400);
-				drawStr("Lv "+c.wlv+"   SLOT "+c.wsln, 940, 360, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
+				drawStr("Lv "+c.wlv+"   "+rs(171)+" "+c.wsln, 940, 360, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
 				ComR(Cesc);
 				return;
 			}
-			drawSel(c.nm+"  "+c.getWN()+"  Lv "+c.wlv+"  SLOT "+c.wsln, m_nCursor[1].x, rs(168), rs(169));
-			w=(m_nCursor[1].x==0)?c.wu_lv[c.wlv-1]:c.wu_sl[c.wsln-1];
-			a=w.mny<=0||(m_nCursor[1].x==0?c.wlv:c.wsln)>=10;
+			drawSel(c.nm+"  "+c.getWN()+"  Lv "+c.wlv+"  "+rs(171)+" "+c.wsln, m_nCursor[1].x, rs(169), rs(170));
+			i=(m_nCursor[1].x==0)?c.wlv:c.wsln;
+			w=(i>=10)?null:(m_nCursor[1].x==0)?c.wu_lv[i]:c.wu_sl[i];
+			a=w==null||w.lv<=0;
 			drawStr(a?rs(166):w.mny+" GOLD", 600, 500, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
 			for(i=0;i<5&&!a;++i)
 				if(w.item[i]>=0)
 					drawStr(m_nItem[w.item[i]].nm+" ×"+w.item_n[i]+" ("+m_nItemHave[w.item[i]]+")", 600, 540+i*30, 12, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
 			if(m_nEvent==0x00050202)
-				drawYN(rs(168+m_nCursor[1].x)+"#n"+rs(162), m_nCursor[1].y);
+				drawYN(rs(169+m_nCursor[1].x)+"#n"+rs(162), m_nCursor[1].y);
 		}
 		if((m_nEvent&0xff)==1)
 			ComR(Cesc);
