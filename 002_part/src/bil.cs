@@ -76,11 +76,11 @@ public class bil : MonoBehaviour, PriritecBillingCallbacks
 		pay = (payIdx >= 0) ? GetComponent<Master>().PayPointList[payIdx] : 0;
 		stat = 1;
 	}
-	// A numeric message is the store's error code.
+	// The number a message starts with is the store's error code.
 	public virtual void onBillingFailed(string message)
 	{
 		err = message;
-		int.TryParse(message, out payErr);
+		int.TryParse(System.Text.RegularExpressions.Regex.Match(message ?? "", "^[0-9]+").Value, out payErr);
 		payErr &= 0xff;
 		stat = -1;
 	}

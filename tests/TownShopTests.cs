@@ -1,0 +1,201 @@
+// Issues 8 and 9: the town (its list of places, the shop, the smithy) and the points shop with bil's store answers.
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+public class TownShopTests
+{
+	static object Get(Master m, string n) => typeof(Master).GetField(n, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m);
+	static void Set(Master m, string n, object v) => typeof(Master).GetField(n, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, v);
+	static int Money(GameHost h) => (int)Get(h.master, "m_nMoney");
+	static int State(GameHost h) => h.Mode & 0x0fffffff;
+	static string S(int n) => rstr_en.__rstr__[n];
+
+	// Started on fresh data up to the consent screen, when the tables are loaded; the party as a new game sets it.
+	static GameHost Boot()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "town-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
+		GameHost h = new GameHost();
+		for (int i = 0; i < 300 && State(h) != 0x70400; i++) h.Frame();
+		Set(h.master, "m_nFile", new[] { 0, 2, -1, -1, -1, -1 });
+		return h;
+	}
+
+	// The shop (0C 00) or the smithy (0D) as a town script opens it.
+	static GameHost Open(int ev, int money)
+	{
+		GameHost h = Boot();
+		Set(h.master, "m_nMoney", money);
+		h.master.m_nEvent = ev;
+		h.Frame();
+		return h;
+	}
+
+	// The points shop's store screen as PayProc leaves it after the forced save: the product request sent.
+	static GameHost Store(int points, bool answered)
+	{
+		GameHost h = Boot();
+		h.master.iCurrent_Point = points;
+		h.master.m_nCursor[4].x = 0;
+		h.master.m_nCursor[4].mx = 4;
+		h.master.m_nEvent = 0x00080300;
+		h.master.Bil.getItem();
+		if (answered) h.master.Bil.onSuccess();
+		h.Frame();
+		return h;
+	}
+
+	[Fact]
+	public void ShopRefusesWithoutMoneyOrRoomAndSellingStopsMoneyAt999999()
+	{
+		GameHost h = Open(0x10050100, 50);
+		Assert.Contains(S(159), h.Text());
+		Assert.Contains("img/bg_shop", h.Images());
+		Master.m_nItemHave[0] = 99;
+		Master.m_nItemHave[1] = 0;
+		h.Press("ok");
+		Assert.Contains("Potion", h.Text());
+		h.Press("ok");
+		Assert.Contains(S(165), h.Text());
+		h.Press("ok");
+		h.Press("down");
+		h.Press("ok");
+		Assert.Contains(S(164), h.Text());
+		Assert.Equal(50, Money(h));
+		Assert.Equal(0, Master.m_nItemHave[1]);
+
+		h.Press("ok");
+		h.Press("back");
+		h.Press("right");
+		h.Press("ok");
+		Set(h.master, "m_nMoney", 999990);
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		Assert.Equal(999999, Money(h));
+		Assert.Equal(98, Master.m_nItemHave[0]);
+	}
+
+	[Fact]
+	public void SmithyRefusesPastTheLastLevelAndWithoutTheLevelOrMaterial()
+	{
+		GameHost h = Open(0x10050200, 5000);
+		CPara c = ((CPara[])Get(h.master, "m_nChara"))[0];
+		Assert.Contains("img/bg_smithy", h.Images());
+		Master.m_nItemHave[11] = 1;
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		Assert.Contains(S(168), h.Text());
+		h.Press("ok");
+		h.Press("left");
+		h.Press("ok");
+		Assert.Contains(S(167), h.Text());
+		h.Press("ok");
+		c.wlv = 3;
+		h.Press("ok");
+		Assert.Contains(S(166), h.Text());
+		Assert.Equal(3, c.wlv);
+		Assert.Equal(1, c.wsln);
+		Assert.Equal(5000, Money(h));
+	}
+
+	[Fact]
+	public void ExchangeRefusesWithoutPointsAndAnUnlockBoughtTwice()
+	{
+		GameHost h = Boot();
+		Master m = h.master;
+		m.iCurrent_Point = 120;
+		m.wws_merchandise = 1;
+		m.m_nCursor[3].x = m.m_nCursor[3].y = m.m_nCursor[4].y = 0;
+		m.m_nCursor[3].my = 4;
+		m.m_nCursor[3].mx = 1;
+		m.m_nEvent = 0x00080200;
+		h.Frame();
+		Assert.Contains("Hidden Cave", h.Text());
+		h.Press("down");
+		h.Press("ok");
+		Assert.Contains(S(181), h.Text());
+		h.Press("ok");
+		h.Press("down");
+		h.Press("ok");
+		Assert.Contains(S(183), h.Text());
+		Assert.Equal(120, m.iCurrent_Point);
+		Assert.Equal(1, m.wws_merchandise);
+	}
+
+	[Fact]
+	public void PackagesPastThePointCapAreRefused()
+	{
+		GameHost h = Store(12500, true);
+		Assert.Equal(0x80301, State(h));
+		Assert.Contains("600 TRP  " + h.master.PayPointDol[1], h.Text());
+		h.Press("down");
+		h.Press("ok");
+		Assert.Equal(0x80301, State(h));
+		h.Press("up");
+		h.Press("ok");
+		Assert.Equal(0x80302, State(h));
+	}
+
+	[Fact]
+	public void APurchaseOffTheIPhoneStaysUnpaid()
+	{
+		GameHost h = Store(100, false);
+		Assert.Equal(0x80302, State(h));
+		Assert.Contains(S(193) + " 1  SUSPENSION", h.Text());
+
+		h = Store(100, true);
+		h.Press("ok");
+		h.Wait(20);
+		Assert.Contains(S(193) + " 1  NO STORE", h.Text());
+		Assert.Equal(100, h.master.iCurrent_Point);
+		h.Press("ok");
+		h.Wait(12);
+		Assert.Equal(0x80000, State(h));
+	}
+
+	[Fact]
+	public void APaymentTheStoreReportsIsCreditedOnceAndSaved()
+	{
+		GameHost h = Store(100, true);
+		h.Press("down");
+		h.Press("ok");
+		h.master.Bil.onBillingSuccess("OK");
+		h.master.Bil.onBillingSuccess("OK");
+		h.Wait(12);
+		Assert.Contains(S(192) + "  +600 TRP", h.Text());
+		Assert.Equal(700, h.master.iCurrent_Point);
+		h.master.iCurrent_Point = 0;
+		h.master.load_CP();
+		Assert.Equal(700, h.master.iCurrent_Point);
+	}
+
+	[Fact]
+	public void AFailedStoreAnswerIsShownWithItsCode()
+	{
+		GameHost h = Store(100, true);
+		h.Press("ok");
+		h.master.Bil.onBillingFailed("2 PAYMENT CANCELLED");
+		h.Wait(12);
+		Assert.Contains(S(193) + " 2  2 PAYMENT CANCELLED", h.Text());
+		Assert.Equal(100, h.master.iCurrent_Point);
+	}
+
+	[Fact]
+	public void TheTamperCheckKeepsTheShopKeyClosed()
+	{
+		GameHost h = Boot();
+		Master m = h.master;
+		Assert.True(m.Bil.isClack());
+		Master.m_byFlags.fSet(100, true);
+		m.setWML(5, true);
+		m.m_nEvent = 0x10040000;
+		h.Frame();
+		Assert.DoesNotContain(S(9), h.Text());
+		h.Press("back");
+		Assert.Equal(0x40000, State(h));
+	}
+}
