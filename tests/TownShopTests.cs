@@ -20,7 +20,152 @@ public class TownShopTests
 		GameHost h = new GameHost();
 		for (int i = 0; i < 300 && State(h) != 0x70400; i++) h.Frame();
 		Set(h.master, "m_nFile", new[] { 0, 2, -1, -1, -1, -1 });
+		Array.Clear(Master.m_nItemHave);
 		return h;
+	}
+
+	// The world map as FD 00 leaves it, its first three places shown.
+	static GameHost WorldMap()
+	{
+		GameHost h = Boot();
+		for (int i = 0; i < 30; i++) Master.m_byFlags.fSet(100 + i, i < 3);
+		h.master.setWML(5, true);
+		foreach (int t in new[] { 21, 6, 17, 18 }) h.master.setRLF(t);
+		for (int i = 0; i < 30; i++) h.master.setRLF(169 + i);
+		h.master.readRLF();
+		h.master.m_nEvent = 0x10040000;
+		h.Frame();
+		return h;
+	}
+
+	// Travel to Riverside (script 4, FD 01) and read the Elder's greeting up to the town's list of places.
+	static GameHost Town(int money)
+	{
+		GameHost h = WorldMap();
+		Set(h.master, "m_nMoney", money);
+		h.Press("down");
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		for (int i = 0; i < 40 && !(State(h) == 0x50000 && (int)Get(h.master, "m_byScriptStatus") == 1); i++) h.Press("ok");
+		Assert.Contains("Leave town", h.Text());
+		return h;
+	}
+
+	[Fact]
+	public void TheTownsListOpensThePlacePicked()
+	{
+		GameHost h = Town(0);
+		Assert.Contains("Shop", h.Text());
+		Assert.Contains("Smithy", h.Text());
+		h.Press("ok");
+		Assert.Equal(0x50100, State(h));
+		Assert.Contains(S(159), h.Text());
+		h.Press("back");
+		Assert.Equal(0x50000, State(h));
+		h.Press("down");
+		h.Press("ok");
+		Assert.Equal(0x50200, State(h));
+		Assert.Contains("Bronze Sword", h.Text());
+	}
+
+	[Fact]
+	public void TheMenuOpensFromTheIdleTownAndAScriptLeavesIt()
+	{
+		GameHost h = Town(0);
+		h.Press("menu");
+		Assert.Equal(0x30100, State(h));
+		h.Press("back");
+		Assert.Equal(0x50000, State(h));
+		Assert.Contains("Leave town", h.Text());
+		h.Press("up");
+		h.Press("ok");
+		h.Wait(5);
+		Assert.Equal(0x40000, State(h));
+	}
+
+	[Fact]
+	public void BuyingSpendsMoneyForTheItem()
+	{
+		GameHost h = Town(100);
+		Master.m_nItemHave[0] = 3;
+		h.Press("ok");
+		h.Press("ok");
+		h.Press("ok");
+		Assert.Contains("Potion#n20 GOLD#n" + S(162), string.Join("#n", h.Text()));
+		h.Press("right");
+		h.Press("ok");
+		Assert.Equal(80, Money(h));
+		Assert.Equal(4, Master.m_nItemHave[0]);
+		Assert.Contains("×4", h.Text());
+	}
+
+	[Fact]
+	public void SellingGivesMoneyForTheItem()
+	{
+		GameHost h = Town(100);
+		Master.m_nItemHave[0] = 3;
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		Assert.Equal(110, Money(h));
+		Assert.Equal(2, Master.m_nItemHave[0]);
+	}
+
+	[Fact]
+	public void TheSmithyRaisesAWeaponsLevel()
+	{
+		GameHost h = Town(1000);
+		CPara c = ((CPara[])Get(h.master, "m_nChara"))[0];
+		int atk = c.atk;
+		Master.m_nItemHave[11] = 5;
+		h.Press("down");
+		h.Press("ok");
+		h.Press("ok");
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		Assert.Equal(2, c.wlv);
+		Assert.True(c.atk > atk);
+		Assert.Equal(800, Money(h));
+		Assert.Equal(3, Master.m_nItemHave[11]);
+		Assert.Contains("Iron Sword", string.Join(" ", h.Text()));
+	}
+
+	[Fact]
+	public void PointsBuyAnUnlockAndItsDungeonAppearsOnTheWorldMap()
+	{
+		GameHost h = WorldMap();
+		Master m = h.master;
+		m.iCurrent_Point = 600;
+		m.wws_merchandise = 0;
+		// The shop key as WMProc takes it where the tamper check lets it.
+		m.m_nCursor[0].y = 0;
+		m.m_nCursor[0].my = 4;
+		m.m_nBuf = null;
+		m.m_nEvent = 0x10080000;
+		h.Frame();
+		for (int i = 0; i < 5; i++) h.Press("ok");
+		Assert.Equal(0x80200, State(h));
+		h.Press("down");
+		h.Press("down");
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		Assert.Contains(S(180), h.Text());
+		h.Press("ok");
+		h.Press("back");
+		h.Press("right");
+		h.Press("ok");
+		Assert.Contains(S(186), h.Text());
+		Assert.Equal(100, m.iCurrent_Point);
+		h.Press("ok");
+		h.Press("back");
+		Assert.Equal(0x40000, State(h));
+		Assert.Contains("Hidden Cave", h.Text());
 	}
 
 	// The shop (0C 00) or the smithy (0D) as a town script opens it.
