@@ -29,6 +29,7 @@ public class TownShopTests
 	{
 		GameHost h = Boot();
 		for (int i = 0; i < 30; i++) Master.m_byFlags.fSet(100 + i, i < 3);
+		Master.m_nCounter.Set(5, 0);
 		h.master.setWML(5, true);
 		foreach (int t in new[] { 21, 6, 17, 18 }) h.master.setRLF(t);
 		for (int i = 0; i < 30; i++) h.master.setRLF(169 + i);
@@ -98,6 +99,7 @@ public class TownShopTests
 		Assert.Equal(80, Money(h));
 		Assert.Equal(4, Master.m_nItemHave[0]);
 		Assert.Contains("×4", h.Text());
+		Assert.Contains("80 GOLD", h.Text());
 	}
 
 	[Fact]

@@ -657,7 +657,7 @@ public partial class Master : MonoBehaviour {
 		fRect(new Color(0, 0, 0));
 		drawTex(38+(m_nEvent>>8&0xff), 600, 0, 4);
 		fRect(-OFFSET_X*720/SCR_SCL, 669, Screen.width*720/SCR_SCL, 51, new Color(0, 0, 0));
-		drawMT(1);
+		drawStr(m_nMoney+" GOLD", 360, 695, 8, new Color(0.573f, 0.573f, 0.573f));
 		if(m_nEvent>>8==0x0501) {
 			if(m_nEvent==0x00050100) {
 				drawSel(rs(159), m_nCursor[1].x, rs(160), rs(161));
@@ -672,7 +672,7 @@ public partial class Master : MonoBehaviour {
 				fRect(300, z-36, 600, 72, new Color(1, 1, 1, (m_nCursor[2].y-m_nCursor[2].x==i)?0.6f-Time.time%1.0f*0.5f:0.3f));
 				drawIIco(340, z, m_nItem[n].ico);
 				drawStr(m_nItem[n].nm, 370, z, 8, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f), 330);
-				drawMNum(m_nCursor[1].x==0?m_nItem[n].buy:m_nItem[n].sell, 780, z, 9);
+				drawStr((m_nCursor[1].x==0?m_nItem[n].buy:m_nItem[n].sell)+" GOLD", 800, z, 9, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
 				drawStr("×"+m_nItemHave[n], 890, z, 9, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
 				setBtn(i, 600, z, 600, 86, 12);
 			}
