@@ -53,6 +53,44 @@ public class TownShopTests
 		return h;
 	}
 
+	// The shop (0C 00) or the smithy (0D) as a town script opens it.
+	static GameHost Open(int ev, int money)
+	{
+		GameHost h = Boot();
+		Set(h.master, "m_nMoney", money);
+		h.master.m_nEvent = ev;
+		h.Frame();
+		return h;
+	}
+
+	// The points shop as WMProc opens it where the tamper check lets it.
+	static GameHost PointsShop(GameHost h, int points)
+	{
+		h.master.iCurrent_Point = points;
+		h.master.m_nCursor[0].y = 0;
+		h.master.m_nCursor[0].my = 4;
+		h.master.m_nBuf = null;
+		h.master.m_nEvent = 0x10080000;
+		h.Frame();
+		return h;
+	}
+
+	// BUY POINTS, through the first-visit notice and the forced save; the store's answer to the product request
+	// (off the iPhone bil fails it at once) or the test's own report that the products came.
+	static GameHost Store(int points, bool answered)
+	{
+		GameHost h = PointsShop(Boot(), points);
+		h.Press("ok");
+		h.Press("down");
+		for (int i = 0; i < 3; i++) h.Press("ok");
+		GameHost.SetKey("ok", true);
+		h.Frame();
+		GameHost.SetKey("ok", false);
+		if (answered) h.master.Bil.onSuccess();
+		h.Frame();
+		return h;
+	}
+
 	[Fact]
 	public void TheTownsListOpensThePlacePicked()
 	{
@@ -138,63 +176,6 @@ public class TownShopTests
 	}
 
 	[Fact]
-	public void PointsBuyAnUnlockAndItsDungeonAppearsOnTheWorldMap()
-	{
-		GameHost h = WorldMap();
-		Master m = h.master;
-		m.iCurrent_Point = 600;
-		m.wws_merchandise = 0;
-		// The shop key as WMProc takes it where the tamper check lets it.
-		m.m_nCursor[0].y = 0;
-		m.m_nCursor[0].my = 4;
-		m.m_nBuf = null;
-		m.m_nEvent = 0x10080000;
-		h.Frame();
-		for (int i = 0; i < 5; i++) h.Press("ok");
-		Assert.Equal(0x80200, State(h));
-		h.Press("down");
-		h.Press("down");
-		h.Press("ok");
-		h.Press("right");
-		h.Press("ok");
-		Assert.Contains(S(180), h.Text());
-		h.Press("ok");
-		h.Press("back");
-		h.Press("right");
-		h.Press("ok");
-		Assert.Contains(S(186), h.Text());
-		Assert.Equal(100, m.iCurrent_Point);
-		h.Press("ok");
-		h.Press("back");
-		Assert.Equal(0x40000, State(h));
-		Assert.Contains("Hidden Cave", h.Text());
-	}
-
-	// The shop (0C 00) or the smithy (0D) as a town script opens it.
-	static GameHost Open(int ev, int money)
-	{
-		GameHost h = Boot();
-		Set(h.master, "m_nMoney", money);
-		h.master.m_nEvent = ev;
-		h.Frame();
-		return h;
-	}
-
-	// The points shop's store screen as PayProc leaves it after the forced save: the product request sent.
-	static GameHost Store(int points, bool answered)
-	{
-		GameHost h = Boot();
-		h.master.iCurrent_Point = points;
-		h.master.m_nCursor[4].x = 0;
-		h.master.m_nCursor[4].mx = 4;
-		h.master.m_nEvent = 0x00080300;
-		h.master.Bil.getItem();
-		if (answered) h.master.Bil.onSuccess();
-		h.Frame();
-		return h;
-	}
-
-	[Fact]
 	public void ShopRefusesWithoutMoneyOrRoomAndSellingStopsMoneyAt999999()
 	{
 		GameHost h = Open(0x10050100, 50);
@@ -250,41 +231,29 @@ public class TownShopTests
 	}
 
 	[Fact]
-	public void ExchangeRefusesWithoutPointsAndAnUnlockBoughtTwice()
+	public void PointsBuyAnUnlockAndItsDungeonAppearsOnTheWorldMap()
 	{
-		GameHost h = Boot();
-		Master m = h.master;
-		m.iCurrent_Point = 120;
-		m.wws_merchandise = 1;
-		m.m_nCursor[3].x = m.m_nCursor[3].y = m.m_nCursor[4].y = 0;
-		m.m_nCursor[3].my = 4;
-		m.m_nCursor[3].mx = 1;
-		m.m_nEvent = 0x00080200;
-		h.Frame();
+		GameHost h = WorldMap();
+		Master m = PointsShop(h, 600).master;
+		m.wws_merchandise = 0;
+		for (int i = 0; i < 5; i++) h.Press("ok");
+		Assert.Equal(0x80200, State(h));
+		h.Press("down");
+		h.Press("down");
+		h.Press("ok");
+		h.Press("right");
+		h.Press("ok");
+		Assert.Contains(S(180), h.Text());
+		h.Press("ok");
+		h.Press("back");
+		h.Press("right");
+		h.Press("ok");
+		Assert.Contains(S(186), h.Text());
+		Assert.Equal(100, m.iCurrent_Point);
+		h.Press("ok");
+		h.Press("back");
+		Assert.Equal(0x40000, State(h));
 		Assert.Contains("Hidden Cave", h.Text());
-		h.Press("down");
-		h.Press("ok");
-		Assert.Contains(S(181), h.Text());
-		h.Press("ok");
-		h.Press("down");
-		h.Press("ok");
-		Assert.Contains(S(183), h.Text());
-		Assert.Equal(120, m.iCurrent_Point);
-		Assert.Equal(1, m.wws_merchandise);
-	}
-
-	[Fact]
-	public void PackagesPastThePointCapAreRefused()
-	{
-		GameHost h = Store(12500, true);
-		Assert.Equal(0x80301, State(h));
-		Assert.Contains("600 TRP  " + h.master.PayPointDol[1], h.Text());
-		h.Press("down");
-		h.Press("ok");
-		Assert.Equal(0x80301, State(h));
-		h.Press("up");
-		h.Press("ok");
-		Assert.Equal(0x80302, State(h));
 	}
 
 	[Fact]
@@ -293,6 +262,9 @@ public class TownShopTests
 		GameHost h = Store(100, false);
 		Assert.Equal(0x80302, State(h));
 		Assert.Contains(S(193) + " 1  SUSPENSION", h.Text());
+		h.Press("ok");
+		h.Wait(12);
+		Assert.Equal(0x80000, State(h));
 
 		h = Store(100, true);
 		h.Press("ok");
@@ -318,6 +290,39 @@ public class TownShopTests
 		h.master.iCurrent_Point = 0;
 		h.master.load_CP();
 		Assert.Equal(700, h.master.iCurrent_Point);
+	}
+
+	[Fact]
+	public void ExchangeRefusesWithoutPointsAndAnUnlockBoughtTwice()
+	{
+		GameHost h = PointsShop(Boot(), 120);
+		Master m = h.master;
+		m.wws_merchandise = 1;
+		for (int i = 0; i < 5; i++) h.Press("ok");
+		Assert.Contains("Hidden Cave", h.Text());
+		h.Press("down");
+		h.Press("ok");
+		Assert.Contains(S(181), h.Text());
+		h.Press("ok");
+		h.Press("down");
+		h.Press("ok");
+		Assert.Contains(S(183), h.Text());
+		Assert.Equal(120, m.iCurrent_Point);
+		Assert.Equal(1, m.wws_merchandise);
+	}
+
+	[Fact]
+	public void PackagesPastThePointCapAreRefused()
+	{
+		GameHost h = Store(12500, true);
+		Assert.Equal(0x80301, State(h));
+		Assert.Contains("600 TRP  " + h.master.PayPointDol[1], h.Text());
+		h.Press("down");
+		h.Press("ok");
+		Assert.Equal(0x80301, State(h));
+		h.Press("up");
+		h.Press("ok");
+		Assert.Equal(0x80302, State(h));
 	}
 
 	[Fact]
