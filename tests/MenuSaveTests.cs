@@ -134,7 +134,7 @@ public class MenuSaveTests
 		Assert.Equal(new[] { 0, 2, -1 }, ((int[])F(h, "m_nFile"))[0..3]);
 	}
 
-	[Fact(Skip = "needs issue 5's field and issue 9's Achievements_unlock; passes with them")]
+	[Fact]
 	public void ATitleIsEarnedOnceAndKeptForTheNextGame()
 	{
 		GameHost h = NewGame();
