@@ -244,11 +244,14 @@ public class GameHost
 		sb.Append("mode ").Append(Mode.ToString("X8")).Append('\n');
 		List<string> img = Images();
 		if (img.Count > 0) sb.Append("images ").Append(string.Join(", ", img)).Append('\n');
-		// The field's 3D view is not drawn: where the player stands and faces, and the alert icon shown over the
-		// player when something can be examined, stand in for it.
+		// The field's 3D view is not drawn: where the player stands and faces, the alert icon shown over the
+		// player when something can be examined, and the objects in view (x, z) stand in for it.
 		if ((Mode & 0x0fff0000) == 0x20000)
 			sb.Append("player ").Append(player.transform.position.ToString()).Append(" facing ").Append(Math.Round(player.transform.eulerAngles.y))
-				.Append(master.Plr.AlertIcon.GetComponent<SpriteRenderer>().enabled ? " (!)" : "").Append('\n');
+				.Append(master.Plr.AlertIcon.GetComponent<SpriteRenderer>().enabled ? " (!)" : "").Append('\n')
+				.Append("objects ").Append(string.Join(", ", Engine.SceneObjects().FindAll(o => o.transform.parent == null && o.name.EndsWith("(Clone)")
+					&& !o.name.StartsWith("bgm00") && !o.name.StartsWith("map") && !o.name.StartsWith("VOID"))
+					.ConvertAll(o => o.name.Replace("(Clone)", "") + " (" + Math.Round(o.transform.position.x, 1) + ", " + Math.Round(o.transform.position.z, 1) + ")"))).Append('\n');
 		foreach ((string text, float x, float y) l in TextAt())
 			sb.Append("  ").Append(l.text).Append("  @").Append(Math.Round(l.x)).Append(',').Append(Math.Round(l.y)).Append('\n');
 		return sb.ToString();
