@@ -47,6 +47,8 @@ public static class SpriteText
 		for (int i = 0; i < dif.Length; i++) Add("img/menu", 206, 296 + i * 18, 17, dif[i]);
 		Add("img/menu", 207, 668, 30, "CLEAR");
 		Add("img/menu", 318, 268, 17, "NO DATA");
+		// The knob of a volume slider (drawOption): where it stands is the value, 640 = 0 to 940 = 100.
+		Add("img/common", 353, 30, 34, "(knob)");
 	}
 
 	// The text of a draw's cell, or null: texel x = u * width, y = (1 - v - h) * height (drawTex's UVs inverted).
