@@ -1,38 +1,22 @@
 using System;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Battle: a battle started by a script, fought to a win, a loss and an escape through the frame loop, and the
 // rules the turns rest on.
 public class BattleTests
 {
-	static T F<T>(Master m, string n) => (T)typeof(Master).GetField(n, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(m);
-
-	static void Set(Master m, string n, object v) => typeof(Master).GetField(n, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(m, v);
-
 	static BPara Unit(int en, int file, int spd) => new BPara { en = en, file = file, spd = spd, hp = 100, mhp = 100, mmp = 10, atk = 50 };
 
-	static int State(GameHost h) => h.Mode & 0x0fffffff;
-
 	static bool InBattle(GameHost h) => (h.Mode & 0x0fff0000) == 0x10000;
-
-	static GameHost Fresh()
-	{
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "btl-" + Guid.NewGuid().ToString("N")));
-		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
-		return new GameHost();
-	}
 
 	// A new game played to the field, then `before`, then the event script that fights (14: a line, then group
 	// 0, one Slime, with the default background and BGM), as the field starts it.
 	static GameHost Battle(Action<Master> before)
 	{
-		GameHost h = Fresh();
+		GameHost h = ToField();
 		Master m = h.master;
-		for (int i = 0; i < 2000 && !(State(h) == 0x20000 && F<int>(m, "m_byScriptStatus") <= 1); i++)
-			if (State(h) == 0x70400) h.Tap(900, 642); else h.Press("ok");
 		before(m);
 		m.beginScrE(14);
 		m.readScrE();

@@ -3,58 +3,33 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The start, the options and the return to the title, and the input, text and record rules they rest on.
 public class BootTests
 {
-	static string FreshData()
-	{
-		string d = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", d);
-		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
-		return d;
-	}
-
-	static int State(GameHost h) => h.Mode & 0x0fffffff;
-
-	// Plays the start as a new user would: agree on the consent screen, keep the voice, pass the notice and
-	// the title animation, until the title menu is up. Returns whether the consent screen was shown.
-	static bool ToTitleMenu(GameHost h)
-	{
-		bool consent = false;
-		for (int i = 0; i < 400 && State(h) != 0x100; i++)
-		{
-			if (State(h) == 0x70400) { consent = true; h.Tap(900, 642); }
-			else if (State(h) == 0x70600 || (State(h) & 0xfff00) == 0x600 || State(h) == 2) h.Press("ok");
-			else h.Frame();
-		}
-		Assert.Equal(0x100, State(h));
-		return consent;
-	}
-
 	[Fact]
 	public void StartShowsConsentOnceThenTheTitle()
 	{
-		FreshData();
-		GameHost h = new GameHost();
+		GameHost h = Fresh();
 		h.Wait(40);
 		Assert.Equal(0x70400, State(h));
 		Assert.Contains(rstr_en.__rstr__[48], h.Text());
-		Assert.True(ToTitleMenu(h));
+		Assert.True(ToTitle(h));
 		Assert.Contains(rstr_en.__rstr__[57], h.Text());
 		Assert.Contains("img/title_bg", h.Images());
 		Assert.True(Master.m_nOpt.anal);
 
 		h = new GameHost();
-		Assert.False(ToTitleMenu(h));
+		Assert.False(ToTitle(h));
 	}
 
 	[Fact]
 	public void OptionsAreKeptAtTheNextStart()
 	{
-		string d = FreshData();
+		string d = Data();
 		GameHost h = new GameHost();
-		ToTitleMenu(h);
+		ToTitle(h);
 		h.Tap(600, 556);
 		Assert.Equal(0x400, State(h) & 0xfff00);
 		Assert.Contains(rstr_en.__rstr__[124], h.Text());
@@ -68,7 +43,7 @@ public class BootTests
 		Assert.True(File.Exists(Path.Combine(d, "saveo.dat")));
 
 		h = new GameHost();
-		ToTitleMenu(h);
+		ToTitle(h);
 		Assert.Equal(100, Master.m_nOpt.bgm);
 		Assert.Equal(60, Master.m_nOpt.se);
 		Assert.True(Master.m_nOpt.str);
@@ -77,9 +52,8 @@ public class BootTests
 	[Fact]
 	public void EscapeInTheFieldAndYesReturnsToTheTitle()
 	{
-		FreshData();
-		GameHost h = new GameHost();
-		ToTitleMenu(h);
+		GameHost h = Fresh();
+		ToTitle(h);
 		h.Press("ok");
 		for (int i = 0; i < 100 && (h.Mode & 0x0fff0000) != 0x20000; i++) h.Frame();
 		h.Press("escape");
@@ -96,8 +70,7 @@ public class BootTests
 	[Fact]
 	public void ButtonsPressHoldRepeatAndRelease()
 	{
-		FreshData();
-		Master m = new GameHost().master;
+		Master m = Fresh().master;
 		m.getKey();
 		m.getKey();
 		Input.SetTouches(Px(100, 100));
@@ -146,8 +119,7 @@ public class BootTests
 	[Fact]
 	public void TextWrapsAtSpacesBreaksAndWidth()
 	{
-		FreshData();
-		Master m = new GameHost().master;
+		Master m = Fresh().master;
 		m.setTxtSize(36);
 		Assert.Equal(new[] { "one two ", "three" }, m.getStrExLines("one two three", 170));
 		Assert.Equal(new[] { "one", "two three" }, m.getStrExLines("one#ntwo three", 0));
@@ -160,7 +132,7 @@ public class BootTests
 		GUI.draws.Clear();
 		m.drawStrEx("ab#ncd", 0, 0, Color.white, new Color(0, 0, 0, 0), 0, 40, 0, 65535, 3);
 		Assert.Equal(3, GUI.draws.Count);
-		FieldInfo draw = typeof(Master).GetField("m_bMsgDraw", BindingFlags.NonPublic | BindingFlags.Instance);
+		FieldInfo draw = Fld("m_bMsgDraw");
 		draw.SetValue(m, true);
 		for (int i = 0; i < 3; i++) m.cntChar("ab#ncd");
 		Assert.True((bool)draw.GetValue(m));
@@ -171,7 +143,7 @@ public class BootTests
 	[Fact]
 	public void RecordsRoundTripAndMissingFilesReadEmpty()
 	{
-		string d = FreshData();
+		string d = Data();
 		Master m = new GameHost().master;
 		Assert.Equal(0, Master.getFileR("none.dat").BaseStream.Length);
 		Assert.Equal(0, m.loadRecPRIRITEC("PRIRITEC_ME"));
@@ -190,7 +162,7 @@ public class BootTests
 		w.Close();
 		File.WriteAllBytes(Path.Combine(d, "save1.dat"), new byte[0]);
 		m.datLoadHdr();
-		SHPara[] hdr = (SHPara[])typeof(Master).GetField("m_nSHdr", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m);
+		SHPara[] hdr = F<SHPara[]>(m, "m_nSHdr");
 		Assert.Null(hdr[0]);
 		Assert.Null(hdr[1]);
 		Assert.Equal(125, hdr[3].t);
@@ -202,8 +174,7 @@ public class BootTests
 	[Fact]
 	public void TamperCheckHoldsOnThisMachine()
 	{
-		FreshData();
-		Master m = new GameHost().master;
+		Master m = Fresh().master;
 		Assert.True(m.Bil.isClack());
 		m.m_stPass_ex = string.Empty;
 		Assert.True(m.Bil.isClack());

@@ -1,11 +1,9 @@
 // Issue 3: the shipped tables and scripts as loadTable/loadScrData read them, and setCParaEq's rules.
-using System.Reflection;
 using Xunit;
+using static Play;
 
 public class DataTests
 {
-	static T F<T>(Master m, string n) => (T)typeof(Master).GetField(n, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(m);
-
 	static Master Load(int lang)
 	{
 		Master m = new GameHost().master;

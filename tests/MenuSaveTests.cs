@@ -1,49 +1,31 @@
 // The menu, save and load, titles and the chapter save (issue 7).
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class MenuSaveTests
 {
-	static FieldInfo Fld(string n) => typeof(Master).GetField(n, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
-	static object F(GameHost h, string n) => Fld(n).GetValue(h.master);
-	static void Set(GameHost h, string n, object v) => Fld(n).SetValue(h.master, v);
-	static int St(GameHost h) => h.Mode & 0x0fffffff;
-	static CPara Chara(GameHost h, int i) => ((CPara[])F(h, "m_nChara"))[i];
+	static CPara Chara(GameHost h, int i) => F<CPara[]>(h.master, "m_nChara")[i];
 	static CCur Cur(GameHost h, int i) => h.master.m_nCursor[i];
 
 	// Starts the program with a fresh data folder (or the same one, for a restart) up to the title menu.
 	static GameHost Title(bool fresh)
 	{
-		if (fresh) Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N")));
-		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
-		GameHost h = new GameHost();
-		for (int i = 0; i < 400 && St(h) != 0x100; i++)
-		{
-			if (St(h) == 0x70400) h.Tap(900, 642);
-			else if (St(h) == 0x70600 || (St(h) & 0xfff00) == 0x600 || St(h) == 2) h.Press("ok");
-			else h.Frame();
-		}
+		GameHost h = fresh ? Fresh() : new GameHost();
+		ToTitle(h);
 		return h;
 	}
 
 	// Runs the script on with ok until the field is free.
 	static GameHost Play(GameHost h)
 	{
-		for (int i = 0; i < 3000 && !(St(h) == 0x20000 && (int)F(h, "m_byScriptStatus") == 0); i++)
-			if ((int)F(h, "m_byScriptStatus") >= 3) h.Press("ok");
+		for (int i = 0; i < 3000 && !(State(h) == 0x20000 && F<int>(h.master, "m_byScriptStatus") == 0); i++)
+			if (F<int>(h.master, "m_byScriptStatus") >= 3) h.Press("ok");
 			else h.Frame();
-		Assert.Equal(0x20000, St(h));
+		Assert.Equal(0x20000, State(h));
 		return h;
-	}
-
-	static GameHost NewGame()
-	{
-		GameHost h = Title(true);
-		h.Press("ok");
-		return Play(h);
 	}
 
 	// The menu key, then entry n of the main menu.
@@ -51,7 +33,7 @@ public class MenuSaveTests
 	{
 		h.Press("menu");
 		h.Wait(5);
-		Assert.Equal(0x30100, St(h));
+		Assert.Equal(0x30100, State(h));
 		Assert.Contains(rstr_en.__rstr__[105], h.Text());
 		for (int i = 0; i < n; i++) h.Press("down");
 		h.Press("ok");
@@ -61,7 +43,7 @@ public class MenuSaveTests
 	[Fact]
 	public void APotionUsedFromTheMenuHealsAndTheCountFalls()
 	{
-		GameHost h = NewGame();
+		GameHost h = Play(NewGame());
 		CPara c = Chara(h, 0);
 		c.hp = 1;
 		int n = Master.m_nItemHave[0];
@@ -78,13 +60,13 @@ public class MenuSaveTests
 		h.Press("back");
 		h.Press("back");
 		h.Press("back");
-		Assert.Equal(0x20000, St(h));
+		Assert.Equal(0x20000, State(h));
 	}
 
 	[Fact]
 	public void AnAccessoryPutOnChangesTheStatsAndTakenOffRestoresThem()
 	{
-		GameHost h = NewGame();
+		GameHost h = Play(NewGame());
 		CPara c = Chara(h, 0);
 		Master.m_nItemHave[21] = 1;
 		int[] st = Stats(c);
@@ -108,19 +90,19 @@ public class MenuSaveTests
 	[Fact]
 	public void ASaveFromTheMenuLoadsBackAfterARestart()
 	{
-		GameHost h = NewGame();
-		Assert.NotNull(((SHPara[])F(h, "m_nSHdr"))[3]);
-		Set(h, "m_nMoney", 1234);
+		GameHost h = Play(NewGame());
+		Assert.NotNull(F<SHPara[]>(h.master, "m_nSHdr")[3]);
+		Set(h.master, "m_nMoney", 1234);
 		int map = Master.m_nCounter.Get(1);
 		Open(h, 5);
-		Assert.Equal(0x30800, St(h));
+		Assert.Equal(0x30800, State(h));
 		h.Press("ok");
 		Assert.Contains(rstr_en.__rstr__[103], h.Text());
 		h.Press("ok");
-		Assert.Equal(0x30100, St(h));
+		Assert.Equal(0x30100, State(h));
 
 		h = Title(false);
-		Assert.Contains(Chara(h, 0).nm, ((SHPara[])F(h, "m_nSHdr"))[0].n);
+		Assert.Contains(Chara(h, 0).nm, F<SHPara[]>(h.master, "m_nSHdr")[0].n);
 		h.Press("down");
 		h.Press("ok");
 		Assert.Equal(0x30900, Cur(h, 0).etc);
@@ -129,59 +111,59 @@ public class MenuSaveTests
 		h.Press("ok");
 		h.Wait(20);
 		Play(h);
-		Assert.Equal(1234, (int)F(h, "m_nMoney"));
+		Assert.Equal(1234, F<int>(h.master, "m_nMoney"));
 		Assert.Equal(map, Master.m_nCounter.Get(1));
-		Assert.Equal(new[] { 0, 2, -1 }, ((int[])F(h, "m_nFile"))[0..3]);
+		Assert.Equal(new[] { 0, 2, -1 }, F<int[]>(h.master, "m_nFile")[0..3]);
 	}
 
 	[Fact]
 	public void ATitleIsEarnedOnceAndKeptForTheNextGame()
 	{
-		GameHost h = NewGame();
+		GameHost h = Play(NewGame());
 		string file = Path.Combine(Application.persistentDataPath, "savet.dat");
 		h.master.chkTitGet(5, 299);
-		Assert.False(((bool[])F(h, "m_nTitGet"))[5]);
-		Set(h, "m_nMoney", 1000);
+		Assert.False(F<bool[]>(h.master, "m_nTitGet")[5]);
+		Set(h.master, "m_nMoney", 1000);
 		h.master.chkTitGet(19);
-		Assert.True(((bool[])F(h, "m_nTitGet"))[19]);
+		Assert.True(F<bool[]>(h.master, "m_nTitGet")[19]);
 
 		h = Title(false);
-		Assert.True(((bool[])F(h, "m_nTitGet"))[19]);
+		Assert.True(F<bool[]>(h.master, "m_nTitGet")[19]);
 		h.Press("ok");
 		Play(h);
 		File.Delete(file);
-		Set(h, "m_nMoney", 1000);
+		Set(h.master, "m_nMoney", 1000);
 		h.master.chkTitGet(19);
 		Assert.False(File.Exists(file));
 		Open(h, 3);
 		h.Press("lshift");
 		h.Wait(2);
-		Assert.Contains(((TPara[])F(h, "m_nTit"))[19].nm, h.Text());
+		Assert.Contains(F<TPara[]>(h.master, "m_nTit")[19].nm, h.Text());
 	}
 
 	[Fact]
 	public void TheChapterSaveWritesASlotAndCanReturnToTheTitle()
 	{
-		GameHost h = NewGame();
+		GameHost h = Play(NewGame());
 		h.master.beginScrE(17);
 		h.master.readScrE();
-		for (int i = 0; i < 300 && !(St(h) == 0x60000 && (int)F(h, "m_byScriptStatus") == 0); i++)
-			if ((int)F(h, "m_byScriptStatus") >= 3) h.Press("ok");
+		for (int i = 0; i < 300 && !(State(h) == 0x60000 && F<int>(h.master, "m_byScriptStatus") == 0); i++)
+			if (F<int>(h.master, "m_byScriptStatus") >= 3) h.Press("ok");
 			else h.Frame();
 		Assert.Equal(0x30800, Cur(h, 0).etc);
-		Assert.NotNull(((SHPara[])F(h, "m_nSHdr"))[3]);
+		Assert.NotNull(F<SHPara[]>(h.master, "m_nSHdr")[3]);
 		h.Press("down");
 		h.Press("ok");
 		Assert.Contains(rstr_en.__rstr__[103], h.Text());
 		h.Press("ok");
 		h.Wait(5);
-		Assert.NotNull(((SHPara[])F(h, "m_nSHdr"))[1]);
-		Assert.Equal(0x60000, St(h));
+		Assert.NotNull(F<SHPara[]>(h.master, "m_nSHdr")[1]);
+		Assert.Equal(0x60000, State(h));
 		h.Press("back");
 		Assert.Contains(rstr_en.__rstr__[49], h.Text());
 		h.Press("right");
 		h.Press("ok");
-		Assert.Equal(0x100, St(h));
+		Assert.Equal(0x100, State(h));
 		h.Press("down");
 		Assert.Equal(1, Cur(h, 0).x);
 		h.Press("ok");
@@ -198,14 +180,14 @@ public class MenuSaveTests
 		Master.m_nCounter.Set(1, 2);
 		Master.m_nCounter.Set(19, 7);
 		Master.m_nItemHave[30] = 9;
-		Set(h, "m_dTime", 3725.5);
-		Set(h, "m_nMoney", 4321);
-		Set(h, "m_nSp", 55);
-		Set(h, "cry0", 90f);
-		Set(h, "m_byMsgBack", 2);
-		Set(h, "m_nFieldSoundID", 6);
+		Set(h.master, "m_dTime", 3725.5);
+		Set(h.master, "m_nMoney", 4321);
+		Set(h.master, "m_nSp", 55);
+		Set(h.master, "cry0", 90f);
+		Set(h.master, "m_byMsgBack", 2);
+		Set(h.master, "m_nFieldSoundID", 6);
 		int[] file = { 1, 0, 2, -1, -1, -1 };
-		file.CopyTo((int[])F(h, "m_nFile"), 0);
+		file.CopyTo(F<int[]>(h.master, "m_nFile"), 0);
 		Chara(h, 1).exp = 500;
 		Chara(h, 1).wslot[0] = 34;
 		Chara(h, 1).acc1 = 21;
@@ -214,12 +196,12 @@ public class MenuSaveTests
 		m.m_nCursor[5].etc = 0x10050000;
 		m.Plr.transform.position = new Vector3(1, 2, 3);
 		m.datSave(2);
-		SHPara hd = ((SHPara[])F(h, "m_nSHdr"))[2];
+		SHPara hd = F<SHPara[]>(h.master, "m_nSHdr")[2];
 		Assert.Equal((62, 2, Chara(h, 1).getLv(), -1), (hd.t, hd.f[2], hd.l[0], hd.f[3]));
 
 		h = Title(false);
 		m = h.master;
-		Assert.Equal(62, ((SHPara[])F(h, "m_nSHdr"))[2].t);
+		Assert.Equal(62, F<SHPara[]>(h.master, "m_nSHdr")[2].t);
 		Master.m_byFlags.zero();
 		Master.m_nCounter.zero();
 		Master.m_nItemHave[30] = 0;
@@ -228,12 +210,12 @@ public class MenuSaveTests
 		m.datLoad(2);
 		Assert.True(Master.m_byFlags.fGet(123));
 		Assert.Equal((2, 7, 9), (Master.m_nCounter.Get(1), Master.m_nCounter.Get(19), Master.m_nItemHave[30]));
-		Assert.Equal((3725.5, 4321, 55, 90f, 2, 6), ((double)F(h, "m_dTime"), (int)F(h, "m_nMoney"), (int)F(h, "m_nSp"), (float)F(h, "cry0"), (int)F(h, "m_byMsgBack"), (int)F(h, "m_nFieldSoundID")));
-		Assert.Equal(file, (int[])F(h, "m_nFile"));
+		Assert.Equal((3725.5, 4321, 55, 90f, 2, 6), (F<double>(h.master, "m_dTime"), F<int>(h.master, "m_nMoney"), F<int>(h.master, "m_nSp"), F<float>(h.master, "cry0"), F<int>(h.master, "m_byMsgBack"), F<int>(h.master, "m_nFieldSoundID")));
+		Assert.Equal(file, F<int[]>(h.master, "m_nFile"));
 		CPara c = Chara(h, 1);
 		Assert.Equal((500, 34, 21, 9, 12), (c.exp, c.wslot[0], c.acc1, c.skl[4], c.sklp[4]));
 		Assert.True(c.mhp > 0);
-		Assert.Equal(c.nm, ((string[])F(h, "m_stNameList"))[2]);
+		Assert.Equal(c.nm, F<string[]>(h.master, "m_stNameList")[2]);
 		Assert.Equal(0x10050000, m.m_nCursor[5].etc);
 		Assert.Equal(new Vector3(1, 2, 3), m.Plr.transform.position);
 	}
@@ -257,11 +239,11 @@ public class MenuSaveTests
 	public void AnEmptySlotShowsEmptyAndCannotBeLoaded()
 	{
 		GameHost h = Title(true);
-		Assert.Null(((SHPara[])F(h, "m_nSHdr"))[0]);
-		new[] { 0, 2, -1, -1, -1, -1 }.CopyTo((int[])F(h, "m_nFile"), 0);
+		Assert.Null(F<SHPara[]>(h.master, "m_nSHdr")[0]);
+		new[] { 0, 2, -1, -1, -1, -1 }.CopyTo(F<int[]>(h.master, "m_nFile"), 0);
 		h.master.datSave(3);
 		h = Title(false);
-		SHPara[] hdr = (SHPara[])F(h, "m_nSHdr");
+		SHPara[] hdr = F<SHPara[]>(h.master, "m_nSHdr");
 		Assert.Null(hdr[0]);
 		h.Press("down");
 		h.Press("ok");
@@ -277,7 +259,7 @@ public class MenuSaveTests
 	[Fact]
 	public void TheItemListStaysInBoundsWhenItScrollsAndShrinks()
 	{
-		GameHost h = NewGame();
+		GameHost h = Play(NewGame());
 		IPara keep = Master.m_nItem[199];
 		try
 		{

@@ -1,15 +1,11 @@
 // Event scripts, map scripts, the field and the world map (issue 5).
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class ScriptFieldTests
 {
-	static object F(Master m, string name) => typeof(Master).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).GetValue(m);
-
 	// Assembles a script: ints are bytes, "L:" defines label L, "@L" puts its offset as a24, "w" followed by an int
 	// puts it as 2 bytes; scripts[n] = the offset of label "Sn".
 	static (ByteA, IntA) Asm(params object[] code)
@@ -37,35 +33,18 @@ public class ScriptFieldTests
 
 	static void Load(Master m, int blob, (ByteA d, IntA e) s)
 	{
-		((ByteA[])F(m, "m_byScriptData"))[blob] = s.d;
-		((IntA[])F(m, "m_nScriptEntry"))[blob] = s.e;
+		F<ByteA[]>(m, "m_byScriptData")[blob] = s.d;
+		F<IntA[]>(m, "m_nScriptEntry")[blob] = s.e;
 	}
 
-	static int Status(Master m) => (int)F(m, "m_byScriptStatus");
-	static int St(GameHost h) => h.Mode & 0x0fffffff;
-	static OPara Obj(GameHost h, int i) => ((OPara[])F(h.master, "m_nObj"))[i];
+	static int Status(Master m) => F<int>(m, "m_byScriptStatus");
+	static OPara Obj(GameHost h, int i) => F<OPara[]>(h.master, "m_nObj")[i];
 	static Vector3 Pos(GameHost h) => h.master.Plr.transform.position;
-
-	// A fresh start through the consent, notice and title screens to NEW GAME.
-	static GameHost NewGame()
-	{
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "field-" + Guid.NewGuid().ToString("N")));
-		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
-		GameHost h = new GameHost();
-		for (int i = 0; i < 400 && St(h) != 0x100; i++)
-		{
-			if (St(h) == 0x70400) h.Tap(900, 642);
-			else if (St(h) == 0x70600 || (St(h) & 0xfff00) == 0x600 || St(h) == 2) h.Press("ok");
-			else h.Frame();
-		}
-		h.Press("ok");
-		return h;
-	}
 
 	// Runs the script on, answering every message, list and prompt with ok, until the field is free.
 	static GameHost Play(GameHost h)
 	{
-		for (int i = 0; i < 3000 && !(St(h) == 0x20000 && Status(h.master) == 0); i++)
+		for (int i = 0; i < 3000 && !(State(h) == 0x20000 && Status(h.master) == 0); i++)
 			if (Status(h.master) >= 3) h.Press("ok");
 			else h.Frame();
 		Assert.Equal(0, Status(h.master));
@@ -79,7 +58,7 @@ public class ScriptFieldTests
 		h.Wait(3);
 	}
 
-	static string FirstLine(Master m) => ((string[])F(m, "m_stMsg"))[0].Split("#n")[0];
+	static string FirstLine(Master m) => F<string[]>(m, "m_stMsg")[0].Split("#n")[0];
 
 	[Fact]
 	public void NewGameShowsTheOpeningMessagesAndChoiceThenTheField()
@@ -87,11 +66,11 @@ public class ScriptFieldTests
 		GameHost h = NewGame();
 		for (int i = 0; i < 200 && Status(h.master) != 3; i++) h.Frame();
 		h.Wait(100);
-		Assert.Contains(((string[])F(h.master, "m_stNameList"))[1], h.Text());
+		Assert.Contains(F<string[]>(h.master, "m_stNameList")[1], h.Text());
 		Assert.Contains(FirstLine(h.master), h.Text());
 		Assert.Contains("img/f/00", h.Images());
 		for (int i = 0; i < 20 && Status(h.master) != 4; i++) h.Press("ok");
-		string[] msg = (string[])F(h.master, "m_stMsg");
+		string[] msg = F<string[]>(h.master, "m_stMsg");
 		Assert.Contains(msg[0], h.Text());
 		Assert.Contains(msg[1], h.Text());
 		h.Press("right");
@@ -99,7 +78,7 @@ public class ScriptFieldTests
 		h.Wait(100);
 		Assert.Equal("Wait, something fell. A key?", FirstLine(h.master));
 		Play(h);
-		Assert.Equal(0x20000, St(h));
+		Assert.Equal(0x20000, State(h));
 		Assert.NotNull(Obj(h, 1).o);
 		Assert.Equal(1, Master.m_nItemHave[50]);
 		Assert.True(Master.m_byFlags.fGet(102));
@@ -141,19 +120,19 @@ public class ScriptFieldTests
 		Master.m_nCounter.zero();
 		Master.m_nCounter.Set(0, 7);
 		Master.m_nOpt = new COpt();
-		string[] names = (string[])F(m, "m_stNameList");
+		string[] names = F<string[]>(m, "m_stNameList");
 		names[1] = "Ann";
-		typeof(Master).GetField("MsgBufMax", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, 1);
-		typeof(Master).GetField("MsgBufIdx", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, new[] { 42 });
-		typeof(Master).GetField("MsgBuf", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, new[] { "Hi #1 #c" });
+		Set(m, "MsgBufMax", 1);
+		Set(m, "MsgBufIdx", new[] { 42 });
+		Set(m, "MsgBuf", new[] { "Hi #1 #c" });
 		Load(m, 1, Asm(0xFF, "S1:", 0xE0, 0xEC, 1, 0xE8, 14, 3, 0x48, 0x65, 0x79, 0xC0, 0xE0, 1, 0x81, 0, 0, 0, 0xD0, 0x92, 0, 0xF0,
 			0xE8, 4, 3, 0x5C, 0x34, 0x32, 0xF0, 0xFF));
 		m.beginScrE(1);
 		m.readScrE();
-		string[] msg = (string[])F(m, "m_stMsg");
+		string[] msg = F<string[]>(m, "m_stMsg");
 		Assert.Equal(3, Status(m));
 		Assert.Equal("Hey#nAnn7", msg[0]);
-		Assert.Equal(1, ((int[])F(m, "m_byMsgCharaNo"))[0]);
+		Assert.Equal(1, F<int[]>(m, "m_byMsgCharaNo")[0]);
 		m.readScrE();
 		Assert.Equal("Hi Ann 7", msg[0]);
 	}
@@ -179,14 +158,14 @@ public class ScriptFieldTests
 		float y = h.master.cmr.transform.eulerAngles.y;
 		bool pv = Master.m_nOpt.pv;
 		h.Press("rshift");
-		Assert.Equal(0x20100, St(h));
+		Assert.Equal(0x20100, State(h));
 		h.Press("left");
 		h.Wait(40);
 		Assert.Equal((y + 45) % 360, h.master.cmr.transform.eulerAngles.y, 1);
 		h.Press("ok");
 		Assert.NotEqual(pv, Master.m_nOpt.pv);
 		h.Press("rshift");
-		Assert.Equal(0x20000, St(h));
+		Assert.Equal(0x20000, State(h));
 	}
 
 	[Fact]
@@ -259,12 +238,12 @@ public class ScriptFieldTests
 		h.Press("right");
 		h.Press("ok");
 		h.Wait(5);
-		Assert.Equal(0x40000, St(h));
-		Assert.Contains(((WMPoint[])F(h.master, "m_nWMP"))[0].nm, h.Text());
+		Assert.Equal(0x40000, State(h));
+		Assert.Contains(F<WMPoint[]>(h.master, "m_nWMP")[0].nm, h.Text());
 		h.Press("down");
 		h.Press("down");
 		h.Press("ok");
-		Assert.Equal(0x40100, St(h));
+		Assert.Equal(0x40100, State(h));
 		h.Press("right");
 		h.Press("ok");
 		Play(h);

@@ -1,23 +1,17 @@
 // Issues 8 and 9: the town (its list of places, the shop, the smithy) and the points shop with bil's store answers.
 using System;
-using System.IO;
-using System.Reflection;
 using Xunit;
+using static Play;
 
 public class TownShopTests
 {
-	static object Get(Master m, string n) => typeof(Master).GetField(n, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m);
-	static void Set(Master m, string n, object v) => typeof(Master).GetField(n, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, v);
-	static int Money(GameHost h) => (int)Get(h.master, "m_nMoney");
-	static int State(GameHost h) => h.Mode & 0x0fffffff;
+	static int Money(GameHost h) => F<int>(h.master, "m_nMoney");
 	static string S(int n) => rstr_en.__rstr__[n];
 
 	// Started on fresh data up to the consent screen, when the tables are loaded; the party as a new game sets it.
 	static GameHost Boot()
 	{
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "town-" + Guid.NewGuid().ToString("N")));
-		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
-		GameHost h = new GameHost();
+		GameHost h = Fresh();
 		for (int i = 0; i < 300 && State(h) != 0x70400; i++) h.Frame();
 		Set(h.master, "m_nFile", new[] { 0, 2, -1, -1, -1, -1 });
 		Array.Clear(Master.m_nItemHave);
@@ -48,7 +42,7 @@ public class TownShopTests
 		h.Press("ok");
 		h.Press("right");
 		h.Press("ok");
-		for (int i = 0; i < 40 && !(State(h) == 0x50000 && (int)Get(h.master, "m_byScriptStatus") == 1); i++) h.Press("ok");
+		for (int i = 0; i < 40 && !(State(h) == 0x50000 && F<int>(h.master, "m_byScriptStatus") == 1); i++) h.Press("ok");
 		Assert.Contains("Leave town", h.Text());
 		return h;
 	}
@@ -159,7 +153,7 @@ public class TownShopTests
 	public void TheSmithyRaisesAWeaponsLevel()
 	{
 		GameHost h = Town(1000);
-		CPara c = ((CPara[])Get(h.master, "m_nChara"))[0];
+		CPara c = F<CPara[]>(h.master, "m_nChara")[0];
 		int atk = c.atk;
 		Master.m_nItemHave[11] = 5;
 		h.Press("down");
@@ -210,7 +204,7 @@ public class TownShopTests
 	public void SmithyRefusesPastTheLastLevelAndWithoutTheLevelOrMaterial()
 	{
 		GameHost h = Open(0x10050200, 5000);
-		CPara c = ((CPara[])Get(h.master, "m_nChara"))[0];
+		CPara c = F<CPara[]>(h.master, "m_nChara")[0];
 		Assert.Contains("img/bg_smithy", h.Images());
 		Master.m_nItemHave[11] = 1;
 		h.Press("ok");
