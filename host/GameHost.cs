@@ -131,11 +131,11 @@ public class GameHost
 
 	public void Press(string key) => Hold(key, 1);
 
-	// A tap at (x, y) in the game's 1200x720 layout: touched for two frames, then released for two.
-	public void Tap(float x, float y)
+	// A tap at (x, y) in the game's 1200x720 layout: touched for two frames (or n), then released for two.
+	public void Tap(float x, float y, int n = 2)
 	{
 		Input.SetTouches(new Vector2(x * Screen.height / 720f + (Screen.width - Screen.height * 5 / 3f) / 2, Screen.height - y * Screen.height / 720f));
-		Wait(2);
+		Wait(n);
 		Input.SetTouches();
 		Wait(2);
 	}
@@ -238,6 +238,15 @@ public class GameHost
 
 	static string GlyphKey(int flg, float u, float v) => flg + ":" + Math.Round(u, 4).ToString(CultureInfo.InvariantCulture) + ":" + Math.Round(v, 4).ToString(CultureInfo.InvariantCulture);
 
+	// Where the main camera shows an object, in the 1200x720 layout (nothing when it is behind the camera).
+	string OnScreen(GameObject o)
+	{
+		Vector3 p = master.cmr.GetComponent<Camera>().WorldToScreenPoint(o.transform.position);
+		float scale = 720f / Screen.height;
+		if (p.z <= 0) return "";
+		return " @" + Math.Round((p.x - (Screen.width - Screen.height * 5 / 3f) / 2) * scale) + "," + Math.Round((Screen.height - p.y) * scale);
+	}
+
 	public string Show()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -245,13 +254,16 @@ public class GameHost
 		List<string> img = Images();
 		if (img.Count > 0) sb.Append("images ").Append(string.Join(", ", img)).Append('\n');
 		// The field's 3D view is not drawn: where the player stands and faces, the alert icon shown over the
-		// player when something can be examined, and the objects in view (x, z) stand in for it.
+		// player when something can be examined, the camera's yaw (the way up walks) and the objects in view (x, z),
+		// with where the player and the objects are on the screen (@x,y), stand in for it. The invisible areas
+		// (VOID) are listed too: the map's art that would show the ways out is not drawn.
 		if ((Mode & 0x0fff0000) == 0x20000)
 			sb.Append("player ").Append(player.transform.position.ToString()).Append(" facing ").Append(Math.Round(player.transform.eulerAngles.y))
-				.Append(master.Plr.AlertIcon.GetComponent<SpriteRenderer>().enabled ? " (!)" : "").Append('\n')
+				.Append(master.Plr.AlertIcon.GetComponent<SpriteRenderer>().enabled ? " (!)" : "").Append(OnScreen(player))
+				.Append("  camera ").Append(Math.Round(master.cmr.transform.eulerAngles.y)).Append('\n')
 				.Append("objects ").Append(string.Join(", ", Engine.SceneObjects().FindAll(o => o.transform.parent == null && o.name.EndsWith("(Clone)")
-					&& !o.name.StartsWith("bgm00") && !o.name.StartsWith("map") && !o.name.StartsWith("VOID"))
-					.ConvertAll(o => o.name.Replace("(Clone)", "") + " (" + Math.Round(o.transform.position.x, 1) + ", " + Math.Round(o.transform.position.z, 1) + ")"))).Append('\n');
+					&& !o.name.StartsWith("bgm00") && !o.name.StartsWith("map"))
+					.ConvertAll(o => o.name.Replace("(Clone)", "") + " (" + Math.Round(o.transform.position.x, 1) + ", " + Math.Round(o.transform.position.z, 1) + ")" + OnScreen(o)))).Append('\n');
 		foreach ((string text, float x, float y) l in TextAt())
 			sb.Append("  ").Append(l.text).Append("  @").Append(Math.Round(l.x)).Append(',').Append(Math.Round(l.y)).Append('\n');
 		return sb.ToString();

@@ -124,7 +124,7 @@ namespace UnityEngine
 
 		// bgm00: an AudioSource. map/...: a floor object with child "hit" carrying a large, deep BoxCollider whose top is y=0,
 		// and a disabled 25.6x10x25.6 map box on the root.
-		// obj/...: a unit BoxCollider; warp/kousi also an Animator; tobira_N/tobita0 also children "dr" and "dl".
+		// obj/...: a unit BoxCollider; warp/kousi also an Animator; tobira_N/tobita0 instead two half-box panels "dr" and "dl".
 		// efect/... and others: empty.
 		static GameObject MakePrefab(string path)
 		{
@@ -145,13 +145,21 @@ namespace UnityEngine
 			}
 			else if (path.StartsWith("obj/"))
 			{
-				go.AddComponent<BoxCollider>();
 				if (last.StartsWith("warp") || last.StartsWith("kousi")) go.AddComponent<Animator>();
 				if (last.StartsWith("tobira") || last.StartsWith("tobita"))
 				{
-					new GameObject("dr").transform.parent = go.transform;
-					new GameObject("dl").transform.parent = go.transform;
+					// The two panels are the door's solid part: hinged at the box's sides, each closing its half,
+					// so a door slid or swung open leaves the way through.
+					foreach (float x in new[] { 0.5f, -0.5f })
+					{
+						GameObject panel = new GameObject(x > 0 ? "dr" : "dl");
+						panel.transform.parent = go.transform;
+						panel.transform.localPosition = new Vector3(x, 0, 0);
+						panel.AddComponent<BoxCollider>().center = new Vector3(-x / 2, 0, 0);
+						panel.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1, 1);
+					}
 				}
+				else go.AddComponent<BoxCollider>();
 			}
 			if (PrefabFactory != null && !PrefabFactory(path, go))
 			{

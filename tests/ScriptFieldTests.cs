@@ -250,6 +250,7 @@ public class ScriptFieldTests
 		Assert.Equal(2, Master.m_nCounter.Get(5));
 		Assert.Equal(1, Master.m_nCounter.Get(1));
 		Assert.NotNull(Obj(h, 1).o);
+		Assert.True(Vector3.Distance(Obj(h, 2).o.transform.position, Pos(h)) < 0.1f); // on the map's arrival spot
 	}
 
 	[Fact]
