@@ -174,12 +174,12 @@ public class GameHost
 	bool IsFont(Texture t) => Array.IndexOf(master.f_tex, t) >= 0;
 
 	// The text of the last frame, read back from the glyph draws through the glyph table, a line a run of
-	// glyphs on one baseline (drawAb overlaps neighbours a little); a shadow copy drawn just before its string is
-	// dropped. The sprite cells SpriteText knows read as text too: a label is a line of its own, the digits of a
+	// glyphs on one centre line (drawAb centres each glyph on it and overlaps neighbours a little); a shadow copy,
+	// a little lower and so a run of its own, is dropped when drawn just before its string. The sprite cells SpriteText knows read as text too: a label is a line of its own, the digits of a
 	// number (drawn right to left) one line.
 	public List<string> Text() => TextAt().ConvertAll(t => t.text);
 
-	// The same lines with where each starts, in the 1200x720 layout (what a tap needs).
+	// The same lines with the middle of each, in the 1200x720 layout (where a tap on it lands).
 	public List<(string text, float x, float y)> TextAt()
 	{
 		Dictionary<string, char> glyphs = new Dictionary<string, char>();
@@ -187,6 +187,7 @@ public class GameHost
 		try { cb = ab.cb; } catch (Exception) { cb = new object[0][]; }
 		foreach (object[] g in cb) glyphs[GlyphKey(Convert.ToInt32(g[1]), Convert.ToSingle(g[6]), 1 - Convert.ToSingle(g[9]))] = ((string)g[0])[0];
 		List<(int at, float x, float y, float h, StringBuilder s)> runs = new List<(int, float, float, float, StringBuilder)>();
+		List<float> ends = new List<float>();
 		List<(int at, Rect r, string s)> words = new List<(int, Rect, string)>(), digits = new List<(int, Rect, string)>();
 		float lastX = float.MaxValue, lastY = float.MinValue;
 		for (int i = 0; i < GUI.draws.Count; i++)
@@ -202,17 +203,21 @@ public class GameHost
 			}
 			int flg = Array.IndexOf(master.f_tex, d.texture);
 			if (!glyphs.TryGetValue(GlyphKey(flg, d.texCoords.x, d.texCoords.y), out char c)) c = '?';
-			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height)
+			if (runs.Count == 0 || Math.Abs(d.rect.y + d.rect.height / 2 - lastY) > d.rect.height * 0.02f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height)
+			{
 				runs.Add((i, d.rect.x, d.rect.y, d.rect.height, new StringBuilder()));
+				ends.Add(0);
+			}
 			runs[runs.Count - 1].s.Append(c);
+			ends[runs.Count - 1] = d.rect.x + d.rect.width;
 			lastX = d.rect.x + d.rect.width;
-			lastY = d.rect.y;
+			lastY = d.rect.y + d.rect.height / 2;
 		}
 		List<(int at, Rect r, string s)> lines = new List<(int, Rect, string)>();
 		for (int i = 0; i < runs.Count; i++)
 		{
 			if (i + 1 < runs.Count && runs[i].s.ToString() == runs[i + 1].s.ToString() && Math.Abs(runs[i].y - runs[i + 1].y) <= runs[i].h * 0.2f) continue;
-			lines.Add((runs[i].at, new Rect(runs[i].x, runs[i].y, 0, runs[i].h), runs[i].s.ToString()));
+			lines.Add((runs[i].at, new Rect(runs[i].x, runs[i].y, ends[i] - runs[i].x, runs[i].h), runs[i].s.ToString()));
 		}
 		lines.AddRange(words);
 		// Digits side by side on one line make one number, whatever order they were drawn in.
@@ -224,7 +229,7 @@ public class GameHost
 			else lines[k] = (Math.Min(lines[k].at, g.at), new Rect(lines[k].r.x, lines[k].r.y, g.r.x + g.r.width - lines[k].r.x, lines[k].r.height), lines[k].s + g.s);
 		}
 		float scale = 720f / UnityEngine.Screen.height, offset = (UnityEngine.Screen.width - UnityEngine.Screen.height * 5 / 3f) / 2;
-		return lines.OrderBy(l => l.at).Select(l => (l.s, (l.r.x - offset) * scale, (l.r.y + l.r.height / 2) * scale)).ToList();
+		return lines.OrderBy(l => l.at).Select(l => (l.s, (l.r.x + l.r.width / 2 - offset) * scale, (l.r.y + l.r.height / 2) * scale)).ToList();
 	}
 
 	// A shadow is the same sprite cell drawn just before, a little down and right.
