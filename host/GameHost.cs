@@ -227,12 +227,13 @@ public class GameHost
 		return lines.OrderBy(l => l.at).Select(l => (l.s, (l.r.x - offset) * scale, (l.r.y + l.r.height / 2) * scale)).ToList();
 	}
 
-	// A shadow is the same sprite cell drawn just before, a little down and right.
+	// A shadow is the same sprite cell drawn just before, a little down and right; a cell another known cell covers next
+	// (the stat icon's face over its knob) is dropped too.
 	static bool IsShadow(GUIDraw d, int i)
 	{
 		if (i + 1 >= GUI.draws.Count) return false;
 		GUIDraw n = GUI.draws[i + 1];
-		return n.texture == d.texture && n.texCoords.x == d.texCoords.x && n.texCoords.y == d.texCoords.y
+		return n.texture == d.texture && (n.texCoords.x == d.texCoords.x && n.texCoords.y == d.texCoords.y || SpriteText.Of(n) != null)
 			&& Math.Abs(n.rect.x - d.rect.x) < d.rect.height * 0.1f && Math.Abs(n.rect.y - d.rect.y) < d.rect.height * 0.1f;
 	}
 

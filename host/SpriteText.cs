@@ -51,12 +51,19 @@ public static class SpriteText
 		Add("img/common", 353, 30, 34, "(knob)");
 	}
 
+	// drawAIco's stat icon (status, jewel abilities) lays this face over the knob cell; its colour (m_stat_col) is the stat.
+	static readonly (float r, float g, string s)[] stat = { (0.937f, 0.737f, "HP"), (0.678f, 0.925f, "MP"), (0.969f, 0.647f, "ATK"),
+		(0.635f, 0.996f, "MAG"), (0.961f, 1, "SPD"), (0.557f, 0.78f, "CRI"), (1, 1, "AVD") };
+
 	// The text of a draw's cell, or null: texel x = u * width, y = (1 - v - h) * height (drawTex's UVs inverted).
 	public static string Of(GUIDraw d)
 	{
 		Texture t = d.texture;
 		Rect uv = d.texCoords;
-		cells.TryGetValue((t.name, R(uv.x * t.width), R((1 - uv.y - uv.height) * t.height), R(uv.height * t.height)), out string s);
+		(string, int, int, int) k = (t.name, R(uv.x * t.width), R((1 - uv.y - uv.height) * t.height), R(uv.height * t.height));
+		if (k == ("img/common", 318, 30, 34))
+			return Array.Find(stat, a => Math.Abs(a.r - d.color.r) + Math.Abs(a.g - d.color.g) < 0.01f).s;
+		cells.TryGetValue(k, out string s);
 		return s;
 	}
 

@@ -23,4 +23,19 @@ public class HostTests
 		Assert.Contains("123", h.Text());
 		Assert.Contains("87", h.Text());
 	}
+
+	[Fact]
+	public void TheStatusScreenNamesEachStatByItsIcon()
+	{
+		GameHost h = ToField();
+		for (int i = 0; i < 3000 && !(State(h) == 0x20000 && F<int>(h.master, "m_byScriptStatus") == 0); i++) h.Press("ok");
+		h.Press("menu");
+		h.Wait(5);
+		for (int i = 0; i < 3; i++) h.Press("down");
+		h.Press("ok");
+		h.Wait(2);
+		Assert.Equal(0x30500, State(h));
+		Assert.Subset(new HashSet<string>(h.Text()), new HashSet<string> { "HP", "MP", "ATK", "MAG", "SPD", "AVD", "CRI" });
+		Assert.DoesNotContain("(knob)", h.Text());
+	}
 }
