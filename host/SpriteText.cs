@@ -49,6 +49,8 @@ public static class SpriteText
 		Add("img/menu", 318, 268, 17, "NO DATA");
 		// The knob of a volume slider (drawOption): where it stands is the value, 640 = 0 to 940 = 100.
 		Add("img/common", 353, 30, 34, "(knob)");
+		// The lit button of a yes/no prompt (drawYN), which ok chooses.
+		Add("img/common", 1, 200, 126, "(selected)");
 	}
 
 	// drawAIco's stat icon (status, jewel abilities) lays this face over the knob cell; its colour (m_stat_col) is the stat.
