@@ -202,7 +202,7 @@ public class GameHost
 			}
 			int flg = Array.IndexOf(master.f_tex, d.texture);
 			if (!glyphs.TryGetValue(GlyphKey(flg, d.texCoords.x, d.texCoords.y), out char c)) c = '?';
-			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height)
+			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.025f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height)
 				runs.Add((i, d.rect.x, d.rect.y, d.rect.height, new StringBuilder()));
 			runs[runs.Count - 1].s.Append(c);
 			lastX = d.rect.x + d.rect.width;

@@ -49,6 +49,8 @@ public static class SpriteText
 		Add("img/menu", 318, 268, 17, "NO DATA");
 		// The knob of a volume slider (drawOption): where it stands is the value, 640 = 0 to 940 = 100.
 		Add("img/common", 353, 30, 34, "(knob)");
+		// The title's achievements button (drawTit) while not signed in.
+		Add("img/g_80", 0, 0, 80, "(sign in)");
 	}
 
 	// The text of a draw's cell, or null: texel x = u * width, y = (1 - v - h) * height (drawTex's UVs inverted).

@@ -100,6 +100,10 @@ public class TownShopTests
 		h.Press("ok");
 		Assert.Equal(0x50200, State(h));
 		Assert.Contains("Bronze Sword", h.Text());
+		h.Press("back");
+		h.Tap(560, 172); // the frame the script opens the shop in still shows the town, not the smithy
+		Assert.Contains("Shop", h.Text());
+		Assert.DoesNotContain(S(169), h.Text());
 	}
 
 	[Fact]
@@ -130,7 +134,7 @@ public class TownShopTests
 		h.Press("ok");
 		Assert.Equal(80, Money(h));
 		Assert.Equal(4, Master.m_nItemHave[0]);
-		Assert.Contains("×4", h.Text());
+		Assert.Equal(new[] { "Potion", "20 GOLD", "×4" }, h.Text().GetRange(h.Text().IndexOf("Potion"), 3));
 		Assert.Contains("80 GOLD", h.Text());
 	}
 

@@ -625,7 +625,8 @@ public partial class Master : MonoBehaviour {
 		CPara	c;
 		WUPara	w;
 
-		if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00050000) {
+		// A shop or smithy a script has just opened (0x1005xxxx) is set up by the next TownProc: the town is drawn till then.
+		if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00050000||(m_nEvent&0x10000000)!=0) {
 			if(m_byScriptStatus!=0&&m_byScriptStatus!=1) {
 				drawScript();
 				return;
