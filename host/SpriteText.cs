@@ -47,8 +47,8 @@ public static class SpriteText
 		for (int i = 0; i < dif.Length; i++) Add("img/menu", 206, 296 + i * 18, 17, dif[i]);
 		Add("img/menu", 207, 668, 30, "CLEAR");
 		Add("img/menu", 318, 268, 17, "NO DATA");
-		// The knob of a volume slider (drawOption): where it stands is the value, 640 = 0 to 940 = 100.
-		Add("img/common", 353, 30, 34, "(knob)");
+		// A dot: the knob of a volume slider (drawOption; where it stands is the value, 640 = 0 to 940 = 100), and the stat icons of the status screen.
+		Add("img/common", 353, 30, 34, "(●)");
 		// The title's achievements button (drawTit) while not signed in.
 		Add("img/g_80", 0, 0, 80, "(sign in)");
 	}
