@@ -202,7 +202,7 @@ public class GameHost
 			}
 			int flg = Array.IndexOf(master.f_tex, d.texture);
 			if (!glyphs.TryGetValue(GlyphKey(flg, d.texCoords.x, d.texCoords.y), out char c)) c = '?';
-			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.5f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height)
+			if (runs.Count == 0 || Math.Abs(d.rect.y - lastY) > d.rect.height * 0.025f || d.rect.x < lastX - d.rect.height * 0.5f || d.rect.x > lastX + d.rect.height)
 				runs.Add((i, d.rect.x, d.rect.y, d.rect.height, new StringBuilder()));
 			runs[runs.Count - 1].s.Append(c);
 			lastX = d.rect.x + d.rect.width;
@@ -228,7 +228,7 @@ public class GameHost
 	}
 
 	// A shadow is the same sprite cell drawn just before, a little down and right; a cell another known cell covers next
-	// (the stat icon's face over its knob) is dropped too.
+	// (the stat icon's face over its dot) is dropped too.
 	static bool IsShadow(GUIDraw d, int i)
 	{
 		if (i + 1 >= GUI.draws.Count) return false;

@@ -36,6 +36,6 @@ public class HostTests
 		h.Wait(2);
 		Assert.Equal(0x30500, State(h));
 		Assert.Subset(new HashSet<string>(h.Text()), new HashSet<string> { "HP", "MP", "ATK", "MAG", "SPD", "AVD", "CRI" });
-		Assert.DoesNotContain("(knob)", h.Text());
+		Assert.DoesNotContain("(●)", h.Text());
 	}
 }
