@@ -175,8 +175,9 @@ public class GameHost
 
 	// The text of the last frame, read back from the glyph draws through the glyph table, a line a run of
 	// glyphs on one centre line (drawAb centres each glyph on it and overlaps neighbours a little); a shadow copy,
-	// a little lower and so a run of its own, is dropped when drawn just before its string. The sprite cells SpriteText knows read as text too: a label is a line of its own, the digits of a
-	// number (drawn right to left) one line.
+	// a little lower and so a run of its own, is dropped when drawn just before its string. The sprite cells
+	// SpriteText knows read as text too: a label is a line of its own, the digits of a number (drawn right to left)
+	// one line.
 	public List<string> Text() => TextAt().ConvertAll(t => t.text);
 
 	// The same lines with the middle of each, in the 1200x720 layout (where a tap on it lands).
@@ -232,12 +233,13 @@ public class GameHost
 		return lines.OrderBy(l => l.at).Select(l => (l.s, (l.r.x + l.r.width / 2 - offset) * scale, (l.r.y + l.r.height / 2) * scale)).ToList();
 	}
 
-	// A shadow is the same sprite cell drawn just before, a little down and right.
+	// A shadow is the same sprite cell drawn just before, a little down and right; a cell another known cell covers next
+	// (the stat icon's face over its dot) is dropped too.
 	static bool IsShadow(GUIDraw d, int i)
 	{
 		if (i + 1 >= GUI.draws.Count) return false;
 		GUIDraw n = GUI.draws[i + 1];
-		return n.texture == d.texture && n.texCoords.x == d.texCoords.x && n.texCoords.y == d.texCoords.y
+		return n.texture == d.texture && (n.texCoords.x == d.texCoords.x && n.texCoords.y == d.texCoords.y || SpriteText.Of(n) != null)
 			&& Math.Abs(n.rect.x - d.rect.x) < d.rect.height * 0.1f && Math.Abs(n.rect.y - d.rect.y) < d.rect.height * 0.1f;
 	}
 

@@ -47,16 +47,27 @@ public static class SpriteText
 		for (int i = 0; i < dif.Length; i++) Add("img/menu", 206, 296 + i * 18, 17, dif[i]);
 		Add("img/menu", 207, 668, 30, "CLEAR");
 		Add("img/menu", 318, 268, 17, "NO DATA");
-		// The knob of a volume slider (drawOption): where it stands is the value, 640 = 0 to 940 = 100.
-		Add("img/common", 353, 30, 34, "(knob)");
+		// A dot: the knob of a volume slider (drawOption; where it stands is the value, 640 = 0 to 940 = 100).
+		Add("img/common", 353, 30, 34, "(●)");
+		// The lit button of a yes/no prompt or a choice (drawYN, drawSel), which ok chooses.
+		Add("img/common", 1, 200, 126, "(selected)");
+		// The title's achievements button (drawTit) while not signed in.
+		Add("img/g_80", 0, 0, 80, "(sign in)");
 	}
+
+	// drawAIco's stat icon (status, jewel abilities) lays this face over the dot cell; its colour (m_stat_col) is the stat.
+	static readonly (float r, float g, string s)[] stat = { (0.937f, 0.737f, "HP"), (0.678f, 0.925f, "MP"), (0.969f, 0.647f, "ATK"),
+		(0.635f, 0.996f, "MAG"), (0.961f, 1, "SPD"), (0.557f, 0.78f, "CRI"), (1, 1, "AVD") };
 
 	// The text of a draw's cell, or null: texel x = u * width, y = (1 - v - h) * height (drawTex's UVs inverted).
 	public static string Of(GUIDraw d)
 	{
 		Texture t = d.texture;
 		Rect uv = d.texCoords;
-		cells.TryGetValue((t.name, R(uv.x * t.width), R((1 - uv.y - uv.height) * t.height), R(uv.height * t.height)), out string s);
+		(string, int, int, int) k = (t.name, R(uv.x * t.width), R((1 - uv.y - uv.height) * t.height), R(uv.height * t.height));
+		if (k == ("img/common", 318, 30, 34))
+			return Array.Find(stat, a => Math.Abs(a.r - d.color.r) + Math.Abs(a.g - d.color.g) < 0.01f).s;
+		cells.TryGetValue(k, out string s);
 		return s;
 	}
 
