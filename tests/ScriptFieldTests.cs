@@ -254,17 +254,16 @@ public class ScriptFieldTests
 	}
 
 	[Fact]
-	public void ALooseBlockFromAMapScriptFallsOntoTheFloor()
+	public void ALooseBlockOfMap1FallsOntoTheFloor()
 	{
 		GameHost h = Play(NewGame());
-		Load(h.master, 0, Asm("S0:", "w", 0, 0x35, 2, 15, 0, 30, 20, 0, 0, 0, 0, 0xFF));
-		h.master.beginScrM(0);
+		h.master.beginScrM(1);
 		h.master.readScrM();
-		GameObject b = Obj(h, 2).o;
-		Assert.Equal(new Vector3(2, 3, 0), b.transform.position);
+		GameObject b = Obj(h, 7).o;
+		Assert.Equal(new Vector3(-2, 3, 3), b.transform.position);
 		h.Wait(100);
 		Assert.Equal(0.5f, b.transform.position.y, 1);
-		Assert.Equal(2, b.transform.position.x, 1);
+		Assert.Equal(-2, b.transform.position.x, 1);
 		Assert.False(b.GetComponent<FallingBody>().fall);
 	}
 }
