@@ -47,6 +47,9 @@ public static class SpriteText
 		for (int i = 0; i < dif.Length; i++) Add("img/menu", 206, 296 + i * 18, 17, dif[i]);
 		Add("img/menu", 207, 668, 30, "CLEAR");
 		Add("img/menu", 318, 268, 17, "NO DATA");
+		// The cursors: drawCur's arrow (the whole of img/cursor) and the pointer of drawMenuList's row.
+		Add("img/cursor", 0, 0, 64, "(cursor)");
+		Add("img/menu", 159, 522, 38, "(cursor)");
 		// A dot: the knob of a volume slider (drawOption; where it stands is the value, 640 = 0 to 940 = 100).
 		Add("img/common", 353, 30, 34, "(●)");
 		// The lit button of a yes/no prompt or a choice (drawYN, drawSel), which ok chooses.
