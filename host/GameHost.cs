@@ -18,7 +18,7 @@ public class GameHost
 	public GameObject player;
 
 	// The save password Unity's inspector holds (m_stPass_st): from the environment, else the host's default.
-	public static string SavePass => Environment.GetEnvironmentVariable("GAME_SAVE_PASS") ?? "wws-host";
+	public static string SavePass => Environment.GetEnvironmentVariable("GAME_SAVE_PASS") ?? "host-save-pass";
 
 	public GameHost()
 	{

@@ -22,8 +22,6 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		static string versionOverride;
-
 		// Set by Quit(); the host ends its loop when it sees it.
 		public static bool quitRequested { get; set; }
 		public static void Quit() { quitRequested = true; }
@@ -56,12 +54,9 @@ namespace UnityEngine
 			}
 		}
 
-		// App version (the Android versionName): host setting, else env APP_VERSION_NAME, else "1.0.0".
-		public static string version
-		{
-			get => versionOverride ?? (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("APP_VERSION_NAME")) ? "1.0.0" : Environment.GetEnvironmentVariable("APP_VERSION_NAME"));
-			set => versionOverride = value;
-		}
+		// App version (the Android versionName): env APP_VERSION_NAME, else "1.0.0".
+		public static string version =>
+			string.IsNullOrEmpty(Environment.GetEnvironmentVariable("APP_VERSION_NAME")) ? "1.0.0" : Environment.GetEnvironmentVariable("APP_VERSION_NAME");
 	}
 
 	public static class SystemInfo

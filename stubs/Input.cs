@@ -20,7 +20,6 @@ namespace UnityEngine
 		static readonly HashSet<string> buttons = new HashSet<string>();
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static Touch[] touchList = new Touch[0];
-		static string[] joysticks = new string[0];
 
 		// Pixels, origin bottom-left.
 		public static Vector3 mousePosition { get; set; }
@@ -29,8 +28,7 @@ namespace UnityEngine
 		public static bool GetButton(string buttonName) => buttonName != null && buttons.Contains(buttonName);
 		public static bool GetKey(KeyCode key) => keys.Contains(key);
 		public static Touch[] touches => (Touch[])touchList.Clone();
-		public static int touchCount => touchList.Length;
-		public static string[] GetJoystickNames() => (string[])joysticks.Clone();
+		public static string[] GetJoystickNames() => new string[0];
 
 		// Host feeding: held states stay until changed.
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
@@ -44,15 +42,12 @@ namespace UnityEngine
 			for (int i = 0; i < positions.Length; i++) touchList[i] = new Touch(positions[i], i);
 		}
 
-		public static void SetJoystickNames(params string[] names) { joysticks = (string[])names.Clone(); }
-
 		public static void Reset()
 		{
 			axes.Clear();
 			buttons.Clear();
 			keys.Clear();
 			touchList = new Touch[0];
-			joysticks = new string[0];
 			mousePosition = Vector3.zero;
 		}
 	}

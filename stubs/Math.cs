@@ -51,7 +51,6 @@ namespace UnityEngine
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public static Vector3 down => new Vector3(0, -1, 0);
-		public static Vector3 forward => new Vector3(0, 0, 1);
 
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public float sqrMagnitude => x * x + y * y + z * z;
@@ -218,7 +217,6 @@ namespace UnityEngine
 
 		public static Color white => new Color(1, 1, 1, 1);
 		public static Color black => new Color(0, 0, 0, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
@@ -250,8 +248,6 @@ namespace UnityEngine
 		public float m03, m13, m23, m33;
 
 		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
-
-		public bool isIdentity => this.Equals(identity);
 
 		public float this[int row, int column]
 		{
@@ -287,25 +283,11 @@ namespace UnityEngine
 					m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
 			return m;
 		}
-
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			Vector3 cx = q * new Vector3(s.x, 0, 0), cy = q * new Vector3(0, s.y, 0), cz = q * new Vector3(0, 0, s.z);
-			return new Matrix4x4
-			{
-				m00 = cx.x, m10 = cx.y, m20 = cx.z,
-				m01 = cy.x, m11 = cy.y, m21 = cy.z,
-				m02 = cz.x, m12 = cz.y, m22 = cz.z,
-				m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1
-			};
-		}
 	}
 
 	public static class Mathf
 	{
 		public const float PI = 3.14159274f;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
 
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { VelocityChange = 2 }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -27,23 +27,13 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
 		public RigidbodyConstraints constraints { get; set; }
 
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			float m = mass > 0 ? mass : 1f;
-			switch (mode)
-			{
-				case ForceMode.VelocityChange: velocity += force; break;
-				case ForceMode.Impulse: velocity += force / m; break;
-				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-				default: velocity += force * (Time.fixedDeltaTime / m); break;
-			}
-		}
+		// The game adds only velocity changes.
+		public void AddForce(Vector3 force, ForceMode mode) { velocity += force; }
 
 		internal bool Frozen(int axis) => (constraints & (RigidbodyConstraints)(2 << axis)) != 0;
 
@@ -161,8 +151,6 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
 	}
 
 	public class Collision
@@ -170,7 +158,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Collider collider { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
-		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public static class Physics
@@ -180,7 +167,7 @@ namespace UnityEngine
 		struct Contact
 		{
 			public Collider a, b;
-			public Vector3 point, normal, relVel;
+			public Vector3 point, normal;
 		}
 
 		sealed class PairComparer : IEqualityComparer<(Collider, Collider)>
@@ -277,7 +264,7 @@ namespace UnityEngine
 						float hi = Math.Min(Get(ca, k) + Get(ha, k), Get(cb, k) + Get(hb, k));
 						Set(ref p, k, k == axis ? Get(cb, k) + s * Get(hb, k) : (lo + hi) * 0.5f);
 					}
-					nowContacts[(a, b)] = new Contact { a = a, b = b, point = p, normal = n, relVel = va - vb };
+					nowContacts[(a, b)] = new Contact { a = a, b = b, point = p, normal = n };
 				}
 
 			var prevContacts = contacts;
@@ -297,12 +284,12 @@ namespace UnityEngine
 
 		static void SendCollision(string message, Contact c, bool withContacts)
 		{
-			Collision toA = new Collision { gameObject = c.b.gameObject, collider = c.b, relativeVelocity = c.relVel };
-			Collision toB = new Collision { gameObject = c.a.gameObject, collider = c.a, relativeVelocity = Vector3.zero - c.relVel };
+			Collision toA = new Collision { gameObject = c.b.gameObject, collider = c.b };
+			Collision toB = new Collision { gameObject = c.a.gameObject, collider = c.a };
 			if (withContacts)
 			{
-				toA.contacts = new[] { new ContactPoint { point = c.point, normal = c.normal, thisCollider = c.a, otherCollider = c.b } };
-				toB.contacts = new[] { new ContactPoint { point = c.point, normal = Vector3.zero - c.normal, thisCollider = c.b, otherCollider = c.a } };
+				toA.contacts = new[] { new ContactPoint { point = c.point, normal = c.normal } };
+				toB.contacts = new[] { new ContactPoint { point = c.point, normal = Vector3.zero - c.normal } };
 			}
 			Deliver(c.a, message, toA);
 			Deliver(c.b, message, toB);

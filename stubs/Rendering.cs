@@ -58,16 +58,12 @@ namespace UnityEngine
 
 	public static class RenderSettings
 	{
-		public static bool fog { get; set; }
 		public static Color fogColor { get; set; }
-		public static float fogStartDistance { get; set; }
 		public static float fogEndDistance { get; set; }
 
 		internal static void Reset()
 		{
-			fog = false;
 			fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
-			fogStartDistance = 0;
 			fogEndDistance = 300;
 		}
 	}
@@ -95,8 +91,6 @@ namespace UnityEngine
 
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) =>
 			Record("DrawTextureWithTexCoords", position, image, texCoords);
-
-		public static void DrawTexture(Rect position, Texture image) => Record("DrawTexture", position, image, new Rect(0, 0, 1, 1));
 
 		// Adds a draw with the current GUI.color and GUI.matrix.
 		public static void Record(string kind, Rect rect, Texture texture, Rect texCoords) =>
@@ -145,13 +139,9 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 	}
 
+	// No animation is played.
 	public class Animator : Behaviour
 	{
-		Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
-		internal override void OnCloned() { bools = new Dictionary<string, bool>(bools); }
-
-		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+		public void SetBool(string name, bool value) { }
 	}
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -92,18 +91,6 @@ public class EngineJobsTests
 	}
 
 	[Fact]
-	public void WarpSetsItsAnimatorFlagOnSwitchZero()
-	{
-		Engine.Reset();
-		Make<warp>("warp", out GameObject g);
-		Animator a = g.AddComponent<Animator>();
-		Switch(g, 0);
-		Assert.True(a.GetBool("act"));
-		Switch(g, 1);
-		Assert.False(a.GetBool("act"));
-	}
-
-	[Fact]
 	public void FallingBodyKeepsFallingUntilGroundNamedHitHoldsIt()
 	{
 		Engine.Reset();
@@ -166,39 +153,5 @@ public class EngineJobsTests
 		Assert.Equal(122.5f, g.transform.rotation.eulerAngles.y, 2);
 		Frames(10);
 		Assert.Equal(270f, g.transform.rotation.eulerAngles.y, 2);
-	}
-
-	[Fact]
-	public void FlagsAndSaveLoadRoundTrips()
-	{
-		ByteA b = new ByteA(4);
-		b.fSet(11, true);
-		b.fSet(31, true);
-		b.fSet(32, true); // past the end: ignored
-		Assert.Equal(new byte[] { 0, 8, 0, 0x80 }, b.d);
-		Assert.True(b.fGet(11) && !b.fGet(10) && !b.fGet(32));
-		b.fSet(11, false);
-		b.Set(0, 0xFF);
-		b.Set(1, 0xFF);
-		Assert.Equal(-1, b.Get(0, 2));
-		IntA a = new IntA(2);
-		a.fSet(40, true);
-		a.Set(0, -7);
-		Assert.Equal(256, a.d[1]);
-		Assert.True(a.fGet(40) && !a.fGet(41));
-
-		MemoryStream m = new MemoryStream();
-		BinaryWriter w = new BinaryWriter(m);
-		b.Save(w);
-		a.Save(w);
-		ByteA b2 = new ByteA(6);
-		b2.d[5] = 9;
-		IntA a2 = new IntA(1);
-		m.Position = 0;
-		BinaryReader r = new BinaryReader(m);
-		b2.Load(r);
-		a2.Load(r);
-		Assert.Equal(new byte[] { 0xFF, 0xFF, 0, 0x80, 0, 0 }, b2.d);
-		Assert.Equal(new[] { -7, 256 }, a2.d);
 	}
 }

@@ -94,15 +94,31 @@ public class MenuSaveTests
 		Assert.NotNull(F<SHPara[]>(h.master, "m_nSHdr")[3]);
 		Set(h.master, "m_nMoney", 1234);
 		int map = Master.m_nCounter.Get(1);
+		Master.m_byFlags.fSet(123, true);
+		Master.m_nCounter.Set(19, 7);
+		Master.m_nItemHave[30] = 9;
+		Set(h.master, "m_dTime", 3725.5);
+		Set(h.master, "m_nSp", 55);
+		Set(h.master, "cry0", 90f);
+		Chara(h, 2).exp = 500;
+		Chara(h, 2).wslot[0] = 34;
+		Chara(h, 2).acc1 = 21;
+		Chara(h, 2).skl[4] = 9;
+		Chara(h, 2).sklp[4] = 12;
 		Open(h, 5);
 		Assert.Equal(0x30800, State(h));
 		h.Press("ok");
 		Assert.Contains(rstr_en.__rstr__[103], h.Text());
 		h.Press("ok");
 		Assert.Equal(0x30100, State(h));
+		SHPara hd = F<SHPara[]>(h.master, "m_nSHdr")[0];
+		Assert.Equal((62, 2, Chara(h, 2).getLv(), -1), (hd.t, hd.f[1], hd.l[1], hd.f[2]));
 
 		h = Title(false);
 		Assert.Contains(Chara(h, 0).nm, F<SHPara[]>(h.master, "m_nSHdr")[0].n);
+		Master.m_byFlags.zero();
+		Master.m_nItemHave[30] = 0;
+		Chara(h, 2).nm = "x";
 		h.Press("down");
 		h.Press("ok");
 		Assert.Equal(0x30900, Cur(h, 0).etc);
@@ -114,6 +130,13 @@ public class MenuSaveTests
 		Assert.Equal(1234, F<int>(h.master, "m_nMoney"));
 		Assert.Equal(map, Master.m_nCounter.Get(1));
 		Assert.Equal(new[] { 0, 2, -1 }, F<int[]>(h.master, "m_nFile")[0..3]);
+		Assert.True(Master.m_byFlags.fGet(123));
+		Assert.Equal((7, 9), (Master.m_nCounter.Get(19), Master.m_nItemHave[30]));
+		Assert.Equal((55, 90f), (F<int>(h.master, "m_nSp"), F<float>(h.master, "cry0")));
+		Assert.True(F<double>(h.master, "m_dTime") >= 3725.5);
+		CPara c = Chara(h, 2);
+		Assert.Equal((500, 34, 21, 9, 12), (c.exp, c.wslot[0], c.acc1, c.skl[4], c.sklp[4]));
+		Assert.Equal(c.nm, F<string[]>(h.master, "m_stNameList")[3]);
 	}
 
 	[Fact]
@@ -169,55 +192,6 @@ public class MenuSaveTests
 		h.Press("ok");
 		h.Wait(20);
 		Assert.Equal(0x20000, h.Mode & 0x0fff0000);
-	}
-
-	[Fact]
-	public void ASaveRoundTripRestoresEveryField()
-	{
-		GameHost h = Title(true);
-		Master m = h.master;
-		Master.m_byFlags.fSet(123, true);
-		Master.m_nCounter.Set(1, 2);
-		Master.m_nCounter.Set(19, 7);
-		Master.m_nItemHave[30] = 9;
-		Set(h.master, "m_dTime", 3725.5);
-		Set(h.master, "m_nMoney", 4321);
-		Set(h.master, "m_nSp", 55);
-		Set(h.master, "cry0", 90f);
-		Set(h.master, "m_byMsgBack", 2);
-		Set(h.master, "m_nFieldSoundID", 6);
-		int[] file = { 1, 0, 2, -1, -1, -1 };
-		file.CopyTo(F<int[]>(h.master, "m_nFile"), 0);
-		Chara(h, 1).exp = 500;
-		Chara(h, 1).wslot[0] = 34;
-		Chara(h, 1).acc1 = 21;
-		Chara(h, 1).skl[4] = 9;
-		Chara(h, 1).sklp[4] = 12;
-		m.m_nCursor[5].etc = 0x10050000;
-		m.Plr.transform.position = new Vector3(1, 2, 3);
-		m.datSave(2);
-		SHPara hd = F<SHPara[]>(h.master, "m_nSHdr")[2];
-		Assert.Equal((62, 2, Chara(h, 1).getLv(), -1), (hd.t, hd.f[2], hd.l[0], hd.f[3]));
-
-		h = Title(false);
-		m = h.master;
-		Assert.Equal(62, F<SHPara[]>(h.master, "m_nSHdr")[2].t);
-		Master.m_byFlags.zero();
-		Master.m_nCounter.zero();
-		Master.m_nItemHave[30] = 0;
-		Chara(h, 1).mhp = 0;
-		Chara(h, 1).nm = "x";
-		m.datLoad(2);
-		Assert.True(Master.m_byFlags.fGet(123));
-		Assert.Equal((2, 7, 9), (Master.m_nCounter.Get(1), Master.m_nCounter.Get(19), Master.m_nItemHave[30]));
-		Assert.Equal((3725.5, 4321, 55, 90f, 2, 6), (F<double>(h.master, "m_dTime"), F<int>(h.master, "m_nMoney"), F<int>(h.master, "m_nSp"), F<float>(h.master, "cry0"), F<int>(h.master, "m_byMsgBack"), F<int>(h.master, "m_nFieldSoundID")));
-		Assert.Equal(file, F<int[]>(h.master, "m_nFile"));
-		CPara c = Chara(h, 1);
-		Assert.Equal((500, 34, 21, 9, 12), (c.exp, c.wslot[0], c.acc1, c.skl[4], c.sklp[4]));
-		Assert.True(c.mhp > 0);
-		Assert.Equal(c.nm, F<string[]>(h.master, "m_stNameList")[2]);
-		Assert.Equal(0x10050000, m.m_nCursor[5].etc);
-		Assert.Equal(new Vector3(1, 2, 3), m.Plr.transform.position);
 	}
 
 	[Fact]

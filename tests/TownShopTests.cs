@@ -57,7 +57,7 @@ public class TownShopTests
 		return h;
 	}
 
-	// The points shop as WMProc opens it where the tamper check lets it.
+	// The points shop, its mode set here as WMProc sets it: the tamper check keeps WMProc from opening it on this machine.
 	static GameHost PointsShop(GameHost h, int points)
 	{
 		h.master.iCurrent_Point = points;
