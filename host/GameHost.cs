@@ -106,8 +106,8 @@ public class GameHost
 			rb.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
 			prefab.AddComponent<FallingBody>().act = true;
 		}
-		// The invisible VOID volumes and the warp are stepped on: triggers.
-		if (nm == "VOID" || nm == "warp") prefab.GetComponent<BoxCollider>().isTrigger = true;
+		// The invisible VOID volumes, the warp and the field enemy are stepped on: triggers.
+		if (nm == "VOID" || nm == "warp" || nm == "Ene") prefab.GetComponent<BoxCollider>().isTrigger = true;
 		return true;
 	}
 

@@ -186,7 +186,7 @@ namespace UnityEngine
 		}
 
 		// A whole frame: time, Start, fixed steps (accumulated; dt = fixedDeltaTime gives exactly one), Update,
-		// coroutines, LateUpdate, OnGUI, end-of-frame destroys.
+		// coroutines, animators, LateUpdate, OnGUI, end-of-frame destroys.
 		public static void Frame(float dt)
 		{
 			BeginFrame(dt);
@@ -199,6 +199,9 @@ namespace UnityEngine
 			}
 			Update();
 			StepCoroutines();
+			foreach (GameObject g in SceneObjects())
+				foreach (Component c in g.components)
+					if (c is Animator a && !a.destroyed) a.Evaluate();
 			LateUpdate();
 			OnGUI();
 			EndOfFrame();

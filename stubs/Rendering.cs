@@ -139,9 +139,21 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 	}
 
-	// No animation is played.
+	// Plays no clip. Its one state is the plainest: while enabled, it holds the object at the local position it had
+	// when enabled, moved by `move` (the placeholder prefab's end pose), as a clip that ends there would.
 	public class Animator : Behaviour
 	{
+		public Vector3 move;
+		Vector3? pose;
+
 		public void SetBool(string name, bool value) { }
+
+		// After Update, as Unity evaluates its animators (Engine.Frame).
+		internal void Evaluate()
+		{
+			if (!enabled) { pose = null; return; }
+			pose ??= transform.localPosition + move;
+			transform.localPosition = pose.Value;
+		}
 	}
 }

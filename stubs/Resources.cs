@@ -98,7 +98,9 @@ namespace UnityEngine
 
 		// bgm00: an AudioSource. map/...: a floor object with child "hit" carrying a large, deep BoxCollider whose top is y=0,
 		// and a disabled 25.6x10x25.6 map box on the root.
-		// obj/...: a unit BoxCollider; warp/kousi also an Animator; tobira_N/tobita0 instead two half-box panels "dr" and "dl".
+		// obj/...: a unit BoxCollider; warp also an Animator, kousi a disabled one whose state holds it slid open by 1 in x
+		// (as its own slide opens it); tobira_N/tobita0 instead two thin panels "dr" and "dl"
+		// that close a doorway 1.2 wide.
 		// efect/... and others: empty.
 		static GameObject MakePrefab(string path)
 		{
@@ -119,18 +121,24 @@ namespace UnityEngine
 			}
 			else if (path.StartsWith("obj/"))
 			{
-				if (last.StartsWith("warp") || last.StartsWith("kousi")) go.AddComponent<Animator>();
+				if (last.StartsWith("warp")) go.AddComponent<Animator>();
+				if (last.StartsWith("kousi"))
+				{
+					Animator a = go.AddComponent<Animator>();
+					a.enabled = false;
+					a.move = new Vector3(1, 0, 0);
+				}
 				if (last.StartsWith("tobira") || last.StartsWith("tobita"))
 				{
-					// The two panels are the door's solid part: hinged at the box's sides, each closing its half,
+					// The two panels are the door's solid part: hinged at the doorway's sides, each closing its half,
 					// so a door slid or swung open leaves the way through.
-					foreach (float x in new[] { 0.5f, -0.5f })
+					foreach (float x in new[] { 0.6f, -0.6f })
 					{
 						GameObject panel = new GameObject(x > 0 ? "dr" : "dl");
 						panel.transform.parent = go.transform;
 						panel.transform.localPosition = new Vector3(x, 0, 0);
 						panel.AddComponent<BoxCollider>().center = new Vector3(-x / 2, 0, 0);
-						panel.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1, 1);
+						panel.GetComponent<BoxCollider>().size = new Vector3(0.6f, 1, 0.1f);
 					}
 				}
 				else go.AddComponent<BoxCollider>();

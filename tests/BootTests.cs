@@ -25,6 +25,44 @@ public class BootTests
 	}
 
 	[Fact]
+	public void AFirstStartDownloadsTheOpeningMovieThatTheTitlePlays()
+	{
+		string d = Data(false), movie = Path.Combine(d, "OP_TR_ENG.mp4");
+		TextWriter stdout = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			GameHost h = new GameHost();
+			h.Wait(40);
+			Assert.Equal(0x70201, State(h));
+			h.Tap(600, 564);
+			for (int i = 0; i < 100 && State(h) == 0x70202; i++) h.Frame();
+			Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "OP_TR_ENG.mp4.bytes")), File.ReadAllBytes(movie));
+			ToTitle(h);
+			Assert.Contains("movie file://" + movie, log.ToString());
+
+			ToTitle(new GameHost()); // no prompt this time
+			Assert.Equal(2, log.ToString().Split("movie file://").Length - 1);
+		}
+		finally { Console.SetOut(stdout); }
+	}
+
+	[Fact]
+	public void ABrokenMovieIsDeletedWhenTheStartAsks()
+	{
+		string d = Data(false), movie = Path.Combine(d, "OP_TR_ENG.mp4");
+		File.WriteAllBytes(movie, new byte[0]);
+		GameHost h = new GameHost();
+		h.Wait(40);
+		Assert.Equal(0x70204, State(h));
+		h.Tap(600, 636);
+		h.Wait(2);
+		Assert.False(File.Exists(movie));
+		Assert.Equal(0x70400, State(h));
+	}
+
+	[Fact]
 	public void OptionsAreKeptAtTheNextStart()
 	{
 		string d = Data();

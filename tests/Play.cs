@@ -12,12 +12,15 @@ public static class Play
 	public static T F<T>(Master m, string n) => (T)Fld(n).GetValue(m);
 	public static void Set(Master m, string n, object v) => Fld(n).SetValue(m, v);
 
-	// A fresh data folder and English, before the program starts; returns the folder.
-	public static string Data()
+	// A fresh data folder and English, before the program starts; returns the folder. The opening movie is there as
+	// a download of an earlier start left it, unless a test asks for a first start without it.
+	public static string Data(bool movie = true)
 	{
 		string d = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", d);
 		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
+		Directory.CreateDirectory(d);
+		if (movie) File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "OP_TR_ENG.mp4.bytes"), Path.Combine(d, "OP_TR_ENG.mp4"));
 		return d;
 	}
 

@@ -214,6 +214,7 @@ public class ScriptFieldTests
 		h.Press("ok");
 		Play(h);
 		Assert.True(Master.m_byFlags.fGet(451));
+		Assert.Equal(0xff, Obj(h, 5).e); // the switch is done
 		h.Wait(60);
 		Assert.Equal(1.1f, Obj(h, 4).o.GetComponent<tobira>().m);
 		Put(h, -1.5f, 6);
@@ -265,5 +266,86 @@ public class ScriptFieldTests
 		Assert.Equal(0.5f, b.transform.position.y, 1);
 		Assert.Equal(-2, b.transform.position.x, 1);
 		Assert.False(b.GetComponent<FallingBody>().fall);
+	}
+
+	// Map 1 as the warp from map 0 loads it.
+	static GameHost Map1()
+	{
+		GameHost h = Play(NewGame());
+		h.master.beginScrM(1);
+		h.master.readScrM();
+		h.Wait(2);
+		return h;
+	}
+
+	// Leaves for map 0 and comes back, as the warps reload the maps.
+	static void Reload(GameHost h)
+	{
+		h.master.beginScrM(0);
+		h.master.readScrM();
+		h.Wait(2);
+		h.master.beginScrM(1);
+		h.master.readScrM();
+	}
+
+	[Fact]
+	public void ALatticeOpensByItsSwitchAndStaysOpenAfterTheMapReloads()
+	{
+		GameHost h = Map1();
+		Assert.Equal("kousi(Clone)", Obj(h, 9).o.name);
+		Put(h, -4.5f, 3.5f);
+		h.Press("ok");
+		Play(h);
+		Assert.True(Master.m_byFlags.fGet(452));
+		h.Wait(60);
+		Assert.Equal(-2f, Obj(h, 9).o.transform.position.x, 3);
+		Put(h, -3, 6); // where it stood
+		Assert.Equal(-3f, Pos(h).x, 1);
+
+		Reload(h);
+		h.Wait(60);
+		Assert.Equal(-2f, Obj(h, 9).o.transform.position.x, 3);
+		Put(h, -4.5f, 3.5f);
+		h.Press("ok");
+		Play(h);
+		h.Wait(60);
+		Assert.Equal(-2f, Obj(h, 9).o.transform.position.x, 3);
+	}
+
+	[Fact]
+	public void ASwingDoorOpensWhenExaminedAndStandsOpenAfterTheMapReloads()
+	{
+		GameHost h = Map1();
+		tobita0 d = Obj(h, 11).o.GetComponent<tobita0>();
+		Put(h, 3, 5.5f);
+		h.Press("ok");
+		Play(h);
+		Assert.True(Master.m_byFlags.fGet(453));
+		Assert.Equal(0xff, Obj(h, 11).e);
+		h.Wait(60);
+		Assert.Equal(90f, d.m);
+		Put(h, 3, 6); // in the doorway
+		Assert.Equal(new Vector3(3, 0.5f, 6), Pos(h));
+
+		Reload(h);
+		h.Wait(60);
+		Assert.Equal(90f, Obj(h, 11).o.GetComponent<tobita0>().m);
+	}
+
+	[Fact]
+	public void AFieldEnemyStartsABattleWhenTouchedButNotWithinTwoSecondsOfOne()
+	{
+		GameHost h = Map1();
+		Assert.Equal("Ene(Clone)", Obj(h, 8).o.name);
+		Put(h, -3, -3);
+		Assert.Equal(3, Status(h.master));
+		for (int i = 0; i < 20000 && (h.Mode & 0x0fff0000) != 0x10000; i++) h.Press("ok");
+		for (int i = 0; i < 20000 && (h.Mode & 0x0fff0000) == 0x10000; i++) h.Press("ok");
+		Play(h);
+		Put(h, -3, -3);
+		h.Wait(75);
+		Assert.Equal(0, Status(h.master));
+		h.Wait(30);
+		Assert.Equal(3, Status(h.master));
 	}
 }

@@ -528,13 +528,13 @@ public partial class Master : MonoBehaviour{
 
 	/// <summary>
 	/// The opening movie lives in persistent data under m_stVDown_nm; it is copied there from the
-	/// bundled resource of the same name. No download is needed when the movie is there or when no
-	/// such resource ships. An empty file is a broken one (bits 0x0c), which routes to the delete prompt.
+	/// bundled resource of the same name. No download is needed when the movie is there. An empty
+	/// file is a broken one (bits 0x0c), which routes to the delete prompt.
 	/// </summary>
 	public virtual bool chkVDown(){ string f=Application.persistentDataPath+"/"+m_stVDown_nm;
 		m_bVDown=System.IO.File.Exists(f)&&new System.IO.FileInfo(f).Length>0;
 		if(System.IO.File.Exists(f)&&!m_bVDown)m_nVDownSt|=0x0c;
-		return m_bVDown||(m_nVDownSt&0x0c)!=0||getResBytes(m_stVDown_nm)==null;
+		return m_bVDown||(m_nVDownSt&0x0c)!=0;
 	}
 	/// <summary>
 	/// Copies in the background in 64 KB steps; m_fVDownProg follows, and m_bVDownN drops when done.
