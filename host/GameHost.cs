@@ -198,7 +198,8 @@ public class GameHost
 			if (!IsFont(d.texture))
 			{
 				string w = SpriteText.Of(d);
-				if (w is null || IsShadow(d, i)) continue;
+				// A lit row's fill drawn on in its colour (drawMat's triangle) is one marker, at the first fill.
+				if (w is null || IsShadow(d, i) || i > 0 && d.texture.name == "img/blt" && GUI.draws[i - 1].texture == d.texture && GUI.draws[i - 1].color.Equals(d.color)) continue;
 				(SpriteText.InNumber(w) ? digits : words).Add((i, d.rect, w));
 				continue;
 			}

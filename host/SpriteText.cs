@@ -50,6 +50,8 @@ public static class SpriteText
 		// The cursors: drawCur's arrow (the whole of img/cursor) and the pointer of drawMenuList's row.
 		Add("img/cursor", 0, 0, 64, "(cursor)");
 		Add("img/menu", 159, 522, 38, "(cursor)");
+		// The ring at the point to touch next in the EXE input phase (its ripple, cell 192, is left out).
+		Add("img/xl", 96, 0, 96, "(next)");
 		// A dot: the knob of a volume slider (drawOption; where it stands is the value, 640 = 0 to 940 = 100).
 		Add("img/common", 353, 30, 34, "(●)");
 		// The lit button of a yes/no prompt or a choice (drawYN, drawSel), which ok chooses.
@@ -70,6 +72,13 @@ public static class SpriteText
 		(string, int, int, int) k = (t.name, R(uv.x * t.width), R((1 - uv.y - uv.height) * t.height), R(uv.height * t.height));
 		if (k == ("img/common", 318, 30, 34))
 			return Array.Find(stat, a => Math.Abs(a.r - d.color.r) + Math.Abs(a.g - d.color.g) < 0.01f).s;
+		// A fill (fRect, drawMat: img/blt's white texels) is a list's lit row when its alpha is the clock's pulse, as
+		// the game works it out: from 0.6 (the title menu's from 0.75) down by half the second's fraction.
+		if (k == ("img/blt", 71, 71, 2))
+		{
+			float p = Time.time % 1f * 0.5f;
+			return d.color.a == 0.6f - p || d.color.a == 0.75f - p ? "(cursor)" : null;
+		}
 		cells.TryGetValue(k, out string s);
 		return s;
 	}
