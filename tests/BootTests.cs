@@ -37,7 +37,8 @@ public class BootTests
 			h.Wait(40);
 			Assert.Equal(0x70201, State(h));
 			h.Tap(600, 564);
-			for (int i = 0; i < 100 && State(h) == 0x70202; i++) h.Frame();
+			// The copy runs on a worker thread; a frame here takes no time, so each waits a moment as Unity's would.
+			for (int i = 0; i < 500 && State(h) == 0x70202; i++) { System.Threading.Thread.Sleep(10); h.Frame(); }
 			Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "OP_TR_ENG.mp4.bytes")), File.ReadAllBytes(movie));
 			ToTitle(h);
 			Assert.Contains("movie file://" + movie, log.ToString());
