@@ -9,6 +9,19 @@ public class BattleTests
 {
 	static BPara Unit(int en, int file, int spd) => new BPara { en = en, file = file, spd = spd, hp = 100, mhp = 100, mmp = 10, atk = 50 };
 
+	// Unit user's skill s on unit tgt, resolved at once.
+	static void Hit(Master m, int user, int tgt, SPara s)
+	{
+		m.bcmd.init();
+		m.bcmd.user = user;
+		m.bcmd.type = 2;
+		m.bcmd.setskl(s);
+		F<int[]>(m, "m_nBtlTgt")[0] = tgt;
+		F<int[]>(m, "m_nBtlTgt")[1] = -1;
+		Set(m, "BtlCnt", 0);
+		m.DmgProc();
+	}
+
 	static bool InBattle(GameHost h) => (h.Mode & 0x0fff0000) == 0x10000;
 
 	// A new game played to the field, then `before`, then the event script that fights (14: a line, then group
@@ -113,6 +126,47 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ASwapBringsTheReserveMemberInAndTheTopMenuBackForIt()
+	{
+		GameHost h = Battle(m => { int[] f = F<int[]>(m, "m_nFile"); f[2] = 1; f[3] = 3; }); // a fourth waits in reserve
+		Master m = h.master;
+		BPara[] b = F<BPara[]>(m, "m_nBtl");
+		Fight(h, s => false, () => State(h) == 0x10401);
+		int px = m.m_nCursor[0].x, file = b[px].file, kind = b[px].kind;
+		h.Press("left");
+		h.Press("left"); // Swap
+		h.Press("ok");
+		Assert.Equal(0x10405, State(h));
+		h.Press("ok");
+		Assert.Equal(0x10401, State(h));
+		Assert.Null(F<int[]>(m, "m_nBuf"));
+		Assert.Equal((3, file), (b[px].kind, b[px].file));
+		Assert.Equal((kind, -1), (b[3].kind, b[3].file));
+	}
+
+	[Fact]
+	public void ASkillOfOneLevelShowsItsStepFromNoPointsInTheListAndTheLevelPicker()
+	{
+		GameHost h = Battle(m =>
+		{
+			foreach (CPara c in F<CPara[]>(m, "m_nChara"))
+			{
+				c.skl_l[1] = -1; // one level, reached at 2 points
+				c.sklp_u[0] = 2;
+				c.sklp[0] = 5;
+			}
+		});
+		Fight(h, s => false, () => State(h) == 0x10401);
+		h.Press("right"); // Skill
+		h.Press("ok");
+		Assert.Equal(0x10406, State(h));
+		Assert.Contains("2/ 2", string.Join(" ", h.Text()));
+		h.Press("ok");
+		Assert.Equal(0x10407, State(h));
+		Assert.Contains("2/ 2", string.Join(" ", h.Text()));
+	}
+
+	[Fact]
 	public void TurnsGoBySpeedAndAnAsleepUnitLosesItsTurnsUntilItWakes()
 	{
 		Master m = new GameHost().master;
@@ -158,17 +212,37 @@ public class BattleTests
 			b[0].hp = 400;
 			b[0].mhp = 400;
 			b[0].r[0] = new[] { 100, 150, 50 }[r];
-			m.bcmd.init();
-			m.bcmd.user = 1;
-			m.bcmd.type = 2;
-			m.bcmd.setskl(fire);
-			F<int[]>(m, "m_nBtlTgt")[0] = 0;
-			F<int[]>(m, "m_nBtlTgt")[1] = -1;
-			Set(m, "BtlCnt", 0);
-			m.DmgProc();
+			Hit(m, 1, 0, fire);
 			hp[r] = 400 - b[0].hp;
 		}
 		Assert.Equal(new[] { 100, 150, 50 }, hp); // atk 50 x 2, times r[0] %
+	}
+
+	[Fact]
+	public void AUserTurnedWeakByAReturnedHitGainsAbility25sFlatGauge()
+	{
+		Master m = new GameHost().master;
+		BPara[] b = F<BPara[]>(m, "m_nBtl");
+		APara keep = Master.m_nAbl[0];
+		Master.m_nAbl[0] = new APara { tp = 25, v = new[] { 10, 0, 0 } };
+		try
+		{
+			b[0] = Unit(0, 0, 10);
+			b[0].abl[0] = 0;
+			b[0].hp = 40;
+			b[0].mmp = 50;
+			b[1] = Unit(1, 0, 10);
+			b[1].hp = b[1].mhp = 400;
+			b[1].go = new GameObject("Slime");
+			b[1].setBuf(18, 10, 1, 0); // returns 10 % of the damage
+			SPara hit = new SPara();
+			hit.elm[0] = 100;
+			Set(m, "m_nSp", 0);
+			Hit(m, 0, 1, hit);
+			Assert.Equal((200, 20), (400 - b[1].hp, b[0].hp)); // 20 returned: below a quarter
+			Assert.Equal(3 + 10, F<int>(m, "m_nSp")); // the hit's 3 and the ability's 10
+		}
+		finally { Master.m_nAbl[0] = keep; }
 	}
 
 	[Fact]

@@ -113,6 +113,23 @@ public class ScriptFieldTests
 	}
 
 	[Fact]
+	public void AnOrbSelectionListsEachOrbThatIsOnAndAnswersWithItsSlot()
+	{
+		GameHost h = Play(NewGame());
+		Master m = h.master;
+		for (int i = 0; i < 4; i++) Master.m_byFlags.Set(200 + i, 1); // orbs 0-3 can be set
+		Load(m, 1, Asm(0xFF, "S1:", 0xFD, 2, 1, 0, 0xFF));
+		Set(m, "m_nNowObjectNo", 2); // examined: the sign
+		m.beginScrE(1);
+		m.readScrE();
+		h.Frame();
+		for (int i = 0; i < 5; i++) Assert.Contains(rstr_en.__rstr__[228 + i], h.Text());
+		h.Press("left"); // from None round to the last
+		h.Press("ok");
+		Assert.Equal(3, Master.m_nCounter.Get(0));
+	}
+
+	[Fact]
 	public void TextStreamRunsNamesCountersBreaksAndMessageNumbers()
 	{
 		GameHost h = new GameHost();

@@ -369,13 +369,15 @@ public partial class Master : MonoBehaviour
                     BPara bp = null;
                     // The incoming member takes the active member's file slot and the outgoing one
                     // loses its slot (-1). The two array entries are then exchanged, so index px
-                    // now holds the newcomer.
+                    // now holds the newcomer, and the top menu comes back for it.
                     m_nBtl[m_nBuf[m_nCursor[1].x]].file = m_nBtl[px].file;
                     m_nBtl[px].file = -1;
                     m_nBtl[px].next = (0);
                     bp = m_nBtl[m_nBuf[m_nCursor[1].x]];
                     m_nBtl[m_nBuf[m_nCursor[1].x]] = m_nBtl[px];
                     m_nBtl[px] = bp;
+                    m_nBuf = (null);
+                    m_nEvent = (0x00010401);
                     setND((int) px, 0, -1);
                 } else {
                     playSE(1);

@@ -213,9 +213,10 @@ public partial class Master : MonoBehaviour
                                 j = n = m_nChara[m_nBtl[m_nCursor[0].x].kind].sklp_u[5 * m_nCursor[1].x + i - 1] -
                                          m_nChara[m_nBtl[m_nCursor[0].x].kind].sklp_u[5 * m_nCursor[1].x + i - 2];
                             } else if (0 > m_nChara[m_nBtl[m_nCursor[0].x].kind].skl_l[5 * m_nCursor[1].x + i]) {
+                                // A skill of one level has its step from 0 points.
                                 fx = 1;
                                 j = n = m_nChara[m_nBtl[m_nCursor[0].x].kind].sklp_u[5 * m_nCursor[1].x + i - 1] -
-                                          m_nChara[m_nBtl[m_nCursor[0].x].kind].sklp_u[5 * m_nCursor[1].x + i - 2];
+                                          (1 < i ? m_nChara[m_nBtl[m_nCursor[0].x].kind].sklp_u[5 * m_nCursor[1].x + i - 2] : 0);
                             } else {
                                 // Progress within the current step. With sklp 30 and thresholds 20
                                 // and 50, j = 10, n = 30 and the bar is one third full.

@@ -53,8 +53,9 @@ public partial class Master : MonoBehaviour
 		}
 		else if (idx >= 5 || skills[5 * s + idx] < 0)
 		{
+			// The last level's step, which starts from 0 points when the group has one level.
 			progress = 1;
-			cur = need = chara.sklp_u[5 * s + idx - 1] - chara.sklp_u[5 * s + idx - 2];
+			cur = need = chara.sklp_u[5 * s + idx - 1] - (idx > 1 ? chara.sklp_u[5 * s + idx - 2] : 0);
 		}
 		else
 		{

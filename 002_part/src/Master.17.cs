@@ -80,10 +80,10 @@ public partial class Master {
                 else if (m_nCursor[5].y == 7) { this.drawSel( (this.Lang != 0) ? rstr_ja.__rstr__[224] : rstr_en.__rstr__[224], m_nCursor[5].x, (this.Lang != 0) ? rstr_ja.__rstr__[225] : rstr_en.__rstr__[225], (this.Lang != 0) ? rstr_ja.__rstr__[226] : rstr_en.__rstr__[226]); }
             } else if (m_nCursor[5].etc == 1) {
                 if (m_nCursor[5].y == 0) {
-                    // The four slots start empty so drawSel gets blank entries for options whose
-                    // getInParam check is not 1. The always-present first option keeps the listed
-                    // order.
-                    string[] str = new string[] { "", "", "", "" };
+                    // The slots (the first option and up to six more) start empty so drawSel gets
+                    // blank entries for options whose getInParam check is not 1. The always-present
+                    // first option keeps the listed order.
+                    string[] str = new string[] { "", "", "", "", "", "", "" };
                     a = 0;
                     str[a++] = (this.Lang != 0) ? rstr_ja.__rstr__[228] : rstr_en.__rstr__[228];
                     if (getInParam(1, 0, 0) == 1) { str[a++] = (this.Lang != 0) ? rstr_ja.__rstr__[229] : rstr_en.__rstr__[229]; }
@@ -92,7 +92,7 @@ public partial class Master {
                     if (getInParam(1, 0, 3) == 1) { str[a++] = (this.Lang != 0) ? rstr_ja.__rstr__[232] : rstr_en.__rstr__[232]; }
                     if (getInParam(1, 0, 4) == 1) { str[a++] = (this.Lang != 0) ? rstr_ja.__rstr__[233] : rstr_en.__rstr__[233]; }
                     if (getInParam(1, 0, 5) == 1) { str[a++] = (this.Lang != 0) ? rstr_ja.__rstr__[234] : rstr_en.__rstr__[234]; }
-                    this.drawSel( (this.Lang != 0) ? rstr_ja.__rstr__[227] : rstr_en.__rstr__[227], m_nCursor[5].x, str[0], str[1], str[2], str[3]);
+                    this.drawSel( (this.Lang != 0) ? rstr_ja.__rstr__[227] : rstr_en.__rstr__[227], m_nCursor[5].x, str[0], str[1], str[2], str[3], str[4]);
                 } else {
                     this.drawSel( (this.Lang != 0) ? rstr_ja.__rstr__[235] : rstr_en.__rstr__[235], m_nCursor[5].x, (this.Lang != 0) ? rstr_ja.__rstr__[236] : rstr_en.__rstr__[236], (this.Lang != 0) ? rstr_ja.__rstr__[237] : rstr_en.__rstr__[237]);
                 }

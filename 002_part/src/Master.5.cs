@@ -137,8 +137,8 @@ public partial class Master : MonoBehaviour{
 				// choice is passed to Bil.ga_ad before the options are saved.
 				playSE(0);m_nOpt.anal0=m_nOpt.anal=cBtn4(1);Bil.ga_ad(m_nOpt.anal);if(m_nOpt.gai){m_nOpt.ga0=true;m_nOpt.ga=false;}else{m_nOpt.ga=m_nOpt.ga0=false;}
 				m_nOpt.@is=true;m_nOpt.Save();
-				// Only Lang 0 is asked about voice, with the cursor on "no" (x=1); the Japanese
-				// path keeps the stored voice volume.
+				// Only Lang 0 is asked about voice, with the cursor on "yes" (x=1; drawYN puts "no"
+				// at 0); the Japanese path keeps the stored voice volume.
 				if(Lang==0) {m_nEvent=0x10070600;m_nCursor[0].x=1;}else {m_nEvent=0x10000600;resetRLF();setRLF(0x1B);readRLF();}
 			}else if(cBtn4(2))Bil.jumpWeb(m_stPolisy);
 		}

@@ -664,9 +664,9 @@ public partial class Master
 				if (num4 == 0 && tgt.chkWeak())
 				{
 					// When the user turns weak from feedback, abilities 24 and 25 restore MP and
-					// gauge, mirroring the target-side handling. Both scale by mmp.
+					// gauge, mirroring the target-side handling: MP by mmp percent, gauge flat.
 					array[1] -= tgt.mmp * tgt.getAblA(24) / 100;
-					array[2] -= tgt.mmp * tgt.getAblA(25) / 100;
+					array[2] -= tgt.getAblA(25);
 				}
 				tgt.mp -= array[1];
 				if (tgt.mp < 0)
