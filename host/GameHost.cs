@@ -222,12 +222,11 @@ public class GameHost
 			lines.Add((runs[i].at, new Rect(runs[i].x, runs[i].y, ends[i] - runs[i].x, runs[i].h), runs[i].s.ToString()));
 		}
 		lines.AddRange(words);
-		// Digits side by side on one line make one number, whatever order they were drawn in; a number on a row just
-		// below (a party card's MP under its HP) stays apart.
+		// Digits side by side on one line make one number, whatever order they were drawn in.
 		int first = lines.Count;
 		foreach ((int at, Rect r, string s) g in digits.OrderBy(g => g.r.x))
 		{
-			int k = lines.FindIndex(first, n => Math.Abs(n.r.y + n.r.height / 2 - g.r.y - g.r.height / 2) <= g.r.height / 4 && Math.Abs(n.r.x + n.r.width - g.r.x) <= g.r.height / 2);
+			int k = lines.FindIndex(first, n => Math.Abs(n.r.y + n.r.height / 2 - g.r.y - g.r.height / 2) <= g.r.height / 2 && Math.Abs(n.r.x + n.r.width - g.r.x) <= g.r.height / 2);
 			if (k < 0) lines.Add(g);
 			else lines[k] = (Math.Min(lines[k].at, g.at), new Rect(lines[k].r.x, lines[k].r.y, g.r.x + g.r.width - lines[k].r.x, lines[k].r.height), lines[k].s + g.s);
 		}

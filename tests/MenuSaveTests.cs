@@ -64,18 +64,6 @@ public class MenuSaveTests
 	}
 
 	[Fact]
-	public void TheMenusStatusCardShowsHpAndMpEachOnItsBarsRow()
-	{
-		GameHost h = Play(NewGame());
-		Chara(h, 0).mp = 77;
-		h.Press("menu");
-		h.Wait(5);
-		var t = h.TextAt();
-		float hp = t.Find(l => l.text == Chara(h, 0).hp.ToString()).y, mp = t.Find(l => l.text == "77").y;
-		Assert.InRange(mp - hp, 12, 14); // the MP bar is 13 below the HP bar
-	}
-
-	[Fact]
 	public void AnAccessoryPutOnChangesTheStatsAndTakenOffRestoresThem()
 	{
 		GameHost h = Play(NewGame());

@@ -40,8 +40,9 @@ public partial class Master : MonoBehaviour {
 			// divide by zero.
 			drawTex(23, x0+17+25+123*(x.hp*1.0f/x.mhp), y0+76, 123*(1-x.hp*1.0f/x.mhp), 10, 0, 345, 59, 1, 10);
 			drawTex(23, x0+17+37+123*(x.mp*1.0f/x.mmp), y0+76+13, 123*(1-x.mp*1.0f/x.mmp), 10, 0, 345, 59, 1, 10);
+			// y is a number's bottom: HP ends 5 above its bar and MP starts 5 below its own, as in drawBStat.
 			drawBtlNum(x.hp, x0+155, y0+71, new Color(1,1,1), 30, true);
-			drawBtlNum(x.mp, x0+168, y0+84, new Color(1,1,1), 30, true);
+			drawBtlNum(x.mp, x0+168, y0+134, new Color(1,1,1), 30, true);
 			drawTex(23, x0+372, y0+111, 0, 117, 58, 224, 13);
 			// Level 200 and above has no next threshold, so the bar is shown full.
 			if(x.getLv()<200)
