@@ -1,4 +1,4 @@
-// Issue 3: the shipped tables and scripts as loadTable/loadScrData read them, and setCParaEq's rules.
+// The shipped tables and scripts as loadTable/loadScrData read them, and setCParaEq's rules.
 using Xunit;
 using static Play;
 

@@ -1,4 +1,4 @@
-// The menu, save and load, titles and the chapter save (issue 7).
+// The menu, save and load, titles and the chapter save.
 using System;
 using System.IO;
 using UnityEngine;

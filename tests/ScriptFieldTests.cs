@@ -1,4 +1,4 @@
-// Event scripts, map scripts, the field and the world map (issue 5).
+// Event scripts, map scripts, the field and the world map.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

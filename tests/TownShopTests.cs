@@ -1,4 +1,4 @@
-// Issues 8 and 9: the town (its list of places, the shop, the smithy) and the points shop with bil's store answers.
+// The town (its list of places, the shop, the smithy) and the points shop with bil's store answers.
 using System;
 using Xunit;
 using static Play;
