@@ -1,6 +1,3 @@
-using System;
-using System.Runtime.CompilerServices;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 public partial class Master : MonoBehaviour
@@ -20,7 +17,7 @@ public partial class Master : MonoBehaviour
         tgtPos = default(Vector2);
         // The state is compared on the low 28 bits only, so flag bits above bit 27 do not change
         // which branch runs.
-        if ((m_nEvent & -1 & 268435455) == 66817)
+        if ((m_nEvent & 0x0FFFFFFF) == 0x00010501)
         {
             // Setup waits until all pending messages are gone, so the announcement below is not
             // overwritten.
@@ -33,10 +30,7 @@ public partial class Master : MonoBehaviour
             {
                 if ((bcmd.etc & (1 << (num & 31))) != 0)
                 {
-                    int[] array = m_nBtlTgt;
-                    int num4;
-                    num2 = (num4 = num2) + 1;
-                    array[num4] = num;
+                    m_nBtlTgt[num2++] = num;
                 }
 
                 num = num + 1;
@@ -244,19 +238,19 @@ public partial class Master : MonoBehaviour
                 }
             }
 
-            m_nEvent = 66818;
+            m_nEvent = 0x00010502;
         }
-        else if ((m_nEvent & -1 & 268435455) == 66818)
+        else if ((m_nEvent & 0x0FFFFFFF) == 0x00010502)
         {
             // In auto mode the phase moves on once 10 or fewer messages are left, instead of
             // waiting for the queue to empty.
             if (m_nMsgCnt <= (!m_bAuto ? 0 : 10))
             {
-                m_nEvent = 66819;
+                m_nEvent = 0x00010503;
                 BtlCnt = 0;
             }
         }
-        else if ((m_nEvent & -1 & 268435455) == 66819)
+        else if ((m_nEvent & 0x0FFFFFFF) == 0x00010503)
         {
             if (BtlCnt == 1)
             {
@@ -293,7 +287,7 @@ public partial class Master : MonoBehaviour
                 num = DmgProc();
                 if (num == 1)
                 {
-                    m_nEvent = 66820;
+                    m_nEvent = 0x00010504;
                     BtlCnt = 0;
                 }
                 else if (num == 2)
@@ -302,7 +296,7 @@ public partial class Master : MonoBehaviour
                 }
             }
         }
-        else if ((m_nEvent & -1 & 268435455) == 66820)
+        else if ((m_nEvent & 0x0FFFFFFF) == 0x00010504)
         {
             // bcmd is reused for the follow-up states below, so the original command is saved in
             // bcmd_ first.
@@ -312,7 +306,7 @@ public partial class Master : MonoBehaviour
             num = num3 = 0;
             while (num < 10)
             {
-                if (!RuntimeServices.EqualityOperator(m_nBtl[num], null))
+                if (m_nBtl[num] != null)
                     if (m_nBtl[num].en == 0)
                         num3 += m_nBtl[num].getAblA(46);
                 num = num + 1;
@@ -345,20 +339,20 @@ public partial class Master : MonoBehaviour
                 num = num + 1;
             }
 
-            // Fallen units go to the revival state 66834 with kind 0, which later returns here to
-            // 66821.
+            // Fallen units go to the revival state 0x00010512 with kind 0, which later returns here to
+            // 0x00010505.
             if (num2 != 0)
             {
                 bcmd.init();
                 bcmd.etc = num2;
                 bcmd.kind = 0;
-                m_nEvent = 66834;
+                m_nEvent = 0x00010512;
                 BtlCnt = 0;
             }
             else
-                m_nEvent = 66821;
+                m_nEvent = 0x00010505;
         }
-        else if ((m_nEvent & -1 & 268435455) == 66821)
+        else if ((m_nEvent & 0x0FFFFFFF) == 0x00010505)
         {
             // Buff 13 lasts two turns here: if its timer is 1 it becomes 2, otherwise it is
             // cleared.
@@ -369,7 +363,7 @@ public partial class Master : MonoBehaviour
                     m_nBtl[bcmd_.user].resetBuf(13);
             num2 = 0;
             // If the user has buff 0 (damage over time) or buff 14 (regeneration), the user is
-            // queued for the per-turn effects in 66832 and 66833.
+            // queued for the per-turn effects in 0x00010510 and 0x00010511.
             if (m_nBtl[bcmd_.user].getBuft(0) > 0 || m_nBtl[bcmd_.user].getBuft(14) > 0)
                 num2 |= 1 << (bcmd_.user & 31);
             if (num2 != 0)
@@ -377,12 +371,12 @@ public partial class Master : MonoBehaviour
                 bcmd.init();
                 bcmd.etc = num2;
                 BtlCnt = 0;
-                m_nEvent = 66832;
+                m_nEvent = 0x00010510;
             }
             else
-                m_nEvent = 66822;
+                m_nEvent = 0x00010506;
         }
-        else if ((m_nEvent & -1 & 268435455) == 66822)
+        else if ((m_nEvent & 0x0FFFFFFF) == 0x00010506)
         {
             // Skill proficiency: the character's 25 skill slots form five lines of five, and sklp
             // holds one counter per line.
@@ -443,7 +437,7 @@ public partial class Master : MonoBehaviour
             num = 0;
             while (num < 10)
             {
-                if (!RuntimeServices.EqualityOperator(m_nBtl[num], null))
+                if (m_nBtl[num] != null)
                     if (m_nBtl[num].hp > 0)
                     {
                         // Each living unit's pending wait moves into its delay and is then
@@ -458,9 +452,9 @@ public partial class Master : MonoBehaviour
             delEff();
             // Hands control out of the action phase; the high bit lies outside the 28-bit compare
             // above.
-            m_nEvent = 268502528;
+            m_nEvent = 0x10010600;
         }
-        else if ((m_nEvent & -1 & 268435455) == 66832)
+        else if ((m_nEvent & 0x0FFFFFFF) == 0x00010510)
         {
             if (BtlCnt == 1)
             {
@@ -480,7 +474,7 @@ public partial class Master : MonoBehaviour
                 if (num >= 10)
                 {
                     BtlCnt = 0;
-                    m_nEvent = 66833;
+                    m_nEvent = 0x00010511;
                 }
                 else
                 {
@@ -538,7 +532,7 @@ public partial class Master : MonoBehaviour
                 num = num3 = 0;
                 while (num < 10)
                 {
-                    if (!RuntimeServices.EqualityOperator(m_nBtl[num], null))
+                    if (m_nBtl[num] != null)
                         if (m_nBtl[num].en == 0)
                             num3 += m_nBtl[num].getAblA(46);
                     num = num + 1;
@@ -565,17 +559,17 @@ public partial class Master : MonoBehaviour
                     // kind 1 marks that revival came from damage over time, so afterwards
                     // regeneration runs instead of the turn-end check.
                     bcmd.kind = 1;
-                    m_nEvent = 66834;
+                    m_nEvent = 0x00010512;
                     BtlCnt = 0;
                 }
                 else
                 {
                     BtlCnt = 0;
-                    m_nEvent = 66833;
+                    m_nEvent = 0x00010511;
                 }
             }
         }
-        else if ((m_nEvent & -1 & 268435455) == 66833)
+        else if ((m_nEvent & 0x0FFFFFFF) == 0x00010511)
         {
             if (BtlCnt == 1)
             {
@@ -593,7 +587,7 @@ public partial class Master : MonoBehaviour
                 if (num >= 10)
                 {
                     BtlCnt = 0;
-                    m_nEvent = 66822;
+                    m_nEvent = 0x00010506;
                 }
                 else
                 {
@@ -619,10 +613,10 @@ public partial class Master : MonoBehaviour
             else if (BtlCnt == 24)
             {
                 BtlCnt = 0;
-                m_nEvent = 66822;
+                m_nEvent = 0x00010506;
             }
         }
-        else if ((m_nEvent & -1 & 268435455) == 66834)
+        else if ((m_nEvent & 0x0FFFFFFF) == 0x00010512)
         {
             if (BtlCnt == 5)
             {
@@ -675,10 +669,10 @@ public partial class Master : MonoBehaviour
                     // revival.
                     if (m_nBtl[bcmd_.user].getBuft(14) > 0)
                         bcmd.etc = bcmd.etc | 1 << (bcmd_.user & 31);
-                    m_nEvent = 66833;
+                    m_nEvent = 0x00010511;
                 }
                 else
-                    m_nEvent = 66821;
+                    m_nEvent = 0x00010505;
 
                 BtlCnt = 0;
             }
@@ -698,8 +692,8 @@ public partial class Master : MonoBehaviour
             result = 0;
         else
         {
-            object obj = (GameObject) Resources.Load(
-                RuntimeServices.op_Addition("efect/", effEx[c.skl.eff]), typeof(GameObject));
+            GameObject obj = (GameObject) Resources.Load(
+                "efect/" + effEx[c.skl.eff], typeof(GameObject));
             int num = 0;
             int num2 = 0;
             float num3 = 0;
@@ -714,7 +708,7 @@ public partial class Master : MonoBehaviour
 
             num3 = c.skl.dmg_t / 20f;
             // If the prefab is missing, the sounds and the timing still apply.
-            if (RuntimeServices.EqualityOperator(obj, null))
+            if (obj == null)
             {
                 result = num3;
             }
@@ -727,7 +721,7 @@ public partial class Master : MonoBehaviour
                     num = num2 = 0;
                     while (num < 10)
                     {
-                        if (!RuntimeServices.EqualityOperator(m_nBtl[num], null))
+                        if (m_nBtl[num] != null)
                             if (m_nBtl[num].en == 0 && m_nBtl[num].file >= 0)
                                 num2++;
                         num = num + 1;
@@ -736,7 +730,7 @@ public partial class Master : MonoBehaviour
                     num = 0;
                     while (num < 10)
                     {
-                        if (!RuntimeServices.EqualityOperator(m_nBtl[num], null)
+                        if (m_nBtl[num] != null
                             && (c.etc & 1 << (num & 31)) != 0)
                         {
                             m_nEffObj[num] =
