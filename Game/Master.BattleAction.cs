@@ -9,10 +9,10 @@ public partial class Master : MonoBehaviour
     /// </summary>
     public void BtlActProc()
     {
-        int num = 0;
-        int num2 = 0;
-        int num3 = 0;
-        CPara cPara = null;
+        int i = 0;
+        int j = 0;
+        int k = 0;
+        CPara chara = null;
         Vector2 tgtPos;
         tgtPos = default(Vector2);
         // The state is compared on the low 28 bits only, so flag bits above bit 27 do not change
@@ -23,56 +23,56 @@ public partial class Master : MonoBehaviour
             // overwritten.
             if (m_nMsgCnt > 0)
                 return;
-            num = num2 = 0;
+            i = j = 0;
             // Unpacks the target bitmask bcmd.etc into a compact list of slot indices. For etc =
             // 0b101 the list becomes {0, 2, -1, -1, ...}.
-            while (num < 10)
+            while (i < 10)
             {
-                if ((bcmd.etc & (1 << (num & 31))) != 0)
+                if ((bcmd.etc & (1 << (i & 31))) != 0)
                 {
-                    m_nBtlTgt[num2++] = num;
+                    m_nBtlTgt[j++] = i;
                 }
 
-                num = num + 1;
+                i = i + 1;
             }
 
             // The rest of the list is filled with -1; later loops stop at the first negative
             // entry.
-            while (num2 < 10)
+            while (j < 10)
             {
-                m_nBtlTgt[num2] = -1;
-                num2 = num2 + 1;
+                m_nBtlTgt[j] = -1;
+                j = j + 1;
             }
 
             // Looks for a target other than the user that is on the user's own side.
-            num = 0;
-            while (num < 10)
+            i = 0;
+            while (i < 10)
             {
-                if (m_nBtlTgt[num] >= 0 && m_nBtlTgt[num] != bcmd.user
-                                        && m_nBtl[m_nBtlTgt[num]].en == m_nBtl[bcmd.user].en)
+                if (m_nBtlTgt[i] >= 0 && m_nBtlTgt[i] != bcmd.user
+                                      && m_nBtl[m_nBtlTgt[i]].en == m_nBtl[bcmd.user].en)
                 {
                     break;
                 }
 
-                num = num + 1;
+                i = i + 1;
             }
 
             // Only when an ally is targeted does it look for a stat effect with a negative stat_t
             // value, or a nonzero elm[5]; either one triggers voice 10 for the user.
-            if (num < 10)
+            if (i < 10)
             {
-                num2 = 0;
-                while (num2 < 22)
+                j = 0;
+                while (j < 22)
                 {
-                    if (bcmd.skl.stat[num2] != 0 && bcmd.skl.stat_t(num2) < 0)
+                    if (bcmd.skl.stat[j] != 0 && bcmd.skl.stat_t(j) < 0)
                     {
                         break;
                     }
 
-                    num2 = num2 + 1;
+                    j = j + 1;
                 }
 
-                if ((bcmd.skl.elm[5] != 0) || (num2 < 22))
+                if ((bcmd.skl.elm[5] != 0) || (j < 22))
                     vcBtl(bcmd.user, 10);
             }
 
@@ -86,12 +86,12 @@ public partial class Master : MonoBehaviour
                 bcmd.skl.elm[3] = bcmd.skl.elm[3] + m_nBtl[bcmd.user].getAblA(16);
                 if (m_nBtl[bcmd.user].en == 0 && m_nChara[m_nBtl[bcmd.user].kind].getWEQ() >= 0)
                 {
-                    num = 0;
-                    while (num < 5)
+                    i = 0;
+                    while (i < 5)
                     {
-                        bcmd.skl.elm[num] = bcmd.skl.elm[num]
-                                            + m_nEq[m_nChara[m_nBtl[bcmd.user].kind].getWEQ()].elm[num];
-                        num = num + 1;
+                        bcmd.skl.elm[i] = bcmd.skl.elm[i]
+                                          + m_nEq[m_nChara[m_nBtl[bcmd.user].kind].getWEQ()].elm[i];
+                        i = i + 1;
                     }
                 }
 
@@ -134,81 +134,81 @@ public partial class Master : MonoBehaviour
                 // by which side the first target is on.
                 if (m_nBtl[bcmd.user].en == 0)
                 {
-                    num = num2 = 0;
-                    while (num < 10)
+                    i = j = 0;
+                    while (i < 10)
                     {
-                        if ((bcmd.exe & (1 << (num & 31))) != 0)
+                        if ((bcmd.exe & (1 << (i & 31))) != 0)
                         {
-                            num2++;
-                            int num5 = m_nBtl[num].kind * 2;
-                            int num6;
-                            // num6 is 0 when the first target is on side 1 and 1 otherwise, so
+                            j++;
+                            int kindBase = m_nBtl[i].kind * 2;
+                            int variant;
+                            // variant is 0 when the first target is on side 1 and 1 otherwise, so
                             // each kind has two variants. Kind 2 with a side-1 target gives index
                             // 4.
                             if (m_nBtl[m_nBtlTgt[0]].en == 1)
-                                num6 = 0;
+                                variant = 0;
                             else
-                                num6 = 1;
-                            int num7 = num5 + num6;
-                            if (num7 == 0)
+                                variant = 1;
+                            int bonus = kindBase + variant;
+                            if (bonus == 0)
                             {
                                 bcmd.skl.set_stat(7, bcmd.skl.stat_v(7) - 35, 3, 0);
                                 bcmd.skl.set_stat(16, bcmd.skl.stat_v(16) - 35, 3, 0);
                             }
-                            else if (num7 == 1)
+                            else if (bonus == 1)
                             {
                                 bcmd.skl.set_stat(7, bcmd.skl.stat_v(7) + 50, 3, 0);
                                 bcmd.skl.set_stat(16, bcmd.skl.stat_v(16) + 50, 3, 0);
                             }
-                            else if (num7 == 2)
+                            else if (bonus == 2)
                             {
                                 bcmd.skl.elm[0] = bcmd.skl.elm[0] + 10;
                                 bcmd.skl.elm[1] = bcmd.skl.elm[1] + 10;
                                 bcmd.skl.elm[2] = bcmd.skl.elm[2] + 10;
                                 bcmd.skl.elm[3] = bcmd.skl.elm[3] + 10;
                             }
-                            else if (num7 == 3)
+                            else if (bonus == 3)
                                 bcmd.skl.set_stat(19, 1, bcmd.skl.stat_t(19) + 1, 0);
-                            else if (num7 == 4)
+                            else if (bonus == 4)
                             {
                                 bcmd.skl.set_stat(2, 1, 1, 250);
                                 bcmd.skl.set_stat(3, 1, 1, 250);
                                 bcmd.skl.set_stat(4, 1, 1, 250);
                             }
-                            else if (num7 == 5)
+                            else if (bonus == 5)
                             {
                                 bcmd.skl.set_stat(8, bcmd.skl.stat_v(8) + 40, 3, 0);
                                 bcmd.skl.set_stat(9, bcmd.skl.stat_v(9) + 50, 3, 0);
                             }
-                            else if (num7 == 6)
+                            else if (bonus == 6)
                             {
                                 bcmd.skl.set_stat(6, bcmd.skl.stat_v(6) - 35, 3, 0);
                                 bcmd.skl.set_stat(15, bcmd.skl.stat_v(15) - 35, 3, 0);
                             }
-                            else if (num7 == 7)
+                            else if (bonus == 7)
                             {
                                 bcmd.skl.set_stat(6, bcmd.skl.stat_v(6) + 50, 3, 0);
                                 bcmd.skl.set_stat(15, bcmd.skl.stat_v(15) + 50, 3, 0);
                             }
-                            else if (num7 == 8)
+                            else if (bonus == 8)
                             {
                                 bcmd.skl.set_stat(0, 100, 1, 300);
                                 bcmd.skl.set_stat(1, 1, 1, 300);
                             }
-                            else if (num7 == 9)
+                            else if (bonus == 9)
                                 bcmd.skl.set_stat(21, bcmd.skl.stat_v(21) + 20, 1, 0);
-                            else if (num7 == 10)
+                            else if (bonus == 10)
                                 bcmd.skl.wait = bcmd.skl.wait + 500;
-                            else if (num7 == 11)
+                            else if (bonus == 11)
                                 bcmd.skl.set_stat(18, bcmd.skl.stat_v(18) + 75, 3, 0);
                         }
 
-                        num = num + 1;
+                        i = i + 1;
                     }
 
                     // SP cost grows with the number of participants: 2 participants cost
                     // -(3)*100/4 = -75.
-                    addSp(-(num2 + 1) * 100 / 4, bcmd.user);
+                    addSp(-(j + 1) * 100 / 4, bcmd.user);
                 }
 
                 vcExe(bcmd);
@@ -254,7 +254,7 @@ public partial class Master : MonoBehaviour
         {
             if (BtlCnt == 1)
             {
-                num = 0;
+                i = 0;
                 // The mask 142 selects types 1, 2, 3 and 7, which play an attack animation.
                 if ((1 << (bcmd.type & 31) & 142) != 0)
                 {
@@ -262,14 +262,14 @@ public partial class Master : MonoBehaviour
                     // to 0.
                     m_nBtl[bcmd.user].anm_atk(bcmd.skl.type != 0 ? bcmd.skl.type != 1 ? 0 : 2 : 1);
                     if (m_nBtl[bcmd.user].en == 1)
-                        num = 1;
+                        i = 1;
                     if ((bcmd.skl.rng & 224) < 64)
                         vcBtl(bcmd.user, rnd(2, 4));
                 }
 
-                // num stays 0 unless a side 1 attacker animated. BtlCnt then jumps to 11, so the
+                // i stays 0 unless a side 1 attacker animated. BtlCnt then jumps to 11, so the
                 // step at 12 comes on the next tick and the wind-up is skipped.
-                if (num == 0)
+                if (i == 0)
                     BtlCnt = 11;
             }
             else if (BtlCnt == 12)
@@ -284,13 +284,13 @@ public partial class Master : MonoBehaviour
             {
                 // A DmgProc result of 1 ends the damage step. A result of 2 restarts the
                 // sub-sequence, for example for another hit. Any other value keeps waiting.
-                num = DmgProc();
-                if (num == 1)
+                i = DmgProc();
+                if (i == 1)
                 {
                     m_nEvent = 0x00010504;
                     BtlCnt = 0;
                 }
-                else if (num == 2)
+                else if (i == 2)
                 {
                     BtlCnt = 0;
                 }
@@ -301,50 +301,50 @@ public partial class Master : MonoBehaviour
             // bcmd is reused for the follow-up states below, so the original command is saved in
             // bcmd_ first.
             bcmd_.copy(bcmd);
-            num2 = 0;
-            // num3 sums ability 46 over side 0 and is passed to DeadProc.
-            num = num3 = 0;
-            while (num < 10)
+            j = 0;
+            // k sums ability 46 over side 0 and is passed to DeadProc.
+            i = k = 0;
+            while (i < 10)
             {
-                if (m_nBtl[num] != null)
-                    if (m_nBtl[num].en == 0)
-                        num3 += m_nBtl[num].getAblA(46);
-                num = num + 1;
+                if (m_nBtl[i] != null)
+                    if (m_nBtl[i].en == 0)
+                        k += m_nBtl[i].getAblA(46);
+                i = i + 1;
             }
 
             if (m_nBtl[bcmd.user].hp <= 0)
             {
-                if (DeadProc(bcmd.user, num3))
-                    num2 |= 1 << (bcmd.user & 31);
+                if (DeadProc(bcmd.user, k))
+                    j |= 1 << (bcmd.user & 31);
             }
 
             // Goes through targets up to the first -1. The user is skipped because it was already
             // handled above.
-            num = 0;
-            while (num < 10)
+            i = 0;
+            while (i < 10)
             {
-                if (m_nBtlTgt[num] < 0)
+                if (m_nBtlTgt[i] < 0)
                     break;
-                if (m_nBtlTgt[num] == bcmd.user)
+                if (m_nBtlTgt[i] == bcmd.user)
                 {
-                    num = num + 1;
+                    i = i + 1;
                     continue;
                 }
-                if (m_nBtl[m_nBtlTgt[num]].hp <= 0)
+                if (m_nBtl[m_nBtlTgt[i]].hp <= 0)
                 {
-                    if (DeadProc(m_nBtlTgt[num], num3))
-                        num2 |= 1 << (m_nBtlTgt[num] & 31);
+                    if (DeadProc(m_nBtlTgt[i], k))
+                        j |= 1 << (m_nBtlTgt[i] & 31);
                 }
 
-                num = num + 1;
+                i = i + 1;
             }
 
             // Fallen units go to the revival state 0x00010512 with kind 0, which later returns here to
             // 0x00010505.
-            if (num2 != 0)
+            if (j != 0)
             {
                 bcmd.init();
-                bcmd.etc = num2;
+                bcmd.etc = j;
                 bcmd.kind = 0;
                 m_nEvent = 0x00010512;
                 BtlCnt = 0;
@@ -361,15 +361,15 @@ public partial class Master : MonoBehaviour
                     m_nBtl[bcmd_.user].stt[13] = 2;
                 else
                     m_nBtl[bcmd_.user].resetBuf(13);
-            num2 = 0;
+            j = 0;
             // If the user has buff 0 (damage over time) or buff 14 (regeneration), the user is
             // queued for the per-turn effects in 0x00010510 and 0x00010511.
             if (m_nBtl[bcmd_.user].getBuft(0) > 0 || m_nBtl[bcmd_.user].getBuft(14) > 0)
-                num2 |= 1 << (bcmd_.user & 31);
-            if (num2 != 0)
+                j |= 1 << (bcmd_.user & 31);
+            if (j != 0)
             {
                 bcmd.init();
-                bcmd.etc = num2;
+                bcmd.etc = j;
                 BtlCnt = 0;
                 m_nEvent = 0x00010510;
             }
@@ -382,44 +382,44 @@ public partial class Master : MonoBehaviour
             // holds one counter per line.
             if (bcmd_.type == 2 && m_nBtl[bcmd_.user].en == 0)
             {
-                cPara = m_nChara[m_nBtl[bcmd_.user].kind];
-                num = 0;
-                while (num < 25)
+                chara = m_nChara[m_nBtl[bcmd_.user].kind];
+                i = 0;
+                while (i < 25)
                 {
-                    if (cPara.skl_l[num] == bcmd_.kind)
+                    if (chara.skl_l[i] == bcmd_.kind)
                     {
-                        num3 = cPara.sklp[num / 5];
+                        k = chara.sklp[i / 5];
                         // Each use gives 1 point plus floor(getAblX(47)/100). Ability 47 = 250
                         // gives 1 + 2 = 3.
-                        cPara.sklp[num / 5] = cPara.sklp[num / 5] + 1;
-                        cPara.sklp[num / 5] = cPara.sklp[num / 5]
-                                              + Mathf.FloorToInt(m_nBtl[bcmd_.user].getAblX(47) / 100);
-                        num2 = 0;
-                        // num2 becomes the number of filled slots in this line. The counter is
+                        chara.sklp[i / 5] = chara.sklp[i / 5] + 1;
+                        chara.sklp[i / 5] = chara.sklp[i / 5]
+                                            + Mathf.FloorToInt(m_nBtl[bcmd_.user].getAblX(47) / 100);
+                        j = 0;
+                        // j becomes the number of filled slots in this line. The counter is
                         // capped at the last filled slot's threshold.
-                        while (num2 < 5)
+                        while (j < 5)
                         {
-                            if (cPara.skl_l[num / 5 * 5 + num2] < 0)
+                            if (chara.skl_l[i / 5 * 5 + j] < 0)
                                 break;
-                            num2 = num2 + 1;
+                            j = j + 1;
                         }
 
-                        if (cPara.sklp[num / 5] > cPara.sklp_u[num / 5 * 5 + num2 - 1])
-                            cPara.sklp[num / 5] = cPara.sklp_u[num / 5 * 5 + num2 - 1];
-                        num2 = 0;
-                        // num2 now points at the first slot whose threshold is not yet reached.
-                        while (num2 < 5)
+                        if (chara.sklp[i / 5] > chara.sklp_u[i / 5 * 5 + j - 1])
+                            chara.sklp[i / 5] = chara.sklp_u[i / 5 * 5 + j - 1];
+                        j = 0;
+                        // j now points at the first slot whose threshold is not yet reached.
+                        while (j < 5)
                         {
-                            if (cPara.skl_l[num / 5 * 5 + num2] < 0)
+                            if (chara.skl_l[i / 5 * 5 + j] < 0)
                                 break;
-                            if (cPara.sklp[num / 5] < cPara.sklp_u[num / 5 * 5 + num2])
+                            if (chara.sklp[i / 5] < chara.sklp_u[i / 5 * 5 + j])
                                 break;
-                            num2 = num2 + 1;
+                            j = j + 1;
                         }
 
                         // The proficiency marker is shown only when the value before the gain was
-                        // still below the cap. The lookup uses slot num2-1 of the line.
-                        if (num3 < cPara.sklp_u[num / 5 * 5 + num2 - 1])
+                        // still below the cap. The lookup uses slot j-1 of the line.
+                        if (k < chara.sklp_u[i / 5 * 5 + j - 1])
                         {
                             tgtPos = getTgtPos(bcmd_.user);
                             setBNum(tgtPos.x, tgtPos.y, -1, 3);
@@ -428,25 +428,25 @@ public partial class Master : MonoBehaviour
                         break;
                     }
 
-                    num = num + 1;
+                    i = i + 1;
                 }
 
                 chkTitGet(7);
             }
 
-            num = 0;
-            while (num < 10)
+            i = 0;
+            while (i < 10)
             {
-                if (m_nBtl[num] != null)
-                    if (m_nBtl[num].hp > 0)
+                if (m_nBtl[i] != null)
+                    if (m_nBtl[i].hp > 0)
                     {
                         // Each living unit's pending wait moves into its delay and is then
                         // cleared.
-                        m_nBtl[num].delay = m_nBtl[num].delay + m_nBtl[num].next;
-                        m_nBtl[num].next = 0;
+                        m_nBtl[i].delay = m_nBtl[i].delay + m_nBtl[i].next;
+                        m_nBtl[i].next = 0;
                     }
 
-                num = num + 1;
+                i = i + 1;
             }
 
             delEff();
@@ -460,102 +460,102 @@ public partial class Master : MonoBehaviour
             {
                 // The +256 keeps this block from running again while BtlCnt counts on toward 280.
                 BtlCnt += 256;
-                num = 0;
-                while (num < 10)
+                i = 0;
+                while (i < 10)
                 {
-                    if ((bcmd.etc & 1 << (num & 31)) != 0 && m_nBtl[num].getBuft(0) != 0)
+                    if ((bcmd.etc & 1 << (i & 31)) != 0 && m_nBtl[i].getBuft(0) != 0)
                     {
                         break;
                     }
 
-                    num = num + 1;
+                    i = i + 1;
                 }
 
-                if (num >= 10)
+                if (i >= 10)
                 {
                     BtlCnt = 0;
                     m_nEvent = 0x00010511;
                 }
                 else
                 {
-                    int num4 = 0;
-                    num = 0;
-                    while (num < 10)
+                    int bonusShown = 0;
+                    i = 0;
+                    while (i < 10)
                     {
-                        if ((bcmd.etc & 1 << (num & 31)) != 0 && m_nBtl[num].getBuft(0) != 0)
+                        if ((bcmd.etc & 1 << (i & 31)) != 0 && m_nBtl[i].getBuft(0) != 0)
                         {
-                            num3 = !m_nBtl[num].chkWeak() ? 0 : 1;
+                            k = !m_nBtl[i].chkWeak() ? 0 : 1;
                             // Damage over time is mhp * rpo * buf / 10000. mhp 1000, rpo 50 and
                             // buf 20 give 100. HP is clamped at zero.
-                            num2 = m_nBtl[num].mhp * m_nBtl[num].rpo * m_nBtl[num].getBuf(0) / 10000;
-                            m_nBtl[num].hp = m_nBtl[num].hp - num2;
-                            if (m_nBtl[num].hp < 0)
-                                m_nBtl[num].hp = 0;
-                            m_nBtl[num].anm_hit();
-                            vcBtl(num, rnd(6, 8));
-                            tgtPos = getTgtPos(num);
-                            setBNum(tgtPos.x, tgtPos.y, 0, num2);
+                            j = m_nBtl[i].mhp * m_nBtl[i].rpo * m_nBtl[i].getBuf(0) / 10000;
+                            m_nBtl[i].hp = m_nBtl[i].hp - j;
+                            if (m_nBtl[i].hp < 0)
+                                m_nBtl[i].hp = 0;
+                            m_nBtl[i].anm_hit();
+                            vcBtl(i, rnd(6, 8));
+                            tgtPos = getTgtPos(i);
+                            setBNum(tgtPos.x, tgtPos.y, 0, j);
                             // The ability 24 and 25 bonuses fire only when this tick made the unit
                             // weak, not when it was weak already.
-                            if (num3 == 0 && m_nBtl[num].chkWeak())
+                            if (k == 0 && m_nBtl[i].chkWeak())
                             {
-                                if (m_nBtl[num].chkAbl(24))
+                                if (m_nBtl[i].chkAbl(24))
                                 {
-                                    num2 = m_nBtl[num].mmp * m_nBtl[num].getAblA(24) / 100;
-                                    m_nBtl[num].mp = m_nBtl[num].mp + num2;
-                                    if (m_nBtl[num].mp > m_nBtl[num].mmp)
-                                        m_nBtl[num].mp = m_nBtl[num].mmp;
-                                    setBNum(tgtPos.x, tgtPos.y, 2, num2, 16);
-                                    num4 |= 1;
-                                    num3 = 1;
+                                    j = m_nBtl[i].mmp * m_nBtl[i].getAblA(24) / 100;
+                                    m_nBtl[i].mp = m_nBtl[i].mp + j;
+                                    if (m_nBtl[i].mp > m_nBtl[i].mmp)
+                                        m_nBtl[i].mp = m_nBtl[i].mmp;
+                                    setBNum(tgtPos.x, tgtPos.y, 2, j, 16);
+                                    bonusShown |= 1;
+                                    k = 1;
                                 }
 
-                                if (m_nBtl[num].chkAbl(25))
+                                if (m_nBtl[i].chkAbl(25))
                                 {
-                                    num2 = m_nBtl[num].getAblA(25);
-                                    addSp(num2, num);
-                                    num4 |= 2;
+                                    j = m_nBtl[i].getAblA(25);
+                                    addSp(j, i);
+                                    bonusShown |= 2;
                                 }
                             }
                         }
 
-                        num = num + 1;
+                        i = i + 1;
                     }
 
-                    // Shortens the wait before 280 when a bonus showed: num4 of 1 or 3 removes 10
-                    // ticks and num4 of 2 removes 20.
-                    BtlCnt -= ((num4 ^ num4 >> 1) & (num4 << 1 | 1)) * 10;
+                    // Shortens the wait before 280 when a bonus showed: bonusShown of 1 or 3
+                    // removes 10 ticks and bonusShown of 2 removes 20.
+                    BtlCnt -= ((bonusShown ^ bonusShown >> 1) & (bonusShown << 1 | 1)) * 10;
                 }
             }
             else if (BtlCnt == 280)
             {
-                num = num3 = 0;
-                while (num < 10)
+                i = k = 0;
+                while (i < 10)
                 {
-                    if (m_nBtl[num] != null)
-                        if (m_nBtl[num].en == 0)
-                            num3 += m_nBtl[num].getAblA(46);
-                    num = num + 1;
+                    if (m_nBtl[i] != null)
+                        if (m_nBtl[i].en == 0)
+                            k += m_nBtl[i].getAblA(46);
+                    i = i + 1;
                 }
 
-                // num2 still holds the damage value from the step above and is OR-ed into here.
+                // j still holds the damage value from the step above and is OR-ed into here.
                 // Only units that have buff 0 and have dropped to zero HP go through DeadProc.
-                num = 0;
-                while (num < 10)
+                i = 0;
+                while (i < 10)
                 {
-                    if ((bcmd.etc & 1 << (num & 31)) != 0 && m_nBtl[num].getBuft(0) != 0 && m_nBtl[num].hp <= 0)
+                    if ((bcmd.etc & 1 << (i & 31)) != 0 && m_nBtl[i].getBuft(0) != 0 && m_nBtl[i].hp <= 0)
                     {
-                        if (DeadProc(num, num3))
-                            num2 |= 1 << (num & 31);
+                        if (DeadProc(i, k))
+                            j |= 1 << (i & 31);
                     }
 
-                    num = num + 1;
+                    i = i + 1;
                 }
 
-                if (num2 != 0)
+                if (j != 0)
                 {
                     bcmd.init();
-                    bcmd.etc = num2;
+                    bcmd.etc = j;
                     // kind 1 marks that revival came from damage over time, so afterwards
                     // regeneration runs instead of the turn-end check.
                     bcmd.kind = 1;
@@ -573,40 +573,40 @@ public partial class Master : MonoBehaviour
         {
             if (BtlCnt == 1)
             {
-                num = 0;
-                while (num < 10)
+                i = 0;
+                while (i < 10)
                 {
-                    if ((bcmd.etc & 1 << (num & 31)) != 0 && m_nBtl[num].getBuft(14) != 0)
+                    if ((bcmd.etc & 1 << (i & 31)) != 0 && m_nBtl[i].getBuft(14) != 0)
                     {
                         break;
                     }
 
-                    num = num + 1;
+                    i = i + 1;
                 }
 
-                if (num >= 10)
+                if (i >= 10)
                 {
                     BtlCnt = 0;
                     m_nEvent = 0x00010506;
                 }
                 else
                 {
-                    num = 0;
-                    while (num < 10)
+                    i = 0;
+                    while (i < 10)
                     {
-                        if ((bcmd.etc & 1 << (num & 31)) != 0 && m_nBtl[num].getBuft(14) != 0)
+                        if ((bcmd.etc & 1 << (i & 31)) != 0 && m_nBtl[i].getBuft(14) != 0)
                         {
                             // Regeneration heals mhp * buf / 100, capped at mhp. mhp 800 and buf 5
                             // give 40.
-                            num2 = m_nBtl[num].mhp * m_nBtl[num].getBuf(14) / 100;
-                            m_nBtl[num].hp = m_nBtl[num].hp + num2;
-                            if (m_nBtl[num].hp > m_nBtl[num].mhp)
-                                m_nBtl[num].hp = m_nBtl[num].mhp;
-                            tgtPos = getTgtPos(num);
-                            setBNum(tgtPos.x, tgtPos.y, 1, num2);
+                            j = m_nBtl[i].mhp * m_nBtl[i].getBuf(14) / 100;
+                            m_nBtl[i].hp = m_nBtl[i].hp + j;
+                            if (m_nBtl[i].hp > m_nBtl[i].mhp)
+                                m_nBtl[i].hp = m_nBtl[i].mhp;
+                            tgtPos = getTgtPos(i);
+                            setBNum(tgtPos.x, tgtPos.y, 1, j);
                         }
 
-                        num = num + 1;
+                        i = i + 1;
                     }
                 }
             }
@@ -620,44 +620,44 @@ public partial class Master : MonoBehaviour
         {
             if (BtlCnt == 5)
             {
-                num = 0;
-                while (num < 10)
+                i = 0;
+                while (i < 10)
                 {
-                    if ((bcmd.etc & 1 << (num & 31)) != 0 && m_nBtl[num].getBuft(21) > 0)
+                    if ((bcmd.etc & 1 << (i & 31)) != 0 && m_nBtl[i].getBuft(21) > 0)
                     {
                         // Revival sets HP to a percentage of maximum instead of adding to it. The
                         // buff's remaining count goes down by one.
-                        num2 = m_nBtl[num].mhp * m_nBtl[num].getBuf(21) / 100;
-                        m_nBtl[num].hp = num2;
-                        if (m_nBtl[num].hp > m_nBtl[num].mhp)
-                            m_nBtl[num].hp = m_nBtl[num].mhp;
-                        num3 = m_nBtl[num].getBuft(21);
-                        if ((num3 = num3 - 1) <= 0)
-                            m_nBtl[num].resetBuf(21);
+                        j = m_nBtl[i].mhp * m_nBtl[i].getBuf(21) / 100;
+                        m_nBtl[i].hp = j;
+                        if (m_nBtl[i].hp > m_nBtl[i].mhp)
+                            m_nBtl[i].hp = m_nBtl[i].mhp;
+                        k = m_nBtl[i].getBuft(21);
+                        if ((k = k - 1) <= 0)
+                            m_nBtl[i].resetBuf(21);
                         else
-                            m_nBtl[num].setBuf(21, m_nBtl[num].getBuf(21), num3, 0);
-                        num3 = 0;
+                            m_nBtl[i].setBuf(21, m_nBtl[i].getBuf(21), k, 0);
+                        k = 0;
                         // Clears every buff except 20 and 21, so the revival buff and buff 20
                         // survive.
-                        while (num3 < 22)
+                        while (k < 22)
                         {
-                            switch (num3)
+                            switch (k)
                             {
                                 case 21:
                                 case 20:
-                                    num3 = num3 + 1;
+                                    k = k + 1;
                                     continue;
                             }
 
-                            m_nBtl[num].resetBuf(num3);
-                            num3 = num3 + 1;
+                            m_nBtl[i].resetBuf(k);
+                            k = k + 1;
                         }
 
-                        tgtPos = getTgtPos(num);
-                        setBNum(tgtPos.x, tgtPos.y, 1, num2);
+                        tgtPos = getTgtPos(i);
+                        setBNum(tgtPos.x, tgtPos.y, 1, j);
                     }
 
-                    num = num + 1;
+                    i = i + 1;
                 }
             }
             else if (BtlCnt >= 20)
