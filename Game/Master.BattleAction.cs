@@ -692,11 +692,11 @@ public partial class Master : MonoBehaviour
             result = 0;
         else
         {
-            GameObject obj = (GameObject) Resources.Load(
+            GameObject prefab = (GameObject) Resources.Load(
                 "efect/" + effEx[c.skl.eff], typeof(GameObject));
             int num = 0;
-            int num2 = 0;
-            float num3 = 0;
+            int pcnt = 0;
+            float wait = 0;
             num = 0;
             while (num < 3)
             {
@@ -706,11 +706,11 @@ public partial class Master : MonoBehaviour
                 num = num + 1;
             }
 
-            num3 = c.skl.dmg_t / 20f;
+            wait = c.skl.dmg_t / 20f;
             // If the prefab is missing, the sounds and the timing still apply.
-            if (obj == null)
+            if (prefab == null)
             {
-                result = num3;
+                result = wait;
             }
             else
             {
@@ -718,12 +718,12 @@ public partial class Master : MonoBehaviour
                 // otherwise one shared effect goes in slot 10.
                 if (c.skl.eff_p == 1 || (c.skl.rng & 28) == 0)
                 {
-                    num = num2 = 0;
+                    num = pcnt = 0;
                     while (num < 10)
                     {
                         if (m_nBtl[num] != null)
                             if (m_nBtl[num].en == 0 && m_nBtl[num].file >= 0)
-                                num2++;
+                                pcnt++;
                         num = num + 1;
                     }
 
@@ -734,11 +734,11 @@ public partial class Master : MonoBehaviour
                             && (c.etc & 1 << (num & 31)) != 0)
                         {
                             m_nEffObj[num] =
-                                (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) obj);
+                                (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) prefab);
                             if (m_nBtl[num].en == 0)
                             {
                                 m_nEffObj[num].transform.parent = Plr.transform;
-                                m_nEffObj[num].transform.localPosition = new Vector3((num2 - 1) * -0.7f
+                                m_nEffObj[num].transform.localPosition = new Vector3((pcnt - 1) * -0.7f
                                                                                      + m_nBtl[num].file * 1.4f, -0.7f,
                                     4);
                             }
@@ -756,12 +756,12 @@ public partial class Master : MonoBehaviour
                 else
                 {
                     m_nEffObj[10] =
-                        (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) obj);
+                        (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) prefab);
                     m_nEffObj[10].transform.parent = Plr.transform;
                     m_nEffObj[10].transform.localPosition = new Vector3(0, 0, 7);
                 }
 
-                result = num3;
+                result = wait;
             }
         }
 
@@ -774,17 +774,17 @@ public partial class Master : MonoBehaviour
     /// </summary>
     public void delEff()
     {
-        int num = 0;
-        num = 0;
-        while (num < 11)
+        int i = 0;
+        i = 0;
+        while (i < 11)
         {
-            if (m_nEffObj[num] != null)
+            if (m_nEffObj[i] != null)
             {
-                UnityEngine.Object.Destroy(m_nEffObj[num]);
-                m_nEffObj[num] = null;
+                UnityEngine.Object.Destroy(m_nEffObj[i]);
+                m_nEffObj[i] = null;
             }
 
-            num = num + 1;
+            i = i + 1;
         }
     }
 
@@ -804,17 +804,17 @@ public partial class Master : MonoBehaviour
     /// </summary>
     public virtual void vcExe(BCmd c)
     {
-        int num = 0;
-        int num2 = 9;
-        while (num2 >= 0)
+        int clip = 0;
+        int i = 9;
+        while (i >= 0)
         {
-            if ((c.exe & (1 << num2)) != 0)
-                num = m_nBtl[num2].kind + 1;
-            num2 = num2 - 1;
+            if ((c.exe & (1 << i)) != 0)
+                clip = m_nBtl[i].kind + 1;
+            i = i - 1;
         }
 
         if (m_nBtl[c.user].en == 0)
-            playV(154 + m_nBtl[c.user].kind * 8 + num);
+            playV(154 + m_nBtl[c.user].kind * 8 + clip);
     }
 
     /// <summary>
@@ -831,10 +831,10 @@ public partial class Master : MonoBehaviour
         {
             if (cPara.wslot[num] >= 0 && m_nItem[cPara.wslot[num]].jem >= 0)
             {
-                JPara jPara = m_nJem[m_nItem[cPara.wslot[num]].jem];
+                JPara jem = m_nJem[m_nItem[cPara.wslot[num]].jem];
                 for (num2 = 0; num2 < 3; num2++)
-                    if (jPara.tp[num2] == tp)
-                        num3 += jPara.v[num2];
+                    if (jem.tp[num2] == tp)
+                        num3 += jem.v[num2];
             }
 
             num = num + 1;
@@ -857,15 +857,15 @@ public partial class Master : MonoBehaviour
     /// </summary>
     public virtual int getMAblP(int tp)
     {
-        int num = 0;
-        int num2 = 0;
-        while (num < 200)
+        int i = 0;
+        int max = 0;
+        while (i < 200)
         {
-            if (m_nAbl[num] != null && m_nAbl[num].tp == tp && m_nAbl[num].p > num2)
-                num2 = m_nAbl[num].p;
-            num = num + 1;
+            if (m_nAbl[i] != null && m_nAbl[i].tp == tp && m_nAbl[i].p > max)
+                max = m_nAbl[i].p;
+            i = i + 1;
         }
 
-        return num2;
+        return max;
     }
 }
