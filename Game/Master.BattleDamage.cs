@@ -1,5 +1,3 @@
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 public partial class Master
@@ -76,7 +74,7 @@ public partial class Master
 				else if (rnd(99) < 75 || BtlType == 2)
 				{
 					m_nCursor[0].y = 3;
-					m_nEvent = 268502784;
+					m_nEvent = 0x10010700;
 					BtlCnt = 0;
 				}
 				else
@@ -85,8 +83,7 @@ public partial class Master
 				}
 				return 0;
 			}
-			int num11 = src.@base;
-			if (num11 == 0)
+			if (src.@base == 0)
 			{
 				// Base 0 scales the user's attack by 200/100, so an attack of 40 gives a raw power
 				// of 80. For command type 7, each unit whose bit is set in bcmd.exe (bits 0 to 9)
@@ -97,7 +94,7 @@ public partial class Master
 					num = 0;
 					while (num < 10)
 					{
-						if ((bcmd.exe & (1 << (num & 0x1F))) != 0)
+						if ((bcmd.exe & (1 << num)) != 0)
 						{
 							num7 += m_nBtl[num].getAtk() * 200 / 100;
 						}
@@ -105,7 +102,7 @@ public partial class Master
 					}
 				}
 			}
-			else if (num11 == 1)
+			else if (src.@base == 1)
 			{
 				num7 = tgt.getMag() * 200 / 100;
 				if (bcmd.type == 7)
@@ -113,7 +110,7 @@ public partial class Master
 					num = 0;
 					while (num < 10)
 					{
-						if ((bcmd.exe & (1 << (num & 0x1F))) != 0)
+						if ((bcmd.exe & (1 << num)) != 0)
 						{
 							num7 += m_nBtl[num].getMag() * 200 / 100;
 						}
@@ -163,20 +160,19 @@ public partial class Master
 					{
 						num10 |= 1;
 					}
-					int num12 = src.@base;
-					if ((num12 == 0 || num12 == 1) ? true : false)
+					if (src.@base == 0 || src.@base == 1)
 					{
 						num3 = num7;
 					}
-					else if (num12 == 2)
+					else if (src.@base == 2)
 					{
 						num3 = obj.mhp;
 					}
-					else if (num12 == 3)
+					else if (src.@base == 3)
 					{
 						num3 = obj.mmp;
 					}
-					else if (num12 == 4)
+					else if (src.@base == 4)
 					{
 						num3 = 100;
 					}
@@ -190,7 +186,7 @@ public partial class Master
 					// 100 and r 150 gives 150, so the damage is multiplied by 1.5.
 					while (num8 < 6)
 					{
-						num = obj.r[0 + num8];
+						num = obj.r[num8];
 						if (num8 < 5)
 						{
 							if (obj.getBuft(17) > 0)
@@ -418,7 +414,7 @@ public partial class Master
 										}
 										if (num4 == 5)
 										{
-											num10 &= -3;
+											num10 &= ~2;
 											num10 |= 0x10;
 										}
 									}
@@ -498,7 +494,7 @@ public partial class Master
 							num = (num8 = 0);
 							while (num < 4)
 							{
-								if (obj.r[0 + num] > 100)
+								if (obj.r[num] > 100)
 								{
 									text += ((Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num]);
 									text += " ";
@@ -514,7 +510,7 @@ public partial class Master
 							num = (num8 = 0);
 							while (num < 4)
 							{
-								if (obj.r[0 + num] < 100)
+								if (obj.r[num] < 100)
 								{
 									text += ((Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num]);
 									text += " ";
@@ -533,7 +529,7 @@ public partial class Master
 				}
 				// Any bit above 1 implies something happened, so bit 1 is forced. Without it the
 				// miss popup would appear.
-				if ((num10 & -2) != 0)
+				if ((num10 & ~1) != 0)
 				{
 					num10 |= 1;
 				}
@@ -778,7 +774,6 @@ public partial class Master
 	public virtual bool DeadProc(int n, int a)
 	{
 		BPara bPara = m_nBtl[n];
-		int num = 0;
 		bool result = false;
 		bPara.hp = 0;
 		if (bPara.en != 0)
