@@ -5,23 +5,23 @@ public partial class Master
 	// Method signature: int DmgProc()
 	public virtual int DmgProc()
 	{
+		BPara usr = null;
 		BPara tgt = null;
-		BPara obj = null;
 		SPara src = bcmd.skl;
-		Vector2 vector = default(Vector2);
+		Vector2 pos = default(Vector2);
 		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
+		int i = 0;
+		int val = 0;
 		int num4 = 0;
-		int num5 = 0;
-		int num6 = 0;
-		int num7 = 0;
+		int u = 0;
+		int t = 0;
+		int raw = 0;
 		int num8 = 0;
-		int num9 = 0;
-		int num10 = 0;
-		int[] array = new int[3];
-		bool flag = false;
-		bool flag2 = false;
+		int dmg = 0;
+		int res = 0;
+		int[] fb = new int[3];
+		bool harm = false;
+		bool weakElm = false;
 		if (bcmd.type == 0)
 		{
 			return 1;
@@ -40,24 +40,24 @@ public partial class Master
 		// zero results are treated differently.
 		if (num < 6 || src.pow != 0)
 		{
-			flag = true;
+			harm = true;
 		}
 		// BtlCnt below 256 means the effect is resolved in this call, which then sets it to 256.
 		// The 256 to 511 range moves straight to 512, and 512 and up waits for the display to
 		// finish.
 		if (BtlCnt < 256)
 		{
-			num5 = bcmd.user;
-			tgt = m_nBtl[num5];
-			array[0] = (array[1] = (array[2] = 0));
+			u = bcmd.user;
+			usr = m_nBtl[u];
+			fb[0] = (fb[1] = (fb[2] = 0));
 			if (bcmd.type == 5)
 			{
-				// array collects feedback on the user as HP, MP and special-gauge amounts, where
+				// fb collects feedback on the user as HP, MP and special-gauge amounts, where
 				// positive means a loss. Type 5 subtracts here, which gives the user a recovery of
 				// percent-of-max HP and MP plus flat gauge.
-				array[0] -= tgt.mhp * tgt.getAblA(9) / 100;
-				array[1] -= tgt.mmp * tgt.getAblA(10) / 100;
-				array[2] -= tgt.getAblA(11);
+				fb[0] -= usr.mhp * usr.getAblA(9) / 100;
+				fb[1] -= usr.mmp * usr.getAblA(10) / 100;
+				fb[2] -= usr.getAblA(11);
 			}
 			else if (bcmd.type == 6)
 			{
@@ -65,11 +65,11 @@ public partial class Master
 				// flees on a 75-in-100 roll, or always when BtlType is 2, and otherwise shows the
 				// failure message.
 				BtlCnt = 256;
-				if (tgt.en != 0)
+				if (usr.en != 0)
 				{
-					tgt.drop = -1;
-					tgt.hp = 0;
-					tgt.anm_dst();
+					usr.drop = -1;
+					usr.hp = 0;
+					usr.anm_dst();
 				}
 				else if (rnd(99) < 75 || BtlType == 2)
 				{
@@ -88,7 +88,7 @@ public partial class Master
 				// Base 0 scales the user's attack by 200/100, so an attack of 40 gives a raw power
 				// of 80. For command type 7, each unit whose bit is set in bcmd.exe (bits 0 to 9)
 				// adds its own attack the same way.
-				num7 = tgt.getAtk() * 200 / 100;
+				raw = usr.getAtk() * 200 / 100;
 				if (bcmd.type == 7)
 				{
 					num = 0;
@@ -96,7 +96,7 @@ public partial class Master
 					{
 						if ((bcmd.exe & (1 << num)) != 0)
 						{
-							num7 += m_nBtl[num].getAtk() * 200 / 100;
+							raw += m_nBtl[num].getAtk() * 200 / 100;
 						}
 						num++;
 					}
@@ -104,7 +104,7 @@ public partial class Master
 			}
 			else if (src.@base == 1)
 			{
-				num7 = tgt.getMag() * 200 / 100;
+				raw = usr.getMag() * 200 / 100;
 				if (bcmd.type == 7)
 				{
 					num = 0;
@@ -112,25 +112,25 @@ public partial class Master
 					{
 						if ((bcmd.exe & (1 << num)) != 0)
 						{
-							num7 += m_nBtl[num].getMag() * 200 / 100;
+							raw += m_nBtl[num].getMag() * 200 / 100;
 						}
 						num++;
 					}
 				}
 			}
 			// m_nBtlTgt holds up to 10 target slots, ended by the first negative entry.
-			num2 = 0;
-			while (num2 < 10)
+			i = 0;
+			while (i < 10)
 			{
-				num6 = m_nBtlTgt[num2];
-				if (num6 < 0)
+				t = m_nBtlTgt[i];
+				if (t < 0)
 				{
 					break;
 				}
-				obj = m_nBtl[num6];
-				vector = getTgtPos(num6);
-				num10 = 0;
-				num9 = (num8 = 0);
+				tgt = m_nBtl[t];
+				pos = getTgtPos(t);
+				res = 0;
+				dmg = (num8 = 0);
 				if (src.no_h)
 				{
 					num4 = 100;
@@ -140,8 +140,8 @@ public partial class Master
 					// Hit chance is the user's hit plus the skill's hit minus the target's
 					// avoidance. It is halved while user buff 4 is active and then clamped to
 					// 0..100. With rnd(99) < num4, a value of 100 always hits.
-					num4 = tgt.getHit() + src.hit - obj.getAvd();
-					if (tgt.getBuft(4) > 0)
+					num4 = usr.getHit() + src.hit - tgt.getAvd();
+					if (usr.getBuft(4) > 0)
 					{
 						num4 >>= 1;
 					}
@@ -156,242 +156,242 @@ public partial class Master
 				}
 				if (rnd(99) < num4)
 				{
-					if (flag)
+					if (harm)
 					{
-						num10 |= 1;
+						res |= 1;
 					}
 					if (src.@base == 0 || src.@base == 1)
 					{
-						num3 = num7;
+						val = raw;
 					}
 					else if (src.@base == 2)
 					{
-						num3 = obj.mhp;
+						val = tgt.mhp;
 					}
 					else if (src.@base == 3)
 					{
-						num3 = obj.mmp;
+						val = tgt.mmp;
 					}
 					else if (src.@base == 4)
 					{
-						num3 = 100;
+						val = 100;
 					}
 					num4 = src.pow;
-					flag2 = false;
+					weakElm = false;
 					num8 = 0;
 					// The first five resistances are reduced by target buff 17, floored at 0, and
 					// raised to at least 100 by user ability 36. Slot 5 is instead scaled by user
-					// ability 34 for skill type 2. Any value above 100 sets flag2, which gates
+					// ability 34 for skill type 2. Any value above 100 sets weakElm, which gates
 					// ability 35. The power sum is pow plus elm·r/100. For example, pow 0 with elm
 					// 100 and r 150 gives 150, so the damage is multiplied by 1.5.
 					while (num8 < 6)
 					{
-						num = obj.r[num8];
+						num = tgt.r[num8];
 						if (num8 < 5)
 						{
-							if (obj.getBuft(17) > 0)
+							if (tgt.getBuft(17) > 0)
 							{
-								num -= obj.getBuf(17);
+								num -= tgt.getBuf(17);
 							}
 							if (num < 0)
 							{
 								num = 0;
 							}
-							if (tgt.chkAbl(36) && num < 100)
+							if (usr.chkAbl(36) && num < 100)
 							{
 								num = 100;
 							}
 						}
 						else if (src.type == 2)
 						{
-							num = num * (100 + tgt.getAblA(34)) / 100;
+							num = num * (100 + usr.getAblA(34)) / 100;
 						}
 						if (num > 100)
 						{
-							flag2 = true;
+							weakElm = true;
 						}
 						num4 += src.elm[num8] * num / 100;
 						num8++;
 					}
 					// Elemental scaling is applied before defense, criticals and buffs. Changing
 					// this order changes the rounding of each integer division.
-					num3 = num3 * num4 / 100;
+					val = val * num4 / 100;
 					if (!src.no_a)
 					{
 						if (!src.no_d)
 						{
 							if (src.@base == 0)
 							{
-								num = obj.r[14];
-								if (obj.getBuft(15) > 0)
+								num = tgt.r[14];
+								if (tgt.getBuft(15) > 0)
 								{
-									num -= obj.getBuf(15);
+									num -= tgt.getBuf(15);
 								}
-								num -= obj.getAblA(7);
+								num -= tgt.getAblA(7);
 								if (num < 0)
 								{
 									num = 0;
 								}
-								num3 = num3 * num / 100;
-								if (obj.chkAbl(31) && rnd(99) < obj.getAblT(31, 0))
+								val = val * num / 100;
+								if (tgt.chkAbl(31) && rnd(99) < tgt.getAblT(31, 0))
 								{
-									num3 -= num3 * obj.getAblT(31, 1) / 100;
+									val -= val * tgt.getAblT(31, 1) / 100;
 								}
 							}
 							if (src.@base == 1)
 							{
-								num = obj.r[15];
-								if (obj.getBuft(16) > 0)
+								num = tgt.r[15];
+								if (tgt.getBuft(16) > 0)
 								{
-									num -= obj.getBuf(16);
+									num -= tgt.getBuf(16);
 								}
-								num -= obj.getAblA(8);
+								num -= tgt.getAblA(8);
 								if (num < 0)
 								{
 									num = 0;
 								}
-								num3 = num3 * num / 100;
-								if (obj.chkAbl(32) && rnd(99) < obj.getAblT(32, 0))
+								val = val * num / 100;
+								if (tgt.chkAbl(32) && rnd(99) < tgt.getAblT(32, 0))
 								{
-									num3 -= num3 * obj.getAblT(32, 1) / 100;
+									val -= val * tgt.getAblT(32, 1) / 100;
 								}
 							}
-							if (obj.getBuft(12) != 0)
+							if (tgt.getBuft(12) != 0)
 							{
 								// Target buff 12 halves the damage and then multiplies it by
 								// getAblM(12) percent.
-								num3 >>= 1;
-								num3 = num3 * obj.getAblM(12) / 100;
+								val >>= 1;
+								val = val * tgt.getAblM(12) / 100;
 							}
 						}
-						if (obj.getBuft(1) != 0)
+						if (tgt.getBuft(1) != 0)
 						{
-							num3 *= 2;
+							val *= 2;
 						}
-						if (tgt.getBuft(13) != 0)
+						if (usr.getBuft(13) != 0)
 						{
 							if (src.@base == 0 || src.@base == 1)
 							{
-								num3 += num3 * tgt.getBuf(13) / 100;
+								val += val * usr.getBuf(13) / 100;
 							}
 						}
-						if (tgt.chkAbl(33))
+						if (usr.chkAbl(33))
 						{
 							// Adds the user's missing-HP fraction to the damage. At 25 of 100 HP,
 							// damage rises by 75%. This divides by mhp, so mhp must not be 0.
-							num3 += num3 * (tgt.mhp - tgt.hp) / tgt.mhp;
+							val += val * (usr.mhp - usr.hp) / usr.mhp;
 						}
-						if (flag2 && tgt.chkAbl(35))
+						if (weakElm && usr.chkAbl(35))
 						{
-							num3 += num3 * tgt.getAblA(35) / 100;
+							val += val * usr.getAblA(35) / 100;
 						}
-						if (obj.getBuft(19) > 0)
+						if (tgt.getBuft(19) > 0)
 						{
-							num3 = 0;
+							val = 0;
 						}
-						if (obj.getBuft(20) > 0 && obj.chkWeak())
+						if (tgt.getBuft(20) > 0 && tgt.chkWeak())
 						{
-							num3 = 0;
+							val = 0;
 						}
 					}
-					num9 = num3;
-					if (flag && num9 != 0)
+					dmg = val;
+					if (harm && dmg != 0)
 					{
-						num4 = tgt.getCri() + src.cri;
+						num4 = usr.getCri() + src.cri;
 						if (rnd(99) < num4)
 						{
 							// A critical hit gives 1.5x damage plus the user's ability 17 percent.
-							// Bit 2 marks it for the popup and for the user feedback at line 590.
-							num9 = num9 * 150 / 100;
-							num9 += num9 * tgt.getAblA(17) / 100;
-							num10 |= 2;
+							// Bit 2 marks it for the popup and for the user feedback further down.
+							dmg = dmg * 150 / 100;
+							dmg += dmg * usr.getAblA(17) / 100;
+							res |= 2;
 						}
 					}
 					// This records whether the target was already weak before the hit, so the
 					// abilities on the next lines fire only on the transition into weakness.
-					num4 = ((!obj.chkWeak()) ? 0 : 1);
+					num4 = ((!tgt.chkWeak()) ? 0 : 1);
 					if (src.etc == 3)
 					{
-						// etc 3 takes a quarter of max HP, but never enough to kill. num9 then
+						// etc 3 takes a quarter of max HP, but never enough to kill. dmg then
 						// becomes a heal scaled by pow. With mhp 400 the cut is 100, and pow 50
-						// gives a num9 of -50.
-						num4 = obj.mhp / 4;
-						num3 = num4;
-						if (num3 >= obj.hp)
+						// gives a dmg of -50.
+						num4 = tgt.mhp / 4;
+						val = num4;
+						if (val >= tgt.hp)
 						{
-							num3 = obj.hp - 1;
+							val = tgt.hp - 1;
 						}
-						num9 = -num3 * 100 * src.pow / num4 / 100;
-						obj.hp -= num3;
-						setBNum(vector.x, vector.y, 0, num3);
+						dmg = -val * 100 * src.pow / num4 / 100;
+						tgt.hp -= val;
+						setBNum(pos.x, pos.y, 0, val);
 					}
 					if (src.to == 0)
 					{
 						// Draining skills cap the amount at what the target has, so the user
 						// cannot drain more than exists.
-						if (src.drain > 0 && num9 > obj.hp)
+						if (src.drain > 0 && dmg > tgt.hp)
 						{
-							num9 = obj.hp;
+							dmg = tgt.hp;
 						}
-						obj.hp -= num9;
-						if (obj.hp < 0)
+						tgt.hp -= dmg;
+						if (tgt.hp < 0)
 						{
-							obj.hp = 0;
+							tgt.hp = 0;
 						}
-						if (obj.hp > obj.mhp)
+						if (tgt.hp > tgt.mhp)
 						{
-							obj.hp = obj.mhp;
+							tgt.hp = tgt.mhp;
 						}
 					}
 					if (src.to == 1)
 					{
-						if (src.drain > 0 && num9 > obj.mp)
+						if (src.drain > 0 && dmg > tgt.mp)
 						{
-							num9 = obj.mp;
+							dmg = tgt.mp;
 						}
-						obj.mp -= num9;
-						if (obj.mp < 0)
+						tgt.mp -= dmg;
+						if (tgt.mp < 0)
 						{
-							obj.mp = 0;
+							tgt.mp = 0;
 						}
-						if (obj.mp > obj.mmp)
+						if (tgt.mp > tgt.mmp)
 						{
-							obj.mp = obj.mmp;
+							tgt.mp = tgt.mmp;
 						}
 					}
 					if (src.to == 2)
 					{
-						addSp(-num9, num6);
+						addSp(-dmg, t);
 					}
-					if (num4 == 0 && obj.chkWeak())
+					if (num4 == 0 && tgt.chkWeak())
 					{
-						if (obj.chkAbl(24))
+						if (tgt.chkAbl(24))
 						{
-							num = obj.mmp * obj.getAblA(24) / 100;
-							obj.mp += num;
-							if (obj.mp > obj.mmp)
+							num = tgt.mmp * tgt.getAblA(24) / 100;
+							tgt.mp += num;
+							if (tgt.mp > tgt.mmp)
 							{
-								obj.mp = obj.mmp;
+								tgt.mp = tgt.mmp;
 							}
-							setBNum(vector.x, vector.y, 2, num, 16);
+							setBNum(pos.x, pos.y, 2, num, 16);
 							num4 = 1;
 						}
-						if (obj.chkAbl(25))
+						if (tgt.chkAbl(25))
 						{
-							num = obj.getAblA(25);
-							addSp(num, num6);
+							num = tgt.getAblA(25);
+							addSp(num, t);
 						}
 					}
 					if (src.wait > 0)
 					{
-						obj.delay += getDelay(num6, src.wait * obj.r[6] / 1000f / 100f);
-						num10 |= 8;
+						tgt.delay += getDelay(t, src.wait * tgt.r[6] / 1000f / 100f);
+						res |= 8;
 					}
 					// Status effects apply when the action is non-damaging or dealt nonzero
-					// damage. Bits in num10 are 1 for a result to show, 2 for critical, 8 for a
+					// damage. Bits in res are 1 for a result to show, 2 for critical, 8 for a
 					// hit reaction, 0x10 for instant defeat (buff 5, which also cancels the
 					// critical), 0x20 for a removed effect, and 0x40 to keep buff 1.
-					if (!flag || num9 != 0)
+					if (!harm || dmg != 0)
 					{
 						num4 = 0;
 						while (num4 < 22)
@@ -399,28 +399,28 @@ public partial class Master
 							if (src.stat[num4] != 0)
 							{
 								num = src.stat_t(num4);
-								if (obj.setBuf(num4, src.stat_v(num4), num, src.stat_r(num4)))
+								if (tgt.setBuf(num4, src.stat_v(num4), num, src.stat_r(num4)))
 								{
-									num10 |= 1;
+									res |= 1;
 									if (num >= 0)
 									{
-										if ((num4 >= 0 && num4 <= 5) || (num4 >= 6 && num4 <= 11 && src.stat_v(num4) < 0 && tgt.en != obj.en) || (num4 >= 15 && num4 <= 17 && src.stat_v(num4) > 0 && tgt.en != obj.en))
+										if ((num4 >= 0 && num4 <= 5) || (num4 >= 6 && num4 <= 11 && src.stat_v(num4) < 0 && usr.en != tgt.en) || (num4 >= 15 && num4 <= 17 && src.stat_v(num4) > 0 && usr.en != tgt.en))
 										{
-											num10 |= 8;
+											res |= 8;
 										}
 										if (num4 == 1)
 										{
-											num10 |= 0x40;
+											res |= 0x40;
 										}
 										if (num4 == 5)
 										{
-											num10 &= ~2;
-											num10 |= 0x10;
+											res &= ~2;
+											res |= 0x10;
 										}
 									}
 									else
 									{
-										num10 |= 0x20;
+										res |= 0x20;
 									}
 								}
 							}
@@ -428,55 +428,55 @@ public partial class Master
 						}
 						if (src.etc == 1)
 						{
-							obj.hp = obj.mhp;
-							num = obj.mhp;
+							tgt.hp = tgt.mhp;
+							num = tgt.mhp;
 							if (src.type == 2)
 							{
-								num = num * (100 + tgt.getAblA(34)) / 100;
+								num = num * (100 + usr.getAblA(34)) / 100;
 							}
-							setBNum(vector.x, vector.y, 1, num);
-							obj.mp = obj.mmp;
-							num = obj.mmp;
+							setBNum(pos.x, pos.y, 1, num);
+							tgt.mp = tgt.mmp;
+							num = tgt.mmp;
 							if (src.type == 2)
 							{
-								num = num * (100 + tgt.getAblA(34)) / 100;
+								num = num * (100 + usr.getAblA(34)) / 100;
 							}
-							setBNum(vector.x, vector.y, 2, num, 16);
-							num10 |= 1;
+							setBNum(pos.x, pos.y, 2, num, 16);
+							res |= 1;
 						}
-						if (src.etc == 2 && obj.en != 0)
+						if (src.etc == 2 && tgt.en != 0)
 						{
-							if (obj.steal >= 0)
+							if (tgt.steal >= 0)
 							{
 								num = -1;
-								EPara ePara = m_nEne[obj.kind];
+								EPara ePara = m_nEne[tgt.kind];
 								// Steal tries three slots in order: flag-gated, then rare, then
 								// common. Each roll adds user ability 45, and the first success
 								// wins. A successful steal sets steal to -1, so an enemy can be
 								// robbed only once. Held items cap at 99.
-								if (ePara.steal_e >= 0 && m_byFlags.fGet(700 + ePara.steal_ef) && rnd(99) < ePara.steal_ep + tgt.getAblA(45))
+								if (ePara.steal_e >= 0 && m_byFlags.fGet(700 + ePara.steal_ef) && rnd(99) < ePara.steal_ep + usr.getAblA(45))
 								{
 									num = ePara.steal_e;
 								}
-								if (num < 0 && ePara.steal_r >= 0 && rnd(99) < ePara.steal_rp + tgt.getAblA(45))
+								if (num < 0 && ePara.steal_r >= 0 && rnd(99) < ePara.steal_rp + usr.getAblA(45))
 								{
 									num = ePara.steal_r;
 								}
-								if (num < 0 && ePara.steal >= 0 && rnd(99) < ePara.steal_p + tgt.getAblA(45))
+								if (num < 0 && ePara.steal >= 0 && rnd(99) < ePara.steal_p + usr.getAblA(45))
 								{
 									num = ePara.steal;
 								}
 								if (num >= 0)
 								{
-									obj.steal = -1;
+									tgt.steal = -1;
 									if ((m_nItemHave[num] += 1) > 99)
 									{
 										m_nItemHave[num] = 99;
 									}
-									string name = (Lang != 0) ? rstr_ja.__rstr__[71] : rstr_en.__rstr__[71];
+									string fmt = (Lang != 0) ? rstr_ja.__rstr__[71] : rstr_en.__rstr__[71];
 									m_stNameList[0] = m_nItem[num].nm;
-									setStrBuf(fStr(name), 20);
-									num10 |= 9;
+									setStrBuf(fStr(fmt), 20);
+									res |= 9;
 								}
 								else
 								{
@@ -490,209 +490,209 @@ public partial class Master
 						}
 						if (src.etc == 4)
 						{
-							string text = (Lang != 0) ? rstr_ja.__rstr__[79] : rstr_en.__rstr__[79];
+							string msg = (Lang != 0) ? rstr_ja.__rstr__[79] : rstr_en.__rstr__[79];
 							num = (num8 = 0);
 							while (num < 4)
 							{
-								if (obj.r[num] > 100)
+								if (tgt.r[num] > 100)
 								{
-									text += ((Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num]);
-									text += " ";
+									msg += ((Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num]);
+									msg += " ";
 									num8 = 1;
 								}
 								num++;
 							}
 							if (num8 == 0)
 							{
-								text += ((Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85]);
+								msg += ((Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85]);
 							}
-							text = text + "\u3000" + ((Lang != 0) ? rstr_ja.__rstr__[80] : rstr_en.__rstr__[80]);
+							msg = msg + "\u3000" + ((Lang != 0) ? rstr_ja.__rstr__[80] : rstr_en.__rstr__[80]);
 							num = (num8 = 0);
 							while (num < 4)
 							{
-								if (obj.r[num] < 100)
+								if (tgt.r[num] < 100)
 								{
-									text += ((Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num]);
-									text += " ";
+									msg += ((Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num]);
+									msg += " ";
 									num8 = 1;
 								}
 								num++;
 							}
 							if (num8 == 0)
 							{
-								text += ((Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85]);
+								msg += ((Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85]);
 							}
-							setStrBuf(text, -1);
-							num10 |= 1;
+							setStrBuf(msg, -1);
+							res |= 1;
 						}
 					}
 				}
 				// Any bit above 1 implies something happened, so bit 1 is forced. Without it the
 				// miss popup would appear.
-				if ((num10 & ~1) != 0)
+				if ((res & ~1) != 0)
 				{
-					num10 |= 1;
+					res |= 1;
 				}
-				if ((num10 & 1) == 0)
+				if ((res & 1) == 0)
 				{
-					setBNum(vector.x, vector.y, -1, 0);
+					setBNum(pos.x, pos.y, -1, 0);
 				}
-				else if ((num10 & 0x10) == 0)
+				else if ((res & 0x10) == 0)
 				{
-					if (!flag)
+					if (!harm)
 					{
-						if ((num10 & 8) != 0)
+						if ((res & 8) != 0)
 						{
-							obj.anm_hit();
-							vcBtl(num6, rnd(6, 8));
-							if (obj.en == 0)
+							tgt.anm_hit();
+							vcBtl(t, rnd(6, 8));
+							if (tgt.en == 0)
 							{
 								m_nVibTime = 0.5f;
 							}
 						}
-						else if ((num10 & 0x20) != 0 && num6 != num5 && tgt.en == obj.en && chkCmdable(num6))
+						else if ((res & 0x20) != 0 && t != u && usr.en == tgt.en && chkCmdable(t))
 						{
-							vcBtl(num6, 11);
+							vcBtl(t, 11);
 						}
 					}
-					else if (num9 >= 0)
+					else if (dmg >= 0)
 					{
 						if (src.to != 2)
 						{
-							setBNum(vector.x, vector.y, 0, num9);
-							if ((num10 & 2) != 0)
+							setBNum(pos.x, pos.y, 0, dmg);
+							if ((res & 2) != 0)
 							{
-								setBNum(vector.x, vector.y, -1, 1);
+								setBNum(pos.x, pos.y, -1, 1);
 							}
 						}
-						if (num9 > 0)
+						if (dmg > 0)
 						{
-							obj.anm_hit();
-							vcBtl(num6, rnd(6, 8));
-							addSp((obj.en != 0) ? 3 : 2, (obj.en != 0) ? num5 : num6);
+							tgt.anm_hit();
+							vcBtl(t, rnd(6, 8));
+							addSp((tgt.en != 0) ? 3 : 2, (tgt.en != 0) ? u : t);
 						}
-						if ((num10 & 0x40) == 0)
+						if ((res & 0x40) == 0)
 						{
-							obj.resetBuf(1);
+							tgt.resetBuf(1);
 						}
-						if (obj.getBuft(18) > 0 && obj.en != tgt.en && src.@base == 0)
+						if (tgt.getBuft(18) > 0 && tgt.en != usr.en && src.@base == 0)
 						{
-							array[0] += num9 * obj.getBuf(18) / 100;
+							fb[0] += dmg * tgt.getBuf(18) / 100;
 						}
 						// A zero-damage hit uses up one charge of buff 19, or clears buff 20 on a
 						// weak target. These are the same buffs that zeroed the damage earlier.
-						if (num9 == 0)
+						if (dmg == 0)
 						{
-							if (obj.getBuft(19) > 0)
+							if (tgt.getBuft(19) > 0)
 							{
-								if ((obj.stt[19] -= 1) <= 0)
+								if ((tgt.stt[19] -= 1) <= 0)
 								{
-									obj.resetBuf(19);
+									tgt.resetBuf(19);
 								}
 							}
-							else if (obj.getBuft(20) > 0 && obj.chkWeak())
+							else if (tgt.getBuft(20) > 0 && tgt.chkWeak())
 							{
-								obj.resetBuf(20);
+								tgt.resetBuf(20);
 							}
-						}
-						if (obj.en == 0)
-						{
-							m_nVibTime = (((num10 & 2) == 0) ? 0.5f : 1f);
 						}
 						if (tgt.en == 0)
 						{
-							chkTitGet(5, num9);
-							chkTitGet(36, num9);
+							m_nVibTime = (((res & 2) == 0) ? 0.5f : 1f);
+						}
+						if (usr.en == 0)
+						{
+							chkTitGet(5, dmg);
+							chkTitGet(36, dmg);
 						}
 					}
 					else
 					{
 						if (src.to != 2)
 						{
-							setBNum(vector.x, vector.y, (src.to != 0) ? 2 : 1, -num9);
+							setBNum(pos.x, pos.y, (src.to != 0) ? 2 : 1, -dmg);
 						}
-						if (num6 != num5 && chkCmdable(num6))
+						if (t != u && chkCmdable(t))
 						{
-							vcBtl(num6, 11);
+							vcBtl(t, 11);
 						}
 					}
 				}
 				else
 				{
-					num9 = 0;
-					obj.hp = 0;
-					setBNum(vector.x, vector.y, -1, 5);
-					obj.anm_hit();
-					vcBtl(num6, rnd(6, 8));
-					addSp((obj.en != 0) ? 3 : 2, (obj.en != 0) ? num5 : num6);
-					if (obj.en == 0)
+					dmg = 0;
+					tgt.hp = 0;
+					setBNum(pos.x, pos.y, -1, 5);
+					tgt.anm_hit();
+					vcBtl(t, rnd(6, 8));
+					addSp((tgt.en != 0) ? 3 : 2, (tgt.en != 0) ? u : t);
+					if (tgt.en == 0)
 					{
 						m_nVibTime = 1f;
 					}
 				}
-				if ((num10 & 2) != 0)
+				if ((res & 2) != 0)
 				{
-					array[0] -= tgt.mhp * tgt.getAblA(18) / 100;
-					array[1] -= tgt.mmp * tgt.getAblA(19) / 100;
-					array[2] -= tgt.getAblA(20);
+					fb[0] -= usr.mhp * usr.getAblA(18) / 100;
+					fb[1] -= usr.mmp * usr.getAblA(19) / 100;
+					fb[2] -= usr.getAblA(20);
 				}
 				if (src.drain > 0)
 				{
 					// Drain returns a share of the dealt damage to the user's matching resource.
-					// It is negative in array, which means a gain.
-					array[src.to] += -num9 * src.drain / 100;
+					// It is negative in fb, which means a gain.
+					fb[src.to] += -dmg * src.drain / 100;
 				}
-				num2++;
+				i++;
 			}
-			if ((array[0] | array[1] | array[2]) != 0)
+			if ((fb[0] | fb[1] | fb[2]) != 0)
 			{
-				vector = getTgtPos(num5);
-				num4 = ((!tgt.chkWeak()) ? 0 : 1);
-				tgt.hp -= array[0];
-				if (tgt.hp < 0)
+				pos = getTgtPos(u);
+				num4 = ((!usr.chkWeak()) ? 0 : 1);
+				usr.hp -= fb[0];
+				if (usr.hp < 0)
 				{
-					tgt.hp = 0;
+					usr.hp = 0;
 				}
-				if (tgt.hp > tgt.mhp)
+				if (usr.hp > usr.mhp)
 				{
-					tgt.hp = tgt.mhp;
+					usr.hp = usr.mhp;
 				}
-				if (num4 == 0 && tgt.chkWeak())
+				if (num4 == 0 && usr.chkWeak())
 				{
 					// When the user turns weak from feedback, abilities 24 and 25 restore MP and
 					// gauge, mirroring the target-side handling: MP by mmp percent, gauge flat.
-					array[1] -= tgt.mmp * tgt.getAblA(24) / 100;
-					array[2] -= tgt.getAblA(25);
+					fb[1] -= usr.mmp * usr.getAblA(24) / 100;
+					fb[2] -= usr.getAblA(25);
 				}
-				tgt.mp -= array[1];
-				if (tgt.mp < 0)
+				usr.mp -= fb[1];
+				if (usr.mp < 0)
 				{
-					tgt.mp = 0;
+					usr.mp = 0;
 				}
-				if (tgt.mp > tgt.mmp)
+				if (usr.mp > usr.mmp)
 				{
-					tgt.mp = tgt.mmp;
+					usr.mp = usr.mmp;
 				}
-				addSp(-array[2], num5);
+				addSp(-fb[2], u);
 				num = (num4 = 0);
 				while (num < 3)
 				{
-					if (array[num] != 0)
+					if (fb[num] != 0)
 					{
-						if (array[num] >= 0)
+						if (fb[num] >= 0)
 						{
-							tgt.anm_hit();
-							vcBtl(num5, rnd(6, 8));
+							usr.anm_hit();
+							vcBtl(u, rnd(6, 8));
 							if (num < 2)
 							{
 								// num4 counts the popups shown so far and offsets each by 16 so
 								// they do not overlap.
-								setBNum(vector.x, vector.y, 0, array[num], num4 * 16);
+								setBNum(pos.x, pos.y, 0, fb[num], num4 * 16);
 							}
 						}
 						else if (num < 2)
 						{
-							setBNum(vector.x, vector.y, (num != 0) ? 2 : 1, -array[num], num4 * 16);
+							setBNum(pos.x, pos.y, (num != 0) ? 2 : 1, -fb[num], num4 * 16);
 						}
 						num4++;
 					}
@@ -871,33 +871,33 @@ public partial class Master
 	// k: the skill's delay in thousandths of a turn. Type 0 previews nothing.
 	public virtual void setND(int n, int t, int k)
 	{
-		int num = -1;
+		int s = -1;
 		if (t == 1)
 		{
-			num = m_nBtl[n].skl_atk;
+			s = m_nBtl[n].skl_atk;
 		}
 		else if (t == 2)
 		{
-			num = k;
+			s = k;
 		}
 		else if (t == 3 && k >= 0 && m_nItem[k] != null)
 		{
-			num = m_nItem[k].skl;
+			s = m_nItem[k].skl;
 		}
 		else if (t == 5 || t == 6)
 		{
 			// Guard and escape use the first skill of type 3 and 4.
-			for (num = 0; num < 400 && (m_nSkl[num] == null || m_nSkl[num].type != t - 2); num++)
+			for (s = 0; s < 400 && (m_nSkl[s] == null || m_nSkl[s].type != t - 2); s++)
 			{
 			}
 		}
-		if (num < 0 || num >= 400 || m_nSkl[num] == null)
+		if (s < 0 || s >= 400 || m_nSkl[s] == null)
 		{
 			m_nBtl[n].next = 0;
 			return;
 		}
 		// Ability 40 scales the attack's wait by its percentage.
-		m_nBtl[n].next = getDelay(n, m_nSkl[num].delay / 1000f * ((t != 1) ? 100 : m_nBtl[n].getAblM(40)) / 100f);
+		m_nBtl[n].next = getDelay(n, m_nSkl[s].delay / 1000f * ((t != 1) ? 100 : m_nBtl[n].getAblM(40)) / 100f);
 	}
 
 	// Method signature: float getDelay(int n, float w)
