@@ -309,7 +309,7 @@ public partial class Master
 					}
 					// This records whether the target was already weak before the hit, so the
 					// abilities on the next lines fire only on the transition into weakness.
-					num4 = ((!tgt.chkWeak()) ? 0 : 1);
+					num4 = (!tgt.chkWeak()) ? 0 : 1;
 					if (src.etc == 3)
 					{
 						// etc 3 takes a quarter of max HP, but never enough to kill. dmg then
@@ -496,7 +496,7 @@ public partial class Master
 							{
 								if (tgt.r[num] > 100)
 								{
-									msg += ((Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num]);
+									msg += (Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num];
 									msg += " ";
 									num8 = 1;
 								}
@@ -504,7 +504,7 @@ public partial class Master
 							}
 							if (num8 == 0)
 							{
-								msg += ((Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85]);
+								msg += (Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85];
 							}
 							msg = msg + "\u3000" + ((Lang != 0) ? rstr_ja.__rstr__[80] : rstr_en.__rstr__[80]);
 							num = (num8 = 0);
@@ -512,7 +512,7 @@ public partial class Master
 							{
 								if (tgt.r[num] < 100)
 								{
-									msg += ((Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num]);
+									msg += (Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num];
 									msg += " ";
 									num8 = 1;
 								}
@@ -520,7 +520,7 @@ public partial class Master
 							}
 							if (num8 == 0)
 							{
-								msg += ((Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85]);
+								msg += (Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85];
 							}
 							setStrBuf(msg, -1);
 							res |= 1;
