@@ -1,6 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 public partial class Master : MonoBehaviour
 {
@@ -17,7 +15,7 @@ public partial class Master : MonoBehaviour
         CPara ch = m_nChara[m_nBtl[px].kind];
         // Top command menu. The mask keeps only the low 28 bits of m_nEvent, so the high 4 bits
         // never affect which state matches.
-        if ((((m_nEvent & ((~(0))&(0x0FFFFFFF)))==(0x00010401)))) {
+        if ((m_nEvent & 0x0FFFFFFF) == 0x00010401) {
             // Menu row before this frame's input, compared at the end so the help text is
             // refreshed only when the row really changed.
             int b = m_nCursor[0].y;
@@ -49,7 +47,7 @@ public partial class Master : MonoBehaviour
                         m_nBuf = new int[200];
                         i = 0;
                         for (; i < 200; ++i) {
-                            if (((m_nItemHave[i] > 0 && !RuntimeServices.EqualityOperator(m_nItem[i], null) && (m_nItem[i].us&2) != 0 && m_nItem[i].skl >= 0))) {
+                            if (m_nItemHave[i] > 0 && m_nItem[i] != null && (m_nItem[i].us&2) != 0 && m_nItem[i].skl >= 0) {
                                 m_nBuf[m_nCursor[1].my++] = i;
                             }
                         }
@@ -71,7 +69,7 @@ public partial class Master : MonoBehaviour
                         // target is found, the menu stays open and no sound plays.
                         i = 0;
                         for (; i < 400; ++i) {
-                            if (((!RuntimeServices.EqualityOperator(m_nSkl[i], null) && m_nSkl[i].type ==3))) {
+                            if (m_nSkl[i] != null && m_nSkl[i].type ==3) {
                                 break;
                             }
                         }
@@ -99,7 +97,7 @@ public partial class Master : MonoBehaviour
                         m_nCursor[1].mx = 0;
                         i = 0;
                         for (; i < 10; ++i) {
-                            if (((!RuntimeServices.EqualityOperator(m_nBtl[i], null) && m_nBtl[i].en ==0 && m_nBtl[i].file <0))) {
+                            if (m_nBtl[i] != null && m_nBtl[i].en ==0 && m_nBtl[i].file <0) {
                                 m_nCursor[1].mx = m_nCursor[1].mx + 1;
                             }
                         }
@@ -111,7 +109,7 @@ public partial class Master : MonoBehaviour
                             // buffer from slot 0 and recounts mx.
                             i = m_nCursor[1].mx = index;
                             for (; i  < 10; ++i) {
-                                if (((!RuntimeServices.EqualityOperator(m_nBtl[i], null) && m_nBtl[i].en ==0 && m_nBtl[i].file <0))) {
+                                if (m_nBtl[i] != null && m_nBtl[i].en ==0 && m_nBtl[i].file <0) {
                                     m_nBuf[m_nCursor[1].mx] = i;
                                     ++m_nCursor[1].mx;
                                 }
@@ -157,7 +155,7 @@ public partial class Master : MonoBehaviour
                             m_nCursor[1].mx = 0;
                             i = 0;
                             for (; i  < 10; ++i) {
-                                if (((!RuntimeServices.EqualityOperator(m_nBtl[i], null) && m_nBtl[i].en ==0 && m_nBtl[i].file >=0))) {
+                                if (m_nBtl[i] != null && m_nBtl[i].en ==0 && m_nBtl[i].file >=0) {
                                     m_nBuf[m_nCursor[1].mx] = i;
                                     ++m_nCursor[1].mx;
                                 }
@@ -210,7 +208,7 @@ public partial class Master : MonoBehaviour
                         if (((BtlType==0 || BtlType==2))) {
                             i = 0;
                             for (; i < 400; ++i) {
-                                if (((!RuntimeServices.EqualityOperator(m_nSkl[i], null) && m_nSkl[i].type ==4))) {
+                                if (m_nSkl[i] != null && m_nSkl[i].type ==4) {
                                     break;
                                 }
                             }
@@ -282,7 +280,7 @@ public partial class Master : MonoBehaviour
                     setND((int) px, 0, -1);
                 }
             }
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x00010402)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010402) {
             // Mask 0x00010020 treats either of two cancel bits as cancel.
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
@@ -300,7 +298,7 @@ public partial class Master : MonoBehaviour
             } else {
                 setBtlTgtProc();
             }
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x00010403)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010403) {
             // Item shown before input, used to refresh the help only when the highlighted item
             // changes.
             int sk = m_nBuf[ m_nCursor[1].y ];
@@ -335,10 +333,10 @@ public partial class Master : MonoBehaviour
             }
             // Only runs after the state branch, so it must tolerate the buffer being cleared by
             // cancel.
-            if ((!RuntimeServices.EqualityOperator(m_nBuf, null) && sk != m_nBuf[ m_nCursor[1].y ])) {
+            if (m_nBuf != null && sk != m_nBuf[ m_nCursor[1].y ]) {
                 setND((int) px, 3, m_nBuf[ m_nCursor[1].y ]);
             }
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x00010404)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010404) {
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
                 m_nEvent = (0x00010403);
@@ -356,7 +354,7 @@ public partial class Master : MonoBehaviour
             } else {
                 setBtlTgtProc();
             }
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x00010405)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010405) {
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
                 m_nBuf = (null);
@@ -399,7 +397,7 @@ public partial class Master : MonoBehaviour
                     }
                 }
             }
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x00010406)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010406) {
             int sk = ch.skl[m_nCursor[1].x];
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
@@ -460,7 +458,7 @@ public partial class Master : MonoBehaviour
             if ((sk != ch.skl[m_nCursor[1].x])) {
                 setND((int) px, 2, ch.skl[m_nCursor[1].x]);
             }
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x00010407)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010407) {
             int sk = ch.skl_l[5 * m_nCursor[1].x + m_nCursor[1].y];
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
@@ -534,7 +532,7 @@ public partial class Master : MonoBehaviour
             if ((sk != ch.skl_l[5 * m_nCursor[1].x + m_nCursor[1].y])) {
                 setND((int) px, 2, ch.skl_l[5 * m_nCursor[1].x + m_nCursor[1].y]);
             }
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x00010408)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010408) {
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
                 m_nBuf = (null);
@@ -613,7 +611,7 @@ public partial class Master : MonoBehaviour
                         m_nCursor[1].x ^= -1;
                     }
                 }
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x00010409)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010409) {
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
                 // Cancel returns to partner selection only if that step was shown. It uses the
@@ -641,7 +639,7 @@ public partial class Master : MonoBehaviour
                 readRLF();
             } else 
                 setBtlTgtProc();
-        } else if ((((m_nEvent & ((~(0))&(0x0FFFFFFF))) == (0x0001040A)))) {
+        } else if ((m_nEvent & 0x0FFFFFFF) == 0x0001040A) {
             // BtlCnt below 1024 means the input phase is running. Skipping or a timeout jumps it
             // to 1024. Values from 1024 to 1033 make no change here, so the command is issued only
             // once BtlCnt reaches 1034.
@@ -660,7 +658,7 @@ public partial class Master : MonoBehaviour
                         while ((m_nCursor[3].mx < 0)) {
                             j = i = 0;
                             for (; i < 20; ++i) {
-                                if ((!RuntimeServices.EqualityOperator(m_nEx[i], null))) {
+                                if (m_nEx[i] != null) {
                                     if ((j < m_nEx[i].len()))
                                         j = m_nEx[i].len();
                                     
@@ -678,7 +676,7 @@ public partial class Master : MonoBehaviour
                             } else {
                                 j = i = 0;
                                 for (; i < 20; ++i)
-                                    if ((!RuntimeServices.EqualityOperator(m_nEx[i], null) && m_nEx[i].len() == m_nCursor[3].my))
+                                    if (m_nEx[i] != null && m_nEx[i].len() == m_nCursor[3].my)
                                         j++;
                                 
                                 // rnd(j-1) presumably picks one of the j matching patterns; the
@@ -686,7 +684,7 @@ public partial class Master : MonoBehaviour
                                 j = rnd(j-1);
                                 i = 0;
                                 for (; i < 20; ++i) {
-                                    if ((!RuntimeServices.EqualityOperator(m_nEx[i], null) && m_nEx[i].len() == m_nCursor[3].my)) {
+                                    if (m_nEx[i] != null && m_nEx[i].len() == m_nCursor[3].my) {
                                         if ((j-- == 0)) {
                                             break;
                                         }
@@ -838,7 +836,7 @@ public partial class Master : MonoBehaviour
             return false;
         }
         if (null!=r) r[0] += 0x0100;
-        if ((RuntimeServices.EqualityOperator(ip, null))) {
+        if (ip == null) {
             return false;
         }
         if (null!=r) r[0] += 0x0100;
@@ -898,7 +896,7 @@ public partial class Master : MonoBehaviour
                 return (false);
             }
             for (i = 0; i < 10; ++i) {
-                if (((!RuntimeServices.EqualityOperator(m_nBtl[i], null) && m_nBtl[i].en ==0 && m_nBtl[i].file >=0 && m_nBtl[i].hp <= 0))) {
+                if (m_nBtl[i] != null && m_nBtl[i].en ==0 && m_nBtl[i].file >=0 && m_nBtl[i].hp <= 0) {
                     break;
                 }
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 public partial class Master : MonoBehaviour
 {
@@ -13,29 +12,29 @@ public partial class Master : MonoBehaviour
         float fy = 0F;
         bool flag = false;
         // The mask clears the low byte and the top four bits, so this compares only the battle
-        // phase; sub-steps inside a phase share it. Later tests that mask with -1 keep the low
+        // phase; sub-steps inside a phase share it. Later tests that mask with 0x0FFFFFFF keep the low
         // byte and pick out one exact sub-step.
-        if ((m_nEvent & (0 - 256) & 268435455) == 65792) {
+        if ((m_nEvent & 0x0FFFFF00) == 0x00010100) {
             // In this phase the whole screen is covered in opaque black and nothing else is drawn.
             fRect(new Color(0F, 0F, 0F, 1F));
         } else {
             // Fade in from black over the first 10 counts of BtlCnt. At BtlCnt 4 the alpha is 1 -
             // 0.4 = 0.6.
-            if ((m_nEvent & (0 - 256) & 268435455) == 66048 && 10 > BtlCnt) {
+            if ((m_nEvent & 0x0FFFFF00) == 0x00010200 && 10 > BtlCnt) {
                 fRect(new Color(0F, 0F, 0F, 1F - BtlCnt / 10F));
             }
             // The result phase draws its own screen, so the shared timeline is left out there.
-            if ((m_nEvent & (0 - 256) & 268435455) != 67328) this.drawTline();
-            if ((m_nEvent & (0 - 256) & 268435455) == 66304) {
+            if ((m_nEvent & 0x0FFFFF00) != 0x00010700) this.drawTline();
+            if ((m_nEvent & 0x0FFFFF00) == 0x00010300) {
                 drawBStat(-1);
                 drawSp();
-            } else if ((m_nEvent & (0 - 256) & 268435455) == 66560) {
+            } else if ((m_nEvent & 0x0FFFFF00) == 0x00010400) {
                 // The command menu is drawn only when the unit under cursor 0 has en == 0. Any
                 // other unit gets just its status and gauge.
                 if (0 == m_nBtl[m_nCursor[0].x].en) {
                     // This is the top command menu. The checks below pick a hint for a blocked
                     // choice; err stays -1 when the highlighted command can be used.
-                    if ((m_nEvent & (0 - 1) & 268435455) == 66561) {
+                    if ((m_nEvent & 0x0FFFFFFF) == 0x00010401) {
                         fRect(new Color(0F, 0F, 0F, 0.2F));
                         drawBStat(m_nCursor[0].x);
                         drawSp();
@@ -47,7 +46,7 @@ public partial class Master : MonoBehaviour
                             i = 0;
                             j = 0;
                             for (; 10 > i; i++)
-                                if (!RuntimeServices.EqualityOperator((object)m_nBtl[i], (object)null) && 0 == m_nBtl[i].en && 0 > m_nBtl[i].file)
+                                if (m_nBtl[i] != null && 0 == m_nBtl[i].en && 0 > m_nBtl[i].file)
                                     j++;
                             if (0 >= j) err[0] = 0;
                         } else if (5 == m_nCursor[0].y) {
@@ -81,12 +80,12 @@ public partial class Master : MonoBehaviour
                             setTxtSize(TXT_SIZE);
                         }
                         ComL(this.Caut);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66562) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010402) {
                         drawBStat(m_nCursor[0].x);
                         drawSp();
                         drawTgtCur(2);
                         ComR(this.Cesc);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66563) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010403) {
                         fRect(new Color(0F, 0F, 0F, 0.2F));
                         drawBStat(m_nCursor[0].x, false);
                         drawSp();
@@ -126,7 +125,7 @@ public partial class Master : MonoBehaviour
                         }
                         setTxtSize(TXT_SIZE);
                         ComR(this.Cesc);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66564) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010404) {
                         drawBStat(m_nCursor[0].x);
                         drawSp();
                         drawTgtCur(2);
@@ -137,7 +136,7 @@ public partial class Master : MonoBehaviour
                            new Color(0F, 0F, 0F));
                         setTxtSize(TXT_SIZE);
                         ComR(this.Cesc);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66565) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010405) {
                         fRect(new Color(0F, 0F, 0F, 0.2F));
                         drawBStat(m_nCursor[0].x, 350F);
                         fRect(-OFFSET_X * 720 / SCR_SCL, 540F, Screen.width * 720 / SCR_SCL, 180F,
@@ -155,7 +154,7 @@ public partial class Master : MonoBehaviour
                             fx += 240;
                         }
                         ComR(this.Cesc);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66566) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010406) {
                         fRect(new Color(0F, 0F, 0F, 0.2F));
                         drawBStat(m_nCursor[0].x, false);
                         drawSp();
@@ -266,7 +265,7 @@ public partial class Master : MonoBehaviour
                             }
                         }
                         ComR(this.Cesc);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66567) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010407) {
                         drawBStat(m_nCursor[0].x);
                         drawSp();
                         if (0 == m_nCursor[1].etc) {
@@ -275,7 +274,7 @@ public partial class Master : MonoBehaviour
                         drawBtlCmdSklTgt(m_nCursor[0].x, m_nCursor[1].x, m_nCursor[1].y, m_nCursor[1].my,
                            0 != m_nCursor[1].etc);
                         ComR(this.Cesc);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66568) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010408) {
                         fRect(new Color(0F, 0F, 0F, 0.2F));
                         // j holds the skill that is about to run. It is used for the name and
                         // description and for the range test further down.
@@ -284,12 +283,12 @@ public partial class Master : MonoBehaviour
                         // n counts the live units with en == 0 and a non-negative file. It is used
                         // to centre the row of units below.
                         for (; 10 > i; i++)
-                            if (!RuntimeServices.EqualityOperator((object)m_nBtl[i], (object)null) && 0 == m_nBtl[
+                            if (m_nBtl[i] != null && 0 == m_nBtl[
                                                                                                      i].en &&
                                 0 <= m_nBtl[i].file) n++;
                         i = 0;
                         for (; 10 > i; i++)
-                            if (!RuntimeServices.EqualityOperator((object)m_nBtl[i], (object)null) && 0 == m_nBtl[
+                            if (m_nBtl[i] != null && 0 == m_nBtl[
                                                                                                      i].en &&
                                 0 <= m_nBtl[i].file) {
                                 // Units are placed by their file slot, not by array order. With n
@@ -360,7 +359,7 @@ public partial class Master : MonoBehaviour
                         // plus one for each partner.
                         drawSp(n + 1);
                         ComR(this.Cesc);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66569) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010409) {
                         j = m_nChara[m_nBtl[m_nCursor[0].x].kind].skl_exe;
                         drawBStat(m_nCursor[0].x);
                         drawTgtCur(2);
@@ -396,7 +395,7 @@ public partial class Master : MonoBehaviour
                         setTxtSize(TXT_SIZE);
                         drawSp(n + 1);
                         ComR(this.Cesc);
-                    } else if ((m_nEvent & (0 - 1) & 268435455) == 66570) {
+                    } else if ((m_nEvent & 0x0FFFFFFF) == 0x0001040A) {
                         Color[] cols = new Color[]
                          {new Color(0F, 0F, 0F), new Color(0F, 0F, 1F), new Color(0F, 1F, 1F), new Color(0F, 1F, 0F),
                          new Color(1F, 1F, 0F), new Color(1F, 0F, 0F), new Color(1F, 1F, 1F), new Color(1F, 1F, 1F)};
@@ -502,13 +501,13 @@ public partial class Master : MonoBehaviour
                     drawBStat(m_nCursor[0].x);
                     drawSp();
                 }
-            } else if ((m_nEvent & (0 - 256) & 268435455) == 66816) {
+            } else if ((m_nEvent & 0x0FFFFF00) == 0x00010500) {
                 drawBStat(m_nCursor[0].x);
                 drawSp();
-            } else if ((m_nEvent & (0 - 256) & 268435455) == 67072) {
+            } else if ((m_nEvent & 0x0FFFFF00) == 0x00010600) {
                 drawBStat(-1);
                 drawSp();
-            } else if ((m_nEvent & (0 - 1) & 268435455) == 67328) {
+            } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010700) {
                 if (256 <= BtlCnt) {
                     if (1 == m_nCursor[0].y) {
                         // The first 30 counts after 256 show the message, and the result screen
@@ -531,7 +530,7 @@ public partial class Master : MonoBehaviour
                 }
                 // With no arguments, the call makes the whole screen one button for any touch.
                 setBtn();
-            } else if ((m_nEvent & (0 - 1) & 268435455) == 67329) {
+            } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010701) {
                 // This looks for the first of the 200 items whose skill has etc == 10. The offer
                 // box is drawn only if one exists.
                 i = 0;
@@ -566,7 +565,7 @@ public partial class Master : MonoBehaviour
                    new Color(1F, 1F, 1F), new Color(0F, 0F, 0F), 240F);
             }
             // The auto toggle appears on every screen except the result phase.
-            if ((m_nEvent & (0 - 256) & 268435455) != 67328 && m_bAuto) ComL(this.Crel);
+            if ((m_nEvent & 0x0FFFFF00) != 0x00010700 && m_bAuto) ComL(this.Crel);
             drawBNum();
             if (0 < m_nMsgCnt) {
                 drawBtlMsg(m_stStrBuf);
@@ -598,7 +597,7 @@ public partial class Master : MonoBehaviour
             drawStr(m_nItem[m_nBtlDrop[i * 2]].nm + " x" + m_nBtlDrop[i * 2 + 1], 600F, 150 + i * 40, 12, col, bcol);
         if (55 <= t && 0 < m_nCursor[0].etc) drawStr("+" + m_nCursor[0].etc + PAY_STR, 600F, 310F, 12, col, bcol);
         for (i = 0; 10 > i; i++) {
-            if (RuntimeServices.EqualityOperator((object)m_nBtl[i], (object)null) || 0 != m_nBtl[i].en) continue;
+            if (m_nBtl[i] == null || 0 != m_nBtl[i].en) continue;
             rb = ResBuf[m_nBtl[i].kind];
             drawStr(m_nBtl[i].nm, rb.p.x, rb.p.y, 12, col, bcol);
             drawStr("Lv" + rb.lv, rb.p.x, rb.p.y + 40, 12, col, bcol);

@@ -1,8 +1,4 @@
-using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
-using Object = System.Object;
 public partial class Master : MonoBehaviour
 {
 	public virtual void drawBtlCmdSklTgt(int n, int s, int l, int lm, bool f)
@@ -445,7 +441,7 @@ public partial class Master : MonoBehaviour
 	{
 		if (n < 0) n = 0;
 		Color prev = setCol(c);
-		bool altFont = (m_nEvent & 0x0FFF0000) == 0x10000;
+		bool altFont = (m_nEvent & 0x0FFF0000) == 0x00010000;
 		do
 		{
 			int digit = n % 10;
@@ -569,7 +565,7 @@ public partial class Master : MonoBehaviour
 		int count = 0;
 		Color prev = setCol(1f, 1f, 1f, 0.8f);
 		int ev = m_nEvent & 0x0FFFFFFF;
-		bool mark = ev == 66562 || ev == 66564 || (ev == 66567 && m_nCursor[1].etc == 0) || ev == 66569;
+		bool mark = ev == 0x00010402 || ev == 0x00010404 || (ev == 0x00010407 && m_nCursor[1].etc == 0) || ev == 0x00010409;
 		drawTex(4, 330f, 0f, 0, 644f, 250f, 539f, 99f);
 		setCol(1f, 1f, 1f, 1f);
 		for (int i = 0; i < 10; i++)

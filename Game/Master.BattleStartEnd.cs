@@ -190,7 +190,7 @@ public partial class Master : MonoBehaviour {
 			if(B_Bg!=null) Destroy(B_Bg);
 			B_Bg=null;
 			StartCoroutine (Plr.setAct(true));
-			m_nEvent=2;
+			m_nEvent=0x00000002;
 			m_nCursor[0].x=0;
 			resetRLF();
 			// やられたす
@@ -251,7 +251,7 @@ public partial class Master : MonoBehaviour {
 			chkTitGet(4);
 		}														
 		// ｲﾍﾞﾝﾄ番号
-		m_nEvent=537001984;
+		m_nEvent=0x20020000;
 		m_nCounter.Set(7,st);
 		m_fVain=2.0f;
 	}
