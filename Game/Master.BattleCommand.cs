@@ -28,7 +28,7 @@ public partial class Master : MonoBehaviour
                 {
                     case 0:
                     {
-                        m_nCursor[2].y = getAtkRange((int) (px));
+                        m_nCursor[2].y = getAtkRange(px);
                         if (((getFstTgt(px, 2)))) {
                             playSE(0);
                             m_nEvent = (0x00010402);
@@ -60,7 +60,7 @@ public partial class Master : MonoBehaviour
                         m_nEvent = (0x00010403);
                         // When no item qualified, my is 0 and this reads slot 0 of the freshly
                         // zeroed buffer, so the help shows item 0.
-                        setND((int) px, 3, m_nBuf[ m_nCursor[1].y ]);
+                        setND(px, 3, m_nBuf[ m_nCursor[1].y ]);
                         break;
                     }
                     case 2:
@@ -78,12 +78,12 @@ public partial class Master : MonoBehaviour
                             if (((getFstTgt(px, 2)))) {
                                 playSE(0);
                                 bcmd.init();
-                                bcmd.user= (int)px;
-                                bcmd.type= (int)5;
-                                bcmd.kind= (int)i;
-                                bcmd.tgt= (int)m_nCursor[2].x;
-                                bcmd.etc= (int)m_nCursor[2].mx;
-                                bcmd.setskl( (SPara) m_nSkl[ i ] );
+                                bcmd.user= px;
+                                bcmd.type= 5;
+                                bcmd.kind= i;
+                                bcmd.tgt= m_nCursor[2].x;
+                                bcmd.etc= m_nCursor[2].mx;
+                                bcmd.setskl( m_nSkl[ i ] );
                                 m_nEvent = (0x00010501);
                                 BtlCnt = (0);
                             }
@@ -103,11 +103,10 @@ public partial class Master : MonoBehaviour
                         }
                         if ((m_nCursor[1].mx > 0)) {
                             playSE(0);
-                            m_nBuf = new int[(int)m_nCursor[1].mx];
-                            int index = 0;
+                            m_nBuf = new int[m_nCursor[1].mx];
                             // Clears both the loop index and mx to 0, so the second pass fills the
                             // buffer from slot 0 and recounts mx.
-                            i = m_nCursor[1].mx = index;
+                            i = m_nCursor[1].mx = 0;
                             for (; i  < 10; ++i) {
                                 if (m_nBtl[i] != null && m_nBtl[i].en ==0 && m_nBtl[i].file <0) {
                                     m_nBuf[m_nCursor[1].mx] = i;
@@ -135,8 +134,8 @@ public partial class Master : MonoBehaviour
                             playSE(0);
                             m_nCursor[1].x = 0;
                             m_nEvent = (0x00010406);
-                            setND((int) px, 2, ch.skl[m_nCursor[1].x]);
-                            setRLF((int) (22));
+                            setND(px, 2, ch.skl[m_nCursor[1].x]);
+                            setRLF(22);
                             readRLF();
                         } else {
                             playSE(1);
@@ -147,11 +146,11 @@ public partial class Master : MonoBehaviour
                     {
                         // m_nSp/25 is the number of whole 25-point gauge units; at least one is
                         // needed. With m_nSp 60 there are 2 units.
-                        if ((1 <= m_nSp/25 && chkBtlSklUse((int) px, (int) ch.skl_exe))) {
+                        if (1 <= m_nSp/25 && chkBtlSklUse(px, ch.skl_exe)) {
                             playSE(0);
                             // Six slots hold the allies that have a file slot. The code assumes
                             // there are never more than six of them.
-                            m_nBuf = new int[(int)6];
+                            m_nBuf = new int[6];
                             m_nCursor[1].mx = 0;
                             i = 0;
                             for (; i  < 10; ++i) {
@@ -167,7 +166,7 @@ public partial class Master : MonoBehaviour
                                 m_nBuf = (null);
                                 m_nCursor[1].etc = (0);
                                 m_nCursor[2].y = m_nSkl[ ch.skl_exe ].rng;
-                                getFstTgt((int) px, 2);
+                                getFstTgt(px, 2);
                                 m_nEvent = (0x00010409);
                             } else {
                                 i = 0;
@@ -217,12 +216,12 @@ public partial class Master : MonoBehaviour
                                 if (((getFstTgt(px, 2)))) {
                                     playSE(0);
                                     bcmd.init();
-                                    bcmd.user= (int)px;
-                                    bcmd.type= (int)6;
-                                    bcmd.kind= (int)i;
-                                    bcmd.tgt= (int)m_nCursor[2].x;
-                                    bcmd.etc= (int)m_nCursor[2].mx;
-                                    bcmd.setskl( (SPara) m_nSkl[ i ] );
+                                    bcmd.user= px;
+                                    bcmd.type= 6;
+                                    bcmd.kind= i;
+                                    bcmd.tgt= m_nCursor[2].x;
+                                    bcmd.etc= m_nCursor[2].mx;
+                                    bcmd.setskl( m_nSkl[ i ] );
                                     m_nEvent = (0x00010501);
                                     BtlCnt = (0);
                                 }
@@ -259,7 +258,7 @@ public partial class Master : MonoBehaviour
                 // the new row.
                 for (i = 0; i < 7; ++i) {
                     if (i != m_nCursor[0].y) {
-                        if ((cBtn2((int) i))) {
+                        if (cBtn2(i)) {
                             playSE(2);
                             m_nCursor[0].y = i;
                             break;
@@ -269,15 +268,15 @@ public partial class Master : MonoBehaviour
             }
             if ((b != m_nCursor[0].y)) {
                 if ((m_nCursor[0].y == 0)) {
-                    setND((int) px, 1, -1);
+                    setND(px, 1, -1);
                 } else if ((m_nCursor[0].y == 2)) {
-                    setND((int) px, 5, -1);
+                    setND(px, 5, -1);
                 } else if ((m_nCursor[0].y == 5)) {
-                    setND((int) px, 2, ch.skl_exe);
+                    setND(px, 2, ch.skl_exe);
                 } else if ((m_nCursor[0].y == 6)) {
-                    setND((int) px, 6, -1);
+                    setND(px, 6, -1);
                 } else {
-                    setND((int) px, 0, -1);
+                    setND(px, 0, -1);
                 }
             }
         } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010402) {
@@ -285,14 +284,14 @@ public partial class Master : MonoBehaviour
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
                 m_nEvent = (0x00010401);
-            } else if ((((kes & 0x00000010) != 0U) || tchBtlTgt((int) (2)))) {
+            } else if ((kes & 0x00000010) != 0U || tchBtlTgt(2)) {
                 playSE(0);
                 bcmd.init();
-                bcmd.user= (int)px;
-                bcmd.type= (int)1;
-                bcmd.tgt= (int)m_nCursor[2].x;
-                bcmd.etc= (int)m_nCursor[2].mx;
-                bcmd.setskl( (SPara) m_nSkl[ m_nBtl[px].skl_atk ] );
+                bcmd.user= px;
+                bcmd.type= 1;
+                bcmd.tgt= m_nCursor[2].x;
+                bcmd.etc= m_nCursor[2].mx;
+                bcmd.setskl( m_nSkl[ m_nBtl[px].skl_atk ] );
                 m_nEvent = (0x00010501);
                 BtlCnt = (0);
             } else {
@@ -302,10 +301,10 @@ public partial class Master : MonoBehaviour
             // Item shown before input, used to refresh the help only when the highlighted item
             // changes.
             int sk = m_nBuf[ m_nCursor[1].y ];
-            if ((((kes & 0x00000010) != 0U) || cBtn4((int) (m_nCursor[1].y - m_nCursor[1].x)))) {
+            if ((kes & 0x00000010) != 0U || cBtn4(m_nCursor[1].y - m_nCursor[1].x)) {
                 if ((m_nCursor[1].my > 0)) {
                     i = m_nBuf[ m_nCursor[1].y ];
-                    if (chkBtlItemUse((int) px, (int) i)) {
+                    if (chkBtlItemUse(px, i)) {
                         m_nCursor[2].y = m_nSkl[ m_nItem[i].skl ].rng;
                         if (((getFstTgt(px, 2)))) {
                             playSE(0);
@@ -324,7 +323,7 @@ public partial class Master : MonoBehaviour
                 // indexes.
                 m_nBuf = (null);
                 m_nEvent = (0x00010401);
-                setND((int) px, 0, -1);
+                setND(px, 0, -1);
             } else if ((((ker & 0x0000000F) != 0U))) {
                 playSE(2);
                 ListCursorProc(1, 5);
@@ -334,21 +333,21 @@ public partial class Master : MonoBehaviour
             // Only runs after the state branch, so it must tolerate the buffer being cleared by
             // cancel.
             if (m_nBuf != null && sk != m_nBuf[ m_nCursor[1].y ]) {
-                setND((int) px, 3, m_nBuf[ m_nCursor[1].y ]);
+                setND(px, 3, m_nBuf[ m_nCursor[1].y ]);
             }
         } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010404) {
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
                 m_nEvent = (0x00010403);
-            } else if ((((kes & 0x00000010) != 0U) || tchBtlTgt((int) (2)))) {
+            } else if ((kes & 0x00000010) != 0U || tchBtlTgt(2)) {
                 playSE(0);
                 bcmd.init();
-                bcmd.user= (int)px;
-                bcmd.type= (int)3;
-                bcmd.kind= (int)m_nBuf[ m_nCursor[1].y ];
-                bcmd.tgt= (int)m_nCursor[2].x;
-                bcmd.etc= (int)m_nCursor[2].mx;
-                bcmd.setskl( (SPara) m_nSkl[ m_nItem[bcmd.kind].skl ] );
+                bcmd.user= px;
+                bcmd.type= 3;
+                bcmd.kind= m_nBuf[ m_nCursor[1].y ];
+                bcmd.tgt= m_nCursor[2].x;
+                bcmd.etc= m_nCursor[2].mx;
+                bcmd.setskl( m_nSkl[ m_nItem[bcmd.kind].skl ] );
                 m_nEvent = (0x00010501);
                 BtlCnt = (0);
             } else {
@@ -359,7 +358,7 @@ public partial class Master : MonoBehaviour
                 playSE(1);
                 m_nBuf = (null);
                 m_nEvent = (0x00010401);
-            } else if ((((kes & 0x00000010) != 0U) || cBtn4((int) (m_nCursor[1].x)))) {
+            } else if ((kes & 0x00000010) != 0U || cBtn4(m_nCursor[1].x)) {
                 // Only a reserve member with hp above 0 can be swapped in. The check reads hp, not
                 // the en flag.
                 if ((m_nBtl[m_nBuf[m_nCursor[1].x]].hp > 0)) {
@@ -376,7 +375,7 @@ public partial class Master : MonoBehaviour
                     m_nBtl[px] = bp;
                     m_nBuf = (null);
                     m_nEvent = (0x00010401);
-                    setND((int) px, 0, -1);
+                    setND(px, 0, -1);
                 } else {
                     playSE(1);
                 }
@@ -389,7 +388,7 @@ public partial class Master : MonoBehaviour
             } else {
                 for (i = 0; i < m_nCursor[1].mx; ++i) {
                     if (i != m_nCursor[1].x) {
-                        if ((cBtn2((int) i))) {
+                        if (cBtn2(i)) {
                             playSE(2);
                             m_nCursor[1].x = i;
                             break;
@@ -402,12 +401,12 @@ public partial class Master : MonoBehaviour
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
                 m_nEvent = (0x00010401);
-                setND((int) px, 0, -1);
-                resetRLF((int) (22));
+                setND(px, 0, -1);
+                resetRLF(22);
                 readRLF();
-            } else if ((((kes & 0x00000010) != 0U) || cBtn4((int) (m_nCursor[1].x)))) {
+            } else if ((kes & 0x00000010) != 0U || cBtn4(m_nCursor[1].x)) {
                 i = ch.skl[m_nCursor[1].x];
-                if (chkBtlSklUse((int) px, (int) i)) {
+                if (chkBtlSklUse(px, i)) {
                     m_nCursor[2].y = m_nSkl[i].rng;
                     if (((getFstTgt(px, 2)))) {
                         playSE(0);
@@ -431,8 +430,8 @@ public partial class Master : MonoBehaviour
                         if (b_shield && m_nCursor[1].my > 1) {
                             m_nCursor[1].etc = (1);
                         }
-                        setRLF((int) (17));
-                        setRLF((int) (18));
+                        setRLF(17);
+                        setRLF(18);
                         readRLF();
                         m_nEvent = (0x00010407);
                     }
@@ -447,7 +446,7 @@ public partial class Master : MonoBehaviour
             } else {
                 for (i = 0; i < m_nCursor[1].mx; ++i) {
                     if (i != m_nCursor[1].x) {
-                        if ((cBtn2((int) i))) {
+                        if (cBtn2(i)) {
                             playSE(2);
                             m_nCursor[1].x = i;
                             break;
@@ -456,7 +455,7 @@ public partial class Master : MonoBehaviour
                 }
             }
             if ((sk != ch.skl[m_nCursor[1].x])) {
-                setND((int) px, 2, ch.skl[m_nCursor[1].x]);
+                setND(px, 2, ch.skl[m_nCursor[1].x]);
             }
         } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010407) {
             int sk = ch.skl_l[5 * m_nCursor[1].x + m_nCursor[1].y];
@@ -465,9 +464,9 @@ public partial class Master : MonoBehaviour
                 // Backs out to the skill list and drops the level-select overlays 17 and 18 that
                 // were raised on entry.
                 m_nEvent = (0x00010406);
-                setND((int) px, 2, ch.skl[ m_nCursor[1].x ]);
-                resetRLF((int) (17));
-                resetRLF((int) (18));
+                setND(px, 2, ch.skl[ m_nCursor[1].x ]);
+                resetRLF(17);
+                resetRLF(18);
                 readRLF();
             } else if ((((kes & 0x00000003) != 0U))) {
                 // Up or down toggles level-select mode, but only when there are at least two
@@ -482,42 +481,42 @@ public partial class Master : MonoBehaviour
                     m_nCursor[1].etc = (0);
                 } else if ((((m_nCursor[1].etc == 0 && ((kes & 0x00000010) != 0U)) || tchBtlTgt(2)))) {
                     int n = ch.skl_l[5 * m_nCursor[1].x + m_nCursor[1].y];
-                    if (chkBtlSklUse((int) px, (int) n)) {
+                    if (chkBtlSklUse(px, n)) {
                         playSE(0);
                         bcmd.init();
-                        bcmd.user= (int)px;
-                        bcmd.type= (int)2;
-                        bcmd.kind= (int)n;
-                        bcmd.tgt= (int)m_nCursor[2].x;
-                        bcmd.etc= (int)m_nCursor[2].mx;
-                        bcmd.setskl( (SPara) m_nSkl[ bcmd.kind ] );
+                        bcmd.user= px;
+                        bcmd.type= 2;
+                        bcmd.kind= n;
+                        bcmd.tgt= m_nCursor[2].x;
+                        bcmd.etc= m_nCursor[2].mx;
+                        bcmd.setskl( m_nSkl[ bcmd.kind ] );
                         m_nEvent = (0x00010501);
                         BtlCnt = (0);
-                        resetRLF((int) (17));
-                        resetRLF((int) (18));
-                        resetRLF((int) (22));
+                        resetRLF(17);
+                        resetRLF(18);
+                        resetRLF(22);
                         readRLF();
                     } else {
                         playSE(1);
                     }
                 } else 
-                    if (((((m_nCursor[1].etc == 1) && ((ker & 0x0000000C) != 0U)) || (cBtn1((int) 30) || cBtn1((int) (31)))))) {
+                    if ((m_nCursor[1].etc == 1 && (ker & 0x0000000C) != 0U) || cBtn1(30) || cBtn1(31)) {
                         playSE(2);
                         // Moves the level cursor with wraparound and reloads the range for the new
                         // level, so the targets follow that level's area.
-                        m_nCursor[1].y = (m_nCursor[1].y + ((((ker & 0x00000008) == 0) && cBtn1((int) 31) == false) ?                         (m_nCursor[1].my - 1) : 1)) % 
+                        m_nCursor[1].y = (m_nCursor[1].y + ((((ker & 0x00000008) == 0) && cBtn1(31) == false) ?                         (m_nCursor[1].my - 1) : 1)) % 
                                          (m_nCursor[1].my);
                         m_nCursor[2].y = m_nSkl[ ch.skl_l[ 5 * m_nCursor[1].x + m_nCursor[1].y ] ].rng;
-                        setBtlTgt((int) px, 2, 0);
+                        setBtlTgt(px, 2, 0);
                     } else {
                         if ((m_nCursor[1].my > 1)) {
                             for (i = 0; i  < m_nCursor[1].my; ++i) {
                                 if (i != m_nCursor[1].y) {
-                                    if ((cBtn2((int) ((int) 20) + i))) {
+                                    if (cBtn2(20 + i)) {
                                         playSE(2);
                                         m_nCursor[1].y = i;
                                         m_nCursor[2].y = m_nSkl[ ch.skl_l[ 5 * m_nCursor[1].x + m_nCursor[1].y ] ].rng;
-                                        setBtlTgt((int) px, 2, 0);
+                                        setBtlTgt(px, 2, 0);
                                         break;
                                     }
                                 }
@@ -530,15 +529,15 @@ public partial class Master : MonoBehaviour
                         }
                     }
             if ((sk != ch.skl_l[5 * m_nCursor[1].x + m_nCursor[1].y])) {
-                setND((int) px, 2, ch.skl_l[5 * m_nCursor[1].x + m_nCursor[1].y]);
+                setND(px, 2, ch.skl_l[5 * m_nCursor[1].x + m_nCursor[1].y]);
             }
         } else if ((m_nEvent & 0x0FFFFFFF) == 0x00010408) {
             if (((kes & 0x00010020) != 0U)) {
                 playSE(1);
                 m_nBuf = (null);
                 m_nEvent = (0x00010401);
-            } else if ((((m_nCursor[1].x >= 0 && ((kes & 0x00000010) != 0U)) || cBtn4((int) (m_nCursor[1].x))))) {
-                if (chkCmdable((int) m_nBuf[ m_nCursor[1].x ])) {
+            } else if ((m_nCursor[1].x >= 0 && (kes & 0x00000010) != 0U) || cBtn4(m_nCursor[1].x)) {
+                if (chkCmdable(m_nBuf[ m_nCursor[1].x ])) {
                     bool r = false;
                     // etc is a bitmask of chosen partners keyed by battler index & 0x1F. Selecting
                     // adds a bit only while partners + 1 is below the gauge units. With 3 units,
@@ -569,10 +568,10 @@ public partial class Master : MonoBehaviour
                 } else {
                     playSE(1);
                 }
-            } else if ((((m_nCursor[1].x < 0 && ((kes & 0x00000010) != 0U)) || cBtn4((int) (10))))) {
+            } else if ((m_nCursor[1].x < 0 && (kes & 0x00000010) != 0U) || cBtn4(10)) {
                 playSE(0);
                 m_nCursor[2].y = m_nSkl[ ch.skl_exe ].rng;
-                getFstTgt((int) px, 2);
+                getFstTgt(px, 2);
                 m_nEvent = (0x00010409);
             } else 
                 if ((((kes & 0x00000003) != 0U))) {
@@ -599,14 +598,14 @@ public partial class Master : MonoBehaviour
                 } else {
                     for (i = 0; i < m_nCursor[1].mx; ++i) {
                         if (i != m_nCursor[1].x) {
-                            if ((cBtn2((int) i) && m_nBuf[ i ] != px)) {
+                            if (cBtn2(i) && m_nBuf[ i ] != px) {
                                 playSE(2);
                                 m_nCursor[1].x = i;
                                 break;
                             }
                         }
                     }
-                    if ((i >= m_nCursor[1].mx && m_nCursor[1].x >= 0 && cBtn2((int) (10)))) {
+                    if (i >= m_nCursor[1].mx && m_nCursor[1].x >= 0 && cBtn2(10)) {
                         playSE(2);
                         m_nCursor[1].x ^= -1;
                     }
@@ -621,7 +620,7 @@ public partial class Master : MonoBehaviour
                 } else {
                     m_nEvent = (0x00010408);
                 }
-            } else if ((((kes & 0x00000010) != 0U) || tchBtlTgt((int) (2)))) {
+            } else if ((kes & 0x00000010) != 0U || tchBtlTgt(2)) {
                 playSE(0);
                 m_nEvent = (0x0001040A);
                 // The input window lasts 5 seconds plus the user's ability 39, counted down by
@@ -634,8 +633,8 @@ public partial class Master : MonoBehaviour
                 m_nCursor[3].y = 0;
                 m_nCursor[3].my = 0;
                 BtlCnt = 0;
-                setRLF((int) (12));
-                setRLF((int) (13));
+                setRLF(12);
+                setRLF(13);
                 readRLF();
             } else 
                 setBtlTgtProc();
@@ -734,7 +733,7 @@ public partial class Master : MonoBehaviour
                             }
                         }
                     }
-                    if ((((cBtn2((int) 0) || i != 0)))) {
+                    if (cBtn2(0) || i != 0) {
                         // Each hit adds 2 percent. Finishing the pattern adds its bonus b and
                         // holds for 300 ms; a single step holds for 100 ms.
                         m_nCursor[3].x += 2;
@@ -773,24 +772,24 @@ public partial class Master : MonoBehaviour
                 ExeTime = (float) (ExeTime-m_deltaTime);
             } else if ((BtlCnt >= (1034))) {
                 bcmd.init();
-                bcmd.user= (int)px;
-                bcmd.type= (int)7;
-                bcmd.kind= (int)ch.skl_exe;
-                bcmd.tgt= (int)m_nCursor[2].x;
-                bcmd.etc= (int)m_nCursor[2].mx;
+                bcmd.user= px;
+                bcmd.type= 7;
+                bcmd.kind= ch.skl_exe;
+                bcmd.tgt= m_nCursor[2].x;
+                bcmd.etc= m_nCursor[2].mx;
                 // exe carries the partner bitmask. Power and the six element values are scaled by
                 // the final percent; at 130 a power of 200 becomes 260.
-                bcmd.exe= (int)m_nCursor[1].etc;
-                bcmd.setskl( (SPara) m_nSkl[ ch.skl_exe ] );
+                bcmd.exe= m_nCursor[1].etc;
+                bcmd.setskl( m_nSkl[ ch.skl_exe ] );
                 bcmd.skl.pow = (bcmd.skl.pow)*(((m_nCursor[3].x &0xffff)+0x8000 & 0xffff)-0x8000)/100;
-                for (i = 0; i < (int)6; ++i) {
+                for (i = 0; i < 6; ++i) {
                     bcmd.skl.elm[i] = (bcmd.skl.elm[i])*(((m_nCursor[3].x &0xffff)+0x8000 & 0xffff)-0x8000)/100;
                 }
                 m_nEvent = (0x00010501);
                 BtlCnt = (0);
                 m_nBuf = (null);
-                resetRLF((int) (12));
-                resetRLF((int) (13));
+                resetRLF(12);
+                resetRLF(13);
                 readRLF();
             }
         }
@@ -802,17 +801,17 @@ public partial class Master : MonoBehaviour
     public virtual void PC_AutoProc()
     {
         int px = m_nCursor[0].x;
-        m_nCursor[2].y = getAtkRange((int) (px));
-        getFstTgt((int) px, 2);
+        m_nCursor[2].y = getAtkRange(px);
+        getFstTgt(px, 2);
         bcmd.init();
-        bcmd.user= (int)px;
-        bcmd.type= (int)1;
-        bcmd.tgt= (int)m_nCursor[2].x;
-        bcmd.etc= (int)m_nCursor[2].mx;
-        bcmd.setskl( (SPara) m_nSkl[ m_nBtl[px].skl_atk ] );
+        bcmd.user= px;
+        bcmd.type= 1;
+        bcmd.tgt= m_nCursor[2].x;
+        bcmd.etc= m_nCursor[2].mx;
+        bcmd.setskl( m_nSkl[ m_nBtl[px].skl_atk ] );
         m_nEvent = (0x00010501);
         BtlCnt = (0);
-        setND((int) px, 1, -1);
+        setND(px, 1, -1);
     }
     public virtual bool chkBtlItemUse(int u,int n)
     {
@@ -852,7 +851,7 @@ public partial class Master : MonoBehaviour
             return false;
         }
         if (null!=r) r[0] += 0x0100;
-        if ((!chkBtlSklUse((int) u, (int) ip.skl,r))) {
+        if (!chkBtlSklUse(u, ip.skl,r)) {
             return false;
         }
         return true;
@@ -887,7 +886,7 @@ public partial class Master : MonoBehaviour
             return (false);
         }
         if (null!=r) r[0] += 1;
-        if (((sp.seal &&  bp.getBuft((int) (3)) > 0))) {
+        if (sp.seal &&  bp.getBuft(3) > 0) {
             return (false);
         }
         if (null!=r) r[0] += 1;
@@ -920,7 +919,7 @@ public partial class Master : MonoBehaviour
         // left at x = -1 with count 0.
         m_nCursor[c].x = -1;
         m_nCursor[c].mx = 0;
-        return (setBtlTgt((int) n, (int) c, (int) 1));
+        return (setBtlTgt(n, c, 1));
     }
 
     /// <summary>
@@ -1038,12 +1037,12 @@ public partial class Master : MonoBehaviour
             m_nCursor[2].mx = 1 << i;
         }
         bcmd.init();
-        bcmd.user= (int)n;
-        bcmd.type= (int)t;
-        bcmd.kind= (int)k;
-        bcmd.tgt= (int)m_nCursor[2].x;
-        bcmd.etc= (int)m_nCursor[2].mx;
-        bcmd.setskl( (SPara) m_nSkl[ k ] );
+        bcmd.user= n;
+        bcmd.type= t;
+        bcmd.kind= k;
+        bcmd.tgt= m_nCursor[2].x;
+        bcmd.etc= m_nCursor[2].mx;
+        bcmd.setskl( m_nSkl[ k ] );
         setND(n, t, k);
         m_nEvent = (0x00010501);
         BtlCnt = (0);

@@ -203,10 +203,9 @@ public partial class Master : MonoBehaviour
                             }
                             // No step passed yet, so the bar and both numbers show zero.
                             if (0 == i) {
-                                int zero = 0;
-                                n = zero;
-                                j = zero;
-                                fx = zero;
+                                n = 0;
+                                j = 0;
+                                fx = 0;
                             } else if (i >= 5) {
                                 fx = 1;
                                 j = n = m_nChara[m_nBtl[m_nCursor[0].x].kind].sklp_u[5 * m_nCursor[1].x + i - 1] -
