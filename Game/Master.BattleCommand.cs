@@ -18,7 +18,7 @@ public partial class Master : MonoBehaviour
         if ((m_nEvent & 0x0FFFFFFF) == 0x00010401) {
             // Menu row before this frame's input, compared at the end so the help text is
             // refreshed only when the row really changed.
-            int b = m_nCursor[0].y;
+            int row = m_nCursor[0].y;
             if (((kes & 0x00000040) != 0U)) {
                 playSE(0);
                 m_bAuto = (true);
@@ -266,7 +266,7 @@ public partial class Master : MonoBehaviour
                     }
                 }
             }
-            if ((b != m_nCursor[0].y)) {
+            if (row != m_nCursor[0].y) {
                 if ((m_nCursor[0].y == 0)) {
                     setND(px, 1, -1);
                 } else if ((m_nCursor[0].y == 2)) {
@@ -703,29 +703,29 @@ public partial class Master : MonoBehaviour
                             // Angle of the segment from point y-1 to point y in degrees. Each
                             // arrow accepts a 120° sector, except right, which takes ±60°. Up is
                             // negative because screen y grows downward.
-                            float atk2 = Mathf.Atan2(m_nEx[m_nCursor[3].mx].p[m_nCursor[3].y].y - m_nEx[m_nCursor[3].mx].p[m_nCursor[3].y-1].y,m_nEx[m_nCursor[3].mx].p[m_nCursor[3].y].x - m_nEx[m_nCursor[3].mx].p[m_nCursor[3].y-1].x) * 180 / 3.1415926535897932f;
-                            if (!(atk2 <= -60 || atk2 >= 60)) {
+                            float ang = Mathf.Atan2(m_nEx[m_nCursor[3].mx].p[m_nCursor[3].y].y - m_nEx[m_nCursor[3].mx].p[m_nCursor[3].y-1].y,m_nEx[m_nCursor[3].mx].p[m_nCursor[3].y].x - m_nEx[m_nCursor[3].mx].p[m_nCursor[3].y-1].x) * 180 / 3.1415926535897932f;
+                            if (!(ang <= -60 || ang >= 60)) {
                                 if ((((ker & 0x00000008) != 0U))) {
                                     // 右
                                     i = 1;
                                 }
                             }
 
-                            if ((atk2 < -120 || !(atk2 <= 120))) {
+                            if (ang < -120 || !(ang <= 120)) {
                                 if ((((ker & 0x00000004) != 0U))) {
                                     // 左
                                     i = 1;
                                 }
                             }
 
-                            if (!(atk2 <= -150 || atk2 >= -30)) {
+                            if (!(ang <= -150 || ang >= -30)) {
                                 if ((((ker & 0x00000001) != 0U))) {
                                     // 上
                                     i = 1;
                                 }
                             }
 
-                            if (!(atk2 <= 30 || atk2 >= 150)) {
+                            if (!(ang <= 30 || ang >= 150)) {
                                 if ((((ker & 0x00000002) != 0U))) {
                                     // 下
                                     i = 1;
