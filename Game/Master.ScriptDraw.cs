@@ -115,7 +115,7 @@ public partial class Master {
                     this.drawMsgWindow(2);
                     // The help text index follows the highlighted option, so m_nCursor[5].x is
                     // expected to stay within 0..3 here.
-                    this.drawMsg( (this.Lang != 0) ? rstr_ja.__rstr__[258 + (int)(m_nCursor[5].x)] : rstr_en.__rstr__[258 + (int)(m_nCursor[5].x)]);
+                    this.drawMsg( (this.Lang != 0) ? rstr_ja.__rstr__[258 + m_nCursor[5].x] : rstr_en.__rstr__[258 + m_nCursor[5].x]);
                 } else {
                     // m_stNameList[0] is overwritten with the chosen option so fStr can put it
                     // into the confirmation text.
@@ -255,8 +255,7 @@ public partial class Master {
 
 /* ワイプコマンドのクリア以外の描画 */
         if (m_nWipeParam.tp >= 0) {
-            int _int = m_nWipeParam.tp;
-            switch (_int) {
+            switch (m_nWipeParam.tp) {
             case 0:
             case 1:
             case 10:

@@ -1,7 +1,4 @@
-using Boo.Lang;
 using UnityEngine;
-using System;
-using UnityScript.Lang;
 
 public partial class Master : MonoBehaviour
 {
@@ -32,9 +29,8 @@ public partial class Master : MonoBehaviour
 		{
 			m_fMsgT = -1;
 		}
-		int byScriptStatus = m_byScriptStatus;
 		int i;
-		if (byScriptStatus == 3)
+		if (m_byScriptStatus == 3)
 		{
 			// n starts as 1 when bit 16 of ker is set. A press of button 49 can also set it below.
 			n = (((int)ker & 16) == 0) ? (0) : (1);
@@ -57,7 +53,7 @@ public partial class Master : MonoBehaviour
 					m_fMsgT = (float)((m_fMsgT - m_deltaTime));
 					if (m_fMsgT < 0 || (!(m_fMsgT <= 90) && !(m_fMsgT >= 100)))
 					{
-						m_fMsgT = (float)(100.5);
+						m_fMsgT = 100.5f;
 						n |= 1;
 					}
 				}
@@ -93,7 +89,7 @@ public partial class Master : MonoBehaviour
 		}
 		else
 		{
-			if (byScriptStatus == 2)
+			if (m_byScriptStatus == 2)
 			{
 				// Status 2 is a wait. The script resumes once m_nAdjustTime has counted down to
 				// zero or below.
@@ -104,7 +100,7 @@ public partial class Master : MonoBehaviour
 			}
 			else
 			{
-				if (byScriptStatus == 4)
+				if (m_byScriptStatus == 4)
 				{
 					// Any of the low four ker bits blocks confirmation on that frame. Only bits 4
 					// and 8 toggle the two-entry cursor.
@@ -147,7 +143,7 @@ public partial class Master : MonoBehaviour
 				}
 				else
 				{
-					if (byScriptStatus == 5)
+					if (m_byScriptStatus == 5)
 					{
 						if (m_nCursor[5].etc == 0)
 						{
@@ -553,7 +549,7 @@ public partial class Master : MonoBehaviour
 													{
 														// The chosen option indexes ga_id from 35, so
 														// counter 6 must stay within 0..3.
-														ga_Send(Boo.Lang.Runtime.RuntimeServices.op_Addition(ga_id[11], ga_id[35 + m_nCounter.Get(6)]));
+														ga_Send(ga_id[11] + ga_id[35 + m_nCounter.Get(6)]);
 														m_byScriptStatus = 1;
 														resetRLF(29);
 														readRLF();
@@ -792,15 +788,14 @@ public partial class Master : MonoBehaviour
 																		else
 																		{
 																			i = m_nOrbPres[m_nCursor[5].y].Get(0);
-																			int h;
 																			// The purchased item is incremented first. The price
 																			// is then taken from the first item whose tab is 17;
 																			// if no such item exists, nothing is deducted.
-																			m_nItemHave[i] = h = m_nItemHave[i] + 1;
+																			m_nItemHave[i] = m_nItemHave[i] + 1;
 																			n = 0;
 																			while (n < 200)
 																			{
-																				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nItem[n], null) && m_nItem[n].tab == 17)
+																				if (m_nItem[n] != null && m_nItem[n].tab == 17)
 																				{
 																					m_nItemHave[n] = m_nItemHave[n] - m_nOrbPres[m_nCursor[5].y].Get(1);
 																					break;
@@ -837,7 +832,7 @@ public partial class Master : MonoBehaviour
 					}
 					else
 					{
-						if (byScriptStatus == 6)
+						if (m_byScriptStatus == 6)
 						{
 							n = 0;
 							// Only the low 28 bits of the cursor value are compared. The first
@@ -864,13 +859,13 @@ public partial class Master : MonoBehaviour
 								resetRLF();
 								// The upper bits of m_nEvent, again limited to 28 bits, choose
 								// which flags are set before readRLF.
-								if ((m_nEvent & -65536 & 268435455) == 131072)
+								if ((m_nEvent & 0x0FFF0000) == 0x00020000)
 								{
 									setRLF(24);
 								}
 								else
 								{
-									if ((m_nEvent & -65536 & 268435455) == 262144)
+									if ((m_nEvent & 0x0FFF0000) == 0x00040000)
 									{
 										setRLF(21);
 										setRLF(6);
@@ -885,7 +880,7 @@ public partial class Master : MonoBehaviour
 									}
 									else
 									{
-										if ((m_nEvent & -65536 & 268435455) == 327680)
+										if ((m_nEvent & 0x0FFF0000) == 0x00050000)
 										{
 											setRLF(29);
 											m_nCursor[5].x = 0;
@@ -913,7 +908,7 @@ public partial class Master : MonoBehaviour
 						}
 						else
 						{
-							if (byScriptStatus == 9)
+							if (m_byScriptStatus == 9)
 							{
 								if (m_nCursor[1].etc == 0)
 								{

@@ -15,7 +15,7 @@ public partial class Master : UnityEngine.MonoBehaviour
         int j = 0;
         int k = 0;
         int l = 0;
-        int num = 0;
+        int entry = 0;
         // The position is kept in a local and stored only once, after the loop. Any command that
         // returns early would lose its advance, so every exit goes through running = false.
         int _pos = m_nScriptPos;
@@ -40,7 +40,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                     // Removing the slot destroys the scene GameObject first, then clears the
                     // entry. Clearing it without Destroy would leave the object in the scene with
                     // nothing pointing to it.
-                    if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null))
+                    if (m_nObj[i] != null)
                     {
                         if (m_nObj[i].o != null)
                             UnityEngine.Object.Destroy(m_nObj[i].o);
@@ -55,7 +55,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                     j = _scr.Get(_pos++);
                     if (j == 0xff)
                         j = m_nNowObjectNo;
-                    if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null) && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[j], null) && m_nObj[i].o != null && m_nObj[j].o != null)
+                    if (m_nObj[i] != null && m_nObj[j] != null && m_nObj[i].o != null && m_nObj[j].o != null)
                     {
                         m_nObj[i].o.transform.position = m_nObj[j].o.transform.position;
                         m_nObj[i].o.transform.rotation = m_nObj[j].o.transform.rotation;
@@ -64,7 +64,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                 else if (u == 2)
                 {
                     j = _scr.Get(_pos++);
-                    if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null) && m_nObj[i].o != null)
+                    if (m_nObj[i] != null && m_nObj[i].o != null)
                     {
                         // DontRequireReceiver lets objects without a setSwitch handler ignore the
                         // message instead of raising an error. The switch value is still recorded
@@ -75,14 +75,14 @@ public partial class Master : UnityEngine.MonoBehaviour
                 }
                 else if (u == 3)
                 {
-                    if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null) && m_nObj[i].o != null)
+                    if (m_nObj[i] != null && m_nObj[i].o != null)
                         Plr.LookAt(m_nObj[i].o.transform);
                 }
                 else if (u == 4)
                 {
                     j = _scr.Get(_pos++);
                     l = _scr.Get(_pos++);
-                    if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null))
+                    if (m_nObj[i] != null)
                     {
                         // A selector of 100 or more marks the value byte as signed. For example, j
                         // = 101 with l = 0xFE writes -2 into field m, while j = 1 with the same
@@ -109,7 +109,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                 {
                     // Spawning into a slot first removes any object already there, so a slot never
                     // holds two live objects.
-                    if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null))
+                    if (m_nObj[i] != null)
                     {
                         if (m_nObj[i].o != null)
                             UnityEngine.Object.Destroy(m_nObj[i].o);
@@ -121,7 +121,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                     // A resource name ending in "_" is a family of resources. The p parameter byte
                     // is appended to it, so "name_" with l = 3 loads "name_3".
                     if (st.Length > 0 && st[st.Length - 1] == "_"[0])
-                        st = Boo.Lang.Runtime.RuntimeServices.op_Addition(st, l);
+                        st = st + l;
                     m_nObj[i] = new OPara((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(st)));
                     m_nObj[i].t = j;
                     m_nObj[i].p = l;
@@ -169,7 +169,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                 m_nCursor[1].mx = _ops & 0xf;
                 m_nCursor[1].etc = 0;
                 _infl = true;
-                num = 0;
+                entry = 0;
                 // m_nScriptParam is reallocated with one slot per entry. A low nibble of 0 gives
                 // an empty array, and in that case the first text command writes past its end.
                 m_nScriptParam = new int[m_nCursor[1].mx];
@@ -314,10 +314,10 @@ public partial class Master : UnityEngine.MonoBehaviour
                                     // On an immediate load, the player is placed on the target
                                     // object's pose only after readScrM has rebuilt the objects.
                                     readScrM();
-                                    if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null) && m_nObj[i].o != null)
+                                    if (m_nObj[i] != null && m_nObj[i].o != null)
                                     {
-                                        ((UnityEngine.Component)Plr).transform.position = m_nObj[i].o.transform.position;
-                                        ((UnityEngine.Component)Plr).transform.rotation = m_nObj[i].o.transform.rotation;
+                                        Plr.transform.position = m_nObj[i].o.transform.position;
+                                        Plr.transform.rotation = m_nObj[i].o.transform.rotation;
                                     }
                                 }
                                 break;
@@ -338,7 +338,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                             case 2:
                                 if (k == 0xff)
                                     k = m_nNowObjectNo;
-                                if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[k], null))
+                                if (m_nObj[k] == null)
                                     break;
                                 if (m_nObj[k].o == null)
                                     break;
@@ -451,7 +451,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 m_stMsg[0] = string.Empty;
                                 if (k == 255)
                                     k = m_nNowObjectNo;
-                                if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[k], null))
+                                if (m_nObj[k] == null)
                                     break;
                                 i = m_nObj[k].n;
                                 if (m_nObj[k].o == null || i >= 250)
@@ -463,9 +463,9 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 j = 0;
                                 if (m_nTrg[i].tp >= 0 && m_nTrg[i].n > 0)
                                 {
-                                    m_stMsg[0] = Boo.Lang.Runtime.RuntimeServices.op_Addition(m_stMsg[0], m_nItem[m_nTrg[i].tp].nm);
+                                    m_stMsg[0] = m_stMsg[0] + m_nItem[m_nTrg[i].tp].nm;
                                     if (m_nTrg[i].n > 1)
-                                        m_stMsg[0] = Boo.Lang.Runtime.RuntimeServices.op_Addition(m_stMsg[0], Boo.Lang.Runtime.RuntimeServices.op_Addition(" ×", m_nTrg[i].n));
+                                        m_stMsg[0] = m_stMsg[0] + (" ×" + m_nTrg[i].n);
                                     // Items are capped at 99. If the chest would exceed that,
                                     // nothing is added, j = 1 selects the "cannot carry" message
                                     // and the chest stays unopened.
@@ -476,7 +476,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 }
                                 else if (m_nTrg[i].mny > 0)
                                 {
-                                    m_stMsg[0] = Boo.Lang.Runtime.RuntimeServices.op_Addition(m_stMsg[0], Boo.Lang.Runtime.RuntimeServices.op_Addition(m_nTrg[i].mny, " GOLD"));
+                                    m_stMsg[0] = m_stMsg[0] + (m_nTrg[i].mny + " GOLD");
                                     // Money saturates at 999999. Comparing against 999999 - amount
                                     // avoids overflow; with 999990 held and 20 found, the total
                                     // becomes 999999.
@@ -507,7 +507,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 // first item on that tab. A signed l of 0 counts as +1, and the
                                 // result is clamped to 0..99.
                                 for (; i < 200; i++)
-                                    if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nItem[i], null) && m_nItem[i].tab == k)
+                                    if (m_nItem[i] != null && m_nItem[i].tab == k)
                                     {
                                         l = (l + 128 & 0xff) - 128;
                                         if (l == 0x0)
@@ -603,7 +603,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                         // also uses slot 0's GameObject, so that object must exist.
                         if (m_nScr.to < 0 || m_nScr.to >= 100)
                             m_nScr.to = 0;
-                        else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[m_nScr.to], null))
+                        else if (m_nObj[m_nScr.to] == null)
                             m_nScr.to = 0;
                         else if (m_nObj[m_nScr.to].o == null)
                             m_nScr.to = 0;
@@ -672,7 +672,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                     // During input-list collection or status 9 (choice setup), each text command
                     // fills its own m_stMsg entry instead of entry 0.
                     if (_infl)
-                        i = num;
+                        i = entry;
                     if (m_byScriptStatus == 9)
                         i = m_nCursor[1].x;
                     m_nStringPos = 0;
@@ -690,7 +690,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                             // 127 bytes). It is copied and zero-terminated before conversion.
                             _scr.aGet(_pos, l & 127, str_buf);
                             str_buf[l & 127] = 0x0;
-                            m_stMsg[i] = Boo.Lang.Runtime.RuntimeServices.op_Addition(m_stMsg[i], toStr.b(str_buf));
+                            m_stMsg[i] = m_stMsg[i] + toStr.b(str_buf);
                             _pos += l & 127;
                             k -= l & 127;
                             // Text starting with a backslash holds a decimal message number
@@ -755,9 +755,9 @@ public partial class Master : UnityEngine.MonoBehaviour
                         else if ((l & 32) == 0)
                         {
                             if ((l & 16) == 0)
-                                m_stMsg[i] = Boo.Lang.Runtime.RuntimeServices.op_Addition(m_stMsg[i], "#n");
+                                m_stMsg[i] = m_stMsg[i] + "#n";
                             else if ((l & 1) == 0)
-                                m_stMsg[i] = Boo.Lang.Runtime.RuntimeServices.op_Addition(m_stMsg[i], Boo.Lang.Runtime.RuntimeServices.op_Addition(m_nCounter.Get(0), string.Empty));
+                                m_stMsg[i] = m_stMsg[i] + (m_nCounter.Get(0) + string.Empty);
                         }
                         else if ((l & 16) == 0)
                         {
@@ -765,16 +765,16 @@ public partial class Master : UnityEngine.MonoBehaviour
                             // next byte.
                             j = _scr.Get(_pos++);
                             k--;
-                            m_stMsg[i] = Boo.Lang.Runtime.RuntimeServices.op_Addition(m_stMsg[i], m_stNameList[j]);
+                            m_stMsg[i] = m_stMsg[i] + m_stNameList[j];
                         }
                     }
                     if (_infl)
                     {
                         // Each list entry is followed by a 3-byte value. When the last one is
                         // read, the list is complete, the script stops and layer 29 is shown.
-                        m_nScriptParam[num++] = _scr.Get(_pos, 3);
+                        m_nScriptParam[entry++] = _scr.Get(_pos, 3);
                         _pos += 3;
-                        if (num >= m_nCursor[1].mx)
+                        if (entry >= m_nCursor[1].mx)
                         {
                             _infl = false;
                             running = false;
@@ -910,7 +910,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 m_nEvent = 0x10040000;
                                 i = 0;
                                 for (; i < 100; i++)
-                                    if (i != 0 && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null))
+                                    if (i != 0 && m_nObj[i] != null)
                                     {
                                         if (m_nObj[i].o != null)
                                             UnityEngine.Object.Destroy(m_nObj[i].o);
@@ -941,7 +941,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 m_nEvent = 0x10050000;
                                 i = 0;
                                 for (; i < 100; i++)
-                                    if (i != 0 && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(m_nObj[i], null))
+                                    if (i != 0 && m_nObj[i] != null)
                                     {
                                         if (m_nObj[i].o != null)
                                             UnityEngine.Object.Destroy(m_nObj[i].o);
@@ -1097,7 +1097,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 m_nCursor[5].my = _scr.Get(_pos++);
                                 // The buffer grows when the list is longer than it. Entries beyond
                                 // the old length are filled from m_stNameList below.
-                                if (m_nCursor[5].my > ((System.Array)m_stMsg).Length)
+                                if (m_nCursor[5].my > m_stMsg.Length)
                                     m_stMsg = new string[m_nCursor[5].my];
                                 i = 0;
                                 for (; i < m_nCursor[5].my; i++)
@@ -1120,7 +1120,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 m_byScriptStatus = 9;
                                 m_nCursor[1].mx = _scr.Get(_pos++);
                                 m_nCursor[1].etc = _scr.Get(_pos++);
-                                if (m_nCursor[1].mx > ((System.Array)m_stMsg).Length)
+                                if (m_nCursor[1].mx > m_stMsg.Length)
                                 {
                                     m_stMsg = new string[m_nCursor[1].mx];
                                     j = 0;
@@ -1139,7 +1139,7 @@ public partial class Master : UnityEngine.MonoBehaviour
                                 // Opens the save screen with autosave file 3, and the cursor
                                 // starts on the current file option.
                                 m_nCursor[5].etc = m_nEvent = 0x20060000;
-                                m_nCursor[0].etc = 198656;
+                                m_nCursor[0].etc = 0x00030800;
                                 m_nCursor[1].x = m_nOpt.file;
                                 m_nCursor[1].mx = 4;
                                 m_nCursor[1].etc = 1;
@@ -1182,9 +1182,9 @@ public partial class Master : UnityEngine.MonoBehaviour
                     if ((m_nEvent & 0x0fff0000) == 0x20000)
                     {
                         PViewPar = 0;
-                        ((UnityEngine.Behaviour)cmr.camera).enabled = true;
+                        cmr.camera.enabled = true;
                         if (plr_v != null)
-                            ((UnityEngine.Behaviour)plr_v.camera).enabled = true;
+                            plr_v.camera.enabled = true;
                     }
                     // After map-style events, an autosave runs unless flag 400 suppresses it once.
                     // Flag 400 is always cleared afterwards.
