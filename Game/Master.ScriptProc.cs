@@ -264,14 +264,14 @@ public partial class Master : MonoBehaviour
 											}
 											if (m_nCursor[5].mx == 3)
 											{
-												// With three entries this cycles 0→2→1→0, and line
-												// 294 cycles the reverse, 0→1→2→0.
+												// With three entries this cycles 0→2→1→0, and the ker & 1
+												// branch below cycles the reverse, 0→1→2→0.
 												m_nCursor[5].x = m_nCursor[5].x >> 1 | (~m_nCursor[5].x ^ m_nCursor[5].x << 1) & 2;
 											}
 											if (m_nCursor[5].mx == 4)
 											{
-												// With four entries this cycles 0→2→1→3→0, and line
-												// 298 cycles the reverse, 0→3→1→2→0.
+												// With four entries this cycles 0→2→1→3→0, and the ker & 1
+												// branch below cycles the reverse, 0→3→1→2→0.
 												m_nCursor[5].x = m_nCursor[5].x ^ (m_nCursor[5].x >> 1 | 2);
 											}
 										}
@@ -721,9 +721,9 @@ public partial class Master : MonoBehaviour
 														{
 															if (m_nCursor[0].x == 1)
 															{
-																// Bits 65568 of kes cancel the exchange and report
+																// Bits 0x10020 of kes cancel the exchange and report
 																// 0.
-																if (((int)kes & 65568) != 0)
+																if (((int)kes & 0x10020) != 0)
 																{
 																	playSE(1);
 																	m_nCounter.Set(0, 0);
