@@ -4,12 +4,12 @@ using UnityEngine;
 public partial class Master : MonoBehaviour{
 	/// <summary>
 	/// Startup state machine, run once per frame. The low byte of m_nEvent is a sub-step or frame
-	/// counter, so most branches mask it off with 0xffffff00; the vdown branches compare the full
+	/// counter, so most branches mask it off with 0x0fffff00; the vdown branches compare the full
 	/// value because each sub-state is its own screen. The top nibble is masked off, so 0x10070100
 	/// and 0x00070100 select the same branch.
 	/// </summary>
 	public virtual void InitProc(){ int i=0,cnt=0;
-		if((m_nEvent&0xffffff00&0x0fffffff)==0x00070000)// data loader
+		if((m_nEvent&0x0fffff00)==0x00070000)// data loader
 		{
 			// With no pass string the loader returns before doing anything and m_nEvent is left
 			// unchanged, so this branch runs again on the next frame until a pass is set.
@@ -71,7 +71,7 @@ public partial class Master : MonoBehaviour{
 			setRLF(0x21);
 			readRLF();
 		}
-		else if((m_nEvent&0xffffff00&0x0fffffff)==0x00070100)
+		else if((m_nEvent&0x0fffff00)==0x00070100)
 		{
 			// A key or button press after initAb() succeeds jumps the counter to 0x1e, so the next
 			// increment ends the splash at once.
@@ -86,7 +86,7 @@ public partial class Master : MonoBehaviour{
 					else m_nEvent=0x00070204;
 				else m_nEvent=0x00070201;
 		}
-		else if((m_nEvent&0xffffffff&0x0fffffff)==0x00070200)
+		else if((m_nEvent&0x0fffffff)==0x00070200)
 		{
 			ga_sign=false;
 			// On a first run consent has not been asked, so the ga flags are left for the consent
@@ -97,7 +97,7 @@ public partial class Master : MonoBehaviour{
 				// fires and control always goes to 0x10000000.
 				m_nOpt.Save();if(m_bInitAct&&Lang==0) {m_nEvent=0x10070600;m_nCursor[0].x=1;}else {m_nEvent=0x10000000;resetRLF();setRLF(0x1B);readRLF();}}
 		}
-		else if((m_nEvent&0xffffffff&0x0fffffff)==0x00070201||(m_nEvent&0xffffffff&0x0fffffff)==0x00070203)// vdown// vdown_f
+		else if((m_nEvent&0x0fffffff)==0x00070201||(m_nEvent&0x0fffffff)==0x00070203)// vdown// vdown_f
 		{
 			if(cBtn4(0)){playSE(0);Application.Quit();}
 			else if(cBtn4(1)||cBtn4(2)){
@@ -108,13 +108,13 @@ public partial class Master : MonoBehaviour{
 				playSE(0);m_nEvent=0x00070202;VDownload();
 			}
 		}
-		else if((m_nEvent&0xffffffff&0x0fffffff)==0x00070202)// vdown_d
+		else if((m_nEvent&0x0fffffff)==0x00070202)// vdown_d
 		{
 			// Waits while m_bVDownN is true. On failure it goes to 0x00070203, which shares the
 			// prompt branch with 0x00070201 so the user can retry.
 			if(!m_bVDownN){if(m_bVDown)m_nEvent=0x00070200;else m_nEvent=0x00070203;}
 		}
-		else if((m_nEvent&0xffffffff&0x0fffffff)==0x00070204)// vdown_err
+		else if((m_nEvent&0x0fffffff)==0x00070204)// vdown_err
 		{
 			if(cBtn4(0)){playSE(0);m_nEvent=0x00070200;}
 			else if(cBtn4(1)||cBtn4(2)){
@@ -123,14 +123,14 @@ public partial class Master : MonoBehaviour{
 				playSE(0);m_nEvent=0x00070205;
 			}
 		}
-		else if((m_nEvent&0xffffffff&0x0fffffff)==0x00070205)// vDownDel
+		else if((m_nEvent&0x0fffffff)==0x00070205)// vDownDel
 		{
 			// Deletion runs in one frame, and the "deleting" screen for 0x00070205 is drawn only
 			// for that frame.
 			VDownDel();
 			m_nEvent=0x00070200;
 		}
-		else if((m_nEvent&0xffffff00&0x0fffffff)==0x00070400)
+		else if((m_nEvent&0x0fffff00)==0x00070400)
 		{
 			if(cBtn4(0)||cBtn4(1)){
 				// anal and anal0 are both set to true only when button 1 is pressed, and the
@@ -142,7 +142,7 @@ public partial class Master : MonoBehaviour{
 				if(Lang==0) {m_nEvent=0x10070600;m_nCursor[0].x=1;}else {m_nEvent=0x10000600;resetRLF();setRLF(0x1B);readRLF();}
 			}else if(cBtn4(2))Bil.jumpWeb(m_stPolisy);
 		}
-		else if((m_nEvent&0xffffff00&0x0fffffff)==0x00070600)// voice y/n
+		else if((m_nEvent&0x0fffff00)==0x00070600)// voice y/n
 		{
 			// Bit 0x10 of kes is a fresh confirm press. Cursor 0 sets voice volume to 0, and any
 			// other choice keeps the stored volume.
@@ -172,11 +172,11 @@ public partial class Master : MonoBehaviour{
 	/// layout uses a 1200x720 virtual screen, so 600 is the horizontal centre.
 	/// </summary>
 	public virtual void drawInit(){ Color col=new Color(1f,1f,1f);int i=0;float f0=0f,f1=0f,y=0f,v=0f;
-		if((m_nEvent&0xffffff00&0x0fffffff)==0x00070000)// data loader
+		if((m_nEvent&0x0fffff00)==0x00070000)// data loader
 		{
 			fRect(new Color(0,0,0));
 		}
-		else if((m_nEvent&0xffffff00&0x0fffffff)==0x00070100)
+		else if((m_nEvent&0x0fffff00)==0x00070100)
 		{
 			fRect(new Color(1,1,1));
 			setBtn();
@@ -189,13 +189,13 @@ public partial class Master : MonoBehaviour{
 				setCol(col);
 			}
 		}
-		else if((m_nEvent&0xffffff00&0x0fffffff)==0x00070200)
+		else if((m_nEvent&0x0fffff00)==0x00070200)
 		{
 			fRect(new Color(0,0,0));
-			if((m_nEvent&0xffffffff&0x0fffffff)==0x00070201||(m_nEvent&0xffffffff&0x0fffffff)==0x00070203){
+			if((m_nEvent&0x0fffffff)==0x00070201||(m_nEvent&0x0fffffff)==0x00070203){
 				setTxtSize(TXT_SIZE*0.84f);y=114;v=42;
 				
-				if((m_nEvent&0xffffffff&0x0fffffff)==0x00070201){
+				if((m_nEvent&0x0fffffff)==0x00070201){
 					// English text is centred as a block on its widest line, converted back to
 					// virtual units (×720/SCR_SCL). Other languages are left-aligned at x=120.
 					if(Lang==0){f0=0;for(i=0;i<7;i++){f1=getStrSize(Lang!=0?rstr_ja.__rstr__[0x12+i]:rstr_en.__rstr__[0x12+i]).x*720/SCR_SCL;if(f0<f1)f0=f1;}f0=600-f0/2;}
@@ -222,7 +222,7 @@ public partial class Master : MonoBehaviour{
 				}
 				if(!setBtn(2,600,y,500,68,12))setCol(1,1,1,0.7f);drawTex(1,600,y,500,77,12);drawStr(Lang!=0?rstr_ja.__rstr__[0x1e]:rstr_en.__rstr__[0x1e],600,y,12,col,480);setCol(col);y+=v;
 			}
-			else if((m_nEvent&0xffffffff&0x0fffffff)==0x00070202){
+			else if((m_nEvent&0x0fffffff)==0x00070202){
 				setTxtSize(TXT_SIZE*0.84f);
 				drawStr(Lang!=0?rstr_ja.__rstr__[0x1f]:rstr_en.__rstr__[0x1f],600,180,12);
 				fRect(297,385,2,30);fRect(901,385,2,30);
@@ -234,7 +234,7 @@ public partial class Master : MonoBehaviour{
 				drawStr(Mathf.CeilToInt(m_fVDownProg*100)+"%",900,417,1);
 				setTxtSize(TXT_SIZE);
 			}
-			else if((m_nEvent&0xffffffff&0x0fffffff)==0x00070204){
+			else if((m_nEvent&0x0fffffff)==0x00070204){
 				setTxtSize(TXT_SIZE*0.84f);
 				if(Lang==0){f0=0;for(i=0;i<3;i++){f1=getStrSize(Lang!=0?rstr_ja.__rstr__[0x20+i]:rstr_en.__rstr__[0x20+i]).x*720/SCR_SCL;if(f0<f1)f0=f1;}f0=600-f0/2;}
 				else{f0=120;};
@@ -248,13 +248,13 @@ public partial class Master : MonoBehaviour{
 				if(!setBtn(1,600,y,500,68,12))setCol(1,1,1,0.7f);drawTex(1,600,y,500,77,12);drawStr(Lang!=0?rstr_ja.__rstr__[0x24]:rstr_en.__rstr__[0x24],600,y,12,col,480);setCol(col);y+=v;
 				if(!setBtn(2,600,y,500,68,12))setCol(1,1,1,0.7f);drawTex(1,600,y,500,77,12);drawStr(Lang!=0?rstr_ja.__rstr__[0x25]:rstr_en.__rstr__[0x25],600,y,12,col,480);setCol(col);y+=v;
 			}
-			else if((m_nEvent&0xffffffff&0x0fffffff)==0x00070205){
+			else if((m_nEvent&0x0fffffff)==0x00070205){
 				setTxtSize(TXT_SIZE*0.84f);
 				drawStr(Lang!=0?rstr_ja.__rstr__[0x26]:rstr_en.__rstr__[0x26],600,180,12);
 				setTxtSize(TXT_SIZE);
 			}
 		}
-		else if((m_nEvent&0xffffff00&0x0fffffff)==0x00070400)
+		else if((m_nEvent&0x0fffff00)==0x00070400)
 		{
 			setTxtSize(TXT_SIZE*0.84f);
 			if(Lang==0){f0=0;for(i=0;i<8;i++){f1=getStrSize(Lang!=0?rstr_ja.__rstr__[0x27+i]:rstr_en.__rstr__[0x27+i]).x*720/SCR_SCL;if(f0<f1)f0=f1;}f0=600-f0/2;}
@@ -279,7 +279,7 @@ public partial class Master : MonoBehaviour{
 			if(!setBtn(0,300,642,192,68,12))setCol(1,1,1,0.7f);drawTex(1,300,642,12);drawStr(Lang!=0?rstr_ja.__rstr__[0x2f]:rstr_en.__rstr__[0x2f],300,642,12,col,192);setCol(col);
 			if(!setBtn(1,900,642,192,68,12))setCol(1,1,1,0.7f);drawTex(1,900,642,12);drawStr(Lang!=0?rstr_ja.__rstr__[0x30]:rstr_en.__rstr__[0x30],900,642,12,col,192);setCol(col);
 		}
-		else if((m_nEvent&0xffffff00&0x0fffffff)==0x00070600)// voice y/n
+		else if((m_nEvent&0x0fffff00)==0x00070600)// voice y/n
 		{
 			fRect(new Color(0,0,0));
 			drawYN("Do you want to enable voice effects?\n(Japanese only)",m_nCursor[0].x);

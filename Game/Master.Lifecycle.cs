@@ -1,8 +1,6 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using System;
 using System.IO;
-using System.Xml.Serialization;
 
 
 public partial class Master:MonoBehaviour
@@ -185,12 +183,12 @@ public partial class Master:MonoBehaviour
 			// Leaving to the title is blocked in init mode (0x007) and in title mode (0x000),
 			// except in title sub-modes 0x002 and 0x004, where i is reset to 0 so the key is
 			// honoured.
-			if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x007 << 16))	{i = 1;}
-			if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x000 << 16))
+			if ((m_nEvent & 0x0FFF0000) == (0x007 << 16))	{i = 1;}
+			if ((m_nEvent & 0x0FFF0000) == (0x000 << 16))
 			{
 				i = 1;
-				if ((m_nEvent & ~0x00FF & 0x0FFFFFFF) == (0x002 << 8))	{i = 0;}
-				if ((m_nEvent & ~0x00FF & 0x0FFFFFFF) == (0x004 << 8))	{i = 0;}
+				if ((m_nEvent & 0x0FFFFF00) == (0x002 << 8))	{i = 0;}
+				if ((m_nEvent & 0x0FFFFF00) == (0x004 << 8))	{i = 0;}
 			}
 			if (i == 0)
 			{
@@ -370,16 +368,16 @@ public partial class Master:MonoBehaviour
 		}
 
 
-		// The mode lives in bits 16 to 27 of m_nEvent; masking with ~0xFFFF & 0x0FFFFFFF drops the
+		// The mode lives in bits 16 to 27 of m_nEvent; masking with 0x0FFF0000 drops the
 		// low sub-mode bytes and the flag bits 28 and up. Example: (1 << 29) + (0x007 << 16) masks
 		// to 0x70000 and runs InitProc.
-		if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x007 << 16))			InitProc();
-		else if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x000 << 16))	TitProc();
-		else if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x002 << 16))
+		if ((m_nEvent & 0x0FFF0000) == (0x007 << 16))			InitProc();
+		else if ((m_nEvent & 0x0FFF0000) == (0x000 << 16))	TitProc();
+		else if ((m_nEvent & 0x0FFF0000) == (0x002 << 16))
 		{
 			cmrProc();
 			if ((m_byScriptStatus != 0) && (m_byScriptStatus != 1))		ScriptProc();
-			else if ((m_nEvent & ~0xFF & 0x0FFFFFFF) == (0x002 << 16)) {
+			else if ((m_nEvent & 0x0FFFFF00) == (0x002 << 16)) {
 				ctrlPlr();
 				if (((int)kes & 0x0020) > 0)
 				{
@@ -519,7 +517,7 @@ public partial class Master:MonoBehaviour
 				}
 			}
 			// 調べるメニュー
-			else if ((m_nEvent & ~0xFF & 0x0FFFFFFF) == ((0x002 << 16) + (0x001 << 8))) if (((int)kes & (0x0020 | 0x10000)) > 0)
+			else if ((m_nEvent & 0x0FFFFF00) == ((0x002 << 16) + (0x001 << 8))) if (((int)kes & (0x0020 | 0x10000)) > 0)
 			{
 				playSE(1);
 				m_nEvent	= (1 << 28) + (0x002 << 16) + 0;
@@ -545,13 +543,13 @@ public partial class Master:MonoBehaviour
 				m_nOpt.Save();
 			}
 		}
-		else if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x001 << 16))		BtlProc();
-		else if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x003 << 16))		MenuProc();
-		else if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x004 << 16))		WMProc();
-		else if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x005 << 16))		TownProc();
-		else if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x006 << 16))
+		else if ((m_nEvent & 0x0FFF0000) == (0x001 << 16))		BtlProc();
+		else if ((m_nEvent & 0x0FFF0000) == (0x003 << 16))		MenuProc();
+		else if ((m_nEvent & 0x0FFF0000) == (0x004 << 16))		WMProc();
+		else if ((m_nEvent & 0x0FFF0000) == (0x005 << 16))		TownProc();
+		else if ((m_nEvent & 0x0FFF0000) == (0x006 << 16))
 		{
-			if ((m_nEvent & ~0xFF & 0x0FFFFFFF) == (0x006 << 16))
+			if ((m_nEvent & 0x0FFFFF00) == (0x006 << 16))
 			if ((m_byScriptStatus != 0) && (m_byScriptStatus != 1))
 			{
 				TsqrProc();
@@ -578,7 +576,7 @@ public partial class Master:MonoBehaviour
 					m_nEvent	= (1 << 29) + (0x006 << 16) + 0;
 				}
 			}
-			else if ((m_nEvent & ~0xFF & 0x0FFFFFFF) == ((0x006 << 16) + (0x001 << 8))) if (((int)kes & (0x0020 | 0x10000)) > 0)
+			else if ((m_nEvent & 0x0FFFFF00) == ((0x006 << 16) + (0x001 << 8))) if (((int)kes & (0x0020 | 0x10000)) > 0)
 			{
 				playSE(1);
 				m_nEvent	= (1 << 28) + (0x006 << 16) + 0;

@@ -8,9 +8,9 @@ public partial class Master : MonoBehaviour
 		System.Boolean flip = true;
 		System.Int32 idx = (System.Int32)0;
 
-		// The low 28 bits of m_nEvent hold the state; masking with -256 keeps the state group and
-		// drops the step number in the low byte, so 1536 covers 1536..1791.
-		if ((this.m_nEvent & -(256) & 268435455) == 1536)
+		// The low 28 bits of m_nEvent hold the state; masking with 0x0FFFFF00 keeps the state group and
+		// drops the step number in the low byte, so 0x00000600 covers 0x00000600..0x000006FF.
+		if ((m_nEvent & 0x0FFFFF00) == 0x00000600)
 		{
 			// Notice screen timer, one per frame. The count stops at 60 until a key or the screen
 			// is touched, and 80 ends the screen, which leaves 20 frames for the white fade-out
@@ -30,21 +30,21 @@ public partial class Master : MonoBehaviour
 			if (m_nAdjustTime >= 80)
 			{
 				m_nAdjustTime = 0;
-				this.m_nEvent = 268435456;
+				m_nEvent = 0x10000000;
 				key_cnsl = 2;
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 0)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000000)
 		{
-			if ((this.m_nEvent & -(1) & 268435455) == 0)
+			if ((m_nEvent & 0x0FFFFFFF) == 0x00000000)
 			{
 				// タイトルアニメ開始
 				this.m_nCursor[0].x = 0;
 				// Step 1 counts m_nCursor[0].x from 0 to 30, and step 2 counts it to 60, which
 				// drives the logo fade-in in drawTit.
-				this.m_nEvent = 1;
+				m_nEvent = 0x00000001;
 			}
-			else if ((this.m_nEvent & -(1) & 268435455) == 1)
+			else if ((m_nEvent & 0x0FFFFFFF) == 0x00000001)
 			{
 				if (this.m_nCursor[0].x == 0)
 				{
@@ -62,7 +62,7 @@ public partial class Master : MonoBehaviour
 				}
 				if ((this.m_nCursor[0].x+=1) > 30)
 				{
-					this.m_nEvent = 2;
+					m_nEvent = 0x00000002;
 					this.m_nCursor[0].x = 0;
 					playBGM(16);
 				}
@@ -71,7 +71,7 @@ public partial class Master : MonoBehaviour
 					this.m_nCursor[0].x = 30;
 				}
 			}
-			else if ((this.m_nEvent & -(1) & 268435455) == 2)
+			else if ((m_nEvent & 0x0FFFFFFF) == 0x00000002)
 			{
 				if (this.m_nCursor[0].x < 60)
 				{
@@ -80,10 +80,10 @@ public partial class Master : MonoBehaviour
 
 				if ((int)(kes&-1) != (int)(0) || cBtn0(0))
 				{
-					// 268435712 is group 256 with the high flag bit set. That bit lies outside the
-					// 28-bit mask, so the state compares as 256 while the bit marks a freshly
+					// 0x10000100 is group 0x100 with the high flag bit set. That bit lies outside the
+					// 28-bit mask, so the state compares as 0x100 while the bit marks a freshly
 					// entered state.
-					this.m_nEvent = 268435712;
+					m_nEvent = 0x10000100;
 					this.m_nCursor[0].x = 0;
 					if (this.m_nSHdr[3] != null)
 					{
@@ -97,14 +97,14 @@ public partial class Master : MonoBehaviour
 				};
 			}
 		}
-		else if ((this.m_nEvent & -(1) & 268435455) == 256)
+		else if ((m_nEvent & 0x0FFFFFFF) == 0x00000100)
 		{
 			// Bit 128 cancels into the quit confirmation, and y=0 leaves the cursor on the first
 			// choice.
 			if ((int)(kes&128) != (int)(0))
 			{
 				playSE(1);
-				this.m_nEvent = 268436224;
+				m_nEvent = 0x10000300;
 				this.m_nCursor[0].y = 0;
 				Bil.Adv_View_Off();
 			}
@@ -115,7 +115,7 @@ public partial class Master : MonoBehaviour
 				if (!Bil.isClack())
 				{
 					playSE(0);
-					this.m_nEvent = 268436736;
+					m_nEvent = 0x10000500;
 					this.m_nCursor[0].y = 0;
 					Bil.Adv_View_Off();
 					ga_Send(ga_id[7]);
@@ -128,7 +128,7 @@ public partial class Master : MonoBehaviour
 				if (this.m_nCursor[0].x == 0)
 				{
 					playSE(0);
-					this.m_nEvent = 257;
+					m_nEvent = 0x00000101;
 					m_nAdjustTime = 0;
 					Bil.Adv_View_Off();
 				}
@@ -137,7 +137,7 @@ public partial class Master : MonoBehaviour
 					if (this.m_nSHdr[3] != null)
 					{
 						playSE(0);
-						this.m_nEvent = 257;
+						m_nEvent = 0x00000101;
 						m_nAdjustTime = 0;
 						Bil.Adv_View_Off();
 					}
@@ -151,10 +151,10 @@ public partial class Master : MonoBehaviour
 					if (this.m_nSHdr[3] != null)
 					{
 						playSE(0);
-						this.m_nEvent = 268435968;
-						// 198912 is the menu state the load screen runs under. Group 512 switches
+						m_nEvent = 0x10000200;
+						// 0x00030900 is the menu state the load screen runs under. Group 0x200 switches
 						// m_nEvent to this value around every MenuProc and drawMenu call.
-						this.m_nCursor[0].etc = 198912;
+						m_nCursor[0].etc = 0x00030900;
 						this.m_nCursor[1].x = m_nOpt.file;
 						this.m_nCursor[1].mx = 4;
 						this.m_nCursor[1].etc = 1;
@@ -171,7 +171,7 @@ public partial class Master : MonoBehaviour
 				else if (this.m_nCursor[0].x == 3)
 				{
 					playSE(0);
-					this.m_nEvent = 268436480;
+					m_nEvent = 0x10000400;
 					this.m_nCursor[1].y = this.m_nCursor[1].x = 0;
 					this.m_nCursor[1].my = 7;
 					// mx = my - 5 + 1. With my=7 this gives 3, with a floor of 1.
@@ -234,7 +234,7 @@ public partial class Master : MonoBehaviour
 				}
 			}
 		}
-		else if ((this.m_nEvent & -(1) & 268435455) == 257)
+		else if ((m_nEvent & 0x0FFFFFFF) == 0x00000101)
 		{
 			// This runs for 12 frames, which is how long the black fade in drawTit takes before
 			// the load or new game starts.
@@ -245,23 +245,23 @@ public partial class Master : MonoBehaviour
 				{
 					datLoad(3);
 					resetRLF();
-					// The top bits of the saved cursor 5 etc pick the resume state: 131072 for the
-					// field, 262144 for the map view and 327680 for the other view. Any other
-					// value leaves m_nEvent at 257.
-					if ((this.m_nCursor[5].etc & -(65536) & 268435455) == 131072)
+					// The top bits of the saved cursor 5 etc pick the resume state: 0x00020000 for the
+					// field, 0x00040000 for the map view and 0x00050000 for the other view. Any other
+					// value leaves m_nEvent at 0x00000101.
+					if ((m_nCursor[5].etc & 0x0FFF0000) == 0x00020000)
 					{
 						m_nAdjustTime = 0;
-						this.m_nEvent = 537001984;
+						m_nEvent = 0x20020000;
 						setRLF(24);
 					}
-					else if ((this.m_nCursor[5].etc & -(65536) & 268435455) == 262144)
+					else if ((m_nCursor[5].etc & 0x0FFF0000) == 0x00040000)
 					{
-						this.m_nEvent = 268697600;
+						m_nEvent = 0x10040000;
 						setWML(5, true);
 						setRLF(21);
 						setRLF(6);
 						idx = 0;
-						// Flags 169 to 198 are all set for the 262144 resume.
+						// Flags 169 to 198 are all set for the 0x00040000 resume.
 						while (idx < 30)
 						{
 							setRLF(169+idx);
@@ -270,9 +270,9 @@ public partial class Master : MonoBehaviour
 						setRLF(17);
 						setRLF(18);
 					}
-					else if ((this.m_nCursor[5].etc & -(65536) & 268435455) == 327680)
+					else if ((m_nCursor[5].etc & 0x0FFF0000) == 0x00050000)
 					{
-						this.m_nEvent = 268763136;
+						m_nEvent = 0x10050000;
 						setRLF(29);
 					}
 					// m_byMsgBack is -1 when no message background is set. A new game resets it to
@@ -348,7 +348,7 @@ public partial class Master : MonoBehaviour
 					Plr.transform.position = new UnityEngine.Vector3(0, 0.5f, 2);
 					beginScrM(0);
 					readScrM();
-					this.m_nEvent = 537001984;
+					m_nEvent = 0x20020000;
 					resetRLF();
 					setRLF(24);
 					readRLF();
@@ -363,16 +363,16 @@ public partial class Master : MonoBehaviour
 				}
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 512)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000200)
 		{
 			idx = 0;
-			// Cancel works only on the top load screen, 198912, and not inside the menu's
+			// Cancel works only on the top load screen, 0x00030900, and not inside the menu's
 			// sub-steps. idx=1 skips the menu step for that frame.
-			if (this.m_nCursor[0].etc == 198912 && (int)(kes&65568) != (int)(0))
+			if (m_nCursor[0].etc == 0x00030900 && (int)(kes&65568) != 0)
 			{
 				// 取消
 				playSE(1);
-				this.m_nEvent = 268435712;
+				m_nEvent = 0x10000100;
 				resetRLF(23);
 				setRLF(27);
 				readRLF();
@@ -385,14 +385,14 @@ public partial class Master : MonoBehaviour
 				MenuProc();
 				// If MenuProc entered a game state, that state is kept. Otherwise the menu state
 				// is saved back and m_nEvent returns to the load-wrapper state.
-				if (this.m_nEvent != 537001984 && this.m_nEvent != 268697600 && this.m_nEvent != 268763136)
+				if (m_nEvent != 0x20020000 && m_nEvent != 0x10040000 && m_nEvent != 0x10050000)
 				{
 					this.m_nCursor[0].etc = this.m_nEvent;
-					this.m_nEvent = 268435968;
+					m_nEvent = 0x10000200;
 				}
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 768)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000300)
 		{
 			if ((int)(kes&16) != (int)(0) || cBtn4(this.m_nCursor[0].y))
 			{
@@ -406,7 +406,7 @@ public partial class Master : MonoBehaviour
 				else
 				{
 					playSE(0);
-					this.m_nEvent = 268435712;
+					m_nEvent = 0x10000100;
 					Bil.Adv_View_On();
 				}
 			}
@@ -416,7 +416,7 @@ public partial class Master : MonoBehaviour
 				this.m_nCursor[0].y = this.m_nCursor[0].y ^ 1;
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 1024)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000400)
 		{
 			// オプション
 			TsqrProc();
@@ -424,7 +424,7 @@ public partial class Master : MonoBehaviour
 			{
 				// 取消
 				playSE(1);
-				this.m_nEvent = 268435712;
+				m_nEvent = 0x10000100;
 				adj_ga();
 				m_nOpt.Save();
 				resetRLF(23);
@@ -437,7 +437,7 @@ public partial class Master : MonoBehaviour
 				OptionProc(1);
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 1280)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000500)
 		{
 			// The step counter in the low byte rises once per frame and stops at 10. Input is read
 			// only from step 6, after the fade-in drawn over steps 0 to 4.
@@ -464,7 +464,7 @@ public partial class Master : MonoBehaviour
 					setRLF( Lang != 0 ? 28 : 38);
 					resetRLF( Lang != 0 ? 199 : 200);
 					readRLF();
-					this.m_nEvent = 256;
+					m_nEvent = 0x00000100;
 					Bil.Adv_View_On();
 				}
 				else if ((int)(kes&16) != (int)(0) || cBtn4(0))
@@ -483,7 +483,7 @@ public partial class Master : MonoBehaviour
 				}
 				// While waiting at step 6, the per-frame increment is undone, so the page stays at
 				// step 6 until the button is pressed.
-				if (idx == 6 && (this.m_nEvent & -(256) & 268435455) == 1280)
+				if (idx == 6 && (m_nEvent & 0x0FFFFF00) == 0x00000500)
 				{
 					this.m_nEvent-=1;
 				}
@@ -500,7 +500,7 @@ public partial class Master : MonoBehaviour
 				setRLF( Lang != 0 ? 28 : 38);
 				resetRLF( Lang != 0 ? 199 : 200);
 				readRLF();
-				this.m_nEvent = 256;
+				m_nEvent = 0x00000100;
 				Bil.Adv_View_On();
 			}
 		}
@@ -623,17 +623,17 @@ public partial class Master : MonoBehaviour
 		System.Boolean active = false;
 		System.Boolean hasSave = false;
 		UnityEngine.Color[] cols = new UnityEngine.Color[]{new UnityEngine.Color(0.4f, 0.667f, 0.804f), new UnityEngine.Color(0.3f, 0.5f, 0.603f, 0.5f), new UnityEngine.Color(0, 0, 0), new UnityEngine.Color(0, 0, 0, 0.5f)};
-		if ((this.m_nEvent & -(256) & 268435455) == 0 || (this.m_nEvent & -(256) & 268435455) == 256 || (this.m_nEvent & -(256) & 268435455) == 768)
+		if ((m_nEvent & 0x0FFFFF00) == 0x00000000 || (m_nEvent & 0x0FFFFF00) == 0x00000100 || (m_nEvent & 0x0FFFFF00) == 0x00000300)
 		{
 			drawTex(27);
 			setTxtSize(TXT_SIZE * 0.8f);
 			drawStr("(C)2014 PRIRITEC/PrireTo", (float)600, (float)680, 12, cols[0], cols[2]);
 			setTxtSize(TXT_SIZE);
 			val = 1f;
-			if ((this.m_nEvent & -(256) & 268435455) == 0)
+			if ((m_nEvent & 0x0FFFFF00) == 0x00000000)
 			{
 				val = 0;
-				if ((this.m_nEvent & -(1) & 268435455) == 0 || (this.m_nEvent & -(1) & 268435455) == 1)
+				if ((m_nEvent & 0x0FFFFFFF) == 0x00000000 || (m_nEvent & 0x0FFFFFFF) == 0x00000001)
 				{
 					fRect(new UnityEngine.Color(0, 0, 0, 1));
 				}
@@ -659,7 +659,7 @@ public partial class Master : MonoBehaviour
 				setCol(1, 1, 1, 1);
 			}
 		}
-		if ((this.m_nEvent & -(256) & 268435455) == 1536)
+		if ((m_nEvent & 0x0FFFFF00) == 0x00000600)
 		{
 			fRect(new UnityEngine.Color(0, 0, 0));
 			setCol(1, 1, 1, 1);
@@ -683,13 +683,13 @@ public partial class Master : MonoBehaviour
 			// 白で消す
 			setBtn();
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 0)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000000)
 		{
 			setBtn();
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 256)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000100)
 		{
-			active = (this.m_nEvent & -(1) & 268435455) == 256;
+			active = (m_nEvent & 0x0FFFFFFF) == 0x00000100;
 			hasSave = this.m_nSHdr[3] != null;
 			drawMat(Lang != 0 ? 450 : 425, (370+this.m_nCursor[0].x*62), Lang != 0 ? 300 : 350, 44, new UnityEngine.Color(144 / 255f, 226 / 255f, 254 / 255f, (!active ? 0.25f : 0.75f - UnityEngine.Time.time % 1 * 0.5f)));
 			drawStr(Lang != 0 ? rstr_ja.__rstr__ [57] : rstr_en.__rstr__ [57], 600, 370, 12, cols[0], cols[2]);
@@ -732,31 +732,31 @@ public partial class Master : MonoBehaviour
 				setBtn(10, val, 0, 80, 80, 1);
 			}
 
-			if ((this.m_nEvent & -(1) & 268435455) == 257)
+			if ((m_nEvent & 0x0FFFFFFF) == 0x00000101)
 			{
 				// The fade to black follows m_nAdjustTime from 0 to 12.
 				fRect(new UnityEngine.Color(0, 0, 0, m_nAdjustTime / 12f));
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 512)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000200)
 		{
 			// The menu draws under its own state, and m_nEvent is restored before the frame ends.
 			this.m_nEvent = this.m_nCursor[0].etc;
 			drawMenu();
-			this.m_nEvent = 268435968;
+			m_nEvent = 0x10000200;
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 768)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000300)
 		{
 			drawYN(Lang != 0 ? rstr_ja.__rstr__ [63] : rstr_en.__rstr__ [63], this.m_nCursor[0].y);
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 1024)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000400)
 		{
 			drawTex(30, 600, 0, Screen.width * 720.0f / SCR_SCL, (float)720, 4);
 			drawTsqr();
 			fRect(-(OFFSET_X)*720/SCR_SCL, 669, Screen.width*720.0f/SCR_SCL, 51, new UnityEngine.Color(0, 0, 0));
 			drawOption(1);
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 1280)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000500)
 		{
 			idx = this.m_nEvent & 255;
 			if (idx >= 1)
@@ -777,7 +777,7 @@ public partial class Master : MonoBehaviour
 			setBtn(0, 600, val, 720, 120, 12);
 			self.ComR(Cesc);
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 1792)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00000700)
 		{
 			fRect(new UnityEngine.Color(0, 0, 0));
 		}
@@ -811,12 +811,12 @@ public partial class Master : MonoBehaviour
 			plr_v.transform.localPosition = pos;
 		}
 		BNumProc();
-		if ((this.m_nEvent & -(256) & 268435455) != 65792 && m_bAuto && (int)(kes&64) != (int)(0))
+		if ((m_nEvent & 0x0FFFFF00) != 0x00010100 && m_bAuto && (int)(kes&64) != 0)
 		{
 			playSE(1);
 			m_bAuto = false;
 		}
-		if ((this.m_nEvent & -(256) & 268435455) == 65792)
+		if ((m_nEvent & 0x0FFFFF00) == 0x00010100)
 		{
 			// With m_nML_f set, the transition runs over several frames. Step 1 stops the field
 			// objects, removes object 1 and saves the player's pose, and BtlInit runs once the
@@ -859,7 +859,7 @@ public partial class Master : MonoBehaviour
 				plr_v.transform.localPosition = pos;
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 66048)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00010200)
 		{
 			pos = plr_v.transform.localPosition;
 			// The camera moves from z = -5 to 0 over 20 frames, 0.25 per frame.
@@ -870,11 +870,11 @@ public partial class Master : MonoBehaviour
 				pos = plr_v.transform.localPosition;
 				pos.z = 0;
 				plr_v.transform.localPosition = pos;
-				this.m_nEvent = 268501760;
+				m_nEvent = 0x10010300;
 				BtlCnt = 0;
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 66304)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00010300)
 		{
 			// Turn order is set on the first frame of this state and the next actor is chosen on
 			// the second.
@@ -890,7 +890,7 @@ public partial class Master : MonoBehaviour
 					{
 						if (!m_bAuto)
 						{
-							this.m_nEvent = 66561;
+							m_nEvent = 0x00010401;
 							this.m_nCursor[0].y = 0;
 							this.m_nCursor[0].my = 7;
 						}
@@ -901,17 +901,17 @@ public partial class Master : MonoBehaviour
 					}
 					else
 					{
-						this.m_nEvent = 268502016;
+						m_nEvent = 0x10010400;
 					}
 				}
 				else
 				{
-					this.m_nEvent = 66817;
+					m_nEvent = 0x00010501;
 				}
 				BtlCnt = 0;
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 66560)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00010400)
 		{
 			if (m_nBtl[this.m_nCursor[0].x].en == 0)
 			{
@@ -922,25 +922,25 @@ public partial class Master : MonoBehaviour
 				Ene_CmdProc();
 			}
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 66816)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00010500)
 		{
 			BtlActProc();
 		}
-		else if ((this.m_nEvent & -(256) & 268435455) == 67072)
+		else if ((m_nEvent & 0x0FFFFF00) == 0x00010600)
 		{
 			this.m_nCursor[0].y = getBtlEnd();
 			if (this.m_nCursor[0].y != 0)
 			{
-				this.m_nEvent = 268502784;
+				m_nEvent = 0x10010700;
 				BtlCnt = 0;
 			}
 			else
 			{
-				this.m_nEvent = 268501760;
+				m_nEvent = 0x10010300;
 				BtlCnt = 0;
 			}
 		}
-		else if ((this.m_nEvent & -(1) & 268435455) == 67328)
+		else if ((m_nEvent & 0x0FFFFFFF) == 0x00010700)
 		{
 			if (BtlCnt < 256)
 			{
@@ -1022,13 +1022,13 @@ public partial class Master : MonoBehaviour
 					}
 					else
 					{
-						this.m_nEvent = 67329;
+						m_nEvent = 0x00010701;
 						this.m_nCursor[1].x = 0;
 					}
 				}
 			}
 		}
-		else if ((this.m_nEvent & -(1) & 268435455) == 67329)
+		else if ((m_nEvent & 0x0FFFFFFF) == 0x00010701)
 		{
 			if ((int)(kes&16) != (int)(0) || cBtn4(this.m_nCursor[1].x))
 			{
@@ -1080,11 +1080,11 @@ public partial class Master : MonoBehaviour
 						this.m_nCursor[0].y = getBtlEnd();
 						if (this.m_nCursor[0].y != 0)
 						{
-							this.m_nEvent = 268502784;
+							m_nEvent = 0x10010700;
 						}
 						else
 						{
-							this.m_nEvent = 268501760;
+							m_nEvent = 0x10010300;
 						}
 						BtlCnt = 0;
 						idx = 0;
