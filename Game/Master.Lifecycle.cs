@@ -223,14 +223,14 @@ public partial class Master:MonoBehaviour
 						playBGM(-1);
 					}
 				}
-				else if (((int)ker & (0x0004 | 0x0008)) > 0 || cBtn2((int)(chkTit_c ^ 0x0001)))
+				else if (((int)ker & (0x0004 | 0x0008)) > 0 || cBtn2(chkTit_c ^ 0x0001))
 				{
 					playSE(2);
 					// XOR with 1 flips between the two choices, so the cursor stays in 0..1.
 					chkTit_c	^= 0x0001;
 				}
 			}
-			else if ((chkTit_c += 1) >= (int)26)
+			else if ((chkTit_c += 1) >= 26)
 			{
 				delEff();
 
@@ -324,10 +324,10 @@ public partial class Master:MonoBehaviour
 			}
 			// Types 0 and 1 read a script; type 0 also moves the player onto object m_nML_o, only
 			// when that slot and its GameObject exist.
-			if (m_nML_tp < (int)2)
+			if (m_nML_tp < 2)
 			{
 				readScrM();
-				if ((m_nML_tp == (int)0) && (m_nML_o >= 0) && (m_nObj[m_nML_o] != null) && (m_nObj[m_nML_o].o != null))
+				if ((m_nML_tp == 0) && (m_nML_o >= 0) && (m_nObj[m_nML_o] != null) && (m_nObj[m_nML_o].o != null))
 				{
 					Plr.transform.position = m_nObj[m_nML_o].o.transform.position;
 					Plr.transform.rotation = m_nObj[m_nML_o].o.transform.rotation;
@@ -433,7 +433,7 @@ public partial class Master:MonoBehaviour
 					{
 						// An object with e equal to 255 has no event and cannot be examined; type
 						// 2 objects are the falling floors handled below.
-						if ((m_nObj[i] != null) && (m_nObj[i].o != null) && (Plr.IsContactObject(m_nObj[i].o)) && (m_nObj[i].e != (int)255))
+						if ((m_nObj[i] != null) && (m_nObj[i].o != null) && (Plr.IsContactObject(m_nObj[i].o)) && (m_nObj[i].e != 255))
 						{
 							if (m_nObj[i].t == 2)
 							{
@@ -486,14 +486,14 @@ public partial class Master:MonoBehaviour
 							{
 								// For type 18, p equal to 0 starts the fixed event 15; otherwise
 								// its own event runs when one is set.
-								if (m_nObj[i].p == (int)0)
+								if (m_nObj[i].p == 0)
 								{
 									m_nNowObjectNo	= i;
 									beginScrE(15);
 									readScrE();
 									break;
 								}
-								else if (m_nObj[i].e != (int)255)
+								else if (m_nObj[i].e != 255)
 								{
 									m_nNowObjectNo	= i;
 									beginScrE(m_nObj[i].e);
@@ -505,7 +505,7 @@ public partial class Master:MonoBehaviour
 							{
 								continue;
 							}
-							else if (m_nObj[i].e != (int)255)
+							else if (m_nObj[i].e != 255)
 							{
 								m_nNowObjectNo	= i;
 								beginScrE(m_nObj[i].e);
@@ -599,7 +599,7 @@ public partial class Master:MonoBehaviour
 				}
 				else		{m_nEvent	= (1 << 28) + (0x006 << 16) + 0;}
 			}
-			else if (((int)ker & (0x0004 | 0x0008)) > 0 || cBtn2((int)(m_nCursor[1].y ^ 0x0001)))
+			else if (((int)ker & (0x0004 | 0x0008)) > 0 || cBtn2(m_nCursor[1].y ^ 0x0001))
 			{
 				playSE(2);
 				m_nCursor[1].y	^= 0x0001;

@@ -6,7 +6,7 @@ public partial class Master : MonoBehaviour
 	public virtual void TitProc()
 	{
 		System.Boolean flip = true;
-		System.Int32 idx = (System.Int32)0;
+		System.Int32 idx = 0;
 
 		// The low 28 bits of m_nEvent hold the state; masking with 0x0FFFFF00 keeps the state group and
 		// drops the step number in the low byte, so 0x00000600 covers 0x00000600..0x000006FF.
@@ -512,8 +512,8 @@ public partial class Master : MonoBehaviour
 	/// </summary>
 	public virtual System.Collections.IEnumerator fb_th()
 	{
-		System.Int32 tries = (System.Int32)0;	// 試行回数
-		System.Int32 step = (System.Int32)0;	// 内部状態
+		System.Int32 tries = 0;	// 試行回数
+		System.Int32 step = 0;	// 内部状態
 
 		while (++tries < 150)
 		{
