@@ -366,7 +366,7 @@ public partial class Master : MonoBehaviour
 				setCol(cns);
 				// The selected slot pulses only while a is true; otherwise the highlight stays at
 				// a fixed alpha of 0.25.
-				cns = new Color(1f, 1f, 1f, ((a) ? 0.6f-(Time.time%1.0f)*0.5f : 0.25f));
+				cns = new Color(1f, 1f, 1f, a ? 0.6f-(Time.time%1.0f)*0.5f : 0.25f);
 				fRect(208, 106+l, 168, 122, cns);
 				drawMat(376, 128+l, 446, 29, cns);
 			}

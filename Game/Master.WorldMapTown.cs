@@ -174,7 +174,7 @@ public partial class Master : MonoBehaviour {
 		int		i;
 		if(m_byScriptStatus!=0&&m_byScriptStatus!=1)
 			ScriptProc();
-		else if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00040000) {
+		else if((m_nEvent&0x0fffff00)==0x00040000) {
 			if(cBtn1(10))
 				ker|=0x01;
 			if(cBtn1(11))
@@ -251,7 +251,7 @@ public partial class Master : MonoBehaviour {
 	            if(i>=m_nCursor[5].my)
 	                ListTouchProc(5, 6, 516);
 	        }
-		} else if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00040100) {
+		} else if((m_nEvent&0x0fffff00)==0x00040100) {
 	        if((kes&0x00010030)!=0||cBtn4(m_nCursor[5].etc)) {
 		        if((kes&0x00010020)!=0)
 		       		playSE(1);
@@ -317,7 +317,7 @@ public partial class Master : MonoBehaviour {
 	    float  z;
 	    bool   a;
 	    // Buttons are only registered while the map is idle and no script is running.
-	    bool   b=((m_nEvent&0xffffff00)&0x0fffffff)==0x00040000&&m_byScriptStatus==0;
+	    bool   b=(m_nEvent&0x0fffff00)==0x00040000&&m_byScriptStatus==0;
 	    Color  col;
 	
 	    drawTex(6, (-OFFSET_X*720/SCR_SCL+786)*0.5f, 0, 4);
@@ -357,12 +357,12 @@ public partial class Master : MonoBehaviour {
 	    if(m_nCursor[5].mx>1) {
 	        z=(Time.time%0.75f)*20.0f;
 	        b=m_nCursor[5].x>0;
-	        a=((m_nEvent&0xffffff00)&0x0fffffff)==0x00040000&&m_byScriptStatus==0&&b;
+	        a=(m_nEvent&0x0fffff00)==0x00040000&&m_byScriptStatus==0&&b;
 	        drawTex(!b?18:17, 832, 40+(!a?0:z), 4, 5);
 	        if(a)
 	        	setBtn(10, 829, 40, 86, 57, 4);
 	        b=m_nCursor[5].x<m_nCursor[5].mx-1;
-	        a=((m_nEvent&0xffffff00)&0x0fffffff)==0x00040000&&m_byScriptStatus==0&&b;
+	        a=(m_nEvent&0x0fffff00)==0x00040000&&m_byScriptStatus==0&&b;
 	        drawTex(!b?18:17, 832, 669-(!a?0:z), 6, 4);
 	        if(a)
 	        	setBtn(11, 829, 669, 86, 57, 6);
@@ -376,11 +376,11 @@ public partial class Master : MonoBehaviour {
 
 	    if(m_byScriptStatus!=0&&m_byScriptStatus!=1)
 	    	drawScript();
-	    else if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00040000) {
+	    else if((m_nEvent&0x0fffff00)==0x00040000) {
 	    	du.ComL(Cmnu);
 	    	if(!Bil.isClack())
 	   			du.ComR(Cshp);
-		} else if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00040100) {
+		} else if((m_nEvent&0x0fffff00)==0x00040100) {
 	        drawFade(786, 492, 177, 0, new Color(1, 1, 1, 51.0f/255));
 	        drawMat(-OFFSET_X*720/SCR_SCL, 494.5f, 495-(-OFFSET_X*720/SCR_SCL), 35, new Color(0, 0.184f, 0.369f, 0.85f));
 	        setTxtSize(TXT_SIZE*5/6);
@@ -468,7 +468,7 @@ public partial class Master : MonoBehaviour {
 			if(i<10)
 				w=(m_nCursor[1].x==0)?c.wu_lv[i]:c.wu_sl[i];
 		}
-		if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00050000) {
+		if((m_nEvent&0x0fffff00)==0x00050000) {
 			if(m_byScriptStatus!=0&&m_byScriptStatus!=1)
 				ScriptProc();
 			else if((kes&0x00020040)!=0) {
@@ -545,7 +545,7 @@ public partial class Master : MonoBehaviour {
 			if((kes&0x00010020)!=0) {
 				playSE(1);
 				m_nEvent--;
-			} else if(((kes&0x00000010)!=0||cBtn4(m_nEvent==0x00050101?m_nCursor[2].y-m_nCursor[2].x:m_nCursor[1].x))) {
+			} else if((kes&0x00000010)!=0||cBtn4(m_nEvent==0x00050101?m_nCursor[2].y-m_nCursor[2].x:m_nCursor[1].x)) {
 				// The rules: 1 not enough money, 2 already 99 held, 3 the last level, 4 not enough
 				// material, 5 a slot needs a higher weapon level.
 				m_nCursor[1].mx=0;
@@ -627,7 +627,7 @@ public partial class Master : MonoBehaviour {
 		WUPara	w;
 
 		// A shop or smithy a script has just opened (0x1005xxxx) is set up by the next TownProc: the town is drawn till then.
-		if(((m_nEvent&0xffffff00)&0x0fffffff)==0x00050000||(m_nEvent&0x10000000)!=0) {
+		if((m_nEvent&0x0fffff00)==0x00050000||(m_nEvent&0x10000000)!=0) {
 			if(m_byScriptStatus!=0&&m_byScriptStatus!=1) {
 				drawScript();
 				return;
