@@ -167,13 +167,13 @@ public partial class Master : MonoBehaviour
     // =============================================
     drawPVE();
     // Choose Event Interval(E各画面の描画はここ!)
-    if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00020000){
+    if((m_nEvent&0x0FFF0000)==0x00020000){
     // ===========================================================
     // VARIABLE MODE/ゲームメイン
       if(m_byScriptStatus!=0&&m_byScriptStatus!=1 ){
         drawScript();
       }
-      else if((m_nEvent&0xFFFFFF00&0x0FFFFFFF)==0x00020000){// Gmain_mvA
+      else if((m_nEvent&0x0FFFFF00)==0x00020000){// Gmain_mvA
         if(!b_shield)vp_vain=false;
         // ボタンを貼り付ける
         setBtn(49);
@@ -182,7 +182,7 @@ public partial class Master : MonoBehaviour
         this.ComR(Ctrn);
         this.ComL(Cmnu);
       }
-      else if((m_nEvent&0xFFFFFF00&0x0FFFFFFF)==0x00020100){// Gmain_mvG
+      else if((m_nEvent&0x0FFFFF00)==0x00020100){// Gmain_mvG
         // 左右ボタンを貼り付ける
         setCol(1,1,1,1.0f-Time.time%1*0.5f);
         drawTex(5,440,60,72,55,8,4);setBtn(0,440,60,75,75,8);
@@ -193,26 +193,26 @@ public partial class Master : MonoBehaviour
         this.ComR(Cesc);
       }
   	}
-  	else if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00010000){
+  	else if((m_nEvent&0x0FFF0000)==0x00010000){
       drawBtl();
     }
-  	else if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00030000){
+  	else if((m_nEvent&0x0FFF0000)==0x00030000){
       drawMenu();
     }
-  	else if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00000000){// Title
+  	else if((m_nEvent&0x0FFF0000)==0x00000000){// Title
       drawTit();
     }
-  	else if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00040000){
+  	else if((m_nEvent&0x0FFF0000)==0x00040000){
       drawWM();
     }
-  	else if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00050000){
+  	else if((m_nEvent&0x0FFF0000)==0x00050000){
       drawTown();
     }
-    else if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00060000){
+    else if((m_nEvent&0x0FFF0000)==0x00060000){
     // YESNO画面
-      if((m_nEvent&0xFFFFFF00&0x0FFFFFFF)==0x00060000){
+      if((m_nEvent&0x0FFFFF00)==0x00060000){
         if(m_byScriptStatus!=0&&m_byScriptStatus!=1 ){
-          drawTex(30,600,0,Screen.width*720/(float)SCR_SCL,720,4);
+          drawTex(30,600,0,Screen.width*720/SCR_SCL,720,4);
           // 初期化タイプセレクタのマスク
           drawTsqr();
           fRect(-OFFSET_X*720/SCR_SCL,669,Screen.width*720/SCR_SCL,51,new Color(0,0,0));
@@ -231,8 +231,8 @@ public partial class Master : MonoBehaviour
         }
       }
       // YESNO画面 (初期化タイプセレクタ)
-      else if((m_nEvent&0xFFFFFF00&0x0FFFFFFF)==0x00060100){
-          drawTex(30,600,0,Screen.width*720/(float)SCR_SCL,720,4);
+      else if((m_nEvent&0x0FFFFF00)==0x00060100){
+          drawTex(30,600,0,Screen.width*720/SCR_SCL,720,4);
           drawTsqr();
           fRect(-OFFSET_X*720/SCR_SCL,669,Screen.width*720/SCR_SCL,51,new Color(0,0,0));
           drawSave(m_nCursor[1].x,false,true);
@@ -241,10 +241,10 @@ public partial class Master : MonoBehaviour
           this.ComR(Cesc);
       }
   	}
-  	else if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00070000){
+  	else if((m_nEvent&0x0FFF0000)==0x00070000){
       drawInit();
     }
-    else if((m_nEvent&0xFFFF0000&0x0FFFFFFF)==0x00080000){
+    else if((m_nEvent&0x0FFF0000)==0x00080000){
       drawPay();
     }
     // If OpenMenu, draw Black at Fullscreen
@@ -260,10 +260,10 @@ public partial class Master : MonoBehaviour
           ldonof=true;
         }
       }
-      if((m_nEvent&0xFFFFFF00&0x0FFFFFFF)==0x00010100){
+      if((m_nEvent&0x0FFFFF00)==0x00010100){
         f=true;
       }
-      if((m_nEvent&0xFFFFFFFF&0x0FFFFFFF)==0x00030902&&m_nAdjustTime>=12){
+      if((m_nEvent&0x0FFFFFFF)==0x00030902&&m_nAdjustTime>=12){
         f=true;
       }
       if(f){
@@ -311,7 +311,7 @@ public partial class Master : MonoBehaviour
     int i=0;
     if(vp_vain)vp_force=false;
     else {
-      v.x=-OFFSET_X*720/SCR_SCL+Screen.width*720/(float)SCR_SCL-120*vp_par;
+      v.x=-OFFSET_X*720/SCR_SCL+Screen.width*720/SCR_SCL-120*vp_par;
       // The enter button is kept at x>=1080-120*vp_par, and the pad at x<=120+120*vp_par, so wide
       // screens do not push them apart.
       if(v.x<1080-120*vp_par)v.x=1080-120*vp_par;
@@ -321,7 +321,7 @@ public partial class Master : MonoBehaviour
       // タッチ処理です。左手エミュです
       if(m_nOpt.pad){
         // 決定ボタン
-        if(vp_enter||tch0.z<0)if((setBtn(-1,v.x,v.y,80*vp_par))>=0){xkey|=0x10;vp_enter=tch_vain=true;}
+        if(vp_enter||tch0.z<0)if(setBtn(-1,v.x,v.y,80*vp_par)>=0){xkey|=0x10;vp_enter=tch_vain=true;}
         if((xkey&0x10)==0)c=setCol(1,1,1,0.7f);
         drawTexEx(34,v.x,v.y,new Vector2(vp_par,vp_par),0);
         if((xkey&0x10)==0)setCol(c);
@@ -331,10 +331,10 @@ public partial class Master : MonoBehaviour
         if(f>=0){
           // The sectors are 120 degrees wide and overlap their neighbours by 30. Near a diagonal
           // two bits are set, so f=45 sets 0x1 and 0x8.
-          if((f>=300||f<=60))xkey|=0x1;
-          if((f>=30&&f<=150))xkey|=0x8;
-          if((f>=120&&f<=240))xkey|=0x2;
-          if((f>=210&&f<=330))xkey|=0x4;
+          if(f>=300||f<=60)xkey|=0x1;
+          if(f>=30&&f<=150)xkey|=0x8;
+          if(f>=120&&f<=240)xkey|=0x2;
+          if(f>=210&&f<=330)xkey|=0x4;
           if((xkey&0x1)!=0)if((xkey&0x8)!=0)f2=45; else if((xkey&0x4)!=0)f2=315; else f2=0;
           else if((xkey&0x2)!=0)if((xkey&0x8)!=0)f2=135; else if((xkey&0x4)!=0)f2=225; else f2=180;
           else if((xkey&0x8)!=0)f2=90; else f2=270;
@@ -372,7 +372,7 @@ public partial class Master : MonoBehaviour
     Rect r=new Rect();
     float g=0.0f;
     Color c=new Color();
-    bool f=((m_nEvent&0xFFFFFF00&0x0FFFFFFF)==0x00020100);
+    bool f=(m_nEvent&0x0FFFFF00)==0x00020100;
     // Effect0
     c=setCol((f?(1-(Time.time%1))*0.6f:0)+0.4f,1,1,(f?(1-(Time.time%1))*0.55f:0)+0.45f);
     // Frame
@@ -537,7 +537,7 @@ public partial class Master : MonoBehaviour
         if(v.y<t)v.y=t;
       }
     }
-    v=v*ab_fontSize/(float)f_sz0;
+    v=v*ab_fontSize/f_sz0;
     return v;
   }
   // Calc StrSize(string str)
@@ -573,9 +573,9 @@ public partial class Master : MonoBehaviour
   public virtual void drawStr(string str,float x,float y,int ach,Color col,Color bcol,float w){
     // Callers work in a 720-high layout, and this converts it to screen pixels. OFFSET_X and
     // OFFSET_Y are added after scaling.
-    x=x*(float)(SCR_SCL/720.0f)+OFFSET_X;
-    y=y*(float)(SCR_SCL/720.0f)+OFFSET_Y;
-    w=w*(float)(SCR_SCL/720.0f);
+    x=x*(SCR_SCL/720.0f)+OFFSET_X;
+    y=y*(SCR_SCL/720.0f)+OFFSET_Y;
+    w=w*(SCR_SCL/720.0f);
     object[] arry=getAb(str);
     float sz=ab_fontSize;
     Vector2 v=getStrSize(arry);// 文字描画の長さ
@@ -587,7 +587,7 @@ public partial class Master : MonoBehaviour
     if(w>0)if(sx>w){
       // Text wider than w shrinks the font to fit. The size is put back at the end so one call
       // never changes later text.
-      setTxtSize((float)(ab_fontSize*w/sx));
+      setTxtSize(ab_fontSize*w/sx);
       v=getStrSize(arry);
       sx=v.x;
       sy=v.y;
@@ -632,8 +632,8 @@ public partial class Master : MonoBehaviour
         w=(float)arry[4];
         h=(float)arry[5];
         r1=new Rect((float)arry[6],(float)arry[7],(float)arry[8],(float)arry[9]);
-        w=w*ab_fontSize/(float)f_sz0;
-        h=h*ab_fontSize/(float)f_sz0;
+        w=w*ab_fontSize/f_sz0;
+        h=h*ab_fontSize/f_sz0;
         // Taller glyphs are centred on the line height.
         r2=new Rect(p.x,p.y-(h-ab_fontSize)*0.5f,w,h);
         // Items 8 and 9 are right and bottom edges, turned into a size here. y is then flipped
@@ -642,7 +642,7 @@ public partial class Master : MonoBehaviour
         r1.height-=r1.y;
         r1.y=1-r1.y-r1.height;
         GUI.DrawTextureWithTexCoords(r2,f_tex[flg],r1);
-        p.x+=w-(3*ab_fontSize/(float)f_sz0);
+        p.x+=w-(3*ab_fontSize/f_sz0);
       }
     }
   }
@@ -652,14 +652,14 @@ public partial class Master : MonoBehaviour
   /// <summary>
   /// The default line step is 1.25 times the font size, in 720-based units.
   /// </summary>
-  public virtual void drawStrEx(string str,float x,float y,float w){drawStrEx(str,x,y,w,(ab_fontSize*720/(float)SCR_SCL*1.25f));}
+  public virtual void drawStrEx(string str,float x,float y,float w){drawStrEx(str,x,y,w,ab_fontSize*720/SCR_SCL*1.25f);}
   public virtual void drawStrEx(string str,float x,float y,float w,float dh){drawStrEx(str,x,y,w,dh,0);}
   public virtual void drawStrEx(string str,float x,float y,float w,float dh,int p){drawStrEx(str,x,y,w,dh,0,65535,p);}
   public virtual void drawStrEx(string str,float x,float y,float w,float dh, int s, int l){drawStrEx(str,x,y,w,dh,s,l,0);}
   public virtual void drawStrEx(string str,float x,float y,float w,float dh, int s, int l, int p){drawStrEx(str,x,y,GUI.color,new Color(0,0,0,0),w,dh,s,l,p);}
   public virtual void drawStrEx(string str,float x,float y,Color col){drawStrEx(str,x,y,col,new Color(0,0,0,0));}
   public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol){drawStrEx(str,x,y,col,bcol,0);}
-  public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w){drawStrEx(str,x,y,col,bcol,w,(ab_fontSize*720/(float)SCR_SCL*1.25f));}
+  public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w){drawStrEx(str,x,y,col,bcol,w,ab_fontSize*720/SCR_SCL*1.25f);}
   public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w,float dh){drawStrEx(str,x,y,col,bcol,w,dh,0);}
   public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w,float dh,int p){drawStrEx(str,x,y,col,bcol,w,dh,0,65535,p);}
   public virtual void drawStrEx(string str,float x,float y,Color col,Color bcol,float w,float dh, int s, int l){drawStrEx(str,x,y,col,bcol,w,dh,s,l,0);}
