@@ -14,19 +14,19 @@ public class kousi : MonoBehaviour
 
 	public virtual void Update()
 	{
-		float num = default(float);
+		float step = 0f;
 		if (TargetOffset != CurrentOffset)
 		{
-			num = ((!(TargetOffset > CurrentOffset)) ? (-Time.deltaTime) : Time.deltaTime);
+			step = !(TargetOffset > CurrentOffset) ? -Time.deltaTime : Time.deltaTime;
 			// Clamp the final step so the offset lands exactly on TargetOffset, e.g. 0.98 plus
 			// 0.05 becomes 0.02.
-			if (!(num >= 0f) && CurrentOffset + num < TargetOffset || !(num <= 0f) && CurrentOffset + num > TargetOffset)
+			if (!(step >= 0f) && CurrentOffset + step < TargetOffset || !(step <= 0f) && CurrentOffset + step > TargetOffset)
 			{
-				num = TargetOffset - CurrentOffset;
+				step = TargetOffset - CurrentOffset;
 			}
-			CurrentOffset += num;
+			CurrentOffset += step;
 			// Moves x by the step only, so CurrentOffset is displacement from the start position.
-			transform.localPosition = new Vector3(transform.localPosition.x + num, transform.localPosition.y, transform.localPosition.z);
+			transform.localPosition = new Vector3(transform.localPosition.x + step, transform.localPosition.y, transform.localPosition.z);
 		}
 	}
 
