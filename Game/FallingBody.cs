@@ -169,7 +169,7 @@ public class FallingBody:MonoBehaviour{
     public virtual void OnCollisionStay(Collision co)
     {
 
-        Rigidbody o = (Rigidbody)co.gameObject.GetComponent(typeof(Rigidbody)) as Rigidbody;
+        Rigidbody o = (Rigidbody)co.gameObject.GetComponent(typeof(Rigidbody));
         if (o != null)
         {
             if (o.velocity.magnitude > 0.01f)

@@ -41,7 +41,7 @@ public class PlayerController:MonoBehaviour{
 	// Use this for initialization
 	public virtual void Start () {
         cmr = GameObject.FindGameObjectWithTag("MainCamera");
-        spr = (SpriteRenderer)ico.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
+        spr = (SpriteRenderer)ico.GetComponent(typeof(SpriteRenderer));
         fall = true;
         setQes(false);
 	}
@@ -294,7 +294,7 @@ public class PlayerController:MonoBehaviour{
         }
         else
         {
-            float v = (float)d0;
+            float v = d0;
 
 	        Quaternion q = transform.rotation;
 		    Vector3 h = q.eulerAngles;
@@ -304,8 +304,8 @@ public class PlayerController:MonoBehaviour{
 
             float p = transform.rotation.eulerAngles.y * 3.1415927f / 180;
             // Velocity change of MoveSpeed × 800 = 160 along the new yaw.
-            vec.x = Mathf.Sin((float)p) * MoveSpeed * 800;
-            vec.z = Mathf.Cos((float)p) * MoveSpeed * 800;
+            vec.x = Mathf.Sin(p) * MoveSpeed * 800;
+            vec.z = Mathf.Cos(p) * MoveSpeed * 800;
 
 
         }
@@ -337,14 +337,14 @@ public class PlayerController:MonoBehaviour{
 
     public virtual void setQes(bool f)
     {
-        SpriteRenderer s = (SpriteRenderer)AlertIcon.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
+        SpriteRenderer s = (SpriteRenderer)AlertIcon.GetComponent(typeof(SpriteRenderer));
         s.enabled = f;
         qec = (!f) ? 0 : 0.3f;
     }
 
     public virtual void setVain(bool f)
     {
-        SpriteRenderer s = (SpriteRenderer)ico.GetComponent(typeof(SpriteRenderer)) as SpriteRenderer;
+        SpriteRenderer s = (SpriteRenderer)ico.GetComponent(typeof(SpriteRenderer));
         float a = (!f) ? 1f : 0.5f;
         Color c = s.color;
         c.a = a;
