@@ -522,8 +522,8 @@ public partial class Master : MonoBehaviour
                         i = i + 1;
                     }
 
-                    // Shortens the wait before 280 when a bonus showed: bonusShown of 1 or 3
-                    // removes 10 ticks and bonusShown of 2 removes 20.
+                    // Shortens the wait before 280 by 10 ticks for each bonus that showed: 10 for
+                    // bonusShown 1 or 2, 20 for 3.
                     BtlCnt -= ((bonusShown ^ bonusShown >> 1) & (bonusShown << 1 | 1)) * 10;
                 }
             }
@@ -538,7 +538,7 @@ public partial class Master : MonoBehaviour
                     i = i + 1;
                 }
 
-                // j still holds the damage value from the step above and is OR-ed into here.
+                // j, 0 at every call's start, gathers the units for which DeadProc returns true.
                 // Only units that have buff 0 and have dropped to zero HP go through DeadProc.
                 i = 0;
                 while (i < 10)

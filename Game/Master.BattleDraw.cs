@@ -428,9 +428,9 @@ public partial class Master : MonoBehaviour
                         fRect(263F, 65F, 605 * ((((m_nCursor[3].x >> 16 & 65535) + 32768 & 65535) - 32768) % 100) /
                                          100F, 18F);
                         fRect(840F, 159F, 211F, 3F);
-                        drawTex(4, 1015F, 156F, TSQR_MAX, TSQR_MAX, 3, 331F, 98F, 57F, 56F);
+                        drawTex(4, 1015F, 156F, 50, 50, 3, 331F, 98F, 57F, 56F);
                         drawBtlNum(((m_nCursor[3].x >> 16 & 65535) + 32768 & 65535) - 32768, 959F, 156F,
-                           TSQR_MAX);
+                           50);
                         // fy is the overall fade for the tracing points. After BtlCnt reaches 1024
                         // it falls to 0 over 9 counts. On the closing animation it rises with etc
                         // over 200 counts. It is then clamped to 0..1.

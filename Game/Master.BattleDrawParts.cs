@@ -84,8 +84,8 @@ public partial class Master : MonoBehaviour
 			// If the cost spread is wider than the bar ratio, positions are remapped linearly. The
 			// level-1 cost then lands at exactly 187 px and the top cost at the bar's end. For
 			// example, with barW 500, widthRatio about 2.67 and maxRate 4, 10 MP maps to 187 px
-			// and 40 MP maps to 500 px. Lines 101 and 115 must use this same formula, or the
-			// markers and touch areas drift away from the fill.
+			// and 40 MP maps to 500 px. The two maxRate <= widthRatio remaps below must use this
+			// same formula, or the markers and touch areas drift away from the fill.
 			if (!(maxRate <= widthRatio)) pos = ((1 + (widthRatio - 1) * pos) * maxRate - widthRatio) / (widthRatio * (maxRate - 1));
 			float len = barW * pos;
 			float left = 600 - barW / 2;
@@ -168,8 +168,8 @@ public partial class Master : MonoBehaviour
 			{
 				continue;
 			}
-			// Bits 5-7 of the cursor's y select the target side. 0 means enemies. Line 169 checks
-			// for 64, which means allies, and reads cursor 2 rather than c. mx is a bitmask over
+			// Bits 5-7 of the cursor's y select the target side. 0 means enemies. The branch below
+			// checks for 64, which means allies, and reads cursor 2 rather than c. mx is a bitmask over
 			// the ten battle slots.
 			if ((m_nCursor[c].y & 224) == 0 && m_nBtl[idx].en == 1)
 			{
@@ -308,7 +308,7 @@ public partial class Master : MonoBehaviour
 				if (m_nBtl[idx] != null && m_nBtl[idx].en == 1 && m_nBtl[idx].hp > 0)
 				{
 					Vector2 pos = getTgtPos(idx);
-					float barW = m_nEne[m_nBtl[idx].kind].size * TSQR_MAX + 100;
+					float barW = m_nEne[m_nBtl[idx].kind].size * 50 + 100;
 					float hpW = barW * m_nBtl[idx].hp / m_nBtl[idx].mhp;
 					drawTex(4, pos.x - barW * 0.5f, 235f, 9, 426f, 197f, 7f, 14f);
 					drawTex(4, pos.x + barW * 0.5f, 235f, 8, 426f, 197f, 7f, 14f, 1);

@@ -8,7 +8,7 @@ public partial class Master : MonoBehaviour
         btno = new ByteA(7);
         btst = new ByteA(7);
 
-        // These four arrays and m_nEneTblE, m_nTsqr and m_nPay all take their length from
+        // These four arrays, m_nTsqr and m_nPay all take their length from
         // TSQR_MAX, so changing that constant resizes all of them together.
         btn  = new uint[TSQR_MAX];
         btr  = new uint[TSQR_MAX];
@@ -154,7 +154,7 @@ public partial class Master : MonoBehaviour
         m_nBNum = new BNum[30];                // 戦闘時の数値描画用ポインタ
         m_nEx = new ExPtn[20];                 // エクステンド時の特殊表示文字ポインタ
         m_nBtlDrop = new int[8];               // 戦績用アイテム抽選用保持パラメータ
-        m_nEneTblE = new IntA[TSQR_MAX];       // 敵行動抽選用テーブル敵側
+        m_nEneTblE = new IntA[50];       // 敵行動抽選用テーブル敵側
         m_nEneTblR = new IntA[20];             // 敵行動抽選用テーブル敵リザーブ
 
         // Enemy asset paths sit in blocks of ten per family, so an index reads as family * 10 +

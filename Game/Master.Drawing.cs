@@ -298,7 +298,7 @@ public partial class Master : MonoBehaviour
   public virtual void drawExcStr(){
     fRect(-OFFSET_X*720/SCR_SCL,537,Screen.width*720/SCR_SCL,183,new Color(0,0,0,0.7f));
     setTxtSize(TXT_SIZE*.7f);
-    drawStrEx((Lang==0)?rstr_en.__rstr__[TSQR_MAX]:rstr_ja.__rstr__[TSQR_MAX],178,542,new Color(1,0.5f,0.5f),new Color(0,0,0,0),(Lang==0)?844:0,35);setTxtSize(TXT_SIZE);
+    drawStrEx((Lang==0)?rstr_en.__rstr__[50]:rstr_ja.__rstr__[50],178,542,new Color(1,0.5f,0.5f),new Color(0,0,0,0),(Lang==0)?844:0,35);setTxtSize(TXT_SIZE);
   }
   // VirtualPad描画
   public virtual void drawVP(){

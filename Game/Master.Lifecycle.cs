@@ -605,7 +605,7 @@ public partial class Master:MonoBehaviour
 				m_nCursor[1].y	^= 0x0001;
 			}
 		}
-		else if ((m_nEvent & ~0xFFFF & 0x0FFFFFFF) == (0x008 << 16))	PayProc();
+		else if ((m_nEvent & 0x0FFF0000) == (0x008 << 16))	PayProc();
 
 		Plr.setVain((m_fVain > 0));
 

@@ -106,7 +106,7 @@ public partial class Master : MonoBehaviour
 				setBtn(11+cnt1, 940, y, 70, 90, 8);
 				// Six hit areas placed 50 units apart cover the slider so a tap jumps to that
 				// step.
-				for (cnt2 = 0; cnt2 < 6; cnt2++) setBtn(12+cnt2+cnt1, 640+cnt2*300/6, y, TSQR_MAX, 90, 8);
+				for (cnt2 = 0; cnt2 < 6; cnt2++) setBtn(12+cnt2+cnt1, 640+cnt2*300/6, y, 50, 90, 8);
 				break;
 			case 3:				// Chr:Str
 				drawStr(m_stOptTxt1[(!m_nOpt.str) ? 4 : 5], 790, y, 12);

@@ -132,7 +132,7 @@ public partial class Master {
                 if (m_nCursor[0].x == 0) { this.drawSel( (this.Lang != 0) ? rstr_ja.__rstr__[269] : rstr_en.__rstr__[269], m_nCursor[5].x, (this.Lang != 0) ? rstr_ja.__rstr__[270] : rstr_en.__rstr__[270],(this.Lang != 0) ? rstr_ja.__rstr__[271] : rstr_en.__rstr__[271], (this.Lang != 0) ? rstr_ja.__rstr__[272] : rstr_en.__rstr__[272]);  }
                 else if (m_nCursor[0].x == 1) {
                     this.fRect(new Color(0, 0, 0, 0.5f));        // 幕使用
-                    this.drawMat(-OFFSET_X * 720 / SCR_SCL, TSQR_MAX, 392 - -OFFSET_X * 720 / SCR_SCL, 72, new Color(1, 1, 1, 129.0f/1000));
+                    this.drawMat(-OFFSET_X * 720 / SCR_SCL, 50, 392 - -OFFSET_X * 720 / SCR_SCL, 72, new Color(1, 1, 1, 129.0f/1000));
                     this.drawStr((this.Lang != 0) ? rstr_ja.__rstr__[273] : rstr_en.__rstr__[273], 136, 34, 8, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
                     this.drawStr("×" + this.getInParam(2, 0, 17), 367, 66, 9, new Color(1, 1, 1), new Color(0, 0, 0, 0.5f));
 

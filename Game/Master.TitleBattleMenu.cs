@@ -5,8 +5,8 @@ public partial class Master : MonoBehaviour
 {
 	public virtual void TitProc()
 	{
-		System.Boolean flip = true;
-		System.Int32 idx = 0;
+		bool flip = true;
+		int idx = 0;
 
 		// The low 28 bits of m_nEvent hold the state; masking with 0x0FFFFF00 keeps the state group and
 		// drops the step number in the low byte, so 0x00000600 covers 0x00000600..0x000006FF.
@@ -512,8 +512,8 @@ public partial class Master : MonoBehaviour
 	/// </summary>
 	public virtual System.Collections.IEnumerator fb_th()
 	{
-		System.Int32 tries = 0;	// 試行回数
-		System.Int32 step = 0;	// 内部状態
+		int tries = 0;	// 試行回数
+		int step = 0;	// 内部状態
 
 		while (++tries < 150)
 		{
@@ -594,12 +594,12 @@ public partial class Master : MonoBehaviour
 
 	public virtual void adj_ga_ul()
 	{
-		System.Int32 idx = (System.Int32)0;
+		int idx = 0;
 
 		if (m_nOpt.ga)
 		{
 			idx = 0;
-			while (idx < Master.TSQR_MAX)
+			while (idx < 50)
 			{
 				if (m_nTit[idx] != null && m_nTitGet[idx])
 				{
@@ -617,11 +617,10 @@ public partial class Master : MonoBehaviour
 
 	public virtual void drawTit()
 	{
-		Master self = this;
-		System.Int32 idx = (System.Int32)0;
-		System.Single val = (System.Single)0;
-		System.Boolean active = false;
-		System.Boolean hasSave = false;
+		int idx = 0;
+		float val = 0;
+		bool active = false;
+		bool hasSave = false;
 		UnityEngine.Color[] cols = new UnityEngine.Color[]{new UnityEngine.Color(0.4f, 0.667f, 0.804f), new UnityEngine.Color(0.3f, 0.5f, 0.603f, 0.5f), new UnityEngine.Color(0, 0, 0), new UnityEngine.Color(0, 0, 0, 0.5f)};
 		if ((m_nEvent & 0x0FFFFF00) == 0x00000000 || (m_nEvent & 0x0FFFFF00) == 0x00000100 || (m_nEvent & 0x0FFFFF00) == 0x00000300)
 		{
@@ -707,7 +706,7 @@ public partial class Master : MonoBehaviour
 				}
 				if (!Bil.isClack())
 				{
-					self.ComL(Cfb_);
+					ComL(Cfb_);
 				}
 			}
 			// The right-edge x for the sign-in buttons in 720-high screen units, 60 in from the
@@ -775,7 +774,7 @@ public partial class Master : MonoBehaviour
 			fRect(240, val - 60, 720, 120, new UnityEngine.Color(1, 1, 1, System.Convert.ToSingle(1 == 0 ? 0.25f : 0.6f - UnityEngine.Time.time % 1 * 0.5f)));
 			drawStr(Lang != 0 ? rstr_ja.__rstr__ [66] : rstr_en.__rstr__ [66], 600, val, 12, new UnityEngine.Color(1, 1, 1), new UnityEngine.Color(0, 0, 0), 480);
 			setBtn(0, 600, val, 720, 120, 12);
-			self.ComR(Cesc);
+			ComR(Cesc);
 		}
 		else if ((m_nEvent & 0x0FFFFF00) == 0x00000700)
 		{
@@ -785,8 +784,8 @@ public partial class Master : MonoBehaviour
 
 	public virtual void BtlProc()
 	{
-		System.Int32 idx = (System.Int32)0;
-		System.Int32 num = (System.Int32)0;
+		int idx = 0;
+		int num = 0;
 		UnityEngine.Vector3 pos;
 
 		BtlCnt++;
@@ -1147,7 +1146,7 @@ public partial class Master : MonoBehaviour
 	public virtual void loadTitGet()
 	{
 		System.IO.BinaryReader fi = getFileR("savet.dat");
-		System.Int32 idx = (System.Int32)0;
+		int idx = 0;
 
 		while (idx < m_nTitGet.Length)
 		{

@@ -88,7 +88,7 @@ public partial class Master : MonoBehaviour {
 		drawTex(23, 720+33, 167+6+c*86, 8, 159, 522, 45, 38);
 		drawTex(23, 720+33+49+m_l_itm_len[c+idx]+20-Time.time%0.5f*40, 167+6+c*86, 8, 159, 522, 45, 38, 1);
 		drawTex(23, 720+33+49+m_l_itm_len[c+idx]+20-Time.time%0.5f*40+27, 167+6+c*86, 8, 181, 522, 23, 38, 1);
-		fRect(720+33+49+m_l_itm_len[c+idx]+20-Time.time%0.5f*40+TSQR_MAX-1, 167+6+c*86-18, -OFFSET_X*720/SCR_SCL+Screen.width*720/SCR_SCL-(720+33+49+m_l_itm_len[c+idx]+20-Time.time%0.5f*40+TSQR_MAX)+1, 36, new Color(1,1,1));
+		fRect(720+33+49+m_l_itm_len[c+idx]+20-Time.time%0.5f*40+50-1, 167+6+c*86-18, -OFFSET_X*720/SCR_SCL+Screen.width*720/SCR_SCL-(720+33+49+m_l_itm_len[c+idx]+20-Time.time%0.5f*40+50)+1, 36, new Color(1,1,1));
 		for(i=0;i<m;++i) {
 			if(i==c)
 				col=setCol(1, 1, 1, 1);
@@ -312,7 +312,6 @@ public partial class Master : MonoBehaviour {
 	    }
 	}
 	public virtual void drawWM() {
-		Master	du=this;
 	    int    i;
 	    float  z;
 	    bool   a;
@@ -377,23 +376,23 @@ public partial class Master : MonoBehaviour {
 	    if(m_byScriptStatus!=0&&m_byScriptStatus!=1)
 	    	drawScript();
 	    else if((m_nEvent&0x0fffff00)==0x00040000) {
-	    	du.ComL(Cmnu);
+	    	ComL(Cmnu);
 	    	if(!Bil.isClack())
-	   			du.ComR(Cshp);
+	   			ComR(Cshp);
 		} else if((m_nEvent&0x0fffff00)==0x00040100) {
 	        drawFade(786, 492, 177, 0, new Color(1, 1, 1, 51.0f/255));
 	        drawMat(-OFFSET_X*720/SCR_SCL, 494.5f, 495-(-OFFSET_X*720/SCR_SCL), 35, new Color(0, 0.184f, 0.369f, 0.85f));
 	        setTxtSize(TXT_SIZE*5/6);
 	        drawStr(Lang!=0?rstr_ja.__rstr__[156]:rstr_en.__rstr__[156], 206, 494.5f, 8, new Color(1, 1, 1), new Color(0, 0, 0));
-	        du.drawTex(16, 320, 589, 12, 1+(m_nCursor[5].etc==0?0:1)*263, 200, 262, 126);
+	        drawTex(16, 320, 589, 12, 1+(m_nCursor[5].etc==0?0:1)*263, 200, 262, 126);
 	        setBtn(0, 320, 589, 262, 126, 12);
-	        du.drawTex(16, 586, 589, 12, 1+(m_nCursor[5].etc==1?0:1)*263, 200, 262, 126);
+	        drawTex(16, 586, 589, 12, 1+(m_nCursor[5].etc==1?0:1)*263, 200, 262, 126);
 	        setBtn(1, 586, 589, 262, 126, 12);
 	        setTxtSize(TXT_SIZE*4/3);
 	        drawStr(Lang!=0?rstr_ja.__rstr__[157]:rstr_en.__rstr__[157], 320, 589, 12, new Color(1, 1, 1), new Color(0, 0, 0));
 	        drawStr(Lang!=0?rstr_ja.__rstr__[158]:rstr_en.__rstr__[158], 586, 589, 12, new Color(1, 1, 1), new Color(0, 0, 0));
 	        setTxtSize(TXT_SIZE);
-	        du.ComR(Cesc);
+	        ComR(Cesc);
 	    }
 	}
 

@@ -1166,12 +1166,12 @@ public class BPara
 		{
 			if (par > 0)
 			{
-				n = r[tp - 0 + 7];
+				n = r[tp + 7];
 				// Chance is resistance times par over 100. For example, r=100 and par=50 applies
 				// when rnd(99) is below 50.
 				if (Master.rnd(99) >= n * par / 100) return false;
 			}
-			tn = rl[tp - 0];
+			tn = rl[tp];
 		}
 		else if (par > 0)
 		{
