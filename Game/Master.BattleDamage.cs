@@ -9,14 +9,14 @@ public partial class Master
 		BPara tgt = null;
 		SPara src = bcmd.skl;
 		Vector2 pos = default(Vector2);
-		int v = 0;
+		int num = 0;
 		int i = 0;
 		int val = 0;
-		int x = 0;
+		int num4 = 0;
 		int u = 0;
 		int t = 0;
 		int raw = 0;
-		int j = 0;
+		int num8 = 0;
 		int dmg = 0;
 		int res = 0;
 		int[] fb = new int[3];
@@ -26,19 +26,19 @@ public partial class Master
 		{
 			return 1;
 		}
-		v = 0;
-		while (v < 6)
+		num = 0;
+		while (num < 6)
 		{
-			if (src.elm[v] != 0)
+			if (src.elm[num] != 0)
 			{
 				break;
 			}
-			v++;
+			num++;
 		}
 		// The action counts as damaging if any of the six element weights is nonzero or the skill
 		// has flat power. Otherwise it is a pure status, heal or utility action, and misses or
 		// zero results are treated differently.
-		if (v < 6 || src.pow != 0)
+		if (num < 6 || src.pow != 0)
 		{
 			harm = true;
 		}
@@ -91,14 +91,14 @@ public partial class Master
 				raw = usr.getAtk() * 200 / 100;
 				if (bcmd.type == 7)
 				{
-					v = 0;
-					while (v < 10)
+					num = 0;
+					while (num < 10)
 					{
-						if ((bcmd.exe & (1 << v)) != 0)
+						if ((bcmd.exe & (1 << num)) != 0)
 						{
-							raw += m_nBtl[v].getAtk() * 200 / 100;
+							raw += m_nBtl[num].getAtk() * 200 / 100;
 						}
-						v++;
+						num++;
 					}
 				}
 			}
@@ -107,14 +107,14 @@ public partial class Master
 				raw = usr.getMag() * 200 / 100;
 				if (bcmd.type == 7)
 				{
-					v = 0;
-					while (v < 10)
+					num = 0;
+					while (num < 10)
 					{
-						if ((bcmd.exe & (1 << v)) != 0)
+						if ((bcmd.exe & (1 << num)) != 0)
 						{
-							raw += m_nBtl[v].getMag() * 200 / 100;
+							raw += m_nBtl[num].getMag() * 200 / 100;
 						}
-						v++;
+						num++;
 					}
 				}
 			}
@@ -130,31 +130,31 @@ public partial class Master
 				tgt = m_nBtl[t];
 				pos = getTgtPos(t);
 				res = 0;
-				dmg = (j = 0);
+				dmg = (num8 = 0);
 				if (src.no_h)
 				{
-					x = 100;
+					num4 = 100;
 				}
 				else
 				{
 					// Hit chance is the user's hit plus the skill's hit minus the target's
 					// avoidance. It is halved while user buff 4 is active and then clamped to
-					// 0..100. With rnd(99) < x, a value of 100 always hits.
-					x = usr.getHit() + src.hit - tgt.getAvd();
+					// 0..100. With rnd(99) < num4, a value of 100 always hits.
+					num4 = usr.getHit() + src.hit - tgt.getAvd();
 					if (usr.getBuft(4) > 0)
 					{
-						x >>= 1;
+						num4 >>= 1;
 					}
-					if (x > 100)
+					if (num4 > 100)
 					{
-						x = 100;
+						num4 = 100;
 					}
-					if (x < 0)
+					if (num4 < 0)
 					{
-						x = 0;
+						num4 = 0;
 					}
 				}
-				if (rnd(99) < x)
+				if (rnd(99) < num4)
 				{
 					if (harm)
 					{
@@ -176,63 +176,63 @@ public partial class Master
 					{
 						val = 100;
 					}
-					x = src.pow;
+					num4 = src.pow;
 					weakElm = false;
-					j = 0;
+					num8 = 0;
 					// The first five resistances are reduced by target buff 17, floored at 0, and
 					// raised to at least 100 by user ability 36. Slot 5 is instead scaled by user
 					// ability 34 for skill type 2. Any value above 100 sets weakElm, which gates
 					// ability 35. The power sum is pow plus elm·r/100. For example, pow 0 with elm
 					// 100 and r 150 gives 150, so the damage is multiplied by 1.5.
-					while (j < 6)
+					while (num8 < 6)
 					{
-						v = tgt.r[j];
-						if (j < 5)
+						num = tgt.r[num8];
+						if (num8 < 5)
 						{
 							if (tgt.getBuft(17) > 0)
 							{
-								v -= tgt.getBuf(17);
+								num -= tgt.getBuf(17);
 							}
-							if (v < 0)
+							if (num < 0)
 							{
-								v = 0;
+								num = 0;
 							}
-							if (usr.chkAbl(36) && v < 100)
+							if (usr.chkAbl(36) && num < 100)
 							{
-								v = 100;
+								num = 100;
 							}
 						}
 						else if (src.type == 2)
 						{
-							v = v * (100 + usr.getAblA(34)) / 100;
+							num = num * (100 + usr.getAblA(34)) / 100;
 						}
-						if (v > 100)
+						if (num > 100)
 						{
 							weakElm = true;
 						}
-						x += src.elm[j] * v / 100;
-						j++;
+						num4 += src.elm[num8] * num / 100;
+						num8++;
 					}
 					// Elemental scaling is applied before defense, criticals and buffs. Changing
 					// this order changes the rounding of each integer division.
-					val = val * x / 100;
+					val = val * num4 / 100;
 					if (!src.no_a)
 					{
 						if (!src.no_d)
 						{
 							if (src.@base == 0)
 							{
-								v = tgt.r[14];
+								num = tgt.r[14];
 								if (tgt.getBuft(15) > 0)
 								{
-									v -= tgt.getBuf(15);
+									num -= tgt.getBuf(15);
 								}
-								v -= tgt.getAblA(7);
-								if (v < 0)
+								num -= tgt.getAblA(7);
+								if (num < 0)
 								{
-									v = 0;
+									num = 0;
 								}
-								val = val * v / 100;
+								val = val * num / 100;
 								if (tgt.chkAbl(31) && rnd(99) < tgt.getAblT(31, 0))
 								{
 									val -= val * tgt.getAblT(31, 1) / 100;
@@ -240,17 +240,17 @@ public partial class Master
 							}
 							if (src.@base == 1)
 							{
-								v = tgt.r[15];
+								num = tgt.r[15];
 								if (tgt.getBuft(16) > 0)
 								{
-									v -= tgt.getBuf(16);
+									num -= tgt.getBuf(16);
 								}
-								v -= tgt.getAblA(8);
-								if (v < 0)
+								num -= tgt.getAblA(8);
+								if (num < 0)
 								{
-									v = 0;
+									num = 0;
 								}
-								val = val * v / 100;
+								val = val * num / 100;
 								if (tgt.chkAbl(32) && rnd(99) < tgt.getAblT(32, 0))
 								{
 									val -= val * tgt.getAblT(32, 1) / 100;
@@ -297,8 +297,8 @@ public partial class Master
 					dmg = val;
 					if (harm && dmg != 0)
 					{
-						x = usr.getCri() + src.cri;
-						if (rnd(99) < x)
+						num4 = usr.getCri() + src.cri;
+						if (rnd(99) < num4)
 						{
 							// A critical hit gives 1.5x damage plus the user's ability 17 percent.
 							// Bit 2 marks it for the popup and for the user feedback further down.
@@ -309,19 +309,19 @@ public partial class Master
 					}
 					// This records whether the target was already weak before the hit, so the
 					// abilities on the next lines fire only on the transition into weakness.
-					x = (!tgt.chkWeak()) ? 0 : 1;
+					num4 = (!tgt.chkWeak()) ? 0 : 1;
 					if (src.etc == 3)
 					{
 						// etc 3 takes a quarter of max HP, but never enough to kill. dmg then
 						// becomes a heal scaled by pow. With mhp 400 the cut is 100, and pow 50
 						// gives a dmg of -50.
-						x = tgt.mhp / 4;
-						val = x;
+						num4 = tgt.mhp / 4;
+						val = num4;
 						if (val >= tgt.hp)
 						{
 							val = tgt.hp - 1;
 						}
-						dmg = -val * 100 * src.pow / x / 100;
+						dmg = -val * 100 * src.pow / num4 / 100;
 						tgt.hp -= val;
 						setBNum(pos.x, pos.y, 0, val);
 					}
@@ -363,23 +363,23 @@ public partial class Master
 					{
 						addSp(-dmg, t);
 					}
-					if (x == 0 && tgt.chkWeak())
+					if (num4 == 0 && tgt.chkWeak())
 					{
 						if (tgt.chkAbl(24))
 						{
-							v = tgt.mmp * tgt.getAblA(24) / 100;
-							tgt.mp += v;
+							num = tgt.mmp * tgt.getAblA(24) / 100;
+							tgt.mp += num;
 							if (tgt.mp > tgt.mmp)
 							{
 								tgt.mp = tgt.mmp;
 							}
-							setBNum(pos.x, pos.y, 2, v, 16);
-							x = 1;
+							setBNum(pos.x, pos.y, 2, num, 16);
+							num4 = 1;
 						}
 						if (tgt.chkAbl(25))
 						{
-							v = tgt.getAblA(25);
-							addSp(v, t);
+							num = tgt.getAblA(25);
+							addSp(num, t);
 						}
 					}
 					if (src.wait > 0)
@@ -393,26 +393,26 @@ public partial class Master
 					// critical), 0x20 for a removed effect, and 0x40 to keep buff 1.
 					if (!harm || dmg != 0)
 					{
-						x = 0;
-						while (x < 22)
+						num4 = 0;
+						while (num4 < 22)
 						{
-							if (src.stat[x] != 0)
+							if (src.stat[num4] != 0)
 							{
-								v = src.stat_t(x);
-								if (tgt.setBuf(x, src.stat_v(x), v, src.stat_r(x)))
+								num = src.stat_t(num4);
+								if (tgt.setBuf(num4, src.stat_v(num4), num, src.stat_r(num4)))
 								{
 									res |= 1;
-									if (v >= 0)
+									if (num >= 0)
 									{
-										if ((x >= 0 && x <= 5) || (x >= 6 && x <= 11 && src.stat_v(x) < 0 && usr.en != tgt.en) || (x >= 15 && x <= 17 && src.stat_v(x) > 0 && usr.en != tgt.en))
+										if ((num4 >= 0 && num4 <= 5) || (num4 >= 6 && num4 <= 11 && src.stat_v(num4) < 0 && usr.en != tgt.en) || (num4 >= 15 && num4 <= 17 && src.stat_v(num4) > 0 && usr.en != tgt.en))
 										{
 											res |= 8;
 										}
-										if (x == 1)
+										if (num4 == 1)
 										{
 											res |= 0x40;
 										}
-										if (x == 5)
+										if (num4 == 5)
 										{
 											res &= ~2;
 											res |= 0x10;
@@ -424,57 +424,57 @@ public partial class Master
 									}
 								}
 							}
-							x++;
+							num4++;
 						}
 						if (src.etc == 1)
 						{
 							tgt.hp = tgt.mhp;
-							v = tgt.mhp;
+							num = tgt.mhp;
 							if (src.type == 2)
 							{
-								v = v * (100 + usr.getAblA(34)) / 100;
+								num = num * (100 + usr.getAblA(34)) / 100;
 							}
-							setBNum(pos.x, pos.y, 1, v);
+							setBNum(pos.x, pos.y, 1, num);
 							tgt.mp = tgt.mmp;
-							v = tgt.mmp;
+							num = tgt.mmp;
 							if (src.type == 2)
 							{
-								v = v * (100 + usr.getAblA(34)) / 100;
+								num = num * (100 + usr.getAblA(34)) / 100;
 							}
-							setBNum(pos.x, pos.y, 2, v, 16);
+							setBNum(pos.x, pos.y, 2, num, 16);
 							res |= 1;
 						}
 						if (src.etc == 2 && tgt.en != 0)
 						{
 							if (tgt.steal >= 0)
 							{
-								v = -1;
-								EPara ene = m_nEne[tgt.kind];
+								num = -1;
+								EPara ePara = m_nEne[tgt.kind];
 								// Steal tries three slots in order: flag-gated, then rare, then
 								// common. Each roll adds user ability 45, and the first success
 								// wins. A successful steal sets steal to -1, so an enemy can be
 								// robbed only once. Held items cap at 99.
-								if (ene.steal_e >= 0 && m_byFlags.fGet(700 + ene.steal_ef) && rnd(99) < ene.steal_ep + usr.getAblA(45))
+								if (ePara.steal_e >= 0 && m_byFlags.fGet(700 + ePara.steal_ef) && rnd(99) < ePara.steal_ep + usr.getAblA(45))
 								{
-									v = ene.steal_e;
+									num = ePara.steal_e;
 								}
-								if (v < 0 && ene.steal_r >= 0 && rnd(99) < ene.steal_rp + usr.getAblA(45))
+								if (num < 0 && ePara.steal_r >= 0 && rnd(99) < ePara.steal_rp + usr.getAblA(45))
 								{
-									v = ene.steal_r;
+									num = ePara.steal_r;
 								}
-								if (v < 0 && ene.steal >= 0 && rnd(99) < ene.steal_p + usr.getAblA(45))
+								if (num < 0 && ePara.steal >= 0 && rnd(99) < ePara.steal_p + usr.getAblA(45))
 								{
-									v = ene.steal;
+									num = ePara.steal;
 								}
-								if (v >= 0)
+								if (num >= 0)
 								{
 									tgt.steal = -1;
-									if ((m_nItemHave[v] += 1) > 99)
+									if ((m_nItemHave[num] += 1) > 99)
 									{
-										m_nItemHave[v] = 99;
+										m_nItemHave[num] = 99;
 									}
 									string fmt = (Lang != 0) ? rstr_ja.__rstr__[71] : rstr_en.__rstr__[71];
-									m_stNameList[0] = m_nItem[v].nm;
+									m_stNameList[0] = m_nItem[num].nm;
 									setStrBuf(fStr(fmt), 20);
 									res |= 9;
 								}
@@ -491,34 +491,34 @@ public partial class Master
 						if (src.etc == 4)
 						{
 							string msg = (Lang != 0) ? rstr_ja.__rstr__[79] : rstr_en.__rstr__[79];
-							v = (j = 0);
-							while (v < 4)
+							num = (num8 = 0);
+							while (num < 4)
 							{
-								if (tgt.r[v] > 100)
+								if (tgt.r[num] > 100)
 								{
-									msg += (Lang != 0) ? rstr_ja.__rstr__[81 + v] : rstr_en.__rstr__[81 + v];
+									msg += (Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num];
 									msg += " ";
-									j = 1;
+									num8 = 1;
 								}
-								v++;
+								num++;
 							}
-							if (j == 0)
+							if (num8 == 0)
 							{
 								msg += (Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85];
 							}
 							msg = msg + "\u3000" + ((Lang != 0) ? rstr_ja.__rstr__[80] : rstr_en.__rstr__[80]);
-							v = (j = 0);
-							while (v < 4)
+							num = (num8 = 0);
+							while (num < 4)
 							{
-								if (tgt.r[v] < 100)
+								if (tgt.r[num] < 100)
 								{
-									msg += (Lang != 0) ? rstr_ja.__rstr__[81 + v] : rstr_en.__rstr__[81 + v];
+									msg += (Lang != 0) ? rstr_ja.__rstr__[81 + num] : rstr_en.__rstr__[81 + num];
 									msg += " ";
-									j = 1;
+									num8 = 1;
 								}
-								v++;
+								num++;
 							}
-							if (j == 0)
+							if (num8 == 0)
 							{
 								msg += (Lang != 0) ? rstr_ja.__rstr__[85] : rstr_en.__rstr__[85];
 							}
@@ -647,7 +647,7 @@ public partial class Master
 			if ((fb[0] | fb[1] | fb[2]) != 0)
 			{
 				pos = getTgtPos(u);
-				x = ((!usr.chkWeak()) ? 0 : 1);
+				num4 = ((!usr.chkWeak()) ? 0 : 1);
 				usr.hp -= fb[0];
 				if (usr.hp < 0)
 				{
@@ -657,7 +657,7 @@ public partial class Master
 				{
 					usr.hp = usr.mhp;
 				}
-				if (x == 0 && usr.chkWeak())
+				if (num4 == 0 && usr.chkWeak())
 				{
 					// When the user turns weak from feedback, abilities 24 and 25 restore MP and
 					// gauge, mirroring the target-side handling: MP by mmp percent, gauge flat.
@@ -674,29 +674,29 @@ public partial class Master
 					usr.mp = usr.mmp;
 				}
 				addSp(-fb[2], u);
-				v = (x = 0);
-				while (v < 3)
+				num = (num4 = 0);
+				while (num < 3)
 				{
-					if (fb[v] != 0)
+					if (fb[num] != 0)
 					{
-						if (fb[v] >= 0)
+						if (fb[num] >= 0)
 						{
 							usr.anm_hit();
 							vcBtl(u, rnd(6, 8));
-							if (v < 2)
+							if (num < 2)
 							{
-								// x counts the popups shown so far and offsets each by 16 so
+								// num4 counts the popups shown so far and offsets each by 16 so
 								// they do not overlap.
-								setBNum(pos.x, pos.y, 0, fb[v], x * 16);
+								setBNum(pos.x, pos.y, 0, fb[num], num4 * 16);
 							}
 						}
-						else if (v < 2)
+						else if (num < 2)
 						{
-							setBNum(pos.x, pos.y, (v != 0) ? 2 : 1, -fb[v], x * 16);
+							setBNum(pos.x, pos.y, (num != 0) ? 2 : 1, -fb[num], num4 * 16);
 						}
-						x++;
+						num4++;
 					}
-					v++;
+					num++;
 				}
 			}
 			BtlCnt = 256;
@@ -707,7 +707,7 @@ public partial class Master
 		}
 		if (BtlCnt >= 512)
 		{
-			v = 1;
+			num = 1;
 			// Type 5 starts 15 ticks in, which shortens its wait. The function returns 1 only
 			// after 20 ticks (5 in auto mode) and after messages and effects have finished.
 			if (bcmd.type == 5 && BtlCnt < 527)
@@ -716,17 +716,17 @@ public partial class Master
 			}
 			if (BtlCnt <= 512 + ((!m_bAuto) ? 20 : 5))
 			{
-				v = 0;
+				num = 0;
 			}
 			if (m_nMsgCnt > 0)
 			{
-				v = 0;
+				num = 0;
 			}
 			if (!(m_nEffTime <= 0f))
 			{
-				v = 0;
+				num = 0;
 			}
-			return v;
+			return num;
 		}
 		return 0;
 	}
