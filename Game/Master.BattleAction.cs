@@ -632,7 +632,7 @@ public partial class Master : MonoBehaviour
                         if (m_nBtl[i].hp > m_nBtl[i].mhp)
                             m_nBtl[i].hp = m_nBtl[i].mhp;
                         k = m_nBtl[i].getBuft(21);
-                        if ((k = k - 1) <= 0)
+                        if (--k <= 0)
                             m_nBtl[i].resetBuf(21);
                         else
                             m_nBtl[i].setBuf(21, m_nBtl[i].getBuf(21), k, 0);
@@ -694,16 +694,16 @@ public partial class Master : MonoBehaviour
         {
             GameObject prefab = (GameObject) Resources.Load(
                 "efect/" + effEx[c.skl.eff], typeof(GameObject));
-            int num = 0;
+            int i = 0;
             int pcnt = 0;
             float wait = 0;
-            num = 0;
-            while (num < 3)
+            i = 0;
+            while (i < 3)
             {
-                if (c.skl.se[num] >= 0)
-                    SendMessage("PlaySndDelay", new SndDlay(c.skl.se[num], c.skl.se_t[num] / 20f),
+                if (c.skl.se[i] >= 0)
+                    SendMessage("PlaySndDelay", new SndDlay(c.skl.se[i], c.skl.se_t[i] / 20f),
                         SendMessageOptions.DontRequireReceiver);
-                num = num + 1;
+                i = i + 1;
             }
 
             wait = c.skl.dmg_t / 20f;
@@ -718,39 +718,39 @@ public partial class Master : MonoBehaviour
                 // otherwise one shared effect goes in slot 10.
                 if (c.skl.eff_p == 1 || (c.skl.rng & 28) == 0)
                 {
-                    num = pcnt = 0;
-                    while (num < 10)
+                    i = pcnt = 0;
+                    while (i < 10)
                     {
-                        if (m_nBtl[num] != null)
-                            if (m_nBtl[num].en == 0 && m_nBtl[num].file >= 0)
+                        if (m_nBtl[i] != null)
+                            if (m_nBtl[i].en == 0 && m_nBtl[i].file >= 0)
                                 pcnt++;
-                        num = num + 1;
+                        i = i + 1;
                     }
 
-                    num = 0;
-                    while (num < 10)
+                    i = 0;
+                    while (i < 10)
                     {
-                        if (m_nBtl[num] != null
-                            && (c.etc & 1 << (num & 31)) != 0)
+                        if (m_nBtl[i] != null
+                            && (c.etc & 1 << (i & 31)) != 0)
                         {
-                            m_nEffObj[num] =
+                            m_nEffObj[i] =
                                 (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) prefab);
-                            if (m_nBtl[num].en == 0)
+                            if (m_nBtl[i].en == 0)
                             {
-                                m_nEffObj[num].transform.parent = Plr.transform;
-                                m_nEffObj[num].transform.localPosition = new Vector3((pcnt - 1) * -0.7f
-                                                                                     + m_nBtl[num].file * 1.4f, -0.7f,
+                                m_nEffObj[i].transform.parent = Plr.transform;
+                                m_nEffObj[i].transform.localPosition = new Vector3((pcnt - 1) * -0.7f
+                                                                                     + m_nBtl[i].file * 1.4f, -0.7f,
                                     4);
                             }
                             else
                             {
-                                m_nEffObj[num].transform.parent = m_nBtl[num].go.transform;
-                                m_nEffObj[num].transform.localPosition = new Vector3(0,
-                                    new float[3] {1.3f, 1.6f, 2}[m_nEne[m_nBtl[num].kind].size], 0);
+                                m_nEffObj[i].transform.parent = m_nBtl[i].go.transform;
+                                m_nEffObj[i].transform.localPosition = new Vector3(0,
+                                    new float[3] {1.3f, 1.6f, 2}[m_nEne[m_nBtl[i].kind].size], 0);
                             }
                         }
 
-                        num = num + 1;
+                        i = i + 1;
                     }
                 }
                 else
@@ -823,33 +823,33 @@ public partial class Master : MonoBehaviour
     /// </summary>
     public virtual int getCAblP(int c, int tp)
     {
-        CPara cPara = m_nChara[c];
-        int num = 0;
-        int num2 = 0;
-        int num3 = 0;
-        while (num < cPara.wsln)
+        CPara ch = m_nChara[c];
+        int i = 0;
+        int j = 0;
+        int pt = 0;
+        while (i < ch.wsln)
         {
-            if (cPara.wslot[num] >= 0 && m_nItem[cPara.wslot[num]].jem >= 0)
+            if (ch.wslot[i] >= 0 && m_nItem[ch.wslot[i]].jem >= 0)
             {
-                JPara jem = m_nJem[m_nItem[cPara.wslot[num]].jem];
-                for (num2 = 0; num2 < 3; num2++)
-                    if (jem.tp[num2] == tp)
-                        num3 += jem.v[num2];
+                JPara jem = m_nJem[m_nItem[ch.wslot[i]].jem];
+                for (j = 0; j < 3; j++)
+                    if (jem.tp[j] == tp)
+                        pt += jem.v[j];
             }
 
-            num = num + 1;
+            i = i + 1;
         }
 
-        for (num = 0; num < 3; num++)
+        for (i = 0; i < 3; i++)
         {
-            num2 = num == 0 ? cPara.getWEQ() : (num == 1 ? cPara.acc0 : cPara.acc1);
-            if (num > 0 && num2 >= 0)
-                num2 = m_nItem[num2].eq;
-            if (num2 >= 0 && m_nEq[num2].abl >= 0 && m_nAbl[m_nEq[num2].abl].tp == tp)
-                num3 += m_nAbl[m_nEq[num2].abl].p;
+            j = i == 0 ? ch.getWEQ() : (i == 1 ? ch.acc0 : ch.acc1);
+            if (i > 0 && j >= 0)
+                j = m_nItem[j].eq;
+            if (j >= 0 && m_nEq[j].abl >= 0 && m_nAbl[m_nEq[j].abl].tp == tp)
+                pt += m_nAbl[m_nEq[j].abl].p;
         }
 
-        return num3;
+        return pt;
     }
 
     /// <summary>

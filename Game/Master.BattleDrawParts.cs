@@ -524,17 +524,17 @@ public partial class Master : MonoBehaviour
 		Color col = default(Color);
 		for (int i = 0; i < 30; i++)
 		{
-			BNum num = m_nBNum[i];
-			if (num == null || num.c < 0)
+			BNum bn = m_nBNum[i];
+			if (bn == null || bn.c < 0)
 			{
 				continue;
 			}
-			float x = num.x;
+			float x = bn.x;
 			// Numbers float up 2.2 px per tick of c. A negative c is a delay before they appear.
-			float y = num.y - num.c * 2.2f;
-			if (num.t >= 0)
+			float y = bn.y - bn.c * 2.2f;
+			if (bn.t >= 0)
 			{
-				int rest = num.v;
+				int rest = bn.v;
 				int digits = 0;
 				do
 				{
@@ -545,16 +545,16 @@ public partial class Master : MonoBehaviour
 				// Shifting right by half a 21 px digit step centres the number on x, because
 				// drawBtlNum anchors on the last digit.
 				x += digits * 10.5f;
-				if (num.t == 0) col = new Color(1f, 1f, 1f, 1f);
-				else if (num.t == 1) col = new Color(0.5f, 1f, 0.8f, 1f);
-				else if (num.t == 2) col = new Color(0.6f, 0.8f, 1f, 1f);
-				drawBtlNum(num.v, x, y, col, 35f, true);
+				if (bn.t == 0) col = new Color(1f, 1f, 1f, 1f);
+				else if (bn.t == 1) col = new Color(0.5f, 1f, 0.8f, 1f);
+				else if (bn.t == 2) col = new Color(0.6f, 0.8f, 1f, 1f);
+				drawBtlNum(bn.v, x, y, col, 35f, true);
 			}
-			else if (num.v == 0) drawTex(4, x, y, 6, 150f, 376f, 82f, 35f);
-			else if (num.v == 1) drawTex(4, x, y - 37.5f, 6, 150f, 340f, 154f, 35f);
-			else if (num.v == 3) drawTex(4, x, y, 6, 973f, 1f, 176f, 30f);
-			else if (num.v == 4) drawTex(4, x, y, 6, 973f, 32f, 166f, 30f);
-			else if (num.v == 5) drawTex(4, x, y, 6, 150f, 302f, 102f, 35f);
+			else if (bn.v == 0) drawTex(4, x, y, 6, 150f, 376f, 82f, 35f);
+			else if (bn.v == 1) drawTex(4, x, y - 37.5f, 6, 150f, 340f, 154f, 35f);
+			else if (bn.v == 3) drawTex(4, x, y, 6, 973f, 1f, 176f, 30f);
+			else if (bn.v == 4) drawTex(4, x, y, 6, 973f, 32f, 166f, 30f);
+			else if (bn.v == 5) drawTex(4, x, y, 6, 150f, 302f, 102f, 35f);
 		}
 	}
 	public virtual void drawTline()

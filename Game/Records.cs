@@ -1201,7 +1201,7 @@ public class BPara
 			if ((1 << n & 0x382020) != 0) continue;
 			if (stt[n] == 0) continue;
 			// The buff and its value are both cleared once the counter reaches zero.
-			if ((stt[n] = stt[n] - 1) <= 0)	st[n] = stt[n] = 0;
+			if (--stt[n] <= 0)	st[n] = stt[n] = 0;
 		}
 	}
 	public virtual	bool	chkAbl(int tp)
