@@ -21,7 +21,7 @@ public partial class Master : MonoBehaviour
 				// Holding at 60 draws the cursor at 59 in drawTit, so the player sees the prompt
 				// to continue.
 				m_nAdjustTime-=1;
-				if ((int)(kes&-1) != 0 || cBtn0(0))
+				if (kes != 0 || cBtn0(0))
 				{
 					m_nAdjustTime+=1;
 				}
@@ -78,7 +78,7 @@ public partial class Master : MonoBehaviour
 					this.m_nCursor[0].x+=1;
 				}
 
-				if ((int)(kes&-1) != 0 || cBtn0(0))
+				if (kes != 0 || cBtn0(0))
 				{
 					// 0x10000100 is group 0x100 with the high flag bit set. That bit lies outside the
 					// 28-bit mask, so the state compares as 0x100 while the bit marks a freshly
@@ -1012,7 +1012,7 @@ public partial class Master : MonoBehaviour
 			}
 			else if (BtlCnt > 341)
 			{
-				if ((int)(kes&-1) != 0 || cBtn0(0))
+				if (kes != 0 || cBtn0(0))
 				{
 					// A defeat offers the revival prompt unless BtlType is 2.
 					if (this.m_nCursor[0].y != 2 || BtlType == 2)
