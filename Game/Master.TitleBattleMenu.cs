@@ -21,7 +21,7 @@ public partial class Master : MonoBehaviour
 				// Holding at 60 draws the cursor at 59 in drawTit, so the player sees the prompt
 				// to continue.
 				m_nAdjustTime-=1;
-				if (kes != 0 || cBtn0(0))
+				if ((int)(kes&-1) != (int)(0) || cBtn0(0))
 				{
 					m_nAdjustTime+=1;
 				}
@@ -78,7 +78,7 @@ public partial class Master : MonoBehaviour
 					this.m_nCursor[0].x+=1;
 				}
 
-				if (kes != 0 || cBtn0(0))
+				if ((int)(kes&-1) != (int)(0) || cBtn0(0))
 				{
 					// 0x10000100 is group 0x100 with the high flag bit set. That bit lies outside the
 					// 28-bit mask, so the state compares as 0x100 while the bit marks a freshly
@@ -101,14 +101,14 @@ public partial class Master : MonoBehaviour
 		{
 			// Bit 128 cancels into the quit confirmation, and y=0 leaves the cursor on the first
 			// choice.
-			if ((int)(kes&128) != 0)
+			if ((int)(kes&128) != (int)(0))
 			{
 				playSE(1);
 				m_nEvent = 0x10000300;
 				this.m_nCursor[0].y = 0;
 				Bil.Adv_View_Off();
 			}
-			else if ((int)(kes&64) != 0)
+			else if ((int)(kes&64) != (int)(0))
 			{
 				// The manual opens only when Bil.isClack() is false, which matches the check on
 				// the manual button in drawTit.
@@ -122,7 +122,7 @@ public partial class Master : MonoBehaviour
 					key_cnsl = 3;
 				};
 			}
-			else if ((int)(kes&16) != 0 || cBtn4(this.m_nCursor[0].x))
+			else if ((int)(kes&16) != (int)(0) || cBtn4(this.m_nCursor[0].x))
 			{
 				// 決定
 				if (this.m_nCursor[0].x == 0)
@@ -193,12 +193,12 @@ public partial class Master : MonoBehaviour
 					Bil.otoiawase();
 				}
 			}
-			else if ((int)(ker&3) != 0)
+			else if ((int)(ker&3) != (int)(0))
 			{
 				playSE(2);
 				// Bit 2 clear adds 4, which is one step back modulo 5. For example 0 becomes 4,
 				// and 4 with bit 2 set becomes 0.
-				this.m_nCursor[0].x = (this.m_nCursor[0].x+((int)(ker&2) == 0 ? 4 : 1)) % 5;
+				this.m_nCursor[0].x = (this.m_nCursor[0].x+((int)(ker&2) == (int)(0) ? 4 : 1)) % 5;
 			}
 			else if (cBtn0(10))
 			{
@@ -394,7 +394,7 @@ public partial class Master : MonoBehaviour
 		}
 		else if ((m_nEvent & 0x0FFFFF00) == 0x00000300)
 		{
-			if ((int)(kes&16) != 0 || cBtn4(this.m_nCursor[0].y))
+			if ((int)(kes&16) != (int)(0) || cBtn4(this.m_nCursor[0].y))
 			{
 				// 決定ボタン
 				if (this.m_nCursor[0].y == 1)
@@ -410,7 +410,7 @@ public partial class Master : MonoBehaviour
 					Bil.Adv_View_On();
 				}
 			}
-			else if ((int)(ker&12) != 0 || cBtn2(this.m_nCursor[0].y ^ 1))
+			else if ((int)(ker&12) != (int)(0) || cBtn2(this.m_nCursor[0].y ^ 1))
 			{
 				playSE(2);
 				this.m_nCursor[0].y = this.m_nCursor[0].y ^ 1;
@@ -420,7 +420,7 @@ public partial class Master : MonoBehaviour
 		{
 			// オプション
 			TsqrProc();
-			if ((int)(kes&65568) != 0)
+			if ((int)(kes&65568) != (int)(0))
 			{
 				// 取消
 				playSE(1);
@@ -456,7 +456,7 @@ public partial class Master : MonoBehaviour
 			}
 			if (idx >= 6)
 			{
-				if ((int)(kes&65568) != 0)
+				if ((int)(kes&65568) != (int)(0))
 				{
 					// 取消
 					playSE(1);
@@ -467,7 +467,7 @@ public partial class Master : MonoBehaviour
 					m_nEvent = 0x00000100;
 					Bil.Adv_View_On();
 				}
-				else if ((int)(kes&16) != 0 || cBtn4(0))
+				else if ((int)(kes&16) != (int)(0) || cBtn4(0))
 				{
 					// 決定
 					if (idx == 6)
@@ -626,7 +626,7 @@ public partial class Master : MonoBehaviour
 		{
 			drawTex(27);
 			setTxtSize(TXT_SIZE * 0.8f);
-			drawStr("(C)2014 PRIRITEC/PrireTo", 600, 680, 12, cols[0], cols[2]);
+			drawStr("(C)2014 PRIRITEC/PrireTo", (float)600, (float)680, 12, cols[0], cols[2]);
 			setTxtSize(TXT_SIZE);
 			val = 1f;
 			if ((m_nEvent & 0x0FFFFF00) == 0x00000000)
@@ -750,7 +750,7 @@ public partial class Master : MonoBehaviour
 		}
 		else if ((m_nEvent & 0x0FFFFF00) == 0x00000400)
 		{
-			drawTex(30, 600, 0, Screen.width * 720.0f / SCR_SCL, 720, 4);
+			drawTex(30, 600, 0, Screen.width * 720.0f / SCR_SCL, (float)720, 4);
 			drawTsqr();
 			fRect(-(OFFSET_X)*720/SCR_SCL, 669, Screen.width*720.0f/SCR_SCL, 51, new UnityEngine.Color(0, 0, 0));
 			drawOption(1);
@@ -766,12 +766,12 @@ public partial class Master : MonoBehaviour
 			{
 				fRect(new UnityEngine.Color(0, 0, 0, 1 - idx / 5f));
 			}
-			val = 360;
+			val = (float)360;
 			fRect(-(OFFSET_X)*720/SCR_SCL, val, Screen.width*720.0f/SCR_SCL, 150, new UnityEngine.Color(1, 1, 1, 0.129f));
 			drawStr(Lang != 0 ? rstr_ja.__rstr__ [64] : rstr_en.__rstr__ [64], 600, val + 45, 12, new UnityEngine.Color(1, 1, 1), new UnityEngine.Color(0, 0, 0));
 			drawStr(Lang != 0 ? rstr_ja.__rstr__ [65] : rstr_en.__rstr__ [65], 600, val + 105, 12, new UnityEngine.Color(1, 1, 1), new UnityEngine.Color(0, 0, 0));
-			val = 630;
-			fRect(240, val - 60, 720, 120, new UnityEngine.Color(1, 1, 1, 1 == 0 ? 0.25f : 0.6f - UnityEngine.Time.time % 1 * 0.5f));
+			val = (float)630;
+			fRect(240, val - 60, 720, 120, new UnityEngine.Color(1, 1, 1, System.Convert.ToSingle(1 == 0 ? 0.25f : 0.6f - UnityEngine.Time.time % 1 * 0.5f)));
 			drawStr(Lang != 0 ? rstr_ja.__rstr__ [66] : rstr_en.__rstr__ [66], 600, val, 12, new UnityEngine.Color(1, 1, 1), new UnityEngine.Color(0, 0, 0), 480);
 			setBtn(0, 600, val, 720, 120, 12);
 			ComR(Cesc);
@@ -785,7 +785,7 @@ public partial class Master : MonoBehaviour
 	public virtual void BtlProc()
 	{
 		int idx = 0;
-		int cnt = 0;
+		int num = 0;
 		UnityEngine.Vector3 pos;
 
 		BtlCnt++;
@@ -953,30 +953,30 @@ public partial class Master : MonoBehaviour
 				{
 					playBGM(14);
 					idx = bcmd_.user;
-					cnt = 0;
+					num = 0;
 					if (idx >= 0 && idx < 10 && m_nBtl[idx] != null && m_nBtl[idx].en == 0 && m_nBtl[idx].file >= 0 && m_nBtl[idx].hp > 0)
 					{
 						vcBtl(idx, rnd(12, 13));
-						cnt = 1;
+						num = 1;
 					}
-					if (cnt == 0)
+					if (num == 0)
 					{
-						idx = cnt = 0;
+						idx = num = 0;
 						while (idx < 10)
 						{
 							if (m_nBtl[idx] != null && m_nBtl[idx].en == 0 && m_nBtl[idx].file >= 0 && m_nBtl[idx].hp > 0)
 							{
-								cnt++;
+								num++;
 							}
 							idx++;
 						}
-						cnt = rnd(cnt - 1);
+						num = rnd(num - 1);
 						idx = 0;
 						while (idx < 10)
 						{
 							if (m_nBtl[idx] != null && m_nBtl[idx].en == 0 && m_nBtl[idx].file >= 0 && m_nBtl[idx].hp > 0)
 							{
-								if (--cnt < 0)
+								if ((num -= 1) < 0)
 								{
 									vcBtl(idx, rnd(12, 13));
 									break;
@@ -1002,7 +1002,7 @@ public partial class Master : MonoBehaviour
 			{
 				if (BtlCnt > 286)
 				{
-					if ((int)(kes&16) != 0 || cBtn0(0))
+					if ((int)(kes&16) != (int)(0) || cBtn0(0))
 					{
 						playSE(0);
 						BtlCnt = 341;
@@ -1012,7 +1012,7 @@ public partial class Master : MonoBehaviour
 			}
 			else if (BtlCnt > 341)
 			{
-				if (kes != 0 || cBtn0(0))
+				if ((int)(kes&-1) != (int)(0) || cBtn0(0))
 				{
 					// A defeat offers the revival prompt unless BtlType is 2.
 					if (this.m_nCursor[0].y != 2 || BtlType == 2)
@@ -1029,7 +1029,7 @@ public partial class Master : MonoBehaviour
 		}
 		else if ((m_nEvent & 0x0FFFFFFF) == 0x00010701)
 		{
-			if ((int)(kes&16) != 0 || cBtn4(this.m_nCursor[1].x))
+			if ((int)(kes&16) != (int)(0) || cBtn4(this.m_nCursor[1].x))
 			{
 				if (this.m_nCursor[1].x == 0)
 				{
@@ -1092,7 +1092,8 @@ public partial class Master : MonoBehaviour
 							// The kind of the first living enemy is sent with the revival event.
 							if (m_nBtl[idx] != null && m_nBtl[idx].en != 0 && m_nBtl[idx].hp > 0)
 							{
-								ga_Send(ga_id[1] + m_nBtl[idx].kind + ",1");
+								num = m_nBtl[idx].kind;
+								ga_Send(ga_id[1] + num + ",1");
 								break;
 							}
 							idx++;
@@ -1104,7 +1105,7 @@ public partial class Master : MonoBehaviour
 					}
 				}
 			}
-			else if ((int)(ker&12) != 0 || cBtn2(this.m_nCursor[1].x ^ 1))
+			else if ((int)(ker&12) != (int)(0) || cBtn2(this.m_nCursor[1].x ^ 1))
 			{
 				playSE(2);
 				this.m_nCursor[1].x = this.m_nCursor[1].x ^ 1;
@@ -1116,7 +1117,7 @@ public partial class Master : MonoBehaviour
 			// by one each frame.
 			if ((m_nMsgCnt & 65536) != 0)
 			{
-				if ((int)(kes&16) != 0 || cBtn0(0))
+				if ((int)(kes&16) != (int)(0) || cBtn0(0))
 				{
 					m_nMsgCnt = 0;
 				}
@@ -1570,7 +1571,7 @@ public partial class Master : MonoBehaviour
 		CPara c = null;
 
 		n = m_nEvent & 0x0fffffff;
-		drawTex(30, 600, 0, Screen.width * 720.0f / SCR_SCL, 720, 4);
+		drawTex(30, 600, 0, Screen.width * 720.0f / SCR_SCL, (float)720, 4);
 		drawTsqr();
 		fRect(-(OFFSET_X)*720/SCR_SCL, 669, Screen.width*720.0f/SCR_SCL, 51, new Color(0, 0, 0));
 		if (n >= 0x30800)
