@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class Master
 {
-	// Method signature: int DmgProc()
 	public virtual int DmgProc()
 	{
 		BPara usr = null;
@@ -731,13 +730,11 @@ public partial class Master
 		return 0;
 	}
 
-	// Method signature: void addSp(int n)
 	public virtual void addSp(int n)
 	{
 		addSp(n, -1);
 	}
 
-	// Method signature: void addSp(int n, int u)
 	public virtual void addSp(int n, int u)
 	{
 		if (u >= 0 && !(m_nBtl[u] == null))
@@ -764,13 +761,11 @@ public partial class Master
 		}
 	}
 
-	// Method signature: bool DeadProc(int n)
 	public virtual bool DeadProc(int n)
 	{
 		return DeadProc(n, 0);
 	}
 
-	// Method signature: bool DeadProc(int n, int a)
 	public virtual bool DeadProc(int n, int a)
 	{
 		BPara btl = m_nBtl[n];
@@ -803,13 +798,11 @@ public partial class Master
 		return result;
 	}
 
-	// Method signature: void EneDrop(int n)
 	public virtual void EneDrop(int n)
 	{
 		EneDrop(n, 0);
 	}
 
-	// Method signature: void EneDrop(int n, int a)
 	public virtual void EneDrop(int n, int a)
 	{
 		BPara btl = m_nBtl[n];
@@ -866,7 +859,6 @@ public partial class Master
 		btl.drop = -1;
 	}
 
-	// Method signature: void setND(int n, int t, int k)
 	// Sets the wait unit n will take after the command of type t (as bcmd.type) with skill or item
 	// k: the skill's delay in thousandths of a turn. Type 0 previews nothing.
 	public virtual void setND(int n, int t, int k)
@@ -900,7 +892,6 @@ public partial class Master
 		m_nBtl[n].next = getDelay(n, m_nSkl[s].delay / 1000f * ((t != 1) ? 100 : m_nBtl[n].getAblM(40)) / 100f);
 	}
 
-	// Method signature: float getDelay(int n, float w)
 	// w turns of unit n: one turn is 1000 / (1 + speed), so twice the speed acts twice as often.
 	public virtual float getDelay(int n, float w)
 	{
